@@ -1,0 +1,432 @@
+using App.Strings;
+using App.CaptureCrypto;
+using Shared;
+using Lib;
+using Newtonsoft.Json.Linq;
+using NiceViews;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using TestCentre;
+using static App.Strings.StringTable;
+using Img = TestCentre.Properties.Resources;
+
+namespace App.Background
+{
+    internal class ExamScreen
+    {
+        Control host;
+        DocumentPanel panel;
+        Transition lineDim;
+        Transition slide;
+        Action onClose;
+        FlowLayoutPanel padding;
+        TextField usernameField;
+        PasswordPrompt passwordPrompt;
+        CandidateResultPanel resultPanel;
+        int startTime;
+        public Control Host
+        {
+            get => host;
+            set => host = value;
+        }
+        string username = GetText0();
+        string password = GetText0();
+        public const string OnlineTestKey = "online_test";
+        public ExamScreen(Control owner, Transition animation, Action onClose)
+        {
+            Host = owner;
+            this.onClose = onClose;
+            lineDim = animation;
+            CreateModal();
+            instance = this;
+        }
+        //Create modal
+        void CreateModal()
+        {
+            var dialog = new DocumentPanel(Host, true, true, true, false);
+            dialog.cyu(ThemeColors.WarningColor);
+            panel = dialog;
+            slide = new SlideTransition(1, Transition.SlidePath.Horizontal, false);
+            panel.czb().Text = GetCachedString906();
+            panel.cyl = OnClose;
+            var padding = panel.cyy().Width / 6;
+            this.padding = new FlowLayoutPanel()
+            {
+                FlowDirection = FlowDirection.TopDown,
+                AutoSize = true,
+                AutoSizeMode = AutoSizeMode.GrowAndShrink,
+            };
+            var width = panel.cyy().Width - 2 * padding;
+            var field = FieldFactory.CreateTextField(GetCachedString885(), width, 100, 4);
+            usernameField = field;
+            var margin = new Padding(0, 0, 0, 8);
+            field.Width = width;
+            field.TextEditor.Font = AppFonts.LargeFontBold;
+            field.UnfocusedColor = ThemeColors.SecondaryGreyHover;
+            field.FocusedColor = ThemeColors.SecondaryGreyHover;
+            field.ErrorColor = ThemeColors.HeaderBackColor;
+            field.Margin = margin;
+            field.Visible = true;
+            field.TextEditor.Text = username;
+            var scheme = ThemeProvider.ezn();
+            field.Validator = scheme;
+            this.padding.Controls.Add(field);
+            var prompt = new PasswordPrompt(width, Exec);
+            passwordPrompt = prompt;
+            prompt.Frame.Margin = margin;
+            this.padding.Controls.Add(prompt.Frame);
+            this.padding.Left = padding;
+            panel.cyy().Controls.Add(this.padding);
+            this.padding.Top = (panel.cyy().Height - this.padding.Height) / 2;
+            var layout2 = new CandidateResultPanel(panel.cyy().Width, panel.cyy().Height);
+            layout2.IsBusy2 = true;
+            resultPanel = layout2;
+            resultPanel.Shown = OnShown;
+            resultPanel.Finished = ExecAbord;
+            resultPanel.ResultSubmitted = OnResultSubmitted;
+            panel.cyk = OnBack;
+            panel.cya.Visible = false;
+            field.TextEditor.Text = ClientSettings.DeviceToken;
+        }
+        bool Paging()
+        {
+            return resultPanel.Root.Parent != null;
+        }
+        //Execute exam
+        void Exec()
+        {
+            var field = usernameField;
+            var prompt = passwordPrompt;
+            if (!field.CheckValidity())
+            {
+                prompt.SetEnabled(true);
+                return;
+            }
+            var username = field.DisplayText;
+            var password = prompt.PasswordBox.Text;
+            if (!prompt.Policy.buz(password))
+            {
+                return;
+            }
+            password = prompt.Policy.bvb(password);
+            this.username = username;
+            this.password = username + gsm() + CryptoUtilities.Sha1Hex(password).Substring(0, 12);
+            if (FastLogin())
+            {
+                LastData();
+                if (resultPanel.Session.cdk())
+                {
+                    Upload();
+                    return;
+                }
+                ShowTemplate();
+                return;
+            }
+            prompt.Frame.Enabled = false;
+            var client = new ApiClient();
+            //LOADING
+            var loadingId = StatusIndicator.GetInstance().AddItem(GetCachedString974(), Img.computer, ItemAlignment.Center, null);
+            client.Request(password, username, WebcamCapture.GetInstance(true).HasDevices(), result =>
+            {
+                StatusIndicator.GetInstance().RemoveItem(loadingId);
+                // ERROR
+                if (!result.IsSuccess())
+                {
+                    prompt.Frame.Enabled = true;
+                    FormFactory.ShowMessageDialog(result.GetMessage(), htb(), GetText0(), null, null);
+                    return;
+                }
+                //SUCCESS
+                var data = result.GetValueAs<Dictionary<string, object>>(gur());
+                var testinfoData = ((JObject)data[GetCachedString980()]).ToObject<Dictionary<string, object>>();
+                var candInfoData = ((JObject)data[GetCachedString981()]).ToObject<Dictionary<string, object>>();
+                var testInfo = new TestInfo();
+                testInfo.SetProperty(testinfoData);
+                var candInfo = new ExamConfig(candInfoData);
+                var answers = new AnswerSheet(testInfo.Code, ((JObject)data[GetCachedString982()]).ToObject<Dictionary<string, object>>());
+                var transferId = StatusIndicator.GetInstance().AddItem(hth(), Img.data_transfer, ItemAlignment.Center, null);
+                answers.fsh(() =>
+                {
+                    prompt.Frame.Enabled = true;
+                    StatusIndicator.GetInstance().RemoveItem(transferId);
+                    if (!answers.fsj())
+                    {
+                        FormFactory.ShowMessageDialog(answers.fsi(), htb(), GetText0(), null, null);
+                        return;
+                    }
+                    var template = new QuestionBank(answers.fsh());
+                    panel.czb().Text = testInfo.ExamTitle;
+                    resultPanel.LoadTest(testInfo, template, candInfo);
+                    LastData();
+                    ShowTemplate();
+                });
+            });
+        }
+        bool FastLogin()
+        {
+            var store = StoreFactory.fbf();
+            var key = password;
+            if (!store.eyo(key))
+            {
+                return false;
+            }
+            try
+            {
+                var storage = JsonHelper.ToObjectOrDefault<Dictionary<string, object>>(store.alq(key).eyf());
+                var testInfoData = JsonHelper.ToObjectOrDefault<Dictionary<string, object>>(storage[GetCachedString980()]);
+                var candInfoData = JsonHelper.GetValueOrDefault<Dictionary<string, object>>(storage, GetCachedString981());
+                var templateData = JsonHelper.GetValueOrDefault<Dictionary<string, object>>(storage, GetCachedString982());
+                var testInfo = new TestInfo();
+                testInfo.SetProperty(testInfoData);
+                var candInfo = new ExamConfig(candInfoData);
+                var template = new QuestionBank(templateData);
+                var timer = Convert.ToInt32(storage[gyy()]);
+                if (template.cdk() == false && template.cdm() > 0)
+                {
+                    var numb = Convert.ToInt32(TimeUtilities.UnixNow() - timer);
+                    if (numb < 0)
+                    {
+                        template.cel();
+                    }
+                    else
+                    {
+                        numb = Math.Min(numb, template.cdn());
+                        for (int i = 0; i < numb; i++)
+                        {
+                            template.cek();
+                        }
+                    }
+                }
+                panel.czb().Text = testInfo.ExamTitle;
+                resultPanel.LoadTest(testInfo, template, candInfo);
+                return true;
+
+            }
+            catch
+            {
+                return false;
+            }
+        }
+        void SyncProgress()
+        {
+            if (resultPanel.CanSubmit())
+            {
+                LastData();
+                if (resultPanel.Evaluator.ddd())
+                {
+                    ShowPost();
+                }
+            }
+
+        }
+        //Save exam progress
+        void LastData()
+        {
+            if (resultPanel.Session.cdr() || resultPanel.IsLocked2)
+            {
+                return;
+            }
+            var store = StoreFactory.fbf();
+            var data = new Dictionary<string, object>();
+            data[GetCachedString980()] = resultPanel.CurrentTest;
+            data[GetCachedString981()] = resultPanel.Evaluator.ddh();
+            data[GetCachedString982()] = resultPanel.Session.ccv(true);
+            data[gyy()] = TimeUtilities.UnixNow();
+            var item = new SaveRequest(password, data, 0);
+            store.alq(item);
+        }
+        //Clear exam progress
+        void ClearProgress()
+        {
+            StoreFactory.fbf().eyq(password);
+        }
+        void ShowTemplate()
+        {
+            slide.SetDirection(1);
+            var animation = new TransitionRunner(panel.cyy(), resultPanel.Root, slide, OnResultsShown, null);
+            animation.Start();
+        }
+        void GoBack(bool isBackBtn = true)
+        {
+            DeviceState.ezj().ezg(GetCachedString983());
+            ShowLogin(isBackBtn);
+        }
+        void ShowLogin(bool isBackBtn)
+        {
+            if (isBackBtn)
+            {
+                slide.SetDirection(-1);
+                var animation = new TransitionRunner(panel.cyy(), padding, slide, ResetInput, null);
+                animation.Start();
+                return;
+            }
+            passwordPrompt.Frame.Enabled = true;
+            panel.cya.Visible = false;
+            panel.czb().Text = GetCachedString906();
+            passwordPrompt.PasswordBox.Clear();
+            panel.cyy().Controls.Clear();
+            panel.cyy().Controls.Add(this.padding);
+        }
+        void OnShown()
+        {
+            DeviceState.ezj().ezg(GetCachedString983(), SyncProgress);
+            if (startTime > 0 && resultPanel.Session.cdr() == false && resultPanel.Session.cdm() > 0)
+            {
+                int s = (int)TimeUtilities.UnixNow() - startTime;
+                s = Math.Min(s, resultPanel.Session.cdn());
+                for (int i = 1; i < s; i++)
+                {
+                    resultPanel.Session.cek();
+                }
+            }
+            ShowPost();
+            ShowLogin(false);
+        }
+        // Post exam results
+        void ShowPost()
+        {
+            if (resultPanel.Evaluator.ddc())
+            {
+                var payload = new Dictionary<string, object>();
+                resultPanel.fzo(payload);
+                BackgroundTaskRunner.RunAfterDelay(() =>
+                {
+                    resultPanel.fzo(payload);
+                    if (payload.Count == 0)
+                    {
+                        return;
+                    }
+                    payload[hti()] = resultPanel.CurrentTest.Code + gsm() + DateTime.Now.ToString(htj()) + GetText69();
+                    var client = new ApiClient();
+                    client.Request(new List<Dictionary<string, object>>() { payload }, resultPanel.Evaluator.ddd(), username, response =>
+                    {
+                        if (response.IsSuccess() && response.HasKey(htf()))
+                        {
+                            FormFactory.ShowMessageDialog(response.GetValue(htf(), null).ToString(), htg(), GetText0(), null, null);
+                        }
+                    });
+                }, 2000);
+            }
+        }
+        void OnResultSubmitted(ResultView view, ResultStatus status)
+        {
+            DeviceState.ezj().ezg(GetCachedString983());
+            ClientSettings.IsAdmin = false;
+            LastData();
+            Upload(() =>
+            {
+                view.dfb(true);
+                if (resultPanel.Session.cds())
+                {
+                    resultPanel.SuspendSession();
+                }
+            });
+            FormFactory.ShowMessageDialog(GetCachedString984(), GetCachedString985(), GetText0(), null, null);
+        }
+        void Upload(Action callback = null)
+        {
+            //LOADING
+            var loadingId = StatusIndicator.GetInstance().AddItem(GetCachedString986(), Img.upload_to_the_cloud, ItemAlignment.Center, null);
+            passwordPrompt.Frame.Enabled = false;
+            var client = new ApiClient();
+            //POST
+            var result = resultPanel.Session.cdv();
+            result[GetCachedString975()] = resultPanel.CurrentTest.Code;
+            var data = new Dictionary<string, object>();
+            data[GetCachedString975()] = resultPanel.CurrentTest.Code;
+            data[GetCachedString934()] = resultPanel.CurrentTest.Regno;
+            data[GetCachedString976()] = result;
+            resultPanel.fzo(data);
+            client.Request(data, username, result2 =>
+            {
+                StatusIndicator.GetInstance().RemoveItem(loadingId);
+                passwordPrompt.Frame.Enabled = true;
+                //SUCCESS
+                if (result2.IsSuccess())
+                {
+                    resultPanel.IsLocked2 = true;
+                    ClearProgress();
+                    FormFactory.ShowMessageDialog(result2.GetMessage(), htk(), GetText0(), null, null);
+                    callback?.Invoke();
+                    return;
+                }
+                var modal = FormFactory.CreateModal(ModalSize.MEDIUM, ModalSize.MEDIUM);
+                modal.azi(result2.GetMessage(), false, ContentAlignment.MiddleCenter, 1f, 1f, false, GetText0(), default(Color?));
+                modal.azi(htk());
+                modal.azm(false);
+                modal.azi(hta(), (Image)null, (sender2, _) =>
+                {
+                    modal.bae();
+                    Upload(callback);
+                }, GetText0(), GetText0());
+                modal.ShowDialog();
+            });
+        }
+        void ExecAbord()
+        {
+            DeviceState.ezj().ezg(GetCachedString983());
+            ClientSettings.IsAdmin = false;
+            Host.FindForm().Visible = true;
+            LastData();
+        }
+        public bool CanReview()
+        {
+            return resultPanel.SuspendSession();
+        }
+        public bool CanNavigateNext()
+        {
+            return resultPanel.SubmitSession();
+        }
+        public bool IsFinished()
+        {
+            return resultPanel.HasActiveSession();
+        }
+        public bool CanSubmit()
+        {
+            return resultPanel.CanSubmit();
+        }
+
+        public void Activate()
+        {
+            panel.cyu(lineDim);
+            DeviceState.ezj().ezg(true);
+        }
+        static ExamScreen instance;
+        public static ExamScreen GetInstance() => instance;
+        void OnClose(object sender, EventArgs _)
+        {
+            passwordPrompt.PasswordBox.Text = GetText0();
+            usernameField.TextEditor.Clear();
+            if (Paging())
+            {
+                ShowLogin(false);
+            }
+            onClose?.Invoke();
+        }
+        void OnBack(object sender, EventArgs _)
+        {
+            GoBack(true);
+        }
+        void OnResultsShown(object sender, EventArgs _)
+        {
+            ClientSettings.DeviceToken = username;
+            panel.cya.Visible = true;
+            passwordPrompt.PasswordBox.Clear();
+            if (resultPanel.Session.cdm() > 0)
+            {
+                startTime = (int)TimeUtilities.UnixNow();
+                return;
+            }
+            startTime = 0;
+        }
+        void ResetInput(object sender, EventArgs _)
+        {
+            passwordPrompt.Frame.Enabled = true;
+            panel.cya.Visible = false;
+            panel.czb().Text = GetCachedString906();
+            passwordPrompt.PasswordBox.Clear();
+        }
+    }
+}

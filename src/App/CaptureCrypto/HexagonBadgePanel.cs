@@ -1,0 +1,260 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+using App.Strings;
+namespace App.CaptureCrypto
+{
+	internal class HexagonBadgePanel : Panel
+	{
+		private int leftInset = 2;
+		private int rightInset = 2;
+		private int borderWidth = 2;
+		private int slantAngle = 30;
+		private Color borderColor = Color.Orange;
+		private Color normalColor = Color.DarkBlue;
+		private Color currentColor = Color.DarkBlue;
+		private Color hoverColor = Color.DarkOrange;
+		private Color letterColor = Color.Orange;
+		private int letterIndex = -1;
+		private bool hoverEnabled = true;
+		private bool hideOutline = false;
+		public Color CenterColor = Color.Empty;
+		public Color SurroundColor = Color.Empty;
+		
+		public HexagonBadgePanel()
+		{
+		}
+		
+		protected override void OnTextChanged(EventArgs p)
+		{
+			Invalidate();
+			base.OnTextChanged(p);
+		}
+		
+		protected override void OnMouseEnter(EventArgs p)
+		{
+			if (!hoverEnabled)
+			{
+				return;
+			}
+			currentColor = hoverColor;
+			Redraw();
+			base.OnMouseEnter(p);
+		}
+		
+		protected override void OnMouseLeave(EventArgs p)
+		{
+			if (!hoverEnabled)
+			{
+				return;
+			}
+			currentColor = normalColor;
+			Redraw();
+			base.OnMouseLeave(p);
+		}
+		
+		protected override void OnPaint(PaintEventArgs p)
+		{
+			base.OnPaint(p);
+			DrawBadge(p.Graphics);
+		}
+		
+		private void DrawBadge(Graphics p)
+		{
+			if (hideOutline)
+			{
+				return;
+			}
+			p.SmoothingMode = SmoothingMode.AntiAlias;
+			p.InterpolationMode = InterpolationMode.HighQualityBicubic;
+			Pen pen = new Pen(borderColor);
+			pen.Width = (float)borderWidth;
+			pen.Alignment = PenAlignment.Inset;
+			int innerWidth = GetInnerWidth() - 1;
+			int middle = (Height - 1) / 2;
+			if (leftInset >= 2)
+			{
+				p.DrawLine(pen, new Point(0, middle), new Point(leftInset, middle));
+			}
+			if (rightInset >= 2)
+			{
+				p.DrawLine(pen, new Point(Width - rightInset, middle), new Point(Width, middle));
+			}
+			int slant = Convert.ToInt32((double)middle * Math.Tan((double)slantAngle * 3.141592653589793 / 180.0));
+			List<Point> points = new List<Point>();
+			points.Add(new Point(leftInset, middle));
+			points.Add(new Point(leftInset + slant, 0));
+			points.Add(new Point(Width - rightInset - slant, 0));
+			points.Add(new Point(Width - rightInset, middle));
+			points.Add(new Point(Width - rightInset - slant, Height));
+			points.Add(new Point(leftInset + slant, Height));
+			GraphicsPath path = new GraphicsPath();
+			path.AddPolygon(points.ToArray());
+			PathGradientBrush brush = new PathGradientBrush(path);
+			brush.CenterColor = (CenterColor.IsEmpty ? ControlPaint.Light(currentColor, 0.1f) : CenterColor);
+			brush.CenterPoint = new PointF((float)(leftInset + innerWidth / 2), (float)middle);
+			brush.SurroundColors = new Color[]
+			{
+				(SurroundColor.IsEmpty ? ControlPaint.Dark(currentColor, 0.2f) : SurroundColor)
+			};
+			p.FillPolygon(brush, points.ToArray());
+			p.DrawPolygon(pen, points.ToArray());
+			DrawCaption(p, new Rectangle(leftInset + slant, 0, innerWidth - 2 * slant, Height));
+			path.Dispose();
+			pen.Dispose();
+			brush.Dispose();
+		}
+		
+		private void DrawCaption(Graphics p, Rectangle bounds)
+		{
+			if (Text.Length == 0)
+			{
+				return;
+			}
+			if (letterIndex < 0)
+			{
+				TextRenderer.DrawText(p, Text, Font, bounds, ForeColor, Color.Transparent, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.WordBreak);
+				return;
+			}
+			string prefix = char.ConvertFromUtf32(letterIndex + 65) + StringTable.GetText80();
+			int prefixWidth = TextRenderer.MeasureText(prefix, Font).Width;
+			Rectangle prefixBounds = new Rectangle(bounds.X, bounds.Y, prefixWidth, bounds.Height);
+			bounds = new Rectangle(bounds.X + prefixWidth, bounds.Y, bounds.Width - prefixWidth, bounds.Height);
+			TextRenderer.DrawText(p, prefix, Font, prefixBounds, letterColor, Color.Transparent, TextFormatFlags.VerticalCenter);
+			TextRenderer.DrawText(p, Text, Font, bounds, ForeColor, Color.Transparent, TextFormatFlags.VerticalCenter | TextFormatFlags.WordBreak);
+		}
+		
+		private void Redraw()
+		{
+			Graphics p = CreateGraphics();
+			DrawBadge(p);
+			p.Dispose();
+		}
+
+		public bool GetHideOutline()
+		{
+			return hideOutline;
+		}
+
+		public void SetHideOutline(bool p)
+		{
+			hideOutline = p;
+			if (p)
+			{
+				currentColor = normalColor;
+			}
+			Invalidate();
+		}
+
+		public bool GetHoverEnabled()
+		{
+			return hoverEnabled;
+		}
+
+		public void SetHoverEnabled(bool p)
+		{
+			hoverEnabled = p;
+			currentColor = normalColor;
+			Invalidate();
+		}
+
+		public int GetLetterIndex()
+		{
+			return letterIndex;
+		}
+
+		public void SetLetterIndex(int p)
+		{
+			letterIndex = p;
+		}
+
+		public int GetSlantAngle()
+		{
+			return slantAngle;
+		}
+
+		public void SetSlantAngle(int p)
+		{
+			slantAngle = p;
+		}
+
+		public int GetBorderWidth()
+		{
+			return borderWidth;
+		}
+
+		public void SetBorderWidth(int p)
+		{
+			borderWidth = p;
+		}
+
+		public int GetLeftInset()
+		{
+			return leftInset;
+		}
+
+		public void SetLeftInset(int p)
+		{
+			leftInset = p;
+		}
+
+		public int GetRightInset()
+		{
+			return rightInset;
+		}
+
+		public void SetRightInset(int p)
+		{
+			rightInset = p;
+		}
+
+		public Color GetBorderColor()
+		{
+			return borderColor;
+		}
+
+		public void SetBorderColor(Color p)
+		{
+			borderColor = p;
+		}
+
+		public Color GetNormalColor()
+		{
+			return normalColor;
+		}
+
+		public void SetNormalColor(Color p)
+		{
+			normalColor = p;
+			currentColor = normalColor;
+			Invalidate();
+		}
+
+		public Color GetHoverColor()
+		{
+			return hoverColor;
+		}
+
+		public void SetHoverColor(Color p)
+		{
+			hoverColor = p;
+		}
+
+		public Color GetLetterColor()
+		{
+			return letterColor;
+		}
+
+		public void SetLetterColor(Color p)
+		{
+			letterColor = p;
+		}
+
+		public int GetInnerWidth()
+		{
+			return Width - leftInset - rightInset;
+		}
+	}
+}

@@ -1,0 +1,219 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using App.Strings;
+using Shared;
+
+namespace App.Views
+{
+    class ButtonGridView : ChartPanelBase
+    {
+        private Label _titleLabel;
+        private FlowLayoutPanel _levels;
+        private List<CountBadge> _buttons;
+        private Dictionary<string, int> _chapters;
+        private string _selectedPart;
+        private CountBadge _selected;
+        private Dictionary<string, int> _partStartIndex;
+        private int _questionsCount;
+
+        public ButtonGridView(Dictionary<string, int> testPartsInfo)
+        {
+            _selectedPart = StringTable.GetText0();
+            _chapters = testPartsInfo;
+            _partStartIndex = new Dictionary<string, int>();
+            int chapterIndex = 0;
+            _questionsCount = 0;
+            foreach (var i in testPartsInfo.Keys)
+            {
+                _partStartIndex[i] = _questionsCount;
+                _questionsCount += testPartsInfo[i];
+                chapterIndex++;
+            }
+            BuildLayout();
+        }
+
+        protected void BuildLayout()
+        {
+            contentPanel = new Panel() { Width = 100, Height = 200, AutoScroll = true };
+
+            _titleLabel = FormFactory.CreateAutoLabel(StringTable.ProgressTitle(), 0, 0, 100, 0, AppFonts.BaseFontBold);
+            _titleLabel.TextAlign = ContentAlignment.MiddleCenter;
+            _titleLabel.Top = 40;
+            _titleLabel.Left = 20;
+            contentPanel.Controls.Add(_titleLabel);
+
+
+            _levels = new FlowLayoutPanel();
+            _levels.FlowDirection = FlowDirection.LeftToRight;
+            _levels.AutoSize = true;
+            _levels.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+            _levels.Top = _titleLabel.Bottom;
+            contentPanel.Controls.Add(_levels);
+
+            _buttons = new List<CountBadge>();
+            Padding p = new Padding(4, 4, 0, 0);
+            int questionCounter = 0;
+            foreach (var i in _chapters.Keys)
+            {
+                int chapterLength = _chapters[i];
+                List<CountBadge> tmp = new List<CountBadge>();
+
+                for (int k = 0; k < chapterLength; k++)
+                {
+                    questionCounter++;
+                    var counter = questionCounter;
+                    var index = k;
+                    var c = new CountBadge();
+                    c.Value(counter);
+                    c.Width = 60;
+                    c.Height = 50;
+                    c.SelectedColor(ThemeColors.FocusColor);
+                    c.ActiveColor(DefaultColor);
+                    c.InactiveColor(Color.WhiteSmoke);
+                    c.CornerRadius(6);
+                    c.Margin = p;
+                    c.Cursor = Cursors.Hand;
+                    c.Click += (object sender, EventArgs e) =>
+                    {
+                        toButtonClick(c, i, index + 1);
+                    };
+                    tmp.Add(c);
+                }
+                _buttons.AddRange(tmp);
+            }
+            _levels.Controls.AddRange(_buttons.ToArray());
+        }
+        /// <summary>
+        /// Конвертация
+        /// </summary>
+        /// <param name="number">Индекс в массиве типов контента</param>
+        /// <returns>Индекс в группе кнопок</returns>
+        public int GlobalPageNumber(int number)
+        {
+            return (_partStartIndex[_selectedPart]) + number;
+        }
+
+        public int GlobalPageNumber(string chapter, int number)
+        {
+            return (_partStartIndex[chapter]) + number;
+        }
+        /// <summary>
+        /// Конвертация
+        /// </summary>
+        /// <param name="number">Индекс в группе кнопок</param>
+        public KeyValuePair<string, int> FindKeyForPage(int number)
+        {
+            var res = StringTable.GetText0();
+            int skipped = 0;
+            foreach (var i in _partStartIndex.Keys)
+            {
+                var x = _partStartIndex[i];
+                if (x >= number)
+                {
+                    break;
+                }
+                res = i;
+                skipped = number - x;
+            }
+            return new KeyValuePair<string, int>(res, skipped);
+        }
+        private void toButtonClick(CountBadge b, string chapter, int number)
+        {
+            if (!(RowFilter?.Invoke(chapter, number) ?? false))
+            {
+                return;
+            }
+
+            SetCurrentKey(chapter);
+
+            if (_selected != null)
+            {
+                _selected.Selected(false);
+            }
+            b.Selected(true);
+            _selected = b;
+        }
+        public override void ResizeLayout(Size size)
+        {
+            contentPanel.Width = size.Width;
+            contentPanel.Height = size.Height;
+            var plsize = new Size(size.Width - 20, size.Height);
+            _titleLabel.Width = plsize.Width - _titleLabel.Left;
+            _titleLabel.Invalidate();
+            _levels.MaximumSize = new Size(plsize.Width, 0);
+        }
+        protected void SetCurrentKey(string part)
+        {
+            _selectedPart = part;
+        }
+        public override void SelectPage(string part, int number)
+        {
+            if (_selected != null)
+            {
+                _selected.Selected(false);
+            }
+            SetCurrentKey(part);
+            var i = GlobalPageNumber(number);
+            _buttons[i - 1].Selected(true);
+            _selected = _buttons[i - 1];
+        }
+        public override void SelectPage(int number)
+        {
+            if (String.IsNullOrEmpty(_selectedPart)) { return; }
+            if (_selected != null)
+            {
+                _selected.Selected(false);
+            }
+            var i = GlobalPageNumber(number);
+            _buttons[i - 1].Selected(true);
+            _selected = _buttons[i - 1];
+        }
+        public override void SetPageFlag(int number, bool yes)
+        {
+            var i = GlobalPageNumber(number);
+            _buttons[i - 1].Active(yes);
+            Reset();
+        }
+        public override void ApplyPageStatus(string part, int number, PageStatus level, bool value)
+        {
+            var i = GlobalPageNumber(part, number);
+            var b = _buttons[i - 1];
+            b.ShowShade(value);
+            if (value)
+            {
+                b.Progress((float)level.Progress());
+            }
+            b.Active(level.IsPassed());
+            Reset();
+        }
+        public override void UpdateSummary()
+        {
+            if (String.IsNullOrEmpty(_selectedPart)) { return; }
+            var chapter = _buttons;
+            int count = chapter.Count;
+            int completed = 0;
+            foreach (var q in chapter)
+            {
+                completed += q.Active() ? 1 : 0;
+            }
+            _titleLabel.Text = string.Format(StringTable.ProgressFormat(), completed, count);
+            _titleLabel.Invalidate();
+        }
+        public override void RefreshPageStatus(string part, int number, PageStatus level, bool value)
+        {
+            var i = GlobalPageNumber(part, number);
+            var b = _buttons[i - 1];
+            b.ShowShade(value);
+            if (value)
+            {
+                b.Progress((float)level.Progress());
+                b.ItemCount(level.Grade());
+            }
+            b.Active(level.IsPassed());
+            b.Invalidate();
+        }
+    }
+}

@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using App.Strings;
+using Shared;
+
+namespace App.Views
+{
+    class ButtonListView : ChartPanelBase
+    {
+        private Label _titleLabel;
+        private FlowLayoutPanel _levels;
+        private Dictionary<string, List<CountBadge>> _buttons;
+        private Dictionary<string, int> _chapters;
+        private string _selectedPart;
+        private CountBadge _selected;
+
+        public ButtonListView(Dictionary<string, int> testPartsInfo)
+        {
+            _selectedPart = StringTable.GetText0();
+            _chapters = testPartsInfo;
+            BuildLayout();
+        }
+
+        protected void BuildLayout()
+        {
+            contentPanel = new Panel() { Width = 100, Height = 200, AutoScroll = true };
+
+            _titleLabel = FormFactory.CreateAutoLabel(StringTable.ProgressTitle(), 0, 0, 100, 0, AppFonts.BaseFontBold);
+            _titleLabel.TextAlign = ContentAlignment.MiddleCenter;
+            _titleLabel.Top = 40;
+            _titleLabel.Left = 20;
+            contentPanel.Controls.Add(_titleLabel);
+
+            _levels = new FlowLayoutPanel();
+            _levels.FlowDirection = FlowDirection.LeftToRight;
+            _levels.AutoSize = true;
+            _levels.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+            _levels.Top = _titleLabel.Bottom;
+            contentPanel.Controls.Add(_levels);
+
+            _buttons = new Dictionary<string, List<CountBadge>>();
+            Padding p = new Padding(4, 4, 0, 0);
+            foreach (var i in _chapters.Keys)
+            {
+                int chapterLength = _chapters[i];
+                List<CountBadge> tmp = new List<CountBadge>();
+
+                for (int k = 0; k < chapterLength; k++)
+                {
+                    var index = k;
+                    var c = new CountBadge();
+                    c.Value(k + 1);
+                    c.Width = 60;
+                    c.Height = 50;
+                    c.SelectedColor(ThemeColors.FocusColor);
+                    c.ActiveColor(DefaultColor);
+                    c.InactiveColor(Color.WhiteSmoke);
+                    c.CornerRadius(6);
+                    c.Margin = p;
+                    c.Cursor = Cursors.Hand;
+                    c.Click += (object sender, EventArgs e) =>
+                    {
+                        toButtonClick(c, i, index + 1);
+                    };
+                    tmp.Add(c);
+                }
+                _buttons[i] = tmp;
+            }
+        }
+        private void toButtonClick(CountBadge b, string chapter, int number)
+        {
+            if (!(RowFilter?.Invoke(chapter, number) ?? false))
+            {
+                return;
+            }
+
+            if (_selected != null)
+            {
+                _selected.Selected(false);
+            }
+            b.Selected(true);
+            _selected = b;
+        }
+        public override void ResizeLayout(Size size)
+        {
+            contentPanel.Width = size.Width;
+            contentPanel.Height = size.Height;
+            var plsize = new Size(size.Width - 20, size.Height);
+            _titleLabel.Width = plsize.Width - _titleLabel.Left;
+            _titleLabel.Invalidate();
+            _levels.MaximumSize = new Size(plsize.Width, 0);
+        }
+        protected void SetCurrentKey(string part)
+        {
+            _selectedPart = part;
+            _levels.Controls.Clear();
+            _levels.Controls.AddRange(_buttons[part].ToArray());
+        }
+        public override void SelectPage(string part, int number)
+        {
+            if (_selected != null)
+            {
+                _selected.Selected(false);
+            }
+            SetCurrentKey(part);
+            _buttons[part][number - 1].Selected(true);
+            _selected = _buttons[part][number - 1];
+        }
+        public override void SelectPage(int number)
+        {
+            if (String.IsNullOrEmpty(_selectedPart)) { return; }
+            if (_selected != null)
+            {
+                _selected.Selected(false);
+            }
+            _buttons[_selectedPart][number - 1].Selected(true);
+            _selected = _buttons[_selectedPart][number - 1];
+        }
+        public override void SetPageFlag(int number, bool yes)
+        {
+            _buttons[_selectedPart][number - 1].Active(yes);
+            Reset();
+        }
+        public override void ApplyPageStatus(string part, int number, PageStatus level, bool value)
+        {
+            var b = _buttons[part][number - 1];
+            b.ShowShade(value);
+            if (value)
+            {
+                b.Progress((float)level.Progress());
+            }
+            b.Active(level.IsPassed());
+            Reset();
+        }
+        public override void UpdateSummary()
+        {
+            if (String.IsNullOrEmpty(_selectedPart)) { return; }
+            var chapter = _buttons[_selectedPart];
+            int count = chapter.Count;
+            int completed = 0;
+            foreach (var q in chapter)
+            {
+                completed += q.Active() ? 1 : 0;
+            }
+            _titleLabel.Text = string.Format(StringTable.ProgressFormat(), completed, count);
+            _titleLabel.Invalidate();
+        }
+        public override void RefreshPageStatus(string part, int number, PageStatus level, bool value)
+        {
+            var b = _buttons[part][number - 1];
+            b.ShowShade(value);
+            if (value)
+            {
+                b.Progress((float)level.Progress());
+                b.ItemCount(level.Grade());
+            }
+            b.Active(level.IsPassed());
+            b.Invalidate();
+        }
+    }
+}

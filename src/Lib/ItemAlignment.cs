@@ -1,0 +1,9 @@
+namespace Lib
+{
+    public enum ItemAlignment
+    {
+        Left,
+        Center,
+        Right
+    }
+}

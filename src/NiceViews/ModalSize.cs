@@ -1,0 +1,13 @@
+namespace NiceViews
+{
+    public enum ModalSize
+    {
+        TINY,
+        SMALL,
+        MEDIUM,
+        LARGE,
+        FULL,
+        Flex,
+        CUSTOM
+    }
+}

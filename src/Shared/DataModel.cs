@@ -1,0 +1,1043 @@
+using App.CaptureCrypto;
+using App.Strings;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace Shared
+{
+    class ScoreRecord
+    {
+        private string label = StringTable.GetText0();
+        private double score;
+        private double weight;
+        private int count;
+
+        public string Label()
+        {
+            return label;
+        }
+
+        public double Score()
+        {
+            return score;
+        }
+
+        public double Weight()
+        {
+            return weight;
+        }
+
+        public int Count()
+        {
+            return count;
+        }
+
+        public ScoreRecord(string label, double score, double weight, int count)
+        {
+            this.label = label;
+            this.score = score;
+            this.weight = weight;
+            this.count = count;
+        }
+
+        public ScoreRecord(string label, double[] values)
+        {
+            this.label = label;
+            score = values[0];
+            weight = values[1];
+            count = Convert.ToInt32(values[2]);
+        }
+
+        public double[] ToValues()
+        {
+            return new double[] { score, weight, count };
+        }
+
+    }
+    class SubjectTab
+    {
+        private const string SubjectCountKey = "subjectcount";
+        private const string TabNameKey = "tabname";
+        private const string FolderNameKey = "foldername";
+        private const string QuestionCountKey = "questioncount";
+
+        public int ElementCount;
+        public string TabName;
+        private string folderName;
+        public Subject[] Elements;
+        public string[] Names;
+        public bool IsActive;
+        private int questionCount;
+        public CatalogStore Source;
+        private bool enabled;
+        public string FullPath = StringTable.GetText0();
+        public string Key = StringTable.GetText0();
+
+        public int Grade()
+        {
+            return questionCount;
+        }
+
+        public bool IsEnabled()
+        {
+            return enabled;
+        }
+
+        public bool IsDisabled()
+        {
+            return !enabled;
+        }
+
+        public SubjectTab(string xml, string basePath, CatalogStore source, bool enabled, string key)
+        {
+            Source = source;
+            this.enabled = enabled;
+            Key = key;
+            XElement root = XDocument.Parse(xml).Root;
+            ElementCount = Convert.ToInt32(root.Element(XName.Get(StringTable.had())).Value);
+            TabName = root.Element(XName.Get(StringTable.hae())).Value;
+            folderName = root.Element(XName.Get(StringTable.haf())).Value;
+            FullPath = AppUtilities.JoinPaths(new string[] { basePath, folderName });
+            questionCount = Convert.ToInt32(root.Element(XName.Get(StringTable.gtu())).Value);
+            Elements = new Subject[ElementCount];
+            Names = new string[ElementCount];
+            int index = 0;
+            foreach (XElement node in root.Elements(XName.Get(StringTable.hag())))
+            {
+                Elements[index] = new Subject(node, this);
+                if (folderName.Equals(StringTable.hah()))
+                {
+                    Elements[index].bzn = true;
+                }
+                Names[index] = Elements[index].bzo;
+                index++;
+            }
+        }
+
+        public bool HasSelected()
+        {
+            return SelectedItems().Count > 0;
+        }
+
+        public List<Subject> SelectedItems()
+        {
+            List<Subject> list = new List<Subject>();
+            foreach (Subject subject in Elements)
+            {
+                if (subject.cba())
+                {
+                    list.Add(subject);
+                }
+            }
+
+            return list;
+        }
+
+        public bool Contains(string name)
+        {
+            return IndexOf(name) >= 0;
+        }
+
+        public int IndexOf(string name)
+        {
+            name = name.ToLower().Trim();
+            for (int i = 0; i < Names.Length; i++)
+            {
+                if (Names[i].ToLower().Equals(name))
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+
+        public Subject GetElement(string name)
+        {
+            int num = IndexOf(name);
+            if (num < 0)
+            {
+                return null;
+            }
+            return Elements[num];
+        }
+
+        public Dictionary<string, XElement> XmlByName()
+        {
+            Dictionary<string, XElement> dictionary = new Dictionary<string, XElement>();
+            foreach (Subject subject in Elements)
+            {
+                dictionary[subject.bzo] = subject.cbq();
+            }
+
+            return dictionary;
+        }
+
+        public XElement GetXml(string name)
+        {
+            return Elements[GeneralExtensions.IndexOfItem<string>(Names, name)].cbq();
+        }
+
+        public XElement ElementFor(string name, string key)
+        {
+            return Elements[GeneralExtensions.IndexOfItem<string>(Names, name)].cbd(key);
+        }
+
+        public bool HasMarked()
+        {
+            bool result = false;
+            foreach (Subject subject in Elements)
+            {
+                if (subject.cad)
+                {
+                    result = true;
+                    break;
+                }
+            }
+
+            return result;
+        }
+
+        public bool[] MarkedFlags()
+        {
+            List<bool> list = new List<bool>();
+            foreach (Subject subject in Elements)
+            {
+                if (subject.cad)
+                {
+                    list.Add(subject.cbd());
+                }
+            }
+
+            return list.ToArray();
+        }
+
+        public XElement[] MarkedXml()
+        {
+            List<XElement> list = new List<XElement>();
+            foreach (Subject subject in Elements)
+            {
+                if (subject.cad)
+                {
+                    list.Add(subject.cbr());
+                }
+            }
+
+            return list.ToArray();
+        }
+
+        public string[] MarkedTitles()
+        {
+            List<string> list = new List<string>();
+            foreach (Subject subject in Elements)
+            {
+                if (subject.cad)
+                {
+                    list.Add(subject.cbt());
+                }
+            }
+
+            return list.ToArray();
+        }
+
+        public string[] TitlesFor(string[] names)
+        {
+            List<string> list = new List<string>();
+            foreach (string name in names)
+            {
+                list.Add(Elements[IndexOf(name)].cbt());
+            }
+            return list.ToArray();
+        }
+
+        public int[] MarkedValues()
+        {
+            List<int> list = new List<int>();
+            foreach (Subject subject in Elements)
+            {
+                if (subject.cad)
+                {
+                    list.Add(Convert.ToInt32(subject.cbj()));
+                }
+            }
+
+            return list.ToArray();
+        }
+
+        public List<string[]> MarkedRows()
+        {
+            List<string[]> list = new List<string[]>();
+            foreach (Subject subject in Elements)
+            {
+                if (subject.cad)
+                {
+                    list.Add(subject.cbs());
+                }
+            }
+            return list;
+        }
+
+        public List<Subject> MarkedElements()
+        {
+            List<Subject> list = new List<Subject>();
+            foreach (Subject subject in Elements)
+            {
+                if (subject.cad)
+                {
+                    list.Add(subject);
+                }
+            }
+            return list;
+        }
+
+
+        private int RenumberGroups(XElement[] nodes)
+        {
+            int num = 0;
+            int num2 = 1;
+            int num3 = 0;
+            string text = StringTable.GetText0();
+            foreach (XElement xElement in nodes)
+            {
+                int value = Convert.ToInt32(xElement.Attribute(StringTable.gxa()).Value.Trim());
+                string value2 = xElement.Attribute(StringTable.gvi()).Value.Split('\\')[1];
+                if (num != 0 && (value != num3 || !value2.Equals(text)))
+                {
+                    num2++;
+                }
+
+                xElement.SetAttributeValue(StringTable.gxa(), num2);
+                num3 = value;
+                text = value2;
+                num++;
+            }
+
+            return num2;
+        }
+
+        public List<string> TimedNames()
+        {
+            List<string> list = new List<string>();
+            foreach (Subject subject in Elements)
+            {
+                if (subject.bzt)
+                {
+                    list.Add(subject.bzo);
+                }
+            }
+            return list;
+        }
+
+        public List<string> SelectedNames()
+        {
+            List<string> list = new List<string>();
+            for (int i = 0; i < ElementCount; i++)
+            {
+                if (Elements[i].cba())
+                {
+                    list.Add(Names[i]);
+                }
+            }
+
+            return list;
+        }
+    }
+    class SeasonPaper
+    {
+        public string Season = StringTable.GetText0();
+
+        public const string SubjectKey = "subject";
+
+        public const string SeasonKey = "season";
+
+        public const string TotalQuestionsKey = "totalque";
+
+        public const string TotalGroupsKey = "totalgrp";
+
+        public const string TotalSubQuestionsKey = "totalsubque";
+
+        public const string QuestionNodesKey = "qnodes";
+
+        public string Path;
+
+        public string Subject;
+        public string Note;
+
+        private List<ProductInfo> entries;
+
+        private bool flat = true;
+
+        private int correctCount;
+
+        private int answeredCount;
+
+        private int unansweredCount;
+
+        private int positiveCount;
+
+        private double totalScore;
+
+        private double totalWeight;
+        private int subTotal;
+        private bool finished;
+        private int currentIndex;
+        public bool HasNoEntries;
+
+
+        public List<ProductInfo> Entries()
+        {
+            return entries;
+        }
+
+        public bool IsFlat()
+        {
+            return flat;
+        }
+
+        public bool IsGrouped()
+        {
+            return !flat;
+        }
+
+        public int CurrentIndex()
+        {
+            return currentIndex;
+        }
+
+        public void SetCurrentIndex(int index)
+        {
+            if (index > EntryCount() - 1)
+            {
+                return;
+            }
+
+            currentIndex = index;
+        }
+
+        public ProductInfo CurrentEntry()
+        {
+            return entries[currentIndex];
+        }
+
+        public bool HasEntries()
+        {
+            return !HasNoEntries;
+        }
+
+        public int EntryCount()
+        {
+            return entries.Count;
+        }
+
+        public bool IsLast()
+        {
+            return currentIndex >= entries.Count - 1;
+        }
+
+        public bool IsFirst()
+        {
+            return currentIndex == 0;
+        }
+
+        public bool IsFinished()
+        {
+            return finished;
+        }
+
+        public int CorrectCount()
+        {
+            return correctCount;
+        }
+
+        public double TotalScore()
+        {
+            return totalScore;
+        }
+
+        public double TotalWeight()
+        {
+            return totalWeight;
+        }
+
+        public int AnsweredCount()
+        {
+            return answeredCount;
+        }
+
+        public int PositiveCount()
+        {
+            return positiveCount;
+        }
+
+        public int SubTotal()
+        {
+            return subTotal;
+        }
+
+
+        public SeasonPaper(Subject subject, bool keepOrder = false, bool shuffleOptions = true, bool takeAll = false, bool limitGroups = false)
+        {
+            Season = StringTable.GetText0();
+            flat = true;
+            XElement root = subject.cbr();
+            Subject = root.Element(XName.Get(StringTable.hag())).Value;
+            Season = root.Element(XName.Get(StringTable.gvp())).Value;
+            flat = subject.cbb();
+            entries = new List<ProductInfo>();
+            Path = AppUtilities.JoinPaths(new string[] { Subject, Season });
+            if (!flat)
+            {
+                LoadGroups(subject, takeAll, limitGroups);
+                return;
+            }
+
+            int groupCount = Convert.ToInt32(root.Element(XName.Get(StringTable.hai())).Value);
+            IEnumerable<XElement> nodes = root.Elements(XName.Get(StringTable.haj()));
+            List<string> filter = subject.cbf();
+            if (filter != null && filter.Count > 0)
+            {
+                XName nameKey = XName.Get(StringTable.gwv());
+                nodes = nodes.Where((XElement node) => filter.Contains(node.Element(nameKey).Value));
+            }
+
+            int limit = (takeAll ? nodes.Count() : Math.Min(subject.cbj(), nodes.Count()));
+            if (limit == 0)
+            {
+                HasNoEntries = true;
+                return;
+            }
+
+            entries = new List<ProductInfo>();
+            string sourcePath = subject.cbt();
+            if (!keepOrder && !subject.cbd())
+            {
+                int added = 0;
+                foreach (XElement node in nodes)
+                {
+                    entries.Add(new ProductInfo(node, flat, shuffleOptions, sourcePath, StringTable.GetText0()));
+                    added++;
+                    if (added == limit)
+                    {
+                        return;
+                    }
+                }
+
+                return;
+            }
+
+            if (subject.cbd())
+            {
+                int[] order = GeneralExtensions.Shuffle<int>(GeneralExtensions.ToRange(nodes.Count() - 1, 0), 0).ToArray();
+                int added = 0;
+                foreach (int position in order)
+                {
+                    XElement xElement = nodes.ElementAt(position);
+                    entries.Add(new ProductInfo(xElement, flat, shuffleOptions, sourcePath, StringTable.GetText0()));
+                    added++;
+                    if (added == limit)
+                    {
+                        break;
+                    }
+                }
+
+                return;
+            }
+
+            int[] groups = GeneralExtensions.Shuffle<int>(GeneralExtensions.ToRange(groupCount, 1), 0).ToArray();
+            int count = 0;
+            XName attName = XName.Get(StringTable.gxa());
+            foreach (int group in groups)
+            {
+                string text = group.ToString();
+                foreach (XElement item in nodes.Where((XElement node) => node.Attribute(attName).Value.Trim().Equals(text)))
+                {
+                    entries.Add(new ProductInfo(item, flat, shuffleOptions, sourcePath, StringTable.GetText0()));
+                    count++;
+                    if (count == limit)
+                    {
+                        break;
+                    }
+                }
+
+                if (count == limit)
+                {
+                    break;
+                }
+            }
+        }
+
+        private void LoadGroups(Subject subject, bool takeAll = true, bool limitGroups = false)
+        {
+            XElement xEle = subject.cbr();
+            List<string> list = subject.cbf();
+            string sourcePath = subject.cbt();
+            int limit = Convert.ToInt32(xEle.Element(StringTable.hak()).Value);
+            IEnumerable<XElement> enumerable = from node in xEle.Elements()
+                                               where node.Name.ToString().Equals(StringTable.hal())
+                                               select node;
+            foreach (XElement item in enumerable)
+            {
+                IEnumerable<XElement> children = item.Elements();
+                foreach (XElement item2 in children)
+                {
+                    CollectEntries(item2, list, StringTable.GetText0(), sourcePath, limit, takeAll, limitGroups);
+                }
+            }
+
+            if (entries.Count == 0)
+            {
+                HasNoEntries = true;
+            }
+        }
+
+        private void CollectEntries(XElement node, List<string> filter, string prefix, string sourcePath, int limit, bool takeAll = true, bool limitGroups = false)
+        {
+            XElement xElement = node;
+            string text = prefix + ((prefix.Length > 0) ? StringTable.GetText14() : StringTable.GetText0()) + xElement.Attribute(StringTable.gwz()).Value;
+            if (xElement.Name.ToString().Equals(StringTable.haj()))
+            {
+                if (filter == null || filter.Count == 0 || filter.Contains(xElement.Element(StringTable.gwv()).Value))
+                {
+                    ProductInfo item = new ProductInfo(xElement, flat, false, sourcePath, text);
+                    if (takeAll || entries.Count < limit)
+                    {
+                        entries.Add(item);
+                    }
+                }
+
+                return;
+            }
+
+            foreach (XElement item2 in node.Elements())
+            {
+                if (item2 != null && !item2.IsEmpty)
+                {
+                    CollectEntries(item2, filter, text, sourcePath, limit, takeAll, limitGroups);
+                }
+            }
+        }
+
+
+
+
+        public SeasonPaper(Dictionary<string, object> values)
+        {
+            Subject = values[StringTable.gva()].ToString();
+            Path = values[StringTable.gvi()].ToString();
+            currentIndex = Convert.ToInt32(values[StringTable.ham()]);
+            flat = (bool)values[StringTable.gxf()];
+            List<Dictionary<string, object>> stored = CartEntry.ccv<Dictionary<string, object>>(values, StringTable.han());
+            List<ProductInfo> restored = new List<ProductInfo>();
+            foreach (Dictionary<string, object> item in stored)
+            {
+                ProductInfo item2 = new ProductInfo(item, flat);
+                restored.Add(item2);
+            }
+
+            entries = restored;
+        }
+
+        public void CheckEntry(int index = -1)
+        {
+            index = ((index >= 0) ? index : currentIndex);
+            entries[index].cge();
+        }
+
+        public void FinishEntry(int index = -1)
+        {
+            index = ((index >= 0) ? index : currentIndex);
+            entries[index].cgj();
+            finished = true;
+        }
+
+        public void SetEntryValue(int index = -1, int value = 0)
+        {
+            index = ((index >= 0) ? index : currentIndex);
+            entries[index].cgc(Convert.ToString(value));
+        }
+
+        public void RecalculateTotals()
+        {
+            double num = 0.0;
+            double num2 = 0.0;
+            correctCount = 0;
+            subTotal = 0;
+            positiveCount = 0;
+            answeredCount = 0;
+            unansweredCount = 0;
+            foreach (ProductInfo item in entries)
+            {
+                answeredCount += (item.cgu() ? 1 : 0);
+                unansweredCount += ((!item.cgu()) ? 1 : 0);
+                double num3 = item.cgs();
+                num += num3;
+                num2 += item.cfx;
+                if (num3 > 0.0)
+                {
+                    positiveCount++;
+                }
+
+                subTotal += item.cgf();
+                correctCount += ((item.cgh() > 0) ? 1 : 0);
+            }
+
+            totalScore = num;
+            totalWeight = num2;
+        }
+
+        public void Refresh()
+        {
+            RecalculateTotals();
+        }
+
+        public Dictionary<string, double[]> SumByName()
+        {
+            Dictionary<string, double[]> dictionary = new Dictionary<string, double[]>();
+            foreach (ProductInfo item in entries)
+            {
+                string name = item.cfq;
+                if (name.Length == 0)
+                {
+                    continue;
+                }
+
+                if (dictionary.ContainsKey(name))
+                {
+                    dictionary[name][0] += item.cgs();
+                    dictionary[name][1] += item.cfx;
+                    dictionary[name][2] += 1.0;
+                }
+                else
+                {
+                    dictionary[name] = new double[3]
+                    {
+                    item.cgs(),
+                    item.cfx,
+                    1.0
+                    };
+                }
+            }
+
+            List<KeyValuePair<string, double[]>> list = dictionary.ToList();
+            list.Sort((KeyValuePair<string, double[]> first, KeyValuePair<string, double[]> second) => (!first.Value[0].Equals(second.Value[0])) ? ((-1) * first.Value[0].CompareTo(second.Value[0])) : first.Value[1].CompareTo(second.Value[1]));
+            dictionary = list.ToDictionary((KeyValuePair<string, double[]> pair) => pair.Key, (KeyValuePair<string, double[]> pair) => pair.Value);
+            if (dictionary.Count == 1 && string.IsNullOrEmpty(dictionary.Keys.ElementAt(0)))
+            {
+                dictionary = new Dictionary<string, double[]>();
+            }
+
+            return dictionary;
+        }
+
+        public Dictionary<string, object> ToStorage(bool full = false)
+        {
+            Dictionary<string, object> dictionary = new Dictionary<string, object>();
+            List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
+            foreach (ProductInfo item in entries)
+            {
+                list.Add(item.cgd(full));
+            }
+
+            dictionary[StringTable.han()] = list;
+            dictionary[StringTable.gxf()] = flat;
+            dictionary[StringTable.gva()] = Subject;
+            dictionary[StringTable.gvi()] = Path;
+            dictionary[StringTable.ham()] = currentIndex;
+            dictionary[StringTable.gvp()] = Season;
+            return dictionary;
+        }
+
+        public Dictionary<string, object> ToPersistable()
+        {
+            Dictionary<string, object> dictionary = new Dictionary<string, object>();
+            List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
+            foreach (ProductInfo item in entries)
+            {
+                list.Add(item.chb());
+            }
+
+            dictionary[StringTable.han()] = list;
+            dictionary[StringTable.gva()] = Subject;
+            dictionary[StringTable.gvi()] = Path;
+            dictionary[StringTable.gvp()] = Season;
+            dictionary[StringTable.ham()] = currentIndex;
+            return dictionary;
+        }
+
+        public void RestoreFrom(Dictionary<string, object> values)
+        {
+            Subject = values[StringTable.gva()].ToString();
+            Path = values[StringTable.gvi()].ToString();
+            Season = values[StringTable.gvp()].ToString();
+            currentIndex = Convert.ToInt32(values[StringTable.ham()]);
+            List<Dictionary<string, object>> list = CartEntry.ccv<Dictionary<string, object>>(values, StringTable.han());
+            int num = 0;
+            foreach (Dictionary<string, object> item in list)
+            {
+                entries[num].cgc(item);
+                num++;
+            }
+        }
+
+        public bool TryRestore(Dictionary<string, object> values)
+        {
+            if (Path != values[StringTable.gvi()].ToString() || Subject != values[StringTable.gva()].ToString())
+            {
+                return false;
+            }
+
+            currentIndex = Convert.ToInt32(values[StringTable.ham()]);
+            List<Dictionary<string, object>> list = CartEntry.ccv<Dictionary<string, object>>(values, StringTable.han());
+            int num = 0;
+            foreach (Dictionary<string, object> item in list)
+            {
+                if (!entries[num].cgd(item))
+                {
+                    return false;
+                }
+
+                num++;
+            }
+
+            return true;
+        }
+
+        public Dictionary<string, object> ToEntryList(bool full)
+        {
+            Dictionary<string, object> dictionary = new Dictionary<string, object>();
+            List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
+            foreach (ProductInfo item in entries)
+            {
+                list.Add(item.cge(full));
+            }
+
+            dictionary[StringTable.han()] = list;
+            return dictionary;
+        }
+
+        public PaperSummary ToSummary()
+        {
+            return new PaperSummary(this);
+        }
+
+        public List<KeyValuePair<ProductInfo, double>> RankEntries(string text, double minimum = 0.0)
+        {
+            List<KeyValuePair<ProductInfo, double>> list = new List<KeyValuePair<ProductInfo, double>>();
+            foreach (ProductInfo item in entries)
+            {
+                double num = item.cgc(text, true);
+                if (num >= minimum)
+                {
+                    list.Add(new KeyValuePair<ProductInfo, double>(item, num));
+                }
+            }
+
+            list.Sort((KeyValuePair<ProductInfo, double> first, KeyValuePair<ProductInfo, double> second) => (-1) * first.Value.CompareTo(second.Value));
+            return list;
+        }
+
+        public ProductInfo FindEntry(string id)
+        {
+            foreach (ProductInfo item in entries)
+            {
+                if (id.Equals(item.cfg, StringComparison.OrdinalIgnoreCase))
+                {
+                    return item;
+                }
+            }
+
+            return null;
+        }
+
+
+    }
+    class PaperSummary
+    {
+        private int entryCount;
+
+        private int correctCount;
+
+        private int answered;
+
+        private int positive;
+        private double score;
+
+        private double weight;
+
+        private int subTotal;
+
+        private double adjustedWeight;
+
+        private double adjustedScore;
+        private bool flat = true;
+
+
+        public string Subject;
+
+        public string Season = StringTable.GetText0();
+
+        public string Remark;
+
+        private Dictionary<string, ScoreRecord> scores = new Dictionary<string, ScoreRecord>();
+        public bool IsFlat()
+        {
+            return flat;
+        }
+
+        public bool IsGrouped()
+        {
+            return !flat;
+        }
+
+        public int EntryCount()
+        {
+            return entryCount;
+        }
+
+        public bool HasCorrect()
+        {
+            return correctCount > 0;
+        }
+
+        public int CorrectCount()
+        {
+            return correctCount;
+        }
+
+        public double AdjustedScore()
+        {
+            return adjustedScore;
+        }
+
+        public double AdjustedWeight()
+        {
+            return adjustedWeight;
+        }
+
+        public int Answered()
+        {
+            return answered;
+        }
+
+        public int Positive()
+        {
+            return positive;
+        }
+
+        public int SubTotal()
+        {
+            return subTotal;
+        }
+
+        public Dictionary<string, ScoreRecord> ScoreByName()
+        {
+            return scores;
+        }
+
+        public PaperSummary(SeasonPaper paper)
+        {
+            Subject = paper.Subject;
+            Season = paper.Season;
+            entryCount = paper.EntryCount();
+            correctCount = paper.CorrectCount();
+            answered = paper.AnsweredCount();
+            positive = paper.PositiveCount();
+            score = paper.TotalScore();
+            weight = paper.TotalWeight();
+            subTotal = paper.SubTotal();
+            scores = new Dictionary<string, ScoreRecord>();
+            Dictionary<string, double[]> dictionary = paper.SumByName();
+            foreach (string item in dictionary.Keys)
+            {
+                scores[item] = new ScoreRecord(item, dictionary[item]);
+            }
+
+            ResetAdjusted();
+        }
+
+        public PaperSummary(Dictionary<string, object> values)
+        {
+            entryCount = Convert.ToInt32(values[StringTable.gzd()]);
+            Subject = values[StringTable.gva()].ToString();
+            if (values[StringTable.gvp()] != null)
+            {
+                Season = values[StringTable.gvp()].ToString();
+            }
+
+            subTotal = Convert.ToInt32(values[StringTable.gvx()]);
+            answered = Convert.ToInt32(values[StringTable.gze()]);
+            positive = Convert.ToInt32(values[StringTable.gzf()]);
+            flat = Convert.ToBoolean(values[StringTable.gxf()]);
+            score = Convert.ToDouble(values[StringTable.gza()]);
+            weight = Convert.ToDouble(values[StringTable.gzc()]);
+            correctCount = Convert.ToInt32(values[StringTable.hao()]);
+            Dictionary<string, double[]> dictionary = CartEntry.ccu<Dictionary<string, double[]>>(values, StringTable.gvj());
+            scores = new Dictionary<string, ScoreRecord>();
+            foreach (string item in dictionary.Keys)
+            {
+                scores[item] = new ScoreRecord(item, dictionary[item]);
+            }
+
+            ResetAdjusted();
+        }
+
+        public void ResetAdjusted()
+        {
+            adjustedScore = score;
+            adjustedWeight = weight;
+        }
+
+        public Dictionary<string, object> ToStorage(bool adjusted = false)
+        {
+            Dictionary<string, object> dictionary = new Dictionary<string, object>();
+            dictionary[StringTable.gzd()] = entryCount;
+            dictionary[StringTable.gva()] = Subject;
+            dictionary[StringTable.gvp()] = Season;
+            dictionary[StringTable.gvx()] = subTotal;
+            dictionary[StringTable.gze()] = answered;
+            dictionary[StringTable.gzf()] = positive;
+            dictionary[StringTable.gxf()] = flat;
+            dictionary[StringTable.gza()] = ((!adjusted) ? score : adjustedScore);
+            dictionary[StringTable.gzc()] = ((!adjusted) ? weight : adjustedWeight);
+            dictionary[StringTable.hao()] = correctCount;
+            Dictionary<string, double[]> dictionary2 = new Dictionary<string, double[]>();
+            foreach (string item in scores.Keys)
+            {
+                dictionary2[item] = scores[item].ToValues();
+            }
+
+            dictionary[StringTable.gvj()] = dictionary2;
+            return dictionary;
+        }
+
+        public double SpeedPerMinute()
+        {
+            if (subTotal == 0)
+            {
+                return 0.0;
+            }
+
+            return Math.Round(60.0 * (double)answered / (double)subTotal, 1, MidpointRounding.AwayFromZero);
+        }
+
+        public double PenaltyFor(double penalty)
+        {
+            return (double)(answered - positive) * penalty;
+        }
+
+        public void ScaleWithPenalty(int target, double total, double penalty)
+        {
+            double num = Math.Max(0.0, score - PenaltyFor(penalty));
+            adjustedScore = (int)Math.Round(num * (double)target / total);
+            adjustedWeight = (int)Math.Round(weight * (double)target / total);
+        }
+
+        public void ScaleOnly(int target, double penalty)
+        {
+            double num = Math.Max(0.0, score - PenaltyFor(penalty));
+            adjustedScore = (int)Math.Round(num * (double)target / weight);
+            adjustedWeight = target;
+        }
+    }
+}

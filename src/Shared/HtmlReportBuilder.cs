@@ -1,0 +1,147 @@
+using System.Collections.Generic;
+using System.Linq;
+using App.CaptureCrypto;
+using App.Strings;
+
+namespace Shared{
+   class HtmlReportBuilder
+    {
+        public static string Title { get => title; set => title = value; }
+
+        public static int Columns { get => columns; set => columns = value; }
+        public static int Rows { get => rows; set => rows = value; }
+
+        public static int Spacing { get => spacing; set => spacing = value; }
+
+        private static string title = StringTable.GetText66();
+        private static int columns = 12;
+        private static int rows = 10;
+        private static int spacing = 16;
+
+        public static string BuildReport(QuestionBank bank)
+        {
+            var body = StringTable.GetCachedString704() + bank.cdf() + StringTable.GetCachedString705();
+            foreach (string key in bank.cdc().Keys)
+            {
+                body += BuildTable(bank, key, StringTable.GetText0(), false);
+            }
+
+            var html = StringTable.GetCachedString706() + bank.cdf() + StringTable.gxw() + body + StringTable.GetCachedString707();
+            return html;
+        }
+
+        public static string BuildTable(QuestionBank bank, string key, string suffix = "", bool wrap = false)
+        {
+            SeasonPaper paper = bank.cdc()[key];
+            paper.RecalculateTotals();
+            var table = StringTable.gxv() + paper.Subject + suffix + StringTable.gxw();
+            int count = paper.EntryCount();
+            int index = 0;
+            while (index < count) {
+                table = table + BuildRow(paper.Entries()[index], index + 1, count);
+                index++;
+            }
+
+            string subTotal = TimeUtilities.FormatShortSeconds(paper.SubTotal().ToString());
+            string cellOpen = StringTable.GetCachedString708();
+            string cellSeparator = StringTable.GetCachedString709();
+
+            var totals = string.Format(StringTable.GetCachedString710(), cellOpen, cellSeparator, cellSeparator, paper.AnsweredCount(), cellSeparator, cellSeparator, paper.PositiveCount(), cellSeparator, cellSeparator, subTotal);
+            table = table + StringTable.GetCachedString711() + totals;
+            var result = string.Format(StringTable.GetCachedString712(), Spacing, Title, table);
+            if (wrap) {
+                result = string.Format(StringTable.GetCachedString713(), Spacing, Title, bank.cdf(), result);
+            }
+
+            return result;
+        }
+
+        public static string BuildRow(PageStatus entry, int number, int total)
+        {
+            string row = string.Format(StringTable.GetCachedString714(), number, total);
+            row = row + entry.cfp;
+            if (entry.cfs > 1) {
+                string options = StringTable.GetText0();
+                for (int i = 0; i < entry.cfs; i++) {
+                    options = options + StringTable.GetCachedString715() + entry.cfr[i] + StringTable.GetCachedString716();
+                }
+
+                row = row + StringTable.GetCachedString717() + options + StringTable.GetCachedString718();
+                string expected = char.ConvertFromUtf32(64 + entry.chc());
+                string given = StringTable.GetCachedString719();
+                if (entry.chd() > 0) {
+                    given = char.ConvertFromUtf32(64 + entry.chd());
+                }
+
+                row = row + StringTable.GetCachedString720() + expected + StringTable.GetCachedString721() + given + StringTable.GetCachedString722();
+            } else if (entry.cfs == 1) {
+                row = row + StringTable.GetCachedString723() + entry.cfr[0] + StringTable.GetCachedString724() + entry.cgc() + StringTable.GetCachedString722();
+            } else {
+                row = row + StringTable.GetCachedString725() + entry.cft + StringTable.GetCachedString726() + entry.cgc() + StringTable.GetCachedString727();
+            }
+
+            if (entry.cgz()) {
+                row = row + StringTable.GetCachedString728() + entry.cfu + StringTable.GetCachedString727();
+            }
+
+            return row;
+        }
+    }
+    
+    class SummaryData
+    {
+        private string[] headers = new string[] { };
+        private string[] rowNames = {
+            StringTable.gzy(),
+            StringTable.GetCachedString729(),
+            StringTable.gzt(),
+            StringTable.GetCachedString730()
+        };
+        private List<string[]> rows = new List<string[]>();
+        private List<double[]> values = new List<double[]>();
+
+        public string[] Headers { get => headers; set => headers = value; }
+        public string[] RowNames { get => rowNames; set => rowNames = value; }
+        public List<string[]> Rows { get => rows; set => rows = value; }
+        public List<double[]> Values { get => values; set => values = value; }
+
+        public SummaryData(ResultStatus status)
+        {
+            string[] labels = status.cip().ToArray();
+            foreach ( string name in RowNames )
+            {
+                Rows.Add(labels);
+                double[] row = new double[labels.Length];
+                Values.Add(row);
+            }
+
+            Headers = new string[RowNames.Length];
+            int column = 0;
+            foreach (string key in status.ciu().Keys) {
+                PaperSummary summary = status.ciu()[key];
+                Values[0][column] = summary.AdjustedScore();
+                Values[1][column] = summary.Positive();
+                Values[2][column] = summary.SubTotal();
+                Values[3][column] = summary.SpeedPerMinute();
+                column++;
+            }
+
+            Headers[0] = string.Format(StringTable.GetCachedString731(), status.cim(), status.cio());
+            Headers[1] = string.Format(StringTable.GetCachedString731(), status.cis(), status.cit());
+            Headers[2] = StringTable.GetCachedString732() + TimeUtilities.FormatShortSeconds(status.cil() + StringTable.GetText0());
+            Headers[3] = string.Format(StringTable.GetCachedString733(), status.ciq());
+        }
+
+        public double[] FirstValues() => Values[0];
+
+        public double[] SecondValues() => Values[1];
+
+        public double[] ThirdValues() => Values[2];
+
+        public double[] FourthValues() => Values[3];
+        public string FirstRowName() => Headers[0];
+        public string SecondRowName() => Headers[1];
+        public string ThirdRowName() => Headers[2];
+        public string FourthRowName() => Headers[3];
+    }
+}

@@ -1,0 +1,10 @@
+namespace Shared
+{
+    interface IDisplayInfo
+    {
+        string GetTitle();
+        string GetSubtitle();
+        string GetCaption();
+        LectureSessionManager GetLayout();
+    }
+}
