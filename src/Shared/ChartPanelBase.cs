@@ -17,13 +17,14 @@ namespace Shared
         public Func<string, int, bool> RowFilter;
         public System.Windows.Forms.Panel ContentPanel => contentPanel;
 
-        public abstract void ResizeTo(Size size);
-        public abstract void SetLabel(string text, int index);
-        public abstract void SetValue(int value);
-        public abstract void SetValueWithFlag(int value, bool flag);
-        public abstract void SetEntry(string text, int index, PageStatus status, bool flag);
-        public abstract void Reset();
-        public abstract void AddEntry(string text, int index, PageStatus status, bool flag);
+        public abstract void ResizeLayout(Size size);
+        public abstract void SelectPage(string text, int index);
+        public abstract void SelectPage(int value);
+        public abstract void SetPageFlag(int value, bool flag);
+        public abstract void ApplyPageStatus(string text, int index, PageStatus status, bool flag);
+        public abstract void UpdateSummary();
+        public void Reset() => UpdateSummary();
+        public abstract void RefreshPageStatus(string text, int index, PageStatus status, bool flag);
         protected static Color DefaultColor = ColorTranslator.FromHtml(StringTable.GetCachedString703());
     }
 }

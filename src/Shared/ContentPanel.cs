@@ -113,8 +113,8 @@ namespace Shared
         public void UpdateNavigation()
         {
             var session = host.GetSessionManager();
-            previousButton.Enabled = !session.IsFirstActivity() && session.Activities().Count > 1;
-            nextButton.Enabled = !session.IsLastActivity() && session.Activities().Count > 1;
+            previousButton.Enabled = !session.IsFirstActivity() && session.Activities.Count > 1;
+            nextButton.Enabled = !session.IsLastActivity() && session.Activities.Count > 1;
         }
 
         void GoPrevious()
@@ -139,33 +139,33 @@ namespace Shared
             {
                 currentViewer = studyViewer;
             }
-            else if (item.LectureFile().IsPDF())
+            else if (item.LectureFile.IsPDF())
             {
-                currentViewer = pdfViewer == null ? new PdfViewer(host) : pdfViewer;
+                currentViewer = pdfViewer == null ? (pdfViewer = new PdfViewer(host)) : pdfViewer;
             }
-            else if (item.LectureFile().IsMedia())
+            else if (item.LectureFile.IsMedia())
             {
-                currentViewer = mediaViewer == null ? new MediaViewer(host) : mediaViewer;
+                currentViewer = mediaViewer == null ? (mediaViewer = new MediaViewer(host)) : mediaViewer;
             }
-            else if (item.LectureFile().IsImage())
+            else if (item.LectureFile.IsImage())
             {
-                currentViewer = imageViewer == null ? new ImageViewer(host) : imageViewer;
+                currentViewer = imageViewer == null ? (imageViewer = new ImageViewer(host)) : imageViewer;
             }
-            else if (item.LectureFile().IsHTML())
+            else if (item.LectureFile.IsHTML())
             {
-                currentViewer = htmlViewer == null ? new HtmlViewer(host) : htmlViewer;
+                currentViewer = htmlViewer == null ? (htmlViewer = new HtmlViewer(host)) : htmlViewer;
             }
-            else if (item.LectureFile().IsRichText())
+            else if (item.LectureFile.IsRichText())
             {
-                currentViewer = richTextViewer == null ? new RichTextViewer(host) : richTextViewer;
+                currentViewer = richTextViewer == null ? (richTextViewer = new RichTextViewer(host)) : richTextViewer;
             }
-            else if (item.LectureFile().IsText())
+            else if (item.LectureFile.IsText())
             {
-                currentViewer = textViewer == null ? new TextPreviewPanel(host) : textViewer;
+                currentViewer = textViewer == null ? (textViewer = new TextPreviewPanel(host)) : textViewer;
             }
             else
             {
-                currentViewer = downloadViewer == null ? new DownloadViewer(host) : downloadViewer;
+                currentViewer = downloadViewer == null ? (downloadViewer = new DownloadViewer(host)) : downloadViewer;
             }
 
             if (currentViewer != null)
@@ -197,7 +197,7 @@ namespace Shared
         {
             var item = host.GetMainView().LectureTree.GetSelectedItem();
 
-            var info = item.TestInfo();
+            var info = item.TestInfo;
 
             SubjectTab tab = null;
             if (info.IsObjective && host.GetMainView().HasObjectiveTests())
@@ -255,7 +255,7 @@ namespace Shared
             config.SetMode(false);
             config.SetMarking(false);
 
-            testView = new ResultView(bank, ClientSettings.LoadLogo(host.GetSessionManager().CandidateTable().Photo), config,
+            testView = new ResultView(bank, ClientSettings.LoadLogo(host.GetSessionManager().CandidateTable.Photo), config,
                 OnTestSubmitted, OnTestClosed);
 
             testView.SetPageStatusHandler(OnPageStatusChanged);
@@ -285,7 +285,7 @@ namespace Shared
                         host.SetProgress(100);
                     }
 
-                    if (result.IsCancelled() || !host.GetCurrentItem().TestInfo().IsObjective)
+                    if (result.IsCancelled() || !host.GetCurrentItem().TestInfo.IsObjective)
                     {
                         host.SetProgress(100);
                     }
@@ -298,7 +298,7 @@ namespace Shared
         }
         void OnTestClosed()
         {
-            var info = host.GetCurrentItem().TestInfo();
+            var info = host.GetCurrentItem().TestInfo;
             if (info.IsStudyMode() || !info.IsObjective)
             {
                 host.SetProgress(100);

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using ProductInfo = Shared.PageStatus;
 
 namespace Shared
 {
@@ -627,7 +628,7 @@ namespace Shared
             Path = values[StringTable.gvi()].ToString();
             currentIndex = Convert.ToInt32(values[StringTable.ham()]);
             flat = (bool)values[StringTable.gxf()];
-            List<Dictionary<string, object>> stored = CartEntry.ccv<Dictionary<string, object>>(values, StringTable.han());
+            List<Dictionary<string, object>> stored = JsonHelper.GetList<Dictionary<string, object>>(values, StringTable.han());
             List<ProductInfo> restored = new List<ProductInfo>();
             foreach (Dictionary<string, object> item in stored)
             {
@@ -771,7 +772,7 @@ namespace Shared
             Path = values[StringTable.gvi()].ToString();
             Season = values[StringTable.gvp()].ToString();
             currentIndex = Convert.ToInt32(values[StringTable.ham()]);
-            List<Dictionary<string, object>> list = CartEntry.ccv<Dictionary<string, object>>(values, StringTable.han());
+            List<Dictionary<string, object>> list = JsonHelper.GetList<Dictionary<string, object>>(values, StringTable.han());
             int num = 0;
             foreach (Dictionary<string, object> item in list)
             {
@@ -788,7 +789,7 @@ namespace Shared
             }
 
             currentIndex = Convert.ToInt32(values[StringTable.ham()]);
-            List<Dictionary<string, object>> list = CartEntry.ccv<Dictionary<string, object>>(values, StringTable.han());
+            List<Dictionary<string, object>> list = JsonHelper.GetList<Dictionary<string, object>>(values, StringTable.han());
             int num = 0;
             foreach (Dictionary<string, object> item in list)
             {
@@ -972,7 +973,7 @@ namespace Shared
             score = Convert.ToDouble(values[StringTable.gza()]);
             weight = Convert.ToDouble(values[StringTable.gzc()]);
             correctCount = Convert.ToInt32(values[StringTable.hao()]);
-            Dictionary<string, double[]> dictionary = CartEntry.ccu<Dictionary<string, double[]>>(values, StringTable.gvj());
+            Dictionary<string, double[]> dictionary = JsonHelper.GetValueOrDefault<Dictionary<string, double[]>>(values, StringTable.gvj());
             scores = new Dictionary<string, ScoreRecord>();
             foreach (string item in dictionary.Keys)
             {

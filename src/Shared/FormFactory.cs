@@ -297,9 +297,9 @@ namespace Shared
         public static void AttachInputValidator(TextField field, string pattern, string message = "Invalid Input")
         {
             System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(pattern);
-            field.TextEditor.KeyPress += (sender, args) =>
+            field.TextEditor().KeyPress += (sender, args) =>
             {
-                string value = field.TextEditor.Text;
+                string value = field.TextEditor().Text;
                 if (!regex.IsMatch(value)) {
                     field.HasError = true;
                     field.SubText = message;

@@ -6,5 +6,6 @@ namespace Shared
         string GetSubtitle();
         string GetCaption();
         LectureSessionManager GetLayout();
+        void ReportProgress(int value);
     }
 }

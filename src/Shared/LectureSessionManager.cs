@@ -288,7 +288,7 @@ namespace Shared
                             model.TotalCompletion += pageBean.CompletionLevel;
                             model.TotalActiveTime += pageBean.ActiveTimeSpent;
                             model.TotalTimeSpent += pageBean.TimeSpent;
-                            if (page.IsFileItem)
+                            if (page.IsFileItem())
                             {
                                 model.PageCount++;
                                 model.StateMetricB += page.LectureFile.PageCount;
@@ -301,7 +301,7 @@ namespace Shared
                             }
                             if (pageBean.CompletionLevel >= 100)
                             {
-                                if (page.IsFileItem)
+                                if (page.IsFileItem())
                                 {
                                     model.CompletedPageCount++;
                                 }

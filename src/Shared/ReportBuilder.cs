@@ -40,8 +40,8 @@ namespace Shared
             tableStyle = string.Format(tableStyle, test.GetSubtitle(), string.Join(StringTable.GetListSeparator(), headerRows), test.GetSummaryText());
             string trStyle = StringTable.GetCachedString767();
             string trContent = StringTable.GetText0();
-            double[] secondCloseRate = generator.ThirdValues;
-            double[] firstCloseRate = generator.FirstValues;
+            double[] secondCloseRate = generator.ThirdValues();
+            double[] firstCloseRate = generator.FirstValues();
             for (int i = 0; i < headerRows.Count; i++)
             {
                 string th = headerRows[i];
@@ -49,7 +49,7 @@ namespace Shared
                 double b2 = secondCloseRate[i];
                 trContent += string.Format(StringTable.GetCachedString768(), th, b1, TimeUtilities.FormatShortSeconds(b2.ToString()));
             }
-            trStyle = string.Format(trStyle, trContent, generator.FirstRowName, generator.ThirdRowName);
+            trStyle = string.Format(trStyle, trContent, generator.FirstRowName(), generator.ThirdRowName());
             string html = divStyle + tableStyle + trStyle;
             return html.Replace(StringTable.GetCachedString769(), cellPadding).Replace(StringTable.GetCachedString770(), StringTable.GetCachedString771());
         }
@@ -64,13 +64,13 @@ namespace Shared
                 valueFinish + StringTable.GetCachedString776() + valueFinish + StringTable.GetCachedString777() + 
                 valueFinish + StringTable.GetCachedString778();
             int key = 0;
-            foreach (string lectureCode in dataVersion.ScoreByName.Keys)
+            foreach (string lectureCode in dataVersion.ScoreByName().Keys)
             {
                 key++;
-                ScoreRecord score = dataVersion.ScoreByName[lectureCode];
-                double firstScore = Math.Round(score.Score, 0, MidpointRounding.AwayFromZero);
-                double bestScore = Math.Round(score.Weight, 0, MidpointRounding.AwayFromZero);
-                int bestNumber = score.Count;
+                ScoreRecord score = dataVersion.ScoreByName()[lectureCode];
+                double firstScore = Math.Round(score.Score(), 0, MidpointRounding.AwayFromZero);
+                double bestScore = Math.Round(score.Weight(), 0, MidpointRounding.AwayFromZero);
+                int bestNumber = score.Count();
                 tableBuilder += string.Format(StringTable.GetCachedString779(), valueStart, key, valueStart, lectureCode, valueStart, firstScore, bestScore, valueStart, bestNumber);
             }
             tableBuilder = StringTable.GetCachedString780() + tableBuilder + StringTable.GetCachedString781();

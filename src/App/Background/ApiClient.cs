@@ -88,12 +88,12 @@ namespace App.Background
             getMsg[StringTable.GetCachedString934()] = test_code;
             getMsg["type"] = type;
             getMsg["clear_submitted"] = clearSubmitted;
-            Dispatch(TestBackHomePath, getMsg, completion);
+            Dispatch(TestStartUrl, getMsg, completion);
         }
         public void Request(Dictionary<String, Object> data, String type, Action<ApiResponse> completion)
         {
             data["type"] = type;
-            Dispatch(TestLogoutPath, data, completion);
+            Dispatch(TestSubmitUrl, data, completion);
         }
         public void Request(List<Dictionary<String, Object>> capture, bool pull, String type, Action<ApiResponse> completion)
         {
@@ -101,7 +101,7 @@ namespace App.Background
             postMsg["capture"] = capture;
             postMsg["pull"] = pull;
             postMsg["type"] = type;
-            Dispatch(LectureUploadProgressPath, postMsg, completion);
+            Dispatch(TestCaptureUrl, postMsg, completion);
         }
         public void Dispatch(String endpoint, Dictionary<String, Object> data, Action<ApiResponse> completion)
         {
@@ -109,7 +109,7 @@ namespace App.Background
             networkDataDecryptionKey = ComputeSignature();
             string postData = CryptoUtilities.AesEncryptToBase64(Newtonsoft.Json.JsonConvert.SerializeObject(data), networkDataDecryptionKey);
             if (postData == null) postData = "";
-            WebHelper.SendWithBody("POST", endpoint, postData, generateHeader(), (response) => httpCallCompleted(response, completion), (response) => httpCallError(response, completion));
+            WebHelper.SendWithBody("POST", new Uri(new Uri(ClientSettings.ServerEndpoint), new Uri(endpoint).AbsolutePath).ToString(), postData, generateHeader(), (response) => httpCallCompleted(response, completion), (response) => httpCallError(response, completion));
         }
 
         public void Send(String endpoint, Dictionary<String, Object> data, Action<ApiResponse> completion)

@@ -63,13 +63,13 @@ namespace App.Background
             usernameField = field;
             var margin = new Padding(0, 0, 0, 8);
             field.Width = width;
-            field.TextEditor.Font = AppFonts.LargeFontBold;
+            field.TextEditor().Font = AppFonts.LargeFontBold;
             field.UnfocusedColor = ThemeColors.SecondaryGreyHover;
             field.FocusedColor = ThemeColors.SecondaryGreyHover;
             field.ErrorColor = ThemeColors.HeaderBackColor;
             field.Margin = margin;
             field.Visible = true;
-            field.TextEditor.Text = username;
+            field.TextEditor().Text = username;
             var scheme = ThemeProvider.ezn();
             field.Validator = scheme;
             this.padding.Controls.Add(field);
@@ -88,7 +88,7 @@ namespace App.Background
             resultPanel.ResultSubmitted = OnResultSubmitted;
             panel.cyk = OnBack;
             panel.cya.Visible = false;
-            field.TextEditor.Text = ClientSettings.DeviceToken;
+            field.TextEditor().Text = ClientSettings.DeviceToken;
         }
         bool Paging()
         {
@@ -104,7 +104,7 @@ namespace App.Background
                 prompt.SetEnabled(true);
                 return;
             }
-            var username = field.DisplayText;
+            var username = field.DisplayText();
             var password = prompt.PasswordBox.Text;
             if (!prompt.Policy.buz(password))
             {
@@ -290,10 +290,10 @@ namespace App.Background
             if (resultPanel.Evaluator.ddc())
             {
                 var payload = new Dictionary<string, object>();
-                resultPanel.fzo(payload);
+                resultPanel.AttachSnapshot(payload);
                 BackgroundTaskRunner.RunAfterDelay(() =>
                 {
-                    resultPanel.fzo(payload);
+                    resultPanel.AttachSnapshot(payload);
                     if (payload.Count == 0)
                     {
                         return;
@@ -338,7 +338,7 @@ namespace App.Background
             data[GetCachedString975()] = resultPanel.CurrentTest.Code;
             data[GetCachedString934()] = resultPanel.CurrentTest.Regno;
             data[GetCachedString976()] = result;
-            resultPanel.fzo(data);
+            resultPanel.AttachSnapshot(data);
             client.Request(data, username, result2 =>
             {
                 StatusIndicator.GetInstance().RemoveItem(loadingId);
@@ -398,7 +398,7 @@ namespace App.Background
         void OnClose(object sender, EventArgs _)
         {
             passwordPrompt.PasswordBox.Text = GetText0();
-            usernameField.TextEditor.Clear();
+            usernameField.TextEditor().Clear();
             if (Paging())
             {
                 ShowLogin(false);

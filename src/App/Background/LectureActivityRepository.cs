@@ -12,13 +12,13 @@ namespace App.Background {
 
     public static List<LectureActivityTable> SearchLectureActivities(string p, List<string> ai) {
       using (TestCentreContext by = new TestCentreContext()) {
-        return by.LectureActivityTable.Where(or => or.LectureCode.Equals(p, StringComparison.OrdinalIgnoreCase) && ai.Contains(or.MaterialCode)).ToList();
+        return by.LectureActivityTable.Where(or => or.LectureCode.ToLower().Equals(p.ToLower()) && ai.Contains(or.MaterialCode)).ToList();
       }
     }
 
     public static List<LectureActivityTable> SearchByLectureCode(string p) {
       using (TestCentreContext by = new TestCentreContext()) {
-        return by.LectureActivityTable.Where(or => or.LectureCode.Equals(p, StringComparison.OrdinalIgnoreCase)).ToList();
+        return by.LectureActivityTable.Where(or => or.LectureCode.ToLower().Equals(p.ToLower())).ToList();
       }
     }
 
@@ -96,7 +96,7 @@ namespace App.Background {
           }
 
           var au = new LectureActivityTable() {
-            Subject = by.ParentTopic.cwa(),
+            Subject = by.ParentTopic.Name,
             MaterialCode = @in,
             LectureCode = p,
             Regno = ai,
@@ -125,7 +125,7 @@ namespace App.Background {
               @in[br] = au[0];
             } else {
               var aw = new LectureActivityTable() {
-                Subject = br.ParentTopic.cwa(),
+                Subject = br.ParentTopic.Name,
                 MaterialCode = @if,
                 LectureCode = p,
                 Regno = ai,
@@ -190,7 +190,7 @@ namespace App.Background {
                 int br = ag.ItemCount;
                 ag.ItemCount = br + 1;
                 ag.TotalCompletion = ag.TotalCompletion + readtable.CompletionLevel;
-                ag.TotalTimeSpent = readtable.TimeSpent;
+                ag.TotalTimeSpent = ag.TotalTimeSpent + readtable.TimeSpent;
                 ag.TotalActiveTime = ag.TotalActiveTime + readtable.ActiveTimeSpent;
               }
             }

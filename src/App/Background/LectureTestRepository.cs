@@ -13,7 +13,7 @@ namespace App.Background
         {
             using (var db = new TestCentreContext())
             {
-                var list = db.LectureTestTable.Where(x => x.LectureCode.Equals(lectureCode, StringComparison.OrdinalIgnoreCase) && materialCode.Equals(x.MaterialCode)).ToList();
+                var list = db.LectureTestTable.Where(x => x.LectureCode.ToLower().Equals(lectureCode.ToLower()) && materialCode.Equals(x.MaterialCode)).ToList();
                 if (list.Count > 0)
                 {
                     return list[0];
@@ -28,7 +28,7 @@ namespace App.Background
             using (var db = new TestCentreContext())
             {
                 var query = from pm in db.LectureTestTable
-                            where pm.LectureCode.Equals(lectureCode, StringComparison.OrdinalIgnoreCase) && materialCodes.Contains(pm.MaterialCode)
+                            where pm.LectureCode.ToLower().Equals(lectureCode.ToLower()) && materialCodes.Contains(pm.MaterialCode)
                             select pm;
 
                 return query.ToList();
@@ -40,7 +40,7 @@ namespace App.Background
             using (var db = new TestCentreContext())
             {
                 var query = from pm in db.LectureTestTable
-                            where pm.LectureCode.Equals(lectureCode, StringComparison.OrdinalIgnoreCase)
+                            where pm.LectureCode.ToLower().Equals(lectureCode.ToLower())
                             select pm;
 
                 return query.ToList();
@@ -62,7 +62,7 @@ namespace App.Background
                 using (var db = new TestCentreContext())
                 {
                     var query = from pm in db.LectureTestTable
-                                where pm.LectureCode.Equals(lectureCode, StringComparison.OrdinalIgnoreCase) && materialCodes.Contains(pm.MaterialCode)
+                                where pm.LectureCode.ToLower().Equals(lectureCode.ToLower()) && materialCodes.Contains(pm.MaterialCode)
                                 select pm;
 
                     return query.ToList();
@@ -77,7 +77,7 @@ namespace App.Background
                 using (var db = new TestCentreContext())
                 {
                     var query = from pm in db.LectureTestTable
-                                where pm.LectureCode.Equals(lectureCode, StringComparison.OrdinalIgnoreCase)
+                                where pm.LectureCode.ToLower().Equals(lectureCode.ToLower())
                                 select pm;
 
                     return query.ToList();

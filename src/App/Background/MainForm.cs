@@ -12,6 +12,7 @@ namespace App.Background
     {
         public MainForm()
         {
+            TestCentreContext.Open(ClientSettings.DataFolder);
             Text = "TestCentre";
             ClientSize = new Size(900, 600);
             StartPosition = FormStartPosition.CenterScreen;
@@ -21,6 +22,11 @@ namespace App.Background
             jobs.Controls.Add(JobButton("Study Material", OpenStudyMaterial));
             jobs.Controls.Add(JobButton("Import Lecture Content", ImportContent));
             Controls.Add(jobs);
+            foreach (ItemList strip in new[] { ServerStatus.GetInstance().ItemList, StatusIndicator.GetInstance().ItemList })
+            {
+                strip.Dock = DockStyle.Bottom;
+                Controls.Add(strip);
+            }
         }
 
         static Button JobButton(string text, Action action)
@@ -33,16 +39,71 @@ namespace App.Background
         // Issue 6: the online test.
         void OpenOnlineTest()
         {
+            var screen = ExamScreen.GetInstance() ?? new ExamScreen(this, new BlindsTransition(1), null);
+            screen.Activate();
         }
 
         // Issue 7: study material of a licensed class.
         void OpenStudyMaterial()
         {
+            // the classes imported for each candidate (ArchiveImporter keeps them in the reports store)
+            var store = new LocalStore(ClientSettings.ReportsFolder);
+            var classes = new System.Collections.Generic.List<Tuple<TestCentre.CandidateTable, TestCentre.LectureTable>>();
+            foreach (var candidate in CandidateRepository.LoadCandidates())
+            {
+                string key = CandidateRepository.NormalizeKey(candidate.Regno);
+                var record = store.Contains(key) ? store.Get(key).GetValue() as Newtonsoft.Json.Linq.JObject : null;
+                if (record == null || record[FieldKeys.ClassesKey] == null)
+                {
+                    continue;
+                }
+                foreach (var row in record[FieldKeys.ClassesKey])
+                {
+                    classes.Add(Tuple.Create(candidate, row.ToObject<TestCentre.LectureTable>()));
+                }
+            }
+            if (classes.Count == 0)
+            {
+                FormFactory.ShowMessageDialog(UiText.NoContentMessage, UiText.StudyMaterialLabel);
+                return;
+            }
+
+            var list = new ListBox { Dock = DockStyle.Fill };
+            foreach (var item in classes)
+            {
+                list.Items.Add(item.Item1.Regno + " - " + item.Item2.Subject);
+            }
+            list.SelectedIndex = 0;
+            var proceed = new Button { Text = UiText.ProceedButton, Dock = DockStyle.Bottom, Height = 36, DialogResult = DialogResult.OK };
+            var picker = new Form { Text = UiText.SelectClassPrompt, ClientSize = new Size(360, 260), StartPosition = FormStartPosition.CenterParent, AcceptButton = proceed };
+            picker.Controls.Add(list);
+            picker.Controls.Add(proceed);
+            if (picker.ShowDialog(this) != DialogResult.OK)
+            {
+                return;
+            }
+
+            var chosen = classes[list.SelectedIndex];
+            if (!LicenseGenerator.IsSoftLicenseValid(chosen.Item2))
+            {
+                FormFactory.ShowMessageDialog(UiText.LectureSubjectNotLicensedMessage, UiText.StudyMaterialLabel);
+                return;
+            }
+
+            // the content of the class was copied under its content code; its licence opens it
+            var collection = new TopicCollection(System.IO.Path.Combine(ClientSettings.LogsFolder, chosen.Item2.ContentCode), chosen.Item2.License);
+            if (collection.Count == 0)
+            {
+                FormFactory.ShowMessageDialog(UiText.ClassNoLectureMaterialsMessage, UiText.StudyMaterialLabel);
+                return;
+            }
+            new TestHost(chosen.Item1, chosen.Item2, collection).Show(this);
         }
 
         // Issue 8: import of lecture content.
         void ImportContent()
         {
+            new ArchiveImporter().ChooseAndImport();
         }
     }
 }

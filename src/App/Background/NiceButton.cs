@@ -100,7 +100,7 @@ namespace App.Background
             control.Padding = new Padding(0);
             HostControl = control;
         }
-        public override void RedrawContent()
+        public override void Refresh()
         {
             if (HostControl == null || HostControl.IsDisposed)
             {

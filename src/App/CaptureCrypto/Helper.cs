@@ -246,6 +246,40 @@ namespace App.CaptureCrypto
             bg.RunWorkerAsync();
         }
 
+        public static void RunThenCallback<T>(Func<T> work, Action<T> onCompleted)
+        {
+            var bg = new BackgroundWorker();
+            bg.DoWork += (x, v) =>
+            {
+                v.Result = work.Invoke();
+            };
+
+            bg.RunWorkerCompleted += (s, d) =>
+            {
+                if (onCompleted != null)
+                    onCompleted(d.Error == null ? (T)d.Result : default(T));
+                bg.Dispose();
+            };
+            bg.RunWorkerAsync();
+        }
+
+        public static void RunThenCallback<TArg, TResult>(Func<TArg, TResult> work, Action<TResult> onCompleted, TArg arg)
+        {
+            var bg = new BackgroundWorker();
+            bg.DoWork += (x, v) =>
+            {
+                v.Result = work.Invoke((TArg)v.Argument);
+            };
+
+            bg.RunWorkerCompleted += (s, d) =>
+            {
+                if (onCompleted != null)
+                    onCompleted(d.Error == null ? (TResult)d.Result : default(TResult));
+                bg.Dispose();
+            };
+            bg.RunWorkerAsync(arg);
+        }
+
         public static void RunAfterDelay(Action onCompleted, int sleep_mili)
         {
             var bg = new BackgroundWorker();

@@ -495,13 +495,13 @@ namespace App.CaptureCrypto
 
     internal class ThemeSelector
     {
-        private ThemeColors colors;
+        private SelectorColors colors;
         private ThemeTarget selectedIndex;
         private List<ThemeTarget> list = new List<ThemeTarget>();
         private Dictionary<System.Windows.Forms.Control, ThemeTarget> dict 
                                   = new Dictionary<System.Windows.Forms.Control, ThemeTarget>();
 
-        public ThemeSelector(ThemeColors colors)
+        public ThemeSelector(SelectorColors colors)
         {
             this.colors = colors;
         }
@@ -559,12 +559,12 @@ namespace App.CaptureCrypto
 
     internal class ThemeTarget
     {
-        private ThemeColors colorController;
+        private SelectorColors colorController;
         private System.Windows.Forms.Control control;
         private System.Windows.Forms.Label label;
         private EventHandler eventHandler;
 
-        public ThemeTarget(ThemeColors p, EventHandler listen, System.Windows.Forms.Control control = null, System.Windows.Forms.Label label = null)
+        public ThemeTarget(SelectorColors p, EventHandler listen, System.Windows.Forms.Control control = null, System.Windows.Forms.Label label = null)
         {
             colorController = p;
             eventHandler = listen;
@@ -603,7 +603,7 @@ namespace App.CaptureCrypto
         }
     }
 
-    internal class ThemeColors
+    internal class SelectorColors
     {
         private Color indexForeColor;
         private Color noIndexForeColor;
@@ -630,7 +630,7 @@ namespace App.CaptureCrypto
             get { return this.noIndexColor; }
         }
 
-        public ThemeColors(System.Drawing.Color indexForeColor, System.Drawing.Color noIndexForeColor, System.Drawing.Color indexColor, System.Drawing.Color noIndexColor)
+        public SelectorColors(System.Drawing.Color indexForeColor, System.Drawing.Color noIndexForeColor, System.Drawing.Color indexColor, System.Drawing.Color noIndexColor)
         {
 
             this.indexForeColor = indexForeColor;

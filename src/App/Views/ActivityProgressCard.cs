@@ -37,8 +37,8 @@ namespace App.Views
             _doc = activity;
             _activity = activityTable;
 
-            _text = _doc.Name();
-            _image = _doc.IsFileItem() ? FileIcons.GetFileIcon(_doc.LectureFile().FileExtension) : FileIcons.GetTestIcon();
+            _text = _doc.Name;
+            _image = _doc.IsFileItem() ? FileIcons.GetFileIcon(_doc.LectureFile.FileExtension) : FileIcons.GetTestIcon();
 
             onSelected = (sender, e) =>
             {
@@ -115,7 +115,7 @@ namespace App.Views
             return new Rectangle(left, top, labelWidth, height);
         }
 
-        override public Control CreateCard()
+        override public Control BuildControl()
         {
             _FillSizes();
             Control panel = new Control();
@@ -206,7 +206,7 @@ namespace App.Views
             g.Dispose();
         }
 
-        public override void RefreshCard()
+        public override void Refresh()
         {
             if (itemControl == null)
             {
@@ -216,7 +216,7 @@ namespace App.Views
             Graphics g = itemControl.CreateGraphics();
             _DrawItem(g);
         }
-        public override void SetSelected(bool doIt)
+        public override void ApplyState(bool doIt)
         {
             isSelected = doIt;
             if (doIt)

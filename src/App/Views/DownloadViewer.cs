@@ -41,8 +41,8 @@ namespace App.Views
 
             SaveFileDialog dialog = new SaveFileDialog
             {
-                Filter = App.Strings.StringTable.GetFilterPrefix() + item.LectureFile().FileExtension + App.Strings.StringTable.GetFilterMiddle() + 
-                item.LectureFile().FileExtension + App.Strings.StringTable.GetText284()
+                Filter = App.Strings.StringTable.GetFilterPrefix() + item.LectureFile.FileExtension + App.Strings.StringTable.GetFilterMiddle() + 
+                item.LectureFile.FileExtension + App.Strings.StringTable.GetText284()
             };
             if (dialog.ShowDialog() == DialogResult.OK)
             {

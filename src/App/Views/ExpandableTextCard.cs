@@ -69,7 +69,7 @@ namespace App.Views
             return width - 20 - _Arrow.Width - 4;
         }
 
-        override public Control CreateCard()
+        override public Control CreateView()
         {
             _FillSizes();
             _fontColor = ThemeColors.ButtonBorderColor;
@@ -106,7 +106,7 @@ namespace App.Views
 
         private void _OnClick(object sender, EventArgs e)
         {
-            ActiveSection().Toggle();
+            ActiveSection.Toggle();
         }
 
         private void _OnPaint(object sender, PaintEventArgs e)
@@ -155,14 +155,14 @@ namespace App.Views
             g.Dispose();
         }
 
-        public override void SetSelected(bool doIt)
+        public override void SetExpanded(bool doIt)
         {
             _Arrow = doIt ? _ArrowDown : _ArrowRight;
             isOpen = doIt;
             Invalidate();
         }
         
-        public override void RefreshCard()
+        public override void Invalidate()
         {
             if (currentControl == null)
             {

@@ -53,8 +53,8 @@ namespace App.Views
 
         public override void Load(Shared.QuizItem item)
         {
-            categoryLabel.Text = item.Category();
-            panel.Visible = !string.IsNullOrEmpty(item.Category());
+            categoryLabel.Text = item.Category;
+            panel.Visible = !string.IsNullOrEmpty(item.Category);
         }
     }
 }

@@ -174,7 +174,7 @@ namespace App.Views
                     player.URL = dec_src;
 
                     var progress = context.GetLayout().GetState(null);
-                    if ((item.LectureFile().Duration - progress.GetVideoTime()) > 1)
+                    if ((item.LectureFile.Duration - progress.GetVideoTime()) > 1)
                     {
                         player.Ctlcontrols.currentPosition = progress.GetVideoTime();
                     }

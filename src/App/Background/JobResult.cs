@@ -1,0 +1,44 @@
+namespace App.Background
+{
+    /// <summary>
+    /// The outcome of a job run in the background: whether it succeeded, a message and its result.
+    /// </summary>
+    class JobResult
+    {
+        private bool success;
+        private string message;
+        private object result;
+
+        public JobResult(bool success, string message, object result)
+        {
+            this.success = success;
+            this.message = message;
+            this.result = result;
+        }
+
+        public bool isSuccess()
+        {
+            return success;
+        }
+
+        public bool IsSuccess()
+        {
+            return success;
+        }
+
+        public object GetResult()
+        {
+            return result;
+        }
+    }
+
+    /// <summary>
+    /// The same outcome under the name ApiClient uses.
+    /// </summary>
+    class OperationResult : JobResult
+    {
+        public OperationResult(bool success, string message, object result) : base(success, message, result)
+        {
+        }
+    }
+}

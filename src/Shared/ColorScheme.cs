@@ -1,0 +1,67 @@
+using App.Background;
+
+namespace Shared
+{
+    /// <summary>
+    /// The validator of a field (FieldBase.Validator): whether an input passes, the message of the last check,
+    /// and the input as it is kept. The short names are the ones FieldBase and ExamScreen call; the readable
+    /// ones (isValid, errorText, filter) the ones PasswordPrompt calls: each pair is one implementation.
+    /// </summary>
+    abstract class ColorScheme
+    {
+        string message = "";
+
+        public string Message
+        {
+            get { return message; }
+            set { message = value; }
+        }
+
+        public bool TrimInput { get; set; } = true;
+
+        public abstract bool Validate(string input);
+
+        public bool buz(string input)
+        {
+            return Validate(input);
+        }
+
+        public bool isValid(string input)
+        {
+            return Validate(input);
+        }
+
+        public string bva()
+        {
+            return Message;
+        }
+
+        public string errorText()
+        {
+            return Message;
+        }
+
+        public string bvb(string input)
+        {
+            return TrimInput ? input.Trim() : input;
+        }
+
+        public string filter(string input)
+        {
+            return bvb(input);
+        }
+
+        /// <summary>
+        /// The validator of a plain field named fieldName: unless allowEmpty, it must hold something besides spaces.
+        /// </summary>
+        public static ColorScheme createDefaultValidator(string fieldName, bool allowEmpty)
+        {
+            return new RegexValidator(allowEmpty ? "" : @"\S", fieldName);
+        }
+
+        public static ColorScheme FromName(string fieldName, bool allowEmpty)
+        {
+            return createDefaultValidator(fieldName, allowEmpty);
+        }
+    }
+}

@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Windows.Forms;
+using App.Background;
+using Newtonsoft.Json.Linq;
+using Shared;
+using Xunit;
+
+namespace TestCentre.Tests
+{
+    // The online test against the exam-server stand-in (stubs/ExamServer), run in this process on a free port
+    // of 127.0.0.1 with a copy of its data folder (without the submissions and snapshots of earlier runs).
+    public class OnlineTests : IDisposable
+    {
+        readonly string dataFolder = Path.Combine(Path.GetTempPath(), "tc-online-" + Guid.NewGuid().ToString("N"));
+        readonly ExamServer.Server server;
+
+        public OnlineTests()
+        {
+            CopyFolder(FindStandInData(), dataFolder);
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            string endpoint = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
+            listener.Stop();
+            server = new ExamServer.Server(dataFolder, endpoint);
+            server.Start();
+            ClientSettings.ApplySettings(new Dictionary<string, object> { ["server_endpoint"] = endpoint });
+        }
+
+        public void Dispose()
+        {
+            server.Stop();
+            Directory.Delete(dataFolder, true);
+        }
+
+        [Fact]
+        public void LoginIsEncryptedBothWaysAndBringsTheCandidatesTest()
+        {
+            var reply = Call(done => new ApiClient().Request("ada2026", "ada", false, done));
+
+            Assert.True(reply.IsSuccess(), reply.GetMessage());
+            var data = reply.GetValueAs<Dictionary<string, object>>("data");
+            var info = (JObject)data["info"];
+            Assert.Equal("TC-0001", (string)info["regno"]);
+            Assert.Equal("Ada Okafor", (string)info["name"]);
+            Assert.Contains("<", (string)((JObject)data["cbt"])["xml"]);
+        }
+
+        [Fact]
+        public void WrongPasswordAnswersWithTheServersMessage()
+        {
+            var reply = Call(done => new ApiClient().Request("wrong", "ada", false, done));
+
+            Assert.False(reply.IsSuccess());
+            Assert.Equal("Invalid username or password.", reply.GetMessage());
+        }
+
+        [Fact]
+        public void SubmittedAnswersAreWrittenToTheServersFile()
+        {
+            var data = new Dictionary<string, object>
+            {
+                ["test_code"] = "GEN101",
+                ["regno"] = "TC-0001",
+                ["test_data"] = new Dictionary<string, object> { ["papers"] = new Dictionary<string, object> { ["English"] = new[] { "B", "C" } } },
+            };
+
+            var reply = Call(done => new ApiClient().Request(data, "ada", done));
+
+            Assert.True(reply.IsSuccess(), reply.GetMessage());
+            var file = Directory.GetFiles(Path.Combine(dataFolder, "submissions"), "GEN101_TC-0001_*.json").Single();
+            Assert.Equal("C", (string)JObject.Parse(File.ReadAllText(file))["test_data"]["papers"]["English"][1]);
+        }
+
+        [Fact]
+        public void SavedProgressResumesAfterARestartWithoutTheServer()
+        {
+            const string username = "ada", password = "ada2026";
+            StoreFactory.fbf().eyq(username + "_" + App.CaptureCrypto.CryptoUtilities.Sha1Hex(password).Substring(0, 12));
+            var context = SynchronizationContext.Current;
+            using (var host = new Form())
+            {
+                var first = LogIn(new ExamScreen(host, new BlindsTransition(1), null), username, password);
+                var watch = Stopwatch.StartNew();
+                while (first.CurrentTest == null && watch.Elapsed < TimeSpan.FromSeconds(20))
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(10);
+                }
+                first.Session.cdc()["English"].Entries()[0].cgc("3");
+                typeof(ExamScreen).GetMethod("LastData", Private).Invoke(ExamScreen.GetInstance(), null);
+
+                ClientSettings.ApplySettings(new Dictionary<string, object> { ["server_endpoint"] = "http://127.0.0.1:9/" });
+                var resumed = LogIn(new ExamScreen(host, new BlindsTransition(1), null), username, password);
+
+                Assert.Equal("TC-0001", resumed.CurrentTest.Regno);
+                Assert.Equal("3", resumed.Session.cdc()["English"].Entries()[0].cgc());
+                StoreFactory.fbf().eyq(username + "_" + App.CaptureCrypto.CryptoUtilities.Sha1Hex(password).Substring(0, 12));
+            }
+            SynchronizationContext.SetSynchronizationContext(context);
+        }
+
+        const System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+
+        // types the credentials into the login modal and presses its button
+        static CandidateResultPanel LogIn(ExamScreen screen, string username, string password)
+        {
+            ((TextField)typeof(ExamScreen).GetField("usernameField", Private).GetValue(screen)).TextEditor().Text = username;
+            ((PasswordPrompt)typeof(ExamScreen).GetField("passwordPrompt", Private).GetValue(screen)).PasswordBox.Text = password;
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            typeof(ExamScreen).GetMethod("Exec", Private).Invoke(screen, null);
+            return (CandidateResultPanel)typeof(ExamScreen).GetField("resultPanel", Private).GetValue(screen);
+        }
+
+        static ApiResponse Call(Action<Action<ApiResponse>> request)
+        {
+            ApiResponse reply = null;
+            request(response => reply = response);
+            var watch = Stopwatch.StartNew();
+            while (reply == null && watch.Elapsed < TimeSpan.FromSeconds(20))
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            Assert.NotNull(reply);
+            return reply;
+        }
+
+        static string FindStandInData()
+        {
+            var folder = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!Directory.Exists(Path.Combine(folder.FullName, "stubs", "ExamServer", "data")))
+            {
+                folder = folder.Parent;
+            }
+            return Path.Combine(folder.FullName, "stubs", "ExamServer", "data");
+        }
+
+        static void CopyFolder(string from, string to)
+        {
+            foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                var relative = file.Substring(from.Length + 1);
+                if (relative.StartsWith("submissions") || relative.StartsWith("snapshots"))
+                {
+                    continue;
+                }
+                var target = Path.Combine(to, relative);
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+        }
+    }
+}
