@@ -492,7 +492,7 @@ namespace Shared
                 dfb(true);
                 return;
             }
-            FormFactory.ShowMessageDialog(UiText.SubmitButton + "?", UiText.SubmitButton, UiText.SubmitButton, Finish, form);
+            FormFactory.ShowMessageDialog("Submit your answers? They can not be changed afterwards.", UiText.SubmitButton, UiText.SubmitButton, Finish, form);
         }
 
         // score the papers, hand the result to the submit action and show it
@@ -564,7 +564,12 @@ namespace Shared
             correctionButton.Top = resultGrid.Bottom + 12;
             closeButton.Top = correctionButton.Top;
             reportBrowser.Top = correctionButton.Bottom + 12;
-            reportBrowser.DocumentText = new ReportBuilder(status, data).BuildReport(bank.cdf());
+            string report = new ReportBuilder(status, data).BuildReport(bank.cdf());
+            if (!reviewSuspended)
+            {
+                report += string.Concat(bank.cdc().Keys.Select((string key) => HtmlReportBuilder.BuildTable(bank, key)));
+            }
+            reportBrowser.DocumentText = report;
         }
 
         // no more review of the questions: the result stays

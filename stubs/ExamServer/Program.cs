@@ -1,5 +1,5 @@
 // Stand-in for the centre's exam server (the real one can't be had). Usage:
-//   mono ExamServer.exe [data folder] [prefix]     (defaults: ./data beside the current folder, http://127.0.0.1:8090/)
+//   mono ExamServer.exe [data folder] [prefix]     (defaults: ./data, http://127.0.0.1:8090/)
 using System;
 using System.Threading;
 

@@ -216,7 +216,7 @@ namespace ExamServer
                 {
                     continue;
                 }
-                string name = Path.GetFileName(capture.Value<string>("name") ?? "") ;
+                string name = Path.GetFileName(capture.Value<string>("name") ?? "");
                 if (name.Length == 0)
                 {
                     name = capture.Value<string>("test_code") + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".png";

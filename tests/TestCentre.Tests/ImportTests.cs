@@ -66,8 +66,8 @@ namespace TestCentre.Tests
             }
         }
 
-        // Keeps the continuations of the import for this thread (Mono's WindowsFormsSynchronizationContext posts
-        // to the thread that first made one, which need not be this test's).
+        // Keeps the continuations of the import for this thread (Mono's WindowsFormsSynchronizationContext, which
+        // each new control installs unless AutoInstall is off, posts to the thread that first made one: maybe another test's).
         class ThisThread : SynchronizationContext
         {
             public readonly ConcurrentQueue<Action> Queue = new ConcurrentQueue<Action>();
@@ -84,6 +84,7 @@ namespace TestCentre.Tests
             var texts = new List<string>();
             var previous = SynchronizationContext.Current;
             var context = new ThisThread();
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             SynchronizationContext.SetSynchronizationContext(context);
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (s, e) =>
@@ -109,6 +110,7 @@ namespace TestCentre.Tests
                 Thread.Sleep(10);
             }
             timer.Stop();
+            WindowsFormsSynchronizationContext.AutoInstall = true;
             SynchronizationContext.SetSynchronizationContext(previous);
             Assert.True(task.IsCompleted);
             return string.Join("\n", texts);

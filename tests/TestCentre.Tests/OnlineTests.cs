@@ -16,13 +16,25 @@ namespace TestCentre.Tests
 {
     // The online test against the exam-server stand-in (stubs/ExamServer), run in this process on a free port
     // of 127.0.0.1 with a copy of its data folder (without the submissions and snapshots of earlier runs).
+    [CollectionDefinition("Online test", DisableParallelization = true)]
+    public class OnlineTestCollection
+    {
+    }
+
+    // runs alone: it switches WinForms' AutoInstall, which every thread shares
+    [Collection("Online test")]
     public class OnlineTests : IDisposable
     {
         readonly string dataFolder = Path.Combine(Path.GetTempPath(), "tc-online-" + Guid.NewGuid().ToString("N"));
         readonly ExamServer.Server server;
+        readonly SynchronizationContext context = SynchronizationContext.Current;
 
         public OnlineTests()
         {
+            // Mono posts every WinForms callback to the thread that made the first control (another test's, maybe):
+            // here the replies come back on pool threads instead.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
             CopyFolder(FindStandInData(), dataFolder);
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -35,6 +47,8 @@ namespace TestCentre.Tests
 
         public void Dispose()
         {
+            WindowsFormsSynchronizationContext.AutoInstall = true;
+            SynchronizationContext.SetSynchronizationContext(context);
             server.Stop();
             Directory.Delete(dataFolder, true);
         }
@@ -82,15 +96,14 @@ namespace TestCentre.Tests
         public void SavedProgressResumesAfterARestartWithoutTheServer()
         {
             const string username = "ada", password = "ada2026";
-            StoreFactory.fbf().eyq(username + "_" + App.CaptureCrypto.CryptoUtilities.Sha1Hex(password).Substring(0, 12));
-            var context = SynchronizationContext.Current;
+            string key = username + "_" + App.CaptureCrypto.CryptoUtilities.Sha1Hex(password).Substring(0, 12);
+            StoreFactory.fbf().eyq(key);
             using (var host = new Form())
             {
                 var first = LogIn(new ExamScreen(host, new BlindsTransition(1), null), username, password);
                 var watch = Stopwatch.StartNew();
-                while (first.CurrentTest == null && watch.Elapsed < TimeSpan.FromSeconds(20))
+                while (!Saved(key) && watch.Elapsed < TimeSpan.FromSeconds(20))
                 {
-                    Application.DoEvents();
                     Thread.Sleep(10);
                 }
                 first.Session.cdc()["English"].Entries()[0].cgc("3");
@@ -101,9 +114,21 @@ namespace TestCentre.Tests
 
                 Assert.Equal("TC-0001", resumed.CurrentTest.Regno);
                 Assert.Equal("3", resumed.Session.cdc()["English"].Entries()[0].cgc());
-                StoreFactory.fbf().eyq(username + "_" + App.CaptureCrypto.CryptoUtilities.Sha1Hex(password).Substring(0, 12));
+                StoreFactory.fbf().eyq(key);
             }
-            SynchronizationContext.SetSynchronizationContext(context);
+        }
+
+        // the login's own save of the progress is written and readable
+        static bool Saved(string key)
+        {
+            try
+            {
+                return StoreFactory.fbf().eyo(key) && StoreFactory.fbf().alq(key).eyf() != null;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
         const System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
@@ -113,7 +138,6 @@ namespace TestCentre.Tests
         {
             ((TextField)typeof(ExamScreen).GetField("usernameField", Private).GetValue(screen)).TextEditor().Text = username;
             ((PasswordPrompt)typeof(ExamScreen).GetField("passwordPrompt", Private).GetValue(screen)).PasswordBox.Text = password;
-            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
             typeof(ExamScreen).GetMethod("Exec", Private).Invoke(screen, null);
             return (CandidateResultPanel)typeof(ExamScreen).GetField("resultPanel", Private).GetValue(screen);
         }

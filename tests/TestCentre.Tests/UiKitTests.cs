@@ -9,6 +9,9 @@ namespace TestCentre.Tests
 {
     // The UI kit: the field rules as FieldBase calls them (ColorScheme.buz / bva / bvb), a field showing its rule's
     // error, the status strip switching between ready and busy, and a message dialog opening and closing.
+    // In the serial collection of the other tests that make WinForms controls: Mono's WinForms breaks when test
+    // classes on parallel threads make them.
+    [Collection("database")]
     public class UiKitTests
     {
         static void AssertFails(ColorScheme rule, string input)

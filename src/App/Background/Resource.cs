@@ -14,7 +14,7 @@ namespace App.Background
         public const string import_result_title = UiText.CentreIdLabel;
         public const string next_or_yes_text = UiText.RegnoLabel;
         public const string back_to_home_page_text = UiText.ImportButton;
-        public const string secondary_input_color = "#1E88E5";
+        public const string secondary_input_color = FieldKeys.RegnoKey;   // field name in the regno's validator message
         public const string second_splitline_color = "#D0D0D0";
 
         // the archive: the encrypted data file and the content folder beside it
