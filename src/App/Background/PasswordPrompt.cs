@@ -43,7 +43,7 @@ namespace App.Background
             {
                 AutoSize = false,
                 FlowDirection = FlowDirection.LeftToRight,
-                Width = 120,
+                Width = viewWidth,
                 Height = viewHeight / 2 - 12,
                 Padding = new Padding(0)
             };
