@@ -14,6 +14,7 @@ namespace App.Background
         {
             TestCentreContext.Open(ClientSettings.DataFolder);
             Text = "TestCentre";
+            Icon = AppBranding.AppIcon;
             ClientSize = new Size(900, 600);
             StartPosition = FormStartPosition.CenterScreen;
 
@@ -22,6 +23,7 @@ namespace App.Background
             jobs.Controls.Add(JobButton("Study Material", OpenStudyMaterial));
             jobs.Controls.Add(JobButton("Import Lecture Content", ImportContent));
             Controls.Add(jobs);
+            Controls.Add(new Label { Text = Text, Font = AppFonts.LargeFontBold, Dock = DockStyle.Top, Height = 48, Padding = new Padding(24, 16, 0, 0) });
             foreach (ItemList strip in new[] { ServerStatus.GetInstance().ItemList, StatusIndicator.GetInstance().ItemList })
             {
                 strip.Dock = DockStyle.Bottom;
