@@ -24,6 +24,8 @@ namespace Shared
         public LetterButton()
         {
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint | ControlStyles.ResizeRedraw, true);
+            // a click picks the option but leaves the focus where it is, so the runner's keys keep working
+            SetStyle(ControlStyles.Selectable, false);
         }
 
         protected override void OnMouseEnter(System.EventArgs e)

@@ -308,6 +308,7 @@ namespace Shared
                 navigator.ApplyPageStatus(page.Key, page.Value + 1, Entry(page), false);
             }
             ShowPage(bank.cdc()[pages[0].Key].CurrentIndex());
+            navigator.UpdateSummary();
             UpdateClock();
             if (bank.cdk())
             {
@@ -492,7 +493,7 @@ namespace Shared
                 dfb(true);
                 return;
             }
-            FormFactory.ShowMessageDialog("Submit your answers? They can not be changed afterwards.", UiText.SubmitButton, UiText.SubmitButton, Finish, form);
+            FormFactory.ShowMessageDialog(UiText.SubmitConfirmMessage, UiText.SubmitButton, UiText.SubmitButton, Finish, form);
         }
 
         // score the papers, hand the result to the submit action and show it

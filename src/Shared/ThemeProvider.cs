@@ -2,20 +2,18 @@ namespace Shared
 {
     /// <summary>
     /// Hands out the validator of a plain required field (ExamScreen's username, ArchiveImporter's centre id).
-    /// ezn() and GetAccentColor() are the two names it is called by.
+    /// ezn() is the username's, GetAccentColor() the centre id's; each message names its field.
     /// </summary>
     static class ThemeProvider
     {
-        const string FieldName = "value";
-
         public static ColorScheme ezn()
         {
-            return ColorScheme.createDefaultValidator(FieldName, false);
+            return ColorScheme.createDefaultValidator(App.Strings.StringTable.GetCachedString885().ToLower(), false);
         }
 
         public static ColorScheme GetAccentColor()
         {
-            return ezn();
+            return ColorScheme.createDefaultValidator(UiText.CentreIdLabel.ToLower(), false);
         }
     }
 }

@@ -189,6 +189,7 @@ namespace Shared
         public const string ClientSettingsTitle = "Client Settings";
         public const string SaveButton = "Save";
         public const string SubmitButton = "Submit";
+        public const string SubmitConfirmMessage = "Submit your answers? They can not be changed afterwards.";
         public const string UpdatingSettingsTitle = "Updating Settings";
         public const string ExamSubmissionSuccessMessage = "Successful Exam Submission";
         public const string ExamSubmissionFailedMessage = "Failed Exam Submission";

@@ -10,6 +10,9 @@ namespace App.Background
     /// </summary>
     class MainForm : Form
     {
+        // the area between the title and the strips: the online test's pages are laid over it
+        readonly Panel area = new Panel { Dock = DockStyle.Fill };
+
         public MainForm()
         {
             TestCentreContext.Open(ClientSettings.DataFolder);
@@ -22,7 +25,8 @@ namespace App.Background
             jobs.Controls.Add(JobButton("Online Test", OpenOnlineTest));
             jobs.Controls.Add(JobButton("Study Material", OpenStudyMaterial));
             jobs.Controls.Add(JobButton("Import Lecture Content", ImportContent));
-            Controls.Add(jobs);
+            area.Controls.Add(jobs);
+            Controls.Add(area);
             Controls.Add(new Label { Text = Text, Font = AppFonts.LargeFontBold, Dock = DockStyle.Top, Height = 48, Padding = new Padding(24, 16, 0, 0) });
             foreach (ItemList strip in new[] { ServerStatus.GetInstance().ItemList, StatusIndicator.GetInstance().ItemList })
             {
@@ -38,14 +42,12 @@ namespace App.Background
             return button;
         }
 
-        // Issue 6: the online test.
         void OpenOnlineTest()
         {
-            var screen = ExamScreen.GetInstance() ?? new ExamScreen(this, new BlindsTransition(1), null);
+            var screen = ExamScreen.GetInstance() ?? new ExamScreen(area, new BlindsTransition(1), null);
             screen.Activate();
         }
 
-        // Issue 7: study material of a licensed class.
         void OpenStudyMaterial()
         {
             // the classes imported for each candidate (ArchiveImporter keeps them in the reports store)
@@ -92,8 +94,7 @@ namespace App.Background
                 return;
             }
 
-            // the content of the class was copied under its content code; its licence opens it
-            var collection = new TopicCollection(System.IO.Path.Combine(ClientSettings.LogsFolder, chosen.Item2.ContentCode), chosen.Item2.License);
+            var collection = ContentOf(chosen.Item2);
             if (collection.Count == 0)
             {
                 FormFactory.ShowMessageDialog(UiText.ClassNoLectureMaterialsMessage, UiText.StudyMaterialLabel);
@@ -102,7 +103,12 @@ namespace App.Background
             new TestHost(chosen.Item1, chosen.Item2, collection).Show(this);
         }
 
-        // Issue 8: import of lecture content.
+        // the importer copies a class's content folder under its content code; the class's licence opens it
+        internal static TopicCollection ContentOf(TestCentre.LectureTable lecture)
+        {
+            return new TopicCollection(System.IO.Path.Combine(ClientSettings.LogsFolder, lecture.ContentCode, Resource.history_logs_folder), lecture.License);
+        }
+
         void ImportContent()
         {
             new ArchiveImporter().ChooseAndImport();
