@@ -73,9 +73,10 @@ namespace PdfiumViewer
         {
             byte[] pixels;
             int pixelWidth, pixelHeight;
+            // PDFium fits the page in a box whose first side is the smaller one
             lock (PdfiumLock)
             {
-                using (var reader = DocLib.Instance.GetDocReader(data, new PageDimensions(width, height)))
+                using (var reader = DocLib.Instance.GetDocReader(data, new PageDimensions(Math.Min(width, height), Math.Max(width, height))))
                 using (var pageReader = reader.GetPageReader(page))
                 {
                     pixels = pageReader.GetImage();

@@ -27,7 +27,9 @@ namespace App.Views
         {
             if (pictureBox.Image != null)
             {
-                pictureBox.Image.Dispose();
+                var image = pictureBox.Image;
+                pictureBox.Image = null;
+                image.Dispose();
             }
         }
 

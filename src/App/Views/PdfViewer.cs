@@ -91,6 +91,7 @@ namespace App.Views
                 pageBox.Image.Dispose();
                 pageBox.Image = null;
             }
+            pageLabel.Text = "";
         }
 
         public override Control GetControl()
