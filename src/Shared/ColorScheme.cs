@@ -4,8 +4,8 @@ namespace Shared
 {
     /// <summary>
     /// The validator of a field (FieldBase.Validator): whether an input passes, the message of the last check,
-    /// and the input as it is kept. The short names are the ones FieldBase and ExamScreen call; the readable
-    /// ones (isValid, errorText, filter) the ones PasswordPrompt calls: each pair is one implementation.
+    /// and the input as it is kept. buz and isValid check an input, bva and errorText give the message,
+    /// bvb and filter give the input as it is kept.
     /// </summary>
     abstract class ColorScheme
     {

@@ -56,7 +56,6 @@ namespace Shared
         public void SetMarking(bool negative) { this.negative = negative; }
         public void SetTimed(bool timed) { this.timed = timed; }
 
-        public int Mode() => mode;
         public bool IsLocked() => locked;
         public int Mark() => mark;
         public double Penalty() => negative ? NegativeMark : 0.0;

@@ -10,10 +10,10 @@ using Newtonsoft.Json.Linq;
 namespace Shared
 {
     /// <summary>
-    /// One question of a SeasonPaper (DataModel.cs knows it as ProductInfo) and the candidate's answer to it.
+    /// One question of a SeasonPaper and the candidate's answer to it.
     /// Question node: &lt;que id=".." [gpn="group"]&gt; with top (topic), mrk (mark, default 1), ntxt (question html),
-    /// opt (one per option), ans (number of the right option, or the expected text when there are fewer than two options)
-    /// and sol (solution shown with the correction).
+    /// opt (one per option), ans (number of the right option) and sol (solution shown with the correction).
+    /// A question of one option is answered in writing and marked right when the answer is that option's text.
     /// </summary>
     class PageStatus
     {

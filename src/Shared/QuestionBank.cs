@@ -7,7 +7,7 @@ namespace Shared
 {
     /// <summary>
     /// The papers of one sitting (one SeasonPaper per subject), the clock, the candidate and the outcome.
-    /// ToDictionary(true) ≈ ccv(true) saves it with the questions and the answers; QuestionBank(Dictionary) restores that.
+    /// ToDictionary(true) and ccv(true) save it with the questions and the answers; QuestionBank(Dictionary) restores that.
     /// </summary>
     class QuestionBank
     {
@@ -116,8 +116,6 @@ namespace Shared
         public string cdf() => title;
 
         public Dictionary<string, SeasonPaper> cdc() => papers;
-
-        public int Mode() => mode;
 
         // after submission the exam runner closes instead of showing the correction
         public bool cds() => mode != ZenteVia.LectureTestAttribute.StudyMode;

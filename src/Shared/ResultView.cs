@@ -74,12 +74,6 @@ namespace Shared
             BuildLayout();
         }
 
-        public Form Window => form;
-
-        public ChartPanelBase Navigator => navigator;
-
-        public ResultStatus Status => status;
-
         public QuestionBank GetQuestionBank() => bank;
 
         public void SetPageStatusHandler(Action<PageStatus> handler)

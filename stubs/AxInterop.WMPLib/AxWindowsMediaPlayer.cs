@@ -27,12 +27,10 @@ namespace AxWMPLib
 
     public class _WMPOCXEvents_PositionChangeEvent
     {
-        public double oldPosition;
         public double newPosition;
 
-        public _WMPOCXEvents_PositionChangeEvent(double oldPosition, double newPosition)
+        public _WMPOCXEvents_PositionChangeEvent(double newPosition)
         {
-            this.oldPosition = oldPosition;
             this.newPosition = newPosition;
         }
     }
@@ -101,11 +99,6 @@ namespace AxWMPLib
             get { return media; }
         }
 
-        public WMPPlayState playState
-        {
-            get { return state; }
-        }
-
         void SetState(WMPPlayState newState)
         {
             state = newState;
@@ -152,11 +145,10 @@ namespace AxWMPLib
 
         void Seek(double value)
         {
-            double old = position;
             position = Math.Max(0, media == null ? 0 : Math.Min(value, media.duration));
             watch.Restart();
             Invalidate();
-            PositionChange?.Invoke(this, new _WMPOCXEvents_PositionChangeEvent(old, position));
+            PositionChange?.Invoke(this, new _WMPOCXEvents_PositionChangeEvent(position));
         }
 
         void Advance()
@@ -376,21 +368,6 @@ namespace AxWMPLib
                     return player.position;
                 }
                 set { player.Seek(value); }
-            }
-
-            public void play()
-            {
-                player.Play();
-            }
-
-            public void pause()
-            {
-                player.Pause();
-            }
-
-            public void stop()
-            {
-                player.Stop();
             }
         }
     }

@@ -11,15 +11,11 @@ namespace WMPLib
     public interface IWMPControls
     {
         double currentPosition { get; set; }
-        void play();
-        void pause();
-        void stop();
     }
 
     public interface IWMPMedia
     {
         double duration { get; }
-        string sourceURL { get; }
     }
 
     public enum WMPPlayState

@@ -47,11 +47,6 @@ namespace PdfiumViewer
             }
         }
 
-        public static PdfDocument Load(string path)
-        {
-            return new PdfDocument(File.ReadAllBytes(path));
-        }
-
         public int PageCount
         {
             get { return pageSizes.Count; }
@@ -61,12 +56,6 @@ namespace PdfiumViewer
         public IList<SizeF> PageSizes
         {
             get { return pageSizes.AsReadOnly(); }
-        }
-
-        public Image Render(int page, float dpiX, float dpiY, bool forPrinting)
-        {
-            var size = pageSizes[page];
-            return Render(page, (int)(size.Width * dpiX / 72), (int)(size.Height * dpiY / 72), dpiX, dpiY, forPrinting);
         }
 
         public Image Render(int page, int width, int height, float dpiX, float dpiY, bool forPrinting)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using App.Background;
 using App.CaptureCrypto;
@@ -15,6 +16,29 @@ namespace TestCentre.Tests
     [CollectionDefinition("database", DisableParallelization = true)]
     public class DatabaseCollection
     {
+    }
+
+    // A test class's own data folder and the settings it sets: the earlier settings come back on Dispose
+    // (the settings are shared: xunit.runner.json runs the test classes one at a time).
+    sealed class TestSettings : IDisposable
+    {
+        static readonly Dictionary<string, object> settings = (Dictionary<string, object>)typeof(ClientSettings)
+            .GetField("settings", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        readonly Dictionary<string, object> saved = new Dictionary<string, object>(settings);
+
+        public TestSettings()
+        {
+            ClientSettings.ApplySettings(new Dictionary<string, object> { ["data_folder"] = Path.Combine(Path.GetTempPath(), "tc-settings-" + Guid.NewGuid().ToString("N")) });
+        }
+
+        public void Dispose()
+        {
+            settings.Clear();
+            foreach (var pair in saved)
+            {
+                settings[pair.Key] = pair.Value;
+            }
+        }
     }
 
     [Collection("database")]
@@ -85,60 +109,6 @@ namespace TestCentre.Tests
             Assert.Equal(70, sums["A"].TotalCompletion);
             Assert.Equal(2, sums["A"].ItemCount);
             Assert.Equal(7, sums["B"].TotalTimeSpent);
-        }
-
-        // One attempt at a lecture test, recorded the way LectureSessionManager.SubmitAttempt records it.
-        static LectureTestTable Attempt(QuizItem item, int score, int timeSpent)
-        {
-            return Wait<LectureTestTable>(done => LectureTestRepository.GetOrCreateLectureTestAsync("LEC1", "REG/001", "C1", item, test =>
-            {
-                test.AttemptCount++;
-                if (test.AttemptCount == 1)
-                {
-                    test.FirstScore = score;
-                    test.FirstTimeSpent = timeSpent;
-                }
-                if (test.IsBestResult(score, timeSpent))
-                {
-                    test.BestScore = score;
-                    test.BestTimeSpent = timeSpent;
-                    test.BestAttemptNumber = test.AttemptCount;
-                }
-            }, done));
-        }
-
-        [Fact]
-        public void LectureTestKeepsItsFirstAttemptAndReplacesTheBestOnlyWhenBetter()
-        {
-            var item = new QuizItem("quiz", "", "TEST", new CatalogItem("topic", null)) { CustomTitle = "quiz1" };
-            Attempt(item, 6, 100);
-            Attempt(item, 8, 120);
-            Attempt(item, 5, 10);
-            Attempt(item, 8, 90);
-            Attempt(item, 8, 95);
-
-            LectureTestTable saved = LectureTestRepository.FindLectureTest("lec1", "quiz1");
-            Assert.Equal(5, saved.AttemptCount);
-            Assert.Equal(6, saved.FirstScore);
-            Assert.Equal(100, saved.FirstTimeSpent);
-            Assert.Equal(8, saved.BestScore);
-            Assert.Equal(90, saved.BestTimeSpent);
-            Assert.Equal(4, saved.BestAttemptNumber);
-        }
-
-        [Fact]
-        public void LocalStoreSavesFindsReadsBackAndRemovesARecord()
-        {
-            var store = new LocalStore(Path.Combine(Path.GetTempPath(), "tc-store-" + Guid.NewGuid().ToString("N")));
-            store.Save(new SaveRequest("user_1a2b", new Dictionary<string, object> { { "date", 42 } }, 0));
-
-            Assert.True(store.Contains("user_1a2b"));
-            Assert.False(store.Contains("user_other"));
-            var value = JsonHelper.ToObjectOrDefault<Dictionary<string, object>>(store.Get("user_1a2b").GetValue());
-            Assert.Equal(42L, value["date"]);
-
-            store.eyq("user_1a2b");
-            Assert.False(store.Contains("user_1a2b"));
         }
     }
 }

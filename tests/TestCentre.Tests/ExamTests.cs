@@ -206,9 +206,20 @@ namespace TestCentre.Tests
             Assert.Equal(new[] { 2.0, 0.0 }, data.FirstValues());
             Assert.Equal(new[] { 75.0, 0.0 }, data.ThirdValues());
             string row = string.Format(T.GetCachedString768(), "Mathematics", 2.0, TimeUtilities.FormatShortSeconds("75"));
-            Assert.Contains("Mathematics", row);
-            Assert.Contains(TimeUtilities.FormatShortSeconds("75"), row);
             Assert.Contains(row, html);
+        }
+
+        [Fact]
+        public void CorrectionNamesTheRightOptionAndTheCandidatesOption()
+        {
+            QuestionBank bank = Bank();
+            bank.cdc()["Mathematics"].SetEntryValue(1, 2);
+            bank.Submit();
+
+            string correction = HtmlReportBuilder.BuildTable(bank, "Mathematics");
+
+            Assert.Contains(T.GetCachedString720() + "B" + T.GetCachedString721() + T.GetCachedString719() + T.GetCachedString722(), correction);
+            Assert.Contains(T.GetCachedString720() + "A" + T.GetCachedString721() + "B" + T.GetCachedString722(), correction);
         }
 
         [Fact]

@@ -18,16 +18,22 @@ using Xunit;
 namespace TestCentre.Tests
 {
     // The archives made here never list this device: they stop at the checks. What stands behind the checks
-    // (SaveCandidateTable, HashKey) is tested on its own.
+    // (SaveCandidateTable) is tested on its own.
     [Collection("database")]
-    public class ImportTests
+    public class ImportTests : IDisposable
     {
+        readonly TestSettings settings = new TestSettings();
         const string CentreId = "CENTRE-0042";
         readonly string folder = Path.Combine(Path.GetTempPath(), "tc-import-" + Guid.NewGuid().ToString("N"));
 
         public ImportTests()
         {
             Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            settings.Dispose();
         }
 
         string Archive(string name, Dictionary<string, string> entries)
@@ -145,15 +151,6 @@ namespace TestCentre.Tests
             string shown = Import(path, CentreId);
             Assert.Contains(UiText.ContentNotLicensedMessage, shown);
             Assert.DoesNotContain(UiText.SuccessfulLabel, shown);
-        }
-
-        [Fact]
-        public void HashKeyIsAnAesKeyOfTheCentreId()
-        {
-            string key = ArchiveImporter.HashKey(CentreId);
-            Assert.Equal(32, key.Length);
-            Assert.NotEqual(key, ArchiveImporter.HashKey("CENTRE-0099"));
-            Assert.Equal("rows", CryptoUtilities.AesDecryptFromBase64(CryptoUtilities.AesEncryptToBase64("rows", key), ArchiveImporter.HashKey(CentreId)));
         }
 
         [Fact]

@@ -28,6 +28,7 @@ namespace TestCentre.Tests
         readonly string dataFolder = Path.Combine(Path.GetTempPath(), "tc-online-" + Guid.NewGuid().ToString("N"));
         readonly ExamServer.Server server;
         readonly SynchronizationContext context = SynchronizationContext.Current;
+        readonly TestSettings settings = new TestSettings();
 
         public OnlineTests()
         {
@@ -51,6 +52,7 @@ namespace TestCentre.Tests
             SynchronizationContext.SetSynchronizationContext(context);
             server.Stop();
             Directory.Delete(dataFolder, true);
+            settings.Dispose();
         }
 
         [Fact]
@@ -116,6 +118,35 @@ namespace TestCentre.Tests
                 Assert.Equal("3", resumed.Session.cdc()["English"].Entries()[0].cgc());
                 StoreFactory.fbf().eyq(key);
             }
+        }
+
+        [Fact]
+        public void TestThatAsksForTheWebcamSendsASnapshotWithItsSubmission()
+        {
+            using (var host = new Form())
+            {
+                var panel = LogIn(new ExamScreen(host, new BlindsTransition(1), null), "ben", "ben2026");
+                WaitFor(() => panel.CurrentTest != null);
+                panel.BuildSubmitData();
+                WaitFor(() => App.CaptureCrypto.WebcamCapture.GetInstance(true).GetLatestFrame() != null);
+
+                var reply = Call(done => new ApiClient().Request(panel.BuildSubmitData(), "ben", done));
+
+                Assert.True(reply.IsSuccess(), reply.GetMessage());
+                Assert.Single(Directory.GetFiles(Path.Combine(dataFolder, "snapshots"), "GEN102_TC-0002_*.png"));
+                App.CaptureCrypto.WebcamCapture.ReleaseInstance();
+            }
+        }
+
+        static void WaitFor(Func<bool> condition)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition() && watch.Elapsed < TimeSpan.FromSeconds(20))
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            Assert.True(condition());
         }
 
         // the login's own save of the progress is written and readable

@@ -15,13 +15,19 @@ using ZenteVia;
 namespace TestCentre.Tests
 {
     [Collection("database")]
-    public class StudyTests
+    public class StudyTests : IDisposable
     {
         internal const string Key = "0123456789abcdef0123456789abcdef";
+        readonly TestSettings settings = new TestSettings();
 
         public StudyTests()
         {
             TestCentreContext.Open(Path.Combine(Path.GetTempPath(), "tc-study-" + Guid.NewGuid().ToString("N")));
+        }
+
+        public void Dispose()
+        {
+            settings.Dispose();
         }
 
         // Writes a class's lecture content the way the study window reads it: each file encrypted in its
@@ -64,10 +70,11 @@ namespace TestCentre.Tests
             return path;
         }
 
-        // A topic of two text files and a test, written to a new folder and read back.
-        static TopicCollection TwoFilesAndATest(string key = Key)
+        // A topic of two text files and a test, written to a folder (a new one by default) and read back.
+        static TopicCollection TwoFilesAndATest(string folder = null)
         {
-            string folder = Path.Combine(Path.GetTempPath(), "tc-content-" + Guid.NewGuid().ToString("N"));
+            const string key = Key;
+            folder = folder ?? Path.Combine(Path.GetTempPath(), "tc-content-" + Guid.NewGuid().ToString("N"));
             var topic = new CatalogItem("Biology", new TopicCollection(folder, key));
             var notes = FileItem(topic, "Cells", "notes.txt", LectureFileAttribute.TEXT_TYPE);
             var more = FileItem(topic, "Cells", "more.txt", LectureFileAttribute.TEXT_TYPE);
@@ -93,6 +100,19 @@ namespace TestCentre.Tests
             Assert.Equal(10, topic.Items[2].TestInfo.ObtainableMark);
             Assert.True(topic.Items[0].LectureFile.IsText());
             Assert.Equal("Cells are small.", topic.Items[0].GetTextContent());
+        }
+
+        [Fact]
+        public void ContentCopiedAsTheImporterCopiesItOpensInStudyMaterial()
+        {
+            string extractPath = Path.Combine(Path.GetTempPath(), "tc-extract-" + Guid.NewGuid().ToString("N"));
+            TwoFilesAndATest(Path.Combine(extractPath, Resource.history_logs_folder));
+            AppUtilities.CopyDirectory(Path.Combine(extractPath, Resource.history_logs_folder), Path.Combine(ClientSettings.LogsFolder, "C7"));
+
+            var collection = MainForm.ContentOf(new LectureTable { ContentCode = "C7", License = Key });
+
+            Assert.Equal("Biology", Assert.Single(collection.Topics).Name);
+            Assert.Equal("Cells are small.", collection.Topics[0].Items[0].GetTextContent());
         }
 
         [Fact]

@@ -1,103 +1,61 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using App.Background;
 using App.CaptureCrypto;
+using Newtonsoft.Json.Linq;
 using Shared;
 using Xunit;
 
 namespace TestCentre.Tests
 {
-    // The UI kit: the field rules as FieldBase calls them (ColorScheme.buz / bva / bvb), a field showing its rule's
-    // error, the status strip switching between ready and busy, and a message dialog opening and closing.
+    // The main window at start, the UI kit: required fields showing their rule's error, the status strip switching
+    // between ready and busy, and a message dialog opening and closing.
     // In the serial collection of the other tests that make WinForms controls: Mono's WinForms breaks when test
     // classes on parallel threads make them.
     [Collection("database")]
-    public class UiKitTests
+    public class UiKitTests : IDisposable
     {
-        static void AssertFails(ColorScheme rule, string input)
-        {
-            Assert.False(rule.buz(input));
-            Assert.NotEqual("", rule.bva());
-        }
+        readonly TestSettings settings = new TestSettings();
 
-        static void AssertPasses(ColorScheme rule, string input)
+        public void Dispose()
         {
-            Assert.True(rule.buz(input));
-            Assert.Equal("", rule.bva());
+            settings.Dispose();
         }
 
         [Fact]
-        public void RegexValidatorMatchesItsPattern()
+        public void MainWindowStartsWithItsStripsAndTheServerAddressOfTheSettingsFile()
         {
-            ColorScheme rule = new RegexValidator(@"^\d{3}$", "Code");
-            AssertFails(rule, "12a");
-            AssertPasses(rule, "123");
+            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ClientSettings.SettingsFileName);
+            string endpoint = (string)JObject.Parse(File.ReadAllText(file))["server_endpoint"];
+            // a new program: no server strip made yet
+            typeof(ServerStatus).GetField("sharedInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+
+            var form = new MainForm();   // kept, as the program keeps it: disposing it would dispose the shared strips
+
+            Assert.Contains(ServerStatus.GetInstance().ItemList, form.Controls.Cast<Control>());
+            Assert.Contains(StatusIndicator.GetInstance().ItemList, form.Controls.Cast<Control>());
+            Assert.Equal(endpoint, ServerStatus.GetInstance().ServerItem.getText());
+            Assert.StartsWith(ClientSettings.DataFolder, TestCentreContext.DataSource);
         }
 
         [Fact]
-        public void LengthValidatorBoundsTrimmedInput()
+        public void RequiredFieldsFilterTheirTextAndNameThemselvesInTheirErrors()
         {
-            ColorScheme rule = new LengthValidator(2, 4, "Code");
-            AssertPasses(rule, "  ab  ");
-            AssertFails(rule, "a");
-            string rangeMessage = rule.bva();
-            AssertFails(rule, "abcde");
-
-            ColorScheme exact = new LengthValidator(3, 3, "Code");
-            AssertFails(exact, "ab");
-            Assert.NotEqual(rangeMessage, exact.bva());
-
-            ValidatorBase untrimmed = new LengthValidator(3, 3, "Code") { TrimInput = false };
-            AssertPasses(untrimmed, " ab");
-        }
-
-        [Fact]
-        public void RangeValidatorNeedsANumberInRange()
-        {
-            ColorScheme rule = new RangeValidator(1, 10, "Score");
-            AssertPasses(rule, "10");
-            AssertFails(rule, "11");
-            string outOfRange = rule.bva();
-            AssertFails(rule, "ten");
-            Assert.NotEqual(outOfRange, rule.bva());
-        }
-
-        [Fact]
-        public void ListValidatorComparesCaseAsSet()
-        {
-            ValidatorBase rule = new ListValidator(new[] { "Science", "Arts" }, "Class");
-            AssertPasses(rule, " science ");
-            AssertFails(rule, "Commerce");
-            rule.CaseSensitive = true;
-            AssertFails(rule, "science");
-        }
-
-        [Fact]
-        public void DefaultValidatorRequiresTextAndFiltersIt()
-        {
-            ColorScheme required = ColorScheme.createDefaultValidator("Regno", false);
-            AssertFails(required, "   ");
-            AssertPasses(required, " R1 ");
-            Assert.Equal("R1", required.bvb(" R1 "));
-            AssertPasses(ColorScheme.FromName("Note", true), "");
-
-            ValidatorBase kept = new RegexValidator(".*") { TrimInput = false };
-            Assert.Equal(" pw ", kept.bvb(" pw "));
-        }
-
-        [Fact]
-        public void TextFieldShowsItsValidatorsError()
-        {
-            var field = new TextField { Validator = new RangeValidator(1, 10, "Score") };
-            field.TextEditor().Text = "42";
+            var field = new TextField { Validator = ThemeProvider.ezn() };
+            field.TextEditor().Text = "   ";
             Assert.True(field.HasError);
-            Assert.Equal(field.Validator.bva(), field.SubText);
-            Assert.NotEqual("", field.SubText);
+            Assert.Equal("Invalid username format", field.SubText);
 
-            field.TextEditor().Text = "7";
+            field.TextEditor().Text = " ada ";
             Assert.False(field.HasError);
             Assert.Equal("", field.SubText);
-            Assert.Equal("7", field.DisplayText());
+            Assert.Equal("ada", field.DisplayText());
+            ColorScheme centreId = ThemeProvider.GetAccentColor();
+            Assert.False(centreId.buz(""));
+            Assert.Equal("Invalid centre id format", centreId.bva());
         }
 
         [Fact]

@@ -6,13 +6,11 @@ namespace App.Background
     class JobResult
     {
         private bool success;
-        private string message;
         private object result;
 
         public JobResult(bool success, string message, object result)
         {
             this.success = success;
-            this.message = message;
             this.result = result;
         }
 
@@ -33,7 +31,7 @@ namespace App.Background
     }
 
     /// <summary>
-    /// The same outcome under the name ApiClient uses.
+    /// The outcome of a request to the exam server (ApiClient).
     /// </summary>
     class OperationResult : JobResult
     {

@@ -8,8 +8,7 @@ namespace App.Background
 {
     /// <summary>
     /// One item of an ItemList strip (IconLabel, ClickableIconLabel, ToggleSwitch, ControlHost): the control that shows it,
-    /// its text, icon, font, size and colours. The short setters (bsv, bsw, bsx, bsy) are the ones FormFactory calls,
-    /// the lower-case ones (getText, setText ...) the ones the status strips call.
+    /// its text, icon, font, size and colours.
     /// </summary>
     abstract class ListItem
     {
