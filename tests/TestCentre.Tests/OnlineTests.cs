@@ -103,11 +103,7 @@ namespace TestCentre.Tests
             using (var host = new Form())
             {
                 var first = LogIn(new ExamScreen(host, new BlindsTransition(1), null), username, password);
-                var watch = Stopwatch.StartNew();
-                while (!Saved(key) && watch.Elapsed < TimeSpan.FromSeconds(20))
-                {
-                    Thread.Sleep(10);
-                }
+                WaitFor(() => Saved(key));
                 first.Session.cdc()["English"].Entries()[0].cgc("3");
                 typeof(ExamScreen).GetMethod("LastData", Private).Invoke(ExamScreen.GetInstance(), null);
 
@@ -177,13 +173,7 @@ namespace TestCentre.Tests
         {
             ApiResponse reply = null;
             request(response => reply = response);
-            var watch = Stopwatch.StartNew();
-            while (reply == null && watch.Elapsed < TimeSpan.FromSeconds(20))
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            Assert.NotNull(reply);
+            WaitFor(() => reply != null);
             return reply;
         }
 

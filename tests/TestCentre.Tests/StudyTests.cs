@@ -73,16 +73,15 @@ namespace TestCentre.Tests
         // A topic of two text files and a test, written to a folder (a new one by default) and read back.
         static TopicCollection TwoFilesAndATest(string folder = null)
         {
-            const string key = Key;
             folder = folder ?? Path.Combine(Path.GetTempPath(), "tc-content-" + Guid.NewGuid().ToString("N"));
-            var topic = new CatalogItem("Biology", new TopicCollection(folder, key));
+            var topic = new CatalogItem("Biology", new TopicCollection(folder, Key));
             var notes = FileItem(topic, "Cells", "notes.txt", LectureFileAttribute.TEXT_TYPE);
             var more = FileItem(topic, "Cells", "more.txt", LectureFileAttribute.TEXT_TYPE);
             var quiz = new QuizItem("Cells quiz", "Cells", QuizItem.TestTypeName, topic);
             quiz.TestInfo = new LectureTestAttribute { Subject = "Biology", Season = "2020", ObtainableMark = 10 };
-            WriteContent(folder, key, new Dictionary<string, List<QuizItem>> { ["Biology"] = new List<QuizItem> { notes, more, quiz } },
+            WriteContent(folder, Key, new Dictionary<string, List<QuizItem>> { ["Biology"] = new List<QuizItem> { notes, more, quiz } },
                 new Dictionary<QuizItem, string> { [notes] = TempFile("Cells are small."), [more] = TempFile("More.") });
-            return new TopicCollection(folder, key);
+            return new TopicCollection(folder, Key);
         }
 
         [Fact]
