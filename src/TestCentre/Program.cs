@@ -58,7 +58,7 @@ namespace TestCentre
                 args.Name.Replace(".dll", "");
             assemblyName = assemblyName.Replace(".", "_");
 
-            if (assemblyName.EndsWith(".resources"))
+            if (assemblyName.EndsWith("_resources"))
                 return null;
 
             Type runningType = typeof(Program);

@@ -39,6 +39,10 @@ namespace TestCentre.Tests
             Assert.Contains(StatusIndicator.GetInstance().ItemList, form.Controls.Cast<Control>());
             Assert.Equal(endpoint, ServerStatus.GetInstance().ServerItem.getText());
             Assert.StartsWith(ClientSettings.DataFolder, TestCentreContext.DataSource);
+
+            // under a language other than the neutral one, WinForms asks for satellite resources: none is packed
+            var resolve = typeof(Program).GetMethod("CurrentDomain_AssemblyResolve", BindingFlags.NonPublic | BindingFlags.Static);
+            Assert.Null(resolve.Invoke(null, new object[] { null, new ResolveEventArgs("System.Windows.Forms.resources, Version=4.0.0.0, Culture=de-DE, PublicKeyToken=b77a5c561934e089") }));
         }
 
         [Fact]
