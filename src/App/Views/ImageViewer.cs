@@ -8,6 +8,7 @@ namespace App.Views
     class ImageViewer : Shared.ViewerBase
     {
         PictureBox pictureBox;
+        Stream imageStream;
 
         public ImageViewer(Shared.IDisplayInfo display) : base(display)
         {
@@ -30,6 +31,7 @@ namespace App.Views
                 var image = pictureBox.Image;
                 pictureBox.Image = null;
                 image.Dispose();
+                imageStream.Dispose();
             }
         }
 
@@ -56,10 +58,12 @@ namespace App.Views
                 try
                 {
                     pictureBox.Image = Image.FromStream(fileStream);
-                    fileStream.Dispose();
+                    imageStream = fileStream;
                 }
                 catch
                 {
+                    fileStream.Dispose();
+                    return;
                 }
 
                 context.ReportProgress(100);
