@@ -626,6 +626,7 @@ namespace Shared
         {
             Subject = values[StringTable.gva()].ToString();
             Path = values[StringTable.gvi()].ToString();
+            Season = values[StringTable.gvp()].ToString();
             currentIndex = Convert.ToInt32(values[StringTable.ham()]);
             flat = (bool)values[StringTable.gxf()];
             List<Dictionary<string, object>> stored = JsonHelper.GetList<Dictionary<string, object>>(values, StringTable.han());
@@ -1037,7 +1038,7 @@ namespace Shared
         public void ScaleOnly(int target, double penalty)
         {
             double num = Math.Max(0.0, score - PenaltyFor(penalty));
-            adjustedScore = (int)Math.Round(num * (double)target / weight);
+            adjustedScore = (weight > 0.0) ? (int)Math.Round(num * (double)target / weight) : 0;
             adjustedWeight = target;
         }
     }

@@ -86,7 +86,11 @@ namespace Shared
                 ForeColor = ButtonForeColor,
                 Font = font,
             };
-            SizeF size = button.CreateGraphics().MeasureString(text, AppFonts.BaseFont);
+            SizeF size;
+            using (Graphics graphics = button.CreateGraphics())
+            {
+                size = graphics.MeasureString(text, AppFonts.BaseFont);
+            }
             int textWidth = Convert.ToInt32(size.Width) + TextPadding;
             int textHeight = Convert.ToInt32(size.Height) + TextPadding;
             width = Math.Max(width, textWidth);
@@ -297,7 +301,7 @@ namespace Shared
         public static void AttachInputValidator(TextField field, string pattern, string message = "Invalid Input")
         {
             System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(pattern);
-            field.TextEditor().KeyPress += (sender, args) =>
+            field.TextEditor().TextChanged += (sender, args) =>
             {
                 string value = field.TextEditor().Text;
                 if (!regex.IsMatch(value)) {
@@ -418,7 +422,7 @@ namespace Shared
         {
             return new WebBrowser() {
                 Left = left,
-                Top = NoOffset,
+                Top = top,
                 Height = height,
                 Width = width,
                 AllowWebBrowserDrop = false,

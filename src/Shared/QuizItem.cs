@@ -135,7 +135,7 @@ namespace Shared
             {
                 if (LectureFile.IsText() && textLoaded)
                 {
-                    File.WriteAllText(GetLocalFilePath(), textContent);
+                    File.WriteAllBytes(GetLocalFilePath(), Convert.FromBase64String(CryptoUtilities.AesEncryptToBase64(textContent, ParentTopic.Collection.EncryptionKey)));
                     var l_info = new FileInfo(GetLocalFilePath());
                     LectureFile.FileSize = l_info.Length;
                 }
@@ -233,6 +233,7 @@ namespace Shared
         public void SetTextContent(string text)
         {
             textContent = text;
+            textLoaded = true;
         }
 
         public bool IsFileMissing()
@@ -287,9 +288,11 @@ namespace Shared
                 try
                 {
                     File.Delete(l_temp_path);
-                    if (Path.GetDirectoryName(l_temp_path) != Path.GetTempPath())
+                    string l_temp_dir = Path.GetFullPath(Path.GetDirectoryName(l_temp_path));
+                    string l_temp_root = Path.GetFullPath(Path.GetTempPath());
+                    if (l_temp_dir.StartsWith(l_temp_root) && l_temp_dir.Length > l_temp_root.Length)
                     {
-                        Directory.Delete(Path.GetDirectoryName(l_temp_path), true);
+                        Directory.Delete(l_temp_dir, true);
                     }
                 }
                 catch

@@ -102,6 +102,23 @@ namespace TestCentre.Tests
         }
 
         [Fact]
+        public void TextOfAFileItemIsSavedEncryptedWithItsEdits()
+        {
+            var collection = TwoFilesAndATest();
+            var notes = collection.Topics[0].Items[0];
+            var more = collection.Topics[0].Items[1];
+            Assert.Equal("Cells are small.", notes.GetTextContent());
+            notes.ToDictionary();
+            more.SetTextContent("Cells divide.");
+            Assert.Equal("Cells divide.", more.GetTextContent());
+            more.ToDictionary();
+
+            var saved = new TopicCollection(collection.FolderPath, Key).Topics[0];
+            Assert.Equal("Cells are small.", saved.Items[0].GetTextContent());
+            Assert.Equal("Cells divide.", saved.Items[1].GetTextContent());
+        }
+
+        [Fact]
         public void ContentCopiedAsTheImporterCopiesItOpensInStudyMaterial()
         {
             string extractPath = Path.Combine(Path.GetTempPath(), "tc-extract-" + Guid.NewGuid().ToString("N"));

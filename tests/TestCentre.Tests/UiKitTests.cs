@@ -101,5 +101,28 @@ namespace TestCentre.Tests
             timer.Dispose();
             Assert.Equal("Result", seenTitle);
         }
+
+        [Fact]
+        public void WebBrowserFromTheFactoryStandsAtTheGivenPlace()
+        {
+            var browser = FormFactory.CreateWebBrowser(10, 40, 300, 120);
+            Assert.Equal(10, browser.Left);
+            Assert.Equal(40, browser.Top);
+            browser.Dispose();
+        }
+
+        [Fact]
+        public void InputValidatorJudgesTheTextAsItIsAfterEachChange()
+        {
+            var field = new TextField();
+            FormFactory.AttachInputValidator(field, "^[0-9]*$", "Digits only");
+            field.TextEditor().AppendText("1");
+            Assert.False(field.HasError);
+            field.TextEditor().AppendText("a");
+            Assert.True(field.HasError);
+            Assert.Equal("Digits only", field.SubText);
+            field.TextEditor().Text = "12";
+            Assert.False(field.HasError);
+        }
     }
 }
