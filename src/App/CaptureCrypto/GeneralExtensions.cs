@@ -86,7 +86,7 @@ namespace App.CaptureCrypto
 
 		public static double Round(this double value, int digits)
 		{
-			string text = value.ToString();
+			string text = value.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			int length = text.Length;
 			string result = StringTable.GetText0();
 			int decimals = 0;
@@ -107,7 +107,7 @@ namespace App.CaptureCrypto
 						{
 							break;
 						}
-						increment = Math.Pow(10.0, -digits);
+						increment = Math.Pow(10.0, -digits) * Math.Sign(value);
 						break;
 					}
 					if (pastPoint && decimals == 0)
@@ -121,7 +121,7 @@ namespace App.CaptureCrypto
 					}
 				}
 			}
-			return Convert.ToDouble(result) + increment;
+			return Convert.ToDouble(result, System.Globalization.CultureInfo.InvariantCulture) + increment;
 		}
 	}
 }

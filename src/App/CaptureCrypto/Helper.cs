@@ -399,7 +399,7 @@ namespace App.CaptureCrypto
                     Key = System.Text.Encoding.ASCII.GetBytes(key),
                     IV = System.Text.Encoding.ASCII.GetBytes(initVector)
                 }).CreateEncryptor();
-                CryptoStream cs = new CryptoStream(fswrite, itran, CryptoStreamMode.Write);
+                CryptoStream cs = new CryptoStream(fswrite, itran, CryptoStreamMode.Write, true);
                 byte[] bytearrayinput = new byte[fsread.Length];
                 fsread.Read(bytearrayinput, 0, bytearrayinput.Length);
                 cs.Write(bytearrayinput, 0, bytearrayinput.Length);
@@ -688,6 +688,7 @@ namespace App.CaptureCrypto
                     {
                         MemoryStream fileOutput = new MemoryStream();
                         outStream.CopyTo(fileOutput);
+                        fileOutput.Position = 0;
                         return fileOutput;
                     }
             }

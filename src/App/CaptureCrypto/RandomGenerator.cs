@@ -6,6 +6,8 @@ namespace App.CaptureCrypto
 	{
         public static uint SeedHigh = 45656;
         public static uint SeedLow = 62568;
+        private uint high;
+        private uint low;
 
         public RandomGenerator() : this(SeedHigh, SeedLow)
         {
@@ -17,16 +19,16 @@ namespace App.CaptureCrypto
 
         public RandomGenerator(uint z, uint w)
         {
-            SeedHigh = z;
-            SeedLow = w;
+            high = z;
+            low = w;
         }
 
 
         private uint GetUInt()
         {
-            SeedHigh = 36969 * (SeedHigh & 65535) + (SeedHigh >> 16);
-            SeedLow = 18000 * (SeedLow & 65535) + (SeedLow >> 16);
-            return (SeedHigh << 16) + SeedLow;
+            high = 36969 * (high & 65535) + (high >> 16);
+            low = 18000 * (low & 65535) + (low >> 16);
+            return (high << 16) + low;
         }
 
         public int Next(int max)

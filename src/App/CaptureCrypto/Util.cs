@@ -324,7 +324,7 @@ namespace App.CaptureCrypto
             int gcd = 1;
             foreach (double number in numbers)
             {
-                gcd = (Convert.ToInt32(number) * gcd) / lcm;
+                gcd = (Convert.ToInt32(number) * gcd) / GreatestCommonDivisor(new List<double> { number, gcd });
             }
             return gcd;
         }
@@ -479,7 +479,7 @@ namespace App.CaptureCrypto
         public static double RoundToDecimals(double x, int precision)
         {
             int decimals = OrderOfMagnitude(x);
-            return Math.Round(x, Math.Max(precision, precision + decimals), MidpointRounding.AwayFromZero);
+            return Math.Round(x, Math.Min(15, Math.Max(precision, precision + decimals)), MidpointRounding.AwayFromZero);
         }
 
         public static double[] RoundAll(double[] arr, int precision)

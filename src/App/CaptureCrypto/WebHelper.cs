@@ -103,7 +103,7 @@ namespace App.CaptureCrypto
 
 			internal void HandleResponse(IRestResponse response)
 			{
-				if (!string.IsNullOrEmpty(response.Content) || response.ErrorException == null)
+				if (response.IsSuccessful)
 				{
 					if (this.OnSuccess != null)
 					{
