@@ -101,6 +101,12 @@ namespace TestCentre.Tests
         }
 
         [Fact]
+        public void FractionalSecondsAreShownAsWholeSeconds()
+        {
+            Assert.Equal(new[] { TimeUtilities.FormatShortSeconds(1), TimeUtilities.FormatShortSeconds(75) }, new[] { 1.5, 75.0 }.ToShortStrings());
+        }
+
+        [Fact]
         public void UnixTimesConvertTheSameOutsideUtc()
         {
             // this process's zone only: Mono reads TZ again once its cached zone is cleared

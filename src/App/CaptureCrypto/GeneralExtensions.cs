@@ -39,7 +39,7 @@ namespace App.CaptureCrypto
 
 			foreach (TSource item in source)
 			{
-				if (item.Equals(value))
+				if (Equals(item, value))
 				{
 					return index;
 				}

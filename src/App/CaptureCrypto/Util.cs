@@ -819,9 +819,9 @@ namespace App.CaptureCrypto
             System.Drawing.SizeF size2 = new System.Drawing.SizeF(sl4 - rs4, sl4 - rs4);
             System.Drawing.RectangleF rectangle1 = new System.Drawing.RectangleF(p1, size1);
             System.Drawing.RectangleF rectangle2 = new System.Drawing.RectangleF(p2, size2);
-            System.Drawing.Pen pen1 = new System.Drawing.Pen(new System.Drawing.SolidBrush(mEnclosureColor), rs3);
+            System.Drawing.Pen pen1 = new System.Drawing.Pen(mEnclosureColor, rs3);
             pen1.SetLineCap(mLineCap1, mLineCap2, System.Drawing.Drawing2D.DashCap.Round);
-            System.Drawing.Pen pen2 = new System.Drawing.Pen(new System.Drawing.SolidBrush(mProgressColor), rs4);
+            System.Drawing.Pen pen2 = new System.Drawing.Pen(mProgressColor, rs4);
             pen2.SetLineCap(mLineCap1, mLineCap2, System.Drawing.Drawing2D.DashCap.Round);
             g.DrawArc(pen1, rectangle1, 0, 360);
             g.DrawArc(pen2, rectangle2, -90, sa);
@@ -830,7 +830,8 @@ namespace App.CaptureCrypto
             {
                 float lineX = ox + rs2 * (float)Math.Sin(((sa / 180) * Math.PI));
                 float lineY = oy - rs2 * (float)Math.Cos(((sa / 180) * Math.PI));
-                g.DrawLine(new System.Drawing.Pen(new System.Drawing.SolidBrush(mProgressColor), mTickSize), ox, oy, lineX, lineY);
+                using (System.Drawing.Pen needlePen = new System.Drawing.Pen(mProgressColor, mTickSize))
+                    g.DrawLine(needlePen, ox, oy, lineX, lineY);
             }
             pen1.Dispose();
             pen2.Dispose();
