@@ -83,6 +83,45 @@ namespace TestCentre.Tests
             Assert.Single(CandidateRepository.LoadCandidates());
         }
 
+        [Fact]
+        public void ActivityAndTestOfAMaterialInTwoLecturesAreLoadedByTheMaterialCode()
+        {
+            LectureActivityRepository.SaveLectureActivities(new List<LectureActivityTable> { Activity("m1", 10, 1, 40), new LectureActivityTable { LectureCode = "LEC2", MaterialCode = "m1" } });
+            LectureTestRepository.SaveLectureTests(new List<LectureTestTable> { new LectureTestTable { LectureCode = "LEC1", MaterialCode = "m1" }, new LectureTestTable { LectureCode = "LEC2", MaterialCode = "m1" } });
+
+            Assert.Equal("m1", Wait<LectureActivityTable>(done => LectureActivityRepository.LoadLectureActivitiesByCode("m1", done))?.MaterialCode);
+            Assert.Equal("m1", Wait<LectureTestTable>(done => LectureTestRepository.LoadLectureTestAsync("m1", done))?.MaterialCode);
+        }
+
+        // the background jobs rebuild the cache on their own threads
+        [Fact]
+        public void CandidateCacheStaysWholeWhenSeveralJobsRebuildItAtOnce()
+        {
+            var candidates = Enumerable.Range(0, 2000).Select(i => new CandidateTable { Regno = "REG/" + i, EntryDate = i }).ToList();
+            MethodInfo cacheData = typeof(CandidateRepository).GetMethod("cacheData", BindingFlags.NonPublic | BindingFlags.Static);
+            Exception error = null;
+            var jobs = Enumerable.Range(0, 4).Select(_ => new Thread(() =>
+            {
+                try
+                {
+                    for (int i = 0; i < 50; i++)
+                    {
+                        cacheData.Invoke(null, new object[] { candidates });
+                    }
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+            })).ToList();
+            jobs.ForEach(job => job.Start());
+            jobs.ForEach(job => Assert.True(job.Join(20000)));
+
+            Assert.Null(error);
+            Assert.Equal(2000, CandidateRepository.CandidatesByRegno.Count);
+            Assert.Equal(1999, CandidateRepository.CandidatesByRegno["REG/1999"].EntryDate);
+        }
+
         static LectureActivityTable Activity(string material, int timeSpent, int views, int completion)
         {
             return new LectureActivityTable { LectureCode = "LEC1", MaterialCode = material, TimeSpent = timeSpent, ActiveTimeSpent = timeSpent / 2, ViewCount = views, CompletionLevel = completion };

@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using App.Background;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Shared;
 using Xunit;
@@ -66,6 +67,27 @@ namespace TestCentre.Tests
             Assert.Equal("TC-0001", (string)info["regno"]);
             Assert.Equal("Ada Okafor", (string)info["name"]);
             Assert.Contains("<", (string)((JObject)data["cbt"])["xml"]);
+        }
+
+        [Fact]
+        public void LoginIsReadWhileAnotherRequestOfTheSameClientIsUnderway()
+        {
+            var client = new ApiClient();
+            ApiResponse login = null, preview = null;
+            client.Request("ada2026", "ada", false, response => login = response);
+            client.Request(response => preview = response);
+            WaitFor(() => login != null && preview != null);
+
+            Assert.True(login.IsSuccess(), login.GetMessage());
+        }
+
+        [Fact]
+        public void ListInTheMetaDataOfAReplyIsRead()
+        {
+            var reply = new ApiResponse(JsonConvert.DeserializeObject<Dictionary<string, object>>(
+                "{\"status\": true, \"message\": \"\", \"meta_data\": {\"subjects\": [\"English\", \"Mathematics\"]}}"));
+
+            Assert.Equal(new List<string> { "English", "Mathematics" }, reply.GetDataList<string>("subjects"));
         }
 
         [Fact]
@@ -131,6 +153,55 @@ namespace TestCentre.Tests
                 Assert.True(reply.IsSuccess(), reply.GetMessage());
                 Assert.Single(Directory.GetFiles(Path.Combine(dataFolder, "snapshots"), "GEN102_TC-0002_*.png"));
                 App.CaptureCrypto.WebcamCapture.ReleaseInstance();
+            }
+        }
+
+        [Fact]
+        public void CandidateWhosePhotoCannotBeReadSeesNoEarlierPhotoAndStartsTheTestWithoutOne()
+        {
+            string key = "ada_" + App.CaptureCrypto.CryptoUtilities.Sha1Hex("ada2026").Substring(0, 12);
+            StoreFactory.fbf().eyq(key);
+            using (var host = new Form())
+            {
+                var screen = new ExamScreen(host, new BlindsTransition(1), null);
+                screen.Activate();
+                var panel = LogIn(screen, "ada", "ada2026");
+                WaitFor(() => Saved(key));
+                var photoBox = (PictureBox)typeof(CandidateResultPanel).GetField("photoBox", Private).GetValue(panel);
+                var earlierPhoto = photoBox.Image;
+                StoreFactory.fbf().eyq(key);
+                File.WriteAllText(Path.Combine(dataFolder, "photos", "ada.png"), "not a picture");
+
+                LogIn(screen, "ada", "ada2026");
+                WaitFor(() => Saved(key) && panel.Root.FindForm() != null);
+                Assert.NotSame(earlierPhoto, photoBox.Image);
+                typeof(CandidateResultPanel).GetMethod("StartTest", Private).Invoke(panel, null);
+
+                Assert.True(panel.HasActiveSession());
+                Assert.False(panel.Evaluator.HasPhoto());
+                panel.ReviewSession.dft();
+                StoreFactory.fbf().eyq(key);
+            }
+        }
+
+        [Fact]
+        public void StartedTestIsClosedBySubmittingItsSessionOnlyWhileItCanBeSubmitted()
+        {
+            string key = "ada_" + App.CaptureCrypto.CryptoUtilities.Sha1Hex("ada2026").Substring(0, 12);
+            StoreFactory.fbf().eyq(key);
+            using (var host = new Form())
+            {
+                var screen = new ExamScreen(host, new BlindsTransition(1), null);
+                screen.Activate();
+                var panel = LogIn(screen, "ada", "ada2026");
+                WaitFor(() => panel.Root.FindForm() != null);
+                typeof(CandidateResultPanel).GetMethod("StartTest", Private).Invoke(panel, null);
+                Assert.True(panel.CanSubmit());
+
+                Assert.True(panel.SubmitSession());
+                Assert.False(panel.HasActiveSession());
+                Assert.False(panel.SubmitSession());
+                StoreFactory.fbf().eyq(key);
             }
         }
 

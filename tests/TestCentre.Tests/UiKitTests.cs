@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -100,6 +101,21 @@ namespace TestCentre.Tests
             FormFactory.ShowMessageDialog("Saved.", "Result");
             timer.Dispose();
             Assert.Equal("Result", seenTitle);
+        }
+
+        [Fact]
+        public void StripItemsLeaveTheGraphicsOfTheirPaintEventUsable()
+        {
+            ListItem[] items = { FormFactory.CreateImageItem("Ready", null, Lib.ItemAlignment.Left), FormFactory.CreateImageTextItem("Open", null, Lib.ItemAlignment.Left), FormFactory.CreateTextItem("Live", Lib.ItemAlignment.Left) };
+            using (var bitmap = new Bitmap(200, 40))
+            using (var graphics = Graphics.FromImage(bitmap))
+            {
+                foreach (ListItem item in items)
+                {
+                    typeof(Control).GetMethod("OnPaint", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item.HostControl, new object[] { new PaintEventArgs(graphics, new Rectangle(0, 0, 200, 40)) });
+                    graphics.FillRectangle(Brushes.White, 0, 0, 1, 1);
+                }
+            }
         }
     }
 }

@@ -106,16 +106,16 @@ namespace App.Background
         public void Dispatch(String endpoint, Dictionary<String, Object> data, Action<ApiResponse> completion)
         {
             data[StringTable.GetCachedString1024()] = ClientSettings.BuildClientInfo();
-            networkDataDecryptionKey = ComputeSignature();
+            String networkDataDecryptionKey = ComputeSignature();
             string postData = CryptoUtilities.AesEncryptToBase64(Newtonsoft.Json.JsonConvert.SerializeObject(data), networkDataDecryptionKey);
             if (postData == null) postData = "";
-            WebHelper.SendWithBody("POST", new Uri(new Uri(ClientSettings.ServerEndpoint), new Uri(endpoint).AbsolutePath).ToString(), postData, generateHeader(), (response) => httpCallCompleted(response, completion), (response) => httpCallError(response, completion));
+            WebHelper.SendWithBody("POST", new Uri(new Uri(ClientSettings.ServerEndpoint), new Uri(endpoint).AbsolutePath).ToString(), postData, generateHeader(), (response) => httpCallCompleted(response, networkDataDecryptionKey, completion), (response) => httpCallError(response, completion));
         }
 
         public void Send(String endpoint, Dictionary<String, Object> data, Action<ApiResponse> completion)
         {
             data[StringTable.GetCachedString1024()] = ClientSettings.BuildClientInfo();
-            networkDataDecryptionKey = getNetworkDataDecryptionKeywithPresets();
+            String networkDataDecryptionKey = getNetworkDataDecryptionKeywithPresets();
             string postData = CryptoUtilities.AesEncryptToBase64(Newtonsoft.Json.JsonConvert.SerializeObject(data), networkDataDecryptionKey);
             if (postData == null) postData = "";
             string[] pathSegments = endpoint.Split(new char[] { '/' });
@@ -138,7 +138,7 @@ namespace App.Background
                   {
                       if (result.IsSuccess())
                       {
-                          httpCallCompleted((String)result.GetResult(), completion);
+                          httpCallCompleted((String)result.GetResult(), networkDataDecryptionKey, completion);
                       }
                       else
                       {
@@ -148,7 +148,7 @@ namespace App.Background
             );
         }
 
-        private void httpCallCompleted(String result, Action<ApiResponse> completion)
+        private void httpCallCompleted(String result, String networkDataDecryptionKey, Action<ApiResponse> completion)
         {
             ApiResponse response = new ApiResponse(false, "", false);
             if (result == null) response = new ApiResponse(false, "No response", false);
@@ -187,8 +187,6 @@ namespace App.Background
             String key = ClientSettings.UserAccount;
             return CryptoUtilities.Sha1Hex(key + CryptoUtilities.Sha1Hex(key) + key).Substring(0, 32);
         }
-
-        String networkDataDecryptionKey = "";
 
         public String ComputeSignature()
         {

@@ -79,8 +79,9 @@ namespace App.Background
         }
         public List<T> GetDataList<T>(String key)
         {
-            if (!valData.ContainsKey(key)) return null;
-            try { JArray jArray = (JArray)(this.GetValueAs<Dictionary<string, object>>(META_DATA_KEY))[key]; var list = new List<T>(); foreach (var jtoken in jArray) list.Add(jtoken.ToObject<T>()); return list; } catch { return new List<T>(); }
+            Dictionary<string, object> metaData = this.GetValueAs<Dictionary<string, object>>(META_DATA_KEY);
+            if (metaData == null || !metaData.ContainsKey(key)) return null;
+            try { JArray jArray = (JArray)metaData[key]; var list = new List<T>(); foreach (var jtoken in jArray) list.Add(jtoken.ToObject<T>()); return list; } catch { return new List<T>(); }
         }
     }
 

@@ -40,12 +40,15 @@ namespace App.Background
 
         private static void cacheData(List<CandidateTable> candidates)
         {
-            CandidatesByRegno.Clear();
-            List<CandidateTable> caches = new List<CandidateTable>(candidates);
-            caches.Sort((p, q) => (-p.EntryDate.CompareTo(q.EntryDate)));
-            foreach (CandidateTable candidate in caches)
+            lock (CandidatesByRegno)
             {
-                CandidatesByRegno[candidate.Regno] = candidate;
+                CandidatesByRegno.Clear();
+                List<CandidateTable> caches = new List<CandidateTable>(candidates);
+                caches.Sort((p, q) => (-p.EntryDate.CompareTo(q.EntryDate)));
+                foreach (CandidateTable candidate in caches)
+                {
+                    CandidatesByRegno[candidate.Regno] = candidate;
+                }
             }
         }
 

@@ -247,7 +247,7 @@ namespace App.Background
             }
             catch
             {
-                // ignored
+                photoBox.Image = Resources.user;
             }
         }
 
@@ -325,7 +325,14 @@ namespace App.Background
             Image photo = null;
             if (!string.IsNullOrEmpty(CurrentTest.Photo))
             {
-                photo = ImageExtensions.Base64ToImage(CurrentTest.Photo);
+                try
+                {
+                    photo = ImageExtensions.Base64ToImage(CurrentTest.Photo);
+                }
+                catch
+                {
+                    Evaluator.dcs(false);
+                }
             }
             else
             {
@@ -375,7 +382,7 @@ namespace App.Background
 
         public bool SubmitSession()
         {
-            if (!HasActiveSession() || !Session.cdk())
+            if (!HasActiveSession() || Session.cdk())
             {
                 return false;
             }

@@ -276,7 +276,7 @@ namespace App.Background
             {
                 int s = (int)TimeUtilities.UnixNow() - startTime;
                 s = Math.Min(s, resultPanel.Session.cdn());
-                for (int i = 1; i < s; i++)
+                for (int i = 0; i < s; i++)
                 {
                     resultPanel.Session.cek();
                 }

@@ -37,11 +37,19 @@ namespace App.Background {
     }
 
     public static void LoadLectureActivitiesByCode(string p, Action<LectureActivityTable> ai) {
-      BackgroundTaskRunner.RunThenCallback(() => new TestCentreContext().LectureActivityTable.SingleOrDefault(or => or.MaterialCode.Equals(p)), ai);
+      BackgroundTaskRunner.RunThenCallback(() => {
+        using (TestCentreContext by = new TestCentreContext()) {
+          return by.LectureActivityTable.FirstOrDefault(or => or.MaterialCode.Equals(p));
+        }
+      }, ai);
     }
 
     public static void LoadLectureActivitiesByMaterials(List<string> p, Action<List<LectureActivityTable>> ai) {
-      BackgroundTaskRunner.RunThenCallback(() => new TestCentreContext().LectureActivityTable.Where(or => p.Contains(or.MaterialCode)).ToList(), ai);
+      BackgroundTaskRunner.RunThenCallback(() => {
+        using (TestCentreContext by = new TestCentreContext()) {
+          return by.LectureActivityTable.Where(or => p.Contains(or.MaterialCode)).ToList();
+        }
+      }, ai);
     }
 
     public static void LoadAllLectureActivities(Action<List<LectureActivityTable>> p) {

@@ -94,7 +94,7 @@ namespace App.Background
                     var query = from pm in db.LectureTestTable
                                 where pm.MaterialCode.Equals(materialCode)
                                 select pm;
-                    return query.SingleOrDefault();
+                    return query.FirstOrDefault();
                 }
             }, callback);
         }

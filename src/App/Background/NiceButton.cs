@@ -78,7 +78,6 @@ namespace App.Background
             HostControl.Width = width;
             HostControl.Height = height;
             brush.Dispose();
-            graphics.Dispose();
         }
         public override void Refresh()
         {
@@ -89,6 +88,7 @@ namespace App.Background
             HostControl.Invalidate();
             Graphics graphics = HostControl.CreateGraphics();
             Draw(graphics);
+            graphics.Dispose();
         }
     }
     class ControlHost : ListItem
@@ -184,13 +184,13 @@ namespace App.Background
             }
             HostControl.Width = width;
             HostControl.Height = height;
-            graphics.Dispose();
         }
         public override void Refresh()
         {
             HostControl.Invalidate();
             Graphics graphics = HostControl.CreateGraphics();
             Draw(graphics);
+            graphics.Dispose();
         }
     }
     class ToggleSwitch : ListItem
@@ -274,7 +274,6 @@ namespace App.Background
             DrawSwitch(graphics, switchBounds);
             path.Dispose();
             brush.Dispose();
-            graphics.Dispose();
         }
         void DrawSwitch(Graphics graphics, Rectangle bounds)
         {
@@ -312,6 +311,7 @@ namespace App.Background
             HostControl.Invalidate();
             Graphics graphics = HostControl.CreateGraphics();
             Draw(graphics);
+            graphics.Dispose();
         }
     }
 }
