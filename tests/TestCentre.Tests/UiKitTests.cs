@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Drawing;
 using System.Windows.Forms;
 using App.Background;
 using App.CaptureCrypto;
@@ -100,6 +101,85 @@ namespace TestCentre.Tests
             FormFactory.ShowMessageDialog("Saved.", "Result");
             timer.Dispose();
             Assert.Equal("Result", seenTitle);
+        }
+
+        static Color PixelOf(Control control, int x, int y)
+        {
+            using (var bitmap = new Bitmap(control.Width, control.Height))
+            {
+                control.DrawToBitmap(bitmap, new Rectangle(0, 0, control.Width, control.Height));
+                return bitmap.GetPixel(x, y);
+            }
+        }
+
+        [Fact]
+        public void KitControlsDrawTheirPieAndFillWhereverTheyArePlacedAndRepaintOnANewValue()
+        {
+            var toggle = new CircleToggleButton { Size = new Size(40, 40) };
+            toggle.SetHoverEnabled(false);
+            Assert.Equal(toggle.GetFillColor().ToArgb(), PixelOf(toggle, 20, 20).ToArgb());
+
+            var pie = new PieChart(Color.Red) { Location = new Point(50, 50), Size = new Size(40, 40) };
+            pie.SetSweepAngle(360f);
+            Assert.Equal(Color.Red.ToArgb(), PixelOf(pie, 20, 20).ToArgb());
+
+            var progress = new TriangleProgress { Size = new Size(60, 30) };
+            progress.CreateControl();
+            progress.Show();
+            int invalidated = 0;
+            progress.Invalidated += (s, e) => invalidated++;
+            progress.SetValue(50);
+            Assert.Equal(50, progress.GetValue());
+            Assert.True(invalidated > 0);
+        }
+
+        [Fact]
+        public void FadeTransitionFinishesOverAPictureBoxThatHasOnlyABackgroundImage()
+        {
+            var box = new PictureBox { Size = new Size(20, 20), BackgroundImage = new Bitmap(20, 20) };
+            var fade = new FadeTransition(box, new Bitmap(20, 20), new Bitmap(20, 20), new Transition(1), null, true);
+            fade.Finish();
+            Assert.True(fade.IsFinished());
+            Assert.NotNull(box.Image);
+        }
+
+        [Fact]
+        public void CalculatorRejectsATypedStatementThatStartsWithMultiplyOrDivide()
+        {
+            var host = new Panel { Size = new Size(400, 500) };
+            new CalculatorPanel(host, new Control[0], 300);
+            TextBox box = (TextBox)host.Controls[0].Controls[1].Controls[0];
+            box.Text = "2*3";
+            Assert.Equal("2\u00D73", box.Text);
+            box.Text = "";
+            box.Text = "*3";
+            Assert.Equal("", box.Text);
+            box.Text = "/3";
+            Assert.Equal("", box.Text);
+        }
+
+        [Fact]
+        public void LayoutHandlersFitTheContainerItselfAndCentreAChildOfNoWidth()
+        {
+            var outer = new Panel { Size = new Size(200, 200) };
+            var container = new Panel { Size = new Size(100, 50) };
+            container.Controls.Add(new Panel { Top = 10, Height = 60, Width = 30 });
+            outer.Controls.Add(container);
+            ControlLayout.FitParentHeightToChildren(container, EventArgs.Empty);
+            ControlLayout.FitParentWidthToChildren(container, EventArgs.Empty);
+            Assert.Equal(new Size(30, 70), container.Size);
+            Assert.Equal(new Size(200, 200), outer.Size);
+
+            var parent = new Panel { Size = new Size(100, 40) };
+            var child = new Panel { Left = 0, Width = 0, Margin = Padding.Empty };
+            parent.Controls.Add(child);
+            ControlLayout.ScaleFirstChildWidth(parent, EventArgs.Empty);
+            Assert.Equal(0, child.Width);
+            Assert.Equal(50, child.Left);
+            child.Left = 0;
+            ControlLayout.ScaleChildrenWidths(parent, EventArgs.Empty);
+            Assert.Equal(0, child.Width);
+            Assert.Equal(50, child.Left);
         }
     }
 }

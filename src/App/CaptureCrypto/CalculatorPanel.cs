@@ -854,12 +854,12 @@ namespace App.CaptureCrypto
                 {
                     return false;
                 }
+                if (i == 0 && (ch.Equals(StringTable.GetText13()) || ch.Equals(StringTable.GetText14())))
+                {
+                    return false;
+                }
                 if (mathOperatorList.Contains(prevStatement))
                 {
-                    if (i == 0 && prevStatement.Equals(StringTable.GetText13()) && prevStatement.Equals(StringTable.GetText14()))
-                    {
-                        return false;
-                    }
                     alreadyHasOneDecimal = false;
                 }
                 if (StringTable.GetText17().Equals(ch) && alreadyHasOneDecimal)

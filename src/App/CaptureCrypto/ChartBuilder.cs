@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -643,33 +644,42 @@ namespace App.CaptureCrypto
             //reasign container
             copy.container = host;
 
-            //area
-            int seriesCount = ChartControl.Series.Count;
-            for (int i = 0, count = ChartControl.ChartAreas.Count; i < count; i++)
+            //copies of the elements, so that the two charts share none of them
+            Chart source = new Chart();
+            using (MemoryStream stream = new MemoryStream())
             {
-                ChartArea area = ChartControl.ChartAreas[i];
+                ChartControl.Serializer.Save(stream);
+                stream.Position = 0;
+                source.Serializer.Load(stream);
+            }
+
+            //area
+            int seriesCount = source.Series.Count;
+            for (int i = 0, count = source.ChartAreas.Count; i < count; i++)
+            {
+                ChartArea area = source.ChartAreas[i];
                 copy.ChartControl.ChartAreas.Add(area);
             }
 
             //series
             for (int i = 0; i < seriesCount; i++)
             {
-                Series series = ChartControl.Series[i];
+                Series series = source.Series[i];
                 copy.ChartControl.Series.Add(series);
             }
 
             //legend
-            for (int i = 0, count = ChartControl.Legends.Count; i < count; i++)
+            for (int i = 0, count = source.Legends.Count; i < count; i++)
             {
-                Legend legend = ChartControl.Legends[i];
+                Legend legend = source.Legends[i];
                 copy.ChartControl.Legends.Add(legend);
             }
 
             //titles
-            for (int i = 0, count = ChartControl.Titles.Count; i < count; i++)
+            for (int i = 0, count = source.Titles.Count; i < count; i++)
             {
-                copy.chartTitle = ChartControl.Titles[i].Text;
-                copy.ChartControl.Titles.Add(ChartControl.Titles[i]);
+                copy.chartTitle = source.Titles[i].Text;
+                copy.ChartControl.Titles.Add(source.Titles[i]);
             }
 
             copy.ApplyChartSettings();

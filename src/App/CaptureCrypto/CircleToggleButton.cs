@@ -122,7 +122,7 @@ namespace App.CaptureCrypto
 		public void SetHoverEnabled(bool p)
 		{
 			hoverEnabled = p;
-			hovered = true;
+			hovered = false;
 			Invalidate();
 		}
 

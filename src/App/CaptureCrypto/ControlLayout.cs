@@ -679,7 +679,8 @@ namespace App.CaptureCrypto
                 int remainingWidth = totalWidthAvailable - (padLeft + padRight);
                 int curLeft = child.Left;
                 int totalWidth = child.Width + (2 * curLeft);
-                child.Width = ((remainingWidth - (child.Margin.Left + child.Margin.Right)) * child.Width) / totalWidth;
+                if (totalWidth != 0)
+                    child.Width = ((remainingWidth - (child.Margin.Left + child.Margin.Right)) * child.Width) / totalWidth;
                 child.Left = ((remainingWidth - (child.Width + child.Margin.Left + child.Margin.Right)) / 2);
             }
         }
@@ -702,7 +703,8 @@ namespace App.CaptureCrypto
                     int remainingWidth = totalWidthAvailable - (padLeft + padRight);
                     int curLeft = child.Left;
                     int totalWidth = child.Width + (2 * curLeft);
-                    child.Width = ((remainingWidth - (child.Margin.Left + child.Margin.Right)) * child.Width) / totalWidth;
+                    if (totalWidth != 0)
+                        child.Width = ((remainingWidth - (child.Margin.Left + child.Margin.Right)) * child.Width) / totalWidth;
                     child.Left = ((remainingWidth - (child.Width + child.Margin.Left + child.Margin.Right)) / 2);
                 }
             }
@@ -741,7 +743,7 @@ namespace App.CaptureCrypto
                 {
                     maxBottom = Math.Max(child.Bottom, maxBottom);
                 }
-                parent.Parent.Height = maxBottom;
+                parent.Height = maxBottom;
             }
         }
 
@@ -756,7 +758,7 @@ namespace App.CaptureCrypto
                 {
                     maxRight = Math.Max(child.Right, maxRight);
                 }
-                parent.Parent.Width = maxRight;
+                parent.Width = maxRight;
             }
         }
 

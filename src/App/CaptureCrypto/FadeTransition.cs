@@ -71,7 +71,7 @@ namespace App.CaptureCrypto
             if (this.disposeOnFinish && this.target.Image != null)
                 this.target.Image.Dispose();
             if (this.disposeOnFinish && this.target.BackgroundImage != null)
-                this.target.Image.Dispose();
+                this.target.BackgroundImage.Dispose();
             this.fromImage.Dispose();
             this.target.Image = this.toImage;
             this.transition.Reset();

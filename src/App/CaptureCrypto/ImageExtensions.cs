@@ -518,8 +518,9 @@ namespace App.CaptureCrypto
         {
             Image image;
             using (FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read))
+            using (Image loaded = Image.FromStream(fileStream))
             {
-                image = Image.FromStream(fileStream);
+                image = new Bitmap(loaded);
                 fileStream.Close();
             }
             return image;
@@ -535,10 +536,8 @@ namespace App.CaptureCrypto
             {
                 using (WebClient wc = new WebClient())
                 {
-                    using (MemoryStream ms = new MemoryStream(wc.DownloadData(url)))
-                    {
-                        return Image.FromStream(ms);
-                    }
+                    MemoryStream ms = new MemoryStream(wc.DownloadData(url));
+                    return Image.FromStream(ms);
                 }
             }
             catch { }
@@ -1390,10 +1389,8 @@ namespace App.CaptureCrypto
         public static Image Base64ToImage(string base64)
         {
             Image image;
-            using (MemoryStream memoryStream = new MemoryStream(Convert.FromBase64String(base64)))
-            {
-                image = Image.FromStream(memoryStream);
-            }
+            MemoryStream memoryStream = new MemoryStream(Convert.FromBase64String(base64));
+            image = Image.FromStream(memoryStream);
             return image;
         }
         /// <summary>

@@ -41,7 +41,7 @@ namespace App.CaptureCrypto
         private void checkSliceRectangle()
         {
             if (sliceRectrangle.Width == 0)
-                sliceRectrangle = new Rectangle(Location, Size);
+                sliceRectrangle = new Rectangle(Point.Empty, Size);
         }
 
         private void DrawPie(Graphics graph)

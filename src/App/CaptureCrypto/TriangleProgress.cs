@@ -115,6 +115,7 @@ namespace App.CaptureCrypto
 				return;
 			}
 			value = p;
+			Invalidate();
 		}
 
 		public Color GetBarColor()
