@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using App.Background;
 using App.CaptureCrypto;
@@ -180,6 +181,45 @@ namespace TestCentre.Tests
             ControlLayout.ScaleChildrenWidths(parent, EventArgs.Empty);
             Assert.Equal(0, child.Width);
             Assert.Equal(50, child.Left);
+        }
+
+        [Fact]
+        public void BorderedTextBadgeFillsInsideItsBorder()
+        {
+            using (var badge = (Bitmap)ImageExtensions.CreateTextBadge("", new Size(40, 20), SystemFonts.DefaultFont, Color.Black, Color.White, true, 4, 2, Color.Red))
+            {
+                Assert.Equal(Color.Red.ToArgb(), badge.GetPixel(0, 10).ToArgb());
+                Assert.Equal(Color.Red.ToArgb(), badge.GetPixel(20, 0).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), badge.GetPixel(20, 10).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void SvgPathsKeepTheirQuadraticCurvesSubpathsAndRelativeAndArcCommands()
+        {
+            using (GraphicsPath quadratic = ImageExtensions.ParseSvgPath("M0 0 Q30 30 60 0"))
+            {
+                Assert.Equal(new[] { new PointF(0, 0), new PointF(20, 20), new PointF(40, 20), new PointF(60, 0) }, quadratic.PathPoints);
+            }
+            using (GraphicsPath twoLines = ImageExtensions.ParseSvgPath("M0 0 L10 0 M20 0 L30 0"))
+            {
+                Assert.Equal((byte)PathPointType.Start, twoLines.PathTypes[2]);
+            }
+            using (GraphicsPath smooth = ImageExtensions.ParseSvgPath("M0 0 q10 10 20 0 t20 0"))
+            {
+                Assert.Equal(new PointF(40, 0), smooth.PathPoints.Last());
+                Assert.Equal(new PointF(20, 0), smooth.PathPoints[3]);
+            }
+            foreach (string arc in new[] { "M0 0 A10 10 0 0 1 20 0", "M0 0 a10 10 0 0 1 20 0" })
+            {
+                using (GraphicsPath path = ImageExtensions.ParseSvgPath(arc))
+                {
+                    RectangleF bounds = path.GetBounds();
+                    Assert.InRange(bounds.Top, -10.5f, -9.5f);
+                    Assert.InRange(bounds.Right, 19.5f, 20.5f);
+                    Assert.InRange(path.PathPoints.Last().X, 19.9f, 20.1f);
+                }
+            }
         }
     }
 }

@@ -364,7 +364,7 @@ namespace App.CaptureCrypto
                     resetFlag = false;
                 }
                 int length = calculationStatement.Length;
-                if (length <= 1)
+                if (length == 0)
                 {
                     calculationStatement += StringTable.GetText17();
                 }

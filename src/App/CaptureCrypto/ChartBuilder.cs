@@ -308,6 +308,7 @@ namespace App.CaptureCrypto
         Chart BuildChart(IEnumerable<double> xValues, IEnumerable<double> yValues, SeriesChartType type, string title = "Chart", string xTitle = "x", string yTitle = "Frequency", string legendText = "", bool showMarkers = true, bool showInLegend = true, bool areaFlag = false, ChartDashStyle dashStyle = ChartDashStyle.Solid)
         {
             ChartControl = new Chart();
+            lastInterval = lastMinX = lastMaxX = 0;
 
             //series, area and legend
             Series series = CreateSeries(xValues, yValues, type, legendText, showMarkers, showInLegend, null, dashStyle);
@@ -332,6 +333,7 @@ namespace App.CaptureCrypto
         Chart BuildChart(IEnumerable<string> xValues, IEnumerable<double> yValues, SeriesChartType type, string title = "Chart", string xTitle = "x", string yTitle = "Frequency", string legendText = "", bool showMarkers = true, bool showInLegend = true, bool areaFlag = false, ChartDashStyle dashStyle = ChartDashStyle.Solid)
         {
             ChartControl = new Chart();
+            lastInterval = lastMinX = lastMaxX = 0;
 
             //series, area and legend
             Series series = CreateSeries(xValues, yValues, type, legendText, showMarkers, showInLegend, null, dashStyle);
@@ -616,17 +618,17 @@ namespace App.CaptureCrypto
         {
             string[] excluded = new string[] { StringTable.GetText320(), StringTable.GetText321() };
 
-            //fetch 'get-set' objects with public modifier
-            PropertyInfo[] properties = typeof(ChartBuilder).GetProperties(BindingFlags.Instance | BindingFlags.Public);
+            //fetch the settings fields with public modifier
+            FieldInfo[] properties = typeof(ChartBuilder).GetFields(BindingFlags.Instance | BindingFlags.Public);
 
             ChartBuilder copy = new ChartBuilder();
 
-            //dynamically copy all apt properties
-            foreach (PropertyInfo property in properties)
+            //dynamically copy all apt settings
+            foreach (FieldInfo property in properties)
             {
-                if (!property.Name.Equals(StringTable.GetText89()) && property.CanWrite && property.CanRead && !excluded.Contains(property.Name))
+                if (!property.Name.Equals(StringTable.GetText89()) && !excluded.Contains(property.Name))
                 {
-                    property.SetValue(copy, property.GetValue(ChartControl));
+                    property.SetValue(copy, property.GetValue(this));
                 }
             }
 

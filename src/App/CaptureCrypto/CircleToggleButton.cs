@@ -22,6 +22,7 @@ namespace App.CaptureCrypto
 		{
 			if (!hoverEnabled || crossed)
 			{
+				base.OnMouseEnter(p);
 				return;
 			}
 			hovered = true;
@@ -33,6 +34,7 @@ namespace App.CaptureCrypto
 		{
 			if (!hoverEnabled || crossed)
 			{
+				base.OnMouseLeave(p);
 				return;
 			}
 			hovered = false;

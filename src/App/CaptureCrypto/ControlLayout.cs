@@ -726,7 +726,7 @@ namespace App.CaptureCrypto
                 int padRight = parent.Padding.Right;
                 // Get remaining space after padding applied.
                 int remainingWidth = totalWidthAvailable - (padLeft + padRight);
-                int decal = remainingWidth - oldRight;
+                int decal = remainingWidth + padLeft - oldRight;
                 child.Left = child.Left + decal;
             }
         }
@@ -897,7 +897,9 @@ namespace App.CaptureCrypto
         {
             Control ctl = (Control)sender;
             int rate = 10;
-            SizeF szText = ctl.CreateGraphics().MeasureString(ctl.Text, ctl.Font);
+            SizeF szText;
+            using (Graphics graphics = ctl.CreateGraphics())
+                szText = graphics.MeasureString(ctl.Text, ctl.Font);
             int width = System.Convert.ToInt32(szText.Width) + rate + 5;
             int height = System.Convert.ToInt32(szText.Height) + rate;
             ctl.Width = width;

@@ -55,6 +55,7 @@ namespace App.CaptureCrypto
 		public void SetMargin(int p)
 		{
 			dotMargin = p;
+			Invalidate();
 		}
 
 		public Color GetDotColor()

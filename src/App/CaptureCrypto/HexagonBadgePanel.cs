@@ -37,6 +37,7 @@ namespace App.CaptureCrypto
 		{
 			if (!hoverEnabled)
 			{
+				base.OnMouseEnter(p);
 				return;
 			}
 			currentColor = hoverColor;
@@ -48,6 +49,7 @@ namespace App.CaptureCrypto
 		{
 			if (!hoverEnabled)
 			{
+				base.OnMouseLeave(p);
 				return;
 			}
 			currentColor = normalColor;

@@ -997,14 +997,14 @@ namespace App.CaptureCrypto
             SolidBrush solidBrush = new SolidBrush(backColor);
             if (bordered)
             {
+                Rectangle inner = new Rectangle(borderWidth, borderWidth, size.Width - 2 * borderWidth, size.Height - 2 * borderWidth);
+                graphics.FillRectangle(solidBrush, inner);
                 GraphicsPath graphicsPath = CreateRoundedRectangleCorners(rectangle, radius, true, true, true, true);
                 Pen pen = new Pen(borderColor ?? Color.DarkOrange);
                 pen.Width = borderWidth;
                 pen.Alignment = PenAlignment.Inset;
                 graphics.DrawPath(pen, graphicsPath);
                 pen.Dispose();
-                Rectangle inner = new Rectangle(0, 0, size.Width - 2 * borderWidth, size.Height - 2 * borderWidth);
-                graphics.FillRectangle(solidBrush, inner);
             }
             else
             {
@@ -1200,12 +1200,14 @@ namespace App.CaptureCrypto
                 switch (keyValuePair.Key)
                 {
                     case "M":
+                        graphicsPath.StartFigure();
                         startX = value[0];
                         startY = value[1];
                         currentX = startX;
                         currentY = startY;
                         break;
                     case "m":
+                        graphicsPath.StartFigure();
                         startX = value[0] + currentX;
                         startY = value[1] + currentY;
                         currentX = startX;
@@ -1254,12 +1256,14 @@ namespace App.CaptureCrypto
                     case "Q":
                         control1X = value[0];
                         control1Y = value[1];
+                        control2X = control1X;
+                        control2Y = control1Y;
                         endX = value[2];
                         endY = value[3];
                         points = new List<PointF>();
                         points.Add(new PointF(currentX, currentY));
-                        points.Add(new PointF(control1X, control1Y));
-                        points.Add(new PointF(control1X, control1Y));
+                        points.Add(new PointF(currentX + (control1X - currentX) * 2f / 3f, currentY + (control1Y - currentY) * 2f / 3f));
+                        points.Add(new PointF(endX + (control2X - endX) * 2f / 3f, endY + (control2Y - endY) * 2f / 3f));
                         points.Add(new PointF(endX, endY));
                         graphicsPath.AddBeziers(points.ToArray());
                         currentX = endX;
@@ -1268,12 +1272,14 @@ namespace App.CaptureCrypto
                     case "q":
                         control1X = value[0] + currentX;
                         control1Y = value[1] + currentY;
+                        control2X = control1X;
+                        control2Y = control1Y;
                         endX = value[2] + currentX;
                         endY = value[3] + currentY;
                         points = new List<PointF>();
                         points.Add(new PointF(currentX, currentY));
-                        points.Add(new PointF(control1X, control1Y));
-                        points.Add(new PointF(control1X, control1Y));
+                        points.Add(new PointF(currentX + (control1X - currentX) * 2f / 3f, currentY + (control1Y - currentY) * 2f / 3f));
+                        points.Add(new PointF(endX + (control2X - endX) * 2f / 3f, endY + (control2Y - endY) * 2f / 3f));
                         points.Add(new PointF(endX, endY));
                         graphicsPath.AddBeziers(points.ToArray());
                         currentX = endX;
@@ -1352,16 +1358,90 @@ namespace App.CaptureCrypto
                         endY = value[1];
                         points = new List<PointF>();
                         points.Add(new PointF(currentX, currentY));
-                        points.Add(new PointF(control1X, control1Y));
-                        points.Add(new PointF(control2X, control2Y));
+                        points.Add(new PointF(currentX + (control1X - currentX) * 2f / 3f, currentY + (control1Y - currentY) * 2f / 3f));
+                        points.Add(new PointF(endX + (control2X - endX) * 2f / 3f, endY + (control2Y - endY) * 2f / 3f));
                         points.Add(new PointF(endX, endY));
                         graphicsPath.AddBeziers(points.ToArray());
+                        currentX = endX;
+                        currentY = endY;
+                        break;
+                    case "t":
+                        control1X = currentX * 2f - control2X;
+                        control1Y = currentY * 2f - control2Y;
+                        control2X = control1X;
+                        control2Y = control1Y;
+                        endX = value[0] + currentX;
+                        endY = value[1] + currentY;
+                        points = new List<PointF>();
+                        points.Add(new PointF(currentX, currentY));
+                        points.Add(new PointF(currentX + (control1X - currentX) * 2f / 3f, currentY + (control1Y - currentY) * 2f / 3f));
+                        points.Add(new PointF(endX + (control2X - endX) * 2f / 3f, endY + (control2Y - endY) * 2f / 3f));
+                        points.Add(new PointF(endX, endY));
+                        graphicsPath.AddBeziers(points.ToArray());
+                        currentX = endX;
+                        currentY = endY;
+                        break;
+                    case "A":
+                    case "a":
+                        endX = value[5] + (keyValuePair.Key == "a" ? currentX : 0f);
+                        endY = value[6] + (keyValuePair.Key == "a" ? currentY : 0f);
+                        AddSvgArc(graphicsPath, currentX, currentY, value[0], value[1], value[2], value[3] != 0f, value[4] != 0f, endX, endY);
                         currentX = endX;
                         currentY = endY;
                         break;
                 }
             }
             return graphicsPath;
+        }
+
+        // An SVG elliptical arc from (x1, y1) to (x2, y2), turned to its centre form (SVG 1.1, appendix F.6.5).
+        private static void AddSvgArc(GraphicsPath path, float x1, float y1, float rx, float ry, float angle, bool largeArc, bool sweep, float x2, float y2)
+        {
+            if (rx == 0f || ry == 0f)
+            {
+                path.AddLine(x1, y1, x2, y2);
+                return;
+            }
+            double phi = angle * Math.PI / 180.0;
+            double cos = Math.Cos(phi);
+            double sin = Math.Sin(phi);
+            double dx = (x1 - x2) / 2.0;
+            double dy = (y1 - y2) / 2.0;
+            double x1p = cos * dx + sin * dy;
+            double y1p = -sin * dx + cos * dy;
+            double rxAbs = Math.Abs(rx);
+            double ryAbs = Math.Abs(ry);
+            double lambda = x1p * x1p / (rxAbs * rxAbs) + y1p * y1p / (ryAbs * ryAbs);
+            if (lambda > 1.0)
+            {
+                rxAbs *= Math.Sqrt(lambda);
+                ryAbs *= Math.Sqrt(lambda);
+            }
+            double denominator = rxAbs * rxAbs * y1p * y1p + ryAbs * ryAbs * x1p * x1p;
+            double factor = Math.Sqrt(Math.Max(0.0, (rxAbs * rxAbs * ryAbs * ryAbs - denominator) / denominator)) * (largeArc == sweep ? -1.0 : 1.0);
+            double cxp = factor * rxAbs * y1p / ryAbs;
+            double cyp = -factor * ryAbs * x1p / rxAbs;
+            float cx = (float)(cos * cxp - sin * cyp + (x1 + x2) / 2.0);
+            float cy = (float)(sin * cxp + cos * cyp + (y1 + y2) / 2.0);
+            // GDI+ measures the angles of an elliptical arc to the points themselves
+            double start = Math.Atan2(y1p - cyp, x1p - cxp);
+            double delta = Math.Atan2(-y1p - cyp, -x1p - cxp) - start;
+            if (sweep && delta < 0.0)
+            {
+                delta += 2.0 * Math.PI;
+            }
+            else if (!sweep && delta > 0.0)
+            {
+                delta -= 2.0 * Math.PI;
+            }
+            using (GraphicsPath arc = new GraphicsPath())
+            using (Matrix rotation = new Matrix())
+            {
+                arc.AddArc(cx - (float)rxAbs, cy - (float)ryAbs, 2f * (float)rxAbs, 2f * (float)ryAbs, (float)(start * 180.0 / Math.PI), (float)(delta * 180.0 / Math.PI));
+                rotation.RotateAt(angle, new PointF(cx, cy));
+                arc.Transform(rotation);
+                path.AddPath(arc, true);
+            }
         }
 
         /// <summary>
@@ -1714,13 +1794,13 @@ namespace App.CaptureCrypto
                 }
             }
             Bitmap result;
-            if (midX == width && midY == height)
+            if (highX == width && highY == height)
             {
                 result = bitmap;
             }
             else
             {
-                Rectangle srcRect = new Rectangle(0, 0, midX, midY);
+                Rectangle srcRect = new Rectangle(0, 0, highX, highY);
                 Bitmap cropped = new Bitmap(srcRect.Width, srcRect.Height);
                 using (Graphics graphics = Graphics.FromImage(cropped))
                 {

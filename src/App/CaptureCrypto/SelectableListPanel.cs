@@ -77,6 +77,7 @@ namespace App.CaptureCrypto
 				GraphicsPath highlightPath = ImageExtensions.CreateRoundedRectangleCorners(new Rectangle(borderWidth + 2, top, innerWidth - 4, rowHeight), cornerRadius, true, true, true, true);
 				p.FillPath(highlightBrush, highlightPath);
 				highlightBrush.Dispose();
+				highlightPath.Dispose();
 			}
 			TextRenderer.DrawText(p, (index + 1).ToString(), Font, numberBounds, textColor, Color.Transparent, TextFormatFlags.VerticalCenter);
 			p.FillEllipse(dotBrush, dotBounds);

@@ -82,6 +82,10 @@ namespace App.CaptureCrypto
 
 		private void HideArc()
 		{
+			if (this.label.BackgroundImage != null)
+			{
+				this.label.BackgroundImage.Dispose();
+			}
 			this.label.BackgroundImage = null;
 		}
 
@@ -206,7 +210,7 @@ namespace App.CaptureCrypto
 				Height = height
 			};
 			this.ContentPanel.Resize += this.OnPanelResize;
-			this.tabHeight = height - 1;
+			this.tabHeight = height - lineHeight;
 			this.baseLine = new Label
 			{
 				Top = this.tabHeight,

@@ -33,6 +33,7 @@ namespace App.CaptureCrypto
                 Font = new System.Drawing.Font(StringTable.grh(), 11f, System.Drawing.FontStyle.Regular)
             };
             panel.Controls.Add(label);
+            label.Disposed += (s, e) => label.Font.Dispose();
             parent.Controls.Add(panel);
             panel.Left = (parent.Width - panel.Width) / 2;
             panel.Top = (parent.Height - panel.Height) / 2;
