@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using App.Background;
 using App.CaptureCrypto;
@@ -13,7 +14,8 @@ using Xunit;
 namespace TestCentre.Tests
 {
     // The main window at start, the UI kit: required fields showing their rule's error, the status strip switching
-    // between ready and busy, and a message dialog opening and closing.
+    // between ready and busy, a message dialog opening and closing, the factory's browser and input validator, the
+    // painting of strip items and drawn controls, the layout handlers, badges and SVG paths.
     // In the serial collection of the other tests that make WinForms controls: Mono's WinForms breaks when test
     // classes on parallel threads make them.
     [Collection("database")]
@@ -141,6 +143,124 @@ namespace TestCentre.Tests
                 {
                     typeof(Control).GetMethod("OnPaint", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item.HostControl, new object[] { new PaintEventArgs(graphics, new Rectangle(0, 0, 200, 40)) });
                     graphics.FillRectangle(Brushes.White, 0, 0, 1, 1);
+                }
+            }
+        }
+
+        static Color PixelOf(Control control, int x, int y)
+        {
+            using (var bitmap = new Bitmap(control.Width, control.Height))
+            {
+                control.DrawToBitmap(bitmap, new Rectangle(0, 0, control.Width, control.Height));
+                return bitmap.GetPixel(x, y);
+            }
+        }
+
+        [Fact]
+        public void KitControlsDrawTheirPieAndFillWhereverTheyArePlacedAndRepaintOnANewValue()
+        {
+            var toggle = new CircleToggleButton { Size = new Size(40, 40) };
+            toggle.SetHoverEnabled(false);
+            Assert.Equal(toggle.GetFillColor().ToArgb(), PixelOf(toggle, 20, 20).ToArgb());
+
+            var pie = new PieChart(Color.Red) { Location = new Point(50, 50), Size = new Size(40, 40) };
+            pie.SetSweepAngle(360f);
+            Assert.Equal(Color.Red.ToArgb(), PixelOf(pie, 20, 20).ToArgb());
+
+            var progress = new TriangleProgress { Size = new Size(60, 30) };
+            progress.CreateControl();
+            progress.Show();
+            int invalidated = 0;
+            progress.Invalidated += (s, e) => invalidated++;
+            progress.SetValue(50);
+            Assert.Equal(50, progress.GetValue());
+            Assert.True(invalidated > 0);
+        }
+
+        [Fact]
+        public void FadeTransitionFinishesOverAPictureBoxThatHasOnlyABackgroundImage()
+        {
+            var box = new PictureBox { Size = new Size(20, 20), BackgroundImage = new Bitmap(20, 20) };
+            var fade = new FadeTransition(box, new Bitmap(20, 20), new Bitmap(20, 20), new Transition(1), null, true);
+            fade.Finish();
+            Assert.True(fade.IsFinished());
+            Assert.NotNull(box.Image);
+        }
+
+        [Fact]
+        public void CalculatorRejectsATypedStatementThatStartsWithMultiplyOrDivide()
+        {
+            var host = new Panel { Size = new Size(400, 500) };
+            new CalculatorPanel(host, new Control[0], 300);
+            TextBox box = (TextBox)host.Controls[0].Controls[1].Controls[0];
+            box.Text = "2*3";
+            Assert.Equal("2\u00D73", box.Text);
+            box.Text = "";
+            box.Text = "*3";
+            Assert.Equal("", box.Text);
+            box.Text = "/3";
+            Assert.Equal("", box.Text);
+        }
+
+        [Fact]
+        public void LayoutHandlersFitTheContainerItselfAndCentreAChildOfNoWidth()
+        {
+            var outer = new Panel { Size = new Size(200, 200) };
+            var container = new Panel { Size = new Size(100, 50) };
+            container.Controls.Add(new Panel { Top = 10, Height = 60, Width = 30 });
+            outer.Controls.Add(container);
+            ControlLayout.FitParentHeightToChildren(container, EventArgs.Empty);
+            ControlLayout.FitParentWidthToChildren(container, EventArgs.Empty);
+            Assert.Equal(new Size(30, 70), container.Size);
+            Assert.Equal(new Size(200, 200), outer.Size);
+
+            var parent = new Panel { Size = new Size(100, 40) };
+            var child = new Panel { Left = 0, Width = 0, Margin = Padding.Empty };
+            parent.Controls.Add(child);
+            ControlLayout.ScaleFirstChildWidth(parent, EventArgs.Empty);
+            Assert.Equal(0, child.Width);
+            Assert.Equal(50, child.Left);
+            child.Left = 0;
+            ControlLayout.ScaleChildrenWidths(parent, EventArgs.Empty);
+            Assert.Equal(0, child.Width);
+            Assert.Equal(50, child.Left);
+        }
+
+        [Fact]
+        public void BorderedTextBadgeFillsInsideItsBorder()
+        {
+            using (var badge = (Bitmap)ImageExtensions.CreateTextBadge("", new Size(40, 20), SystemFonts.DefaultFont, Color.Black, Color.White, true, 4, 2, Color.Red))
+            {
+                Assert.Equal(Color.Red.ToArgb(), badge.GetPixel(0, 10).ToArgb());
+                Assert.Equal(Color.Red.ToArgb(), badge.GetPixel(20, 0).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), badge.GetPixel(20, 10).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void SvgPathsKeepTheirQuadraticCurvesSubpathsAndRelativeAndArcCommands()
+        {
+            using (GraphicsPath quadratic = ImageExtensions.ParseSvgPath("M0 0 Q30 30 60 0"))
+            {
+                Assert.Equal(new[] { new PointF(0, 0), new PointF(20, 20), new PointF(40, 20), new PointF(60, 0) }, quadratic.PathPoints);
+            }
+            using (GraphicsPath twoLines = ImageExtensions.ParseSvgPath("M0 0 L10 0 M20 0 L30 0"))
+            {
+                Assert.Equal((byte)PathPointType.Start, twoLines.PathTypes[2]);
+            }
+            using (GraphicsPath smooth = ImageExtensions.ParseSvgPath("M0 0 q10 10 20 0 t20 0"))
+            {
+                Assert.Equal(new PointF(40, 0), smooth.PathPoints.Last());
+                Assert.Equal(new PointF(20, 0), smooth.PathPoints[3]);
+            }
+            foreach (string arc in new[] { "M0 0 A10 10 0 0 1 20 0", "M0 0 a10 10 0 0 1 20 0" })
+            {
+                using (GraphicsPath path = ImageExtensions.ParseSvgPath(arc))
+                {
+                    RectangleF bounds = path.GetBounds();
+                    Assert.InRange(bounds.Top, -10.5f, -9.5f);
+                    Assert.InRange(bounds.Right, 19.5f, 20.5f);
+                    Assert.InRange(path.PathPoints.Last().X, 19.9f, 20.1f);
                 }
             }
         }

@@ -364,7 +364,7 @@ namespace App.CaptureCrypto
                     resetFlag = false;
                 }
                 int length = calculationStatement.Length;
-                if (length <= 1)
+                if (length == 0)
                 {
                     calculationStatement += StringTable.GetText17();
                 }
@@ -854,12 +854,12 @@ namespace App.CaptureCrypto
                 {
                     return false;
                 }
+                if (i == 0 && (ch.Equals(StringTable.GetText13()) || ch.Equals(StringTable.GetText14())))
+                {
+                    return false;
+                }
                 if (mathOperatorList.Contains(prevStatement))
                 {
-                    if (i == 0 && prevStatement.Equals(StringTable.GetText13()) && prevStatement.Equals(StringTable.GetText14()))
-                    {
-                        return false;
-                    }
                     alreadyHasOneDecimal = false;
                 }
                 if (StringTable.GetText17().Equals(ch) && alreadyHasOneDecimal)

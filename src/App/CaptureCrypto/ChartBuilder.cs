@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -307,6 +308,7 @@ namespace App.CaptureCrypto
         Chart BuildChart(IEnumerable<double> xValues, IEnumerable<double> yValues, SeriesChartType type, string title = "Chart", string xTitle = "x", string yTitle = "Frequency", string legendText = "", bool showMarkers = true, bool showInLegend = true, bool areaFlag = false, ChartDashStyle dashStyle = ChartDashStyle.Solid)
         {
             ChartControl = new Chart();
+            lastInterval = lastMinX = lastMaxX = 0;
 
             //series, area and legend
             Series series = CreateSeries(xValues, yValues, type, legendText, showMarkers, showInLegend, null, dashStyle);
@@ -331,6 +333,7 @@ namespace App.CaptureCrypto
         Chart BuildChart(IEnumerable<string> xValues, IEnumerable<double> yValues, SeriesChartType type, string title = "Chart", string xTitle = "x", string yTitle = "Frequency", string legendText = "", bool showMarkers = true, bool showInLegend = true, bool areaFlag = false, ChartDashStyle dashStyle = ChartDashStyle.Solid)
         {
             ChartControl = new Chart();
+            lastInterval = lastMinX = lastMaxX = 0;
 
             //series, area and legend
             Series series = CreateSeries(xValues, yValues, type, legendText, showMarkers, showInLegend, null, dashStyle);
@@ -615,17 +618,17 @@ namespace App.CaptureCrypto
         {
             string[] excluded = new string[] { StringTable.GetText320(), StringTable.GetText321() };
 
-            //fetch 'get-set' objects with public modifier
-            PropertyInfo[] properties = typeof(ChartBuilder).GetProperties(BindingFlags.Instance | BindingFlags.Public);
+            //fetch the settings fields with public modifier
+            FieldInfo[] properties = typeof(ChartBuilder).GetFields(BindingFlags.Instance | BindingFlags.Public);
 
             ChartBuilder copy = new ChartBuilder();
 
-            //dynamically copy all apt properties
-            foreach (PropertyInfo property in properties)
+            //dynamically copy all apt settings
+            foreach (FieldInfo property in properties)
             {
-                if (!property.Name.Equals(StringTable.GetText89()) && property.CanWrite && property.CanRead && !excluded.Contains(property.Name))
+                if (!property.Name.Equals(StringTable.GetText89()) && !excluded.Contains(property.Name))
                 {
-                    property.SetValue(copy, property.GetValue(ChartControl));
+                    property.SetValue(copy, property.GetValue(this));
                 }
             }
 
@@ -643,33 +646,42 @@ namespace App.CaptureCrypto
             //reasign container
             copy.container = host;
 
-            //area
-            int seriesCount = ChartControl.Series.Count;
-            for (int i = 0, count = ChartControl.ChartAreas.Count; i < count; i++)
+            //copies of the elements, so that the two charts share none of them
+            Chart source = new Chart();
+            using (MemoryStream stream = new MemoryStream())
             {
-                ChartArea area = ChartControl.ChartAreas[i];
+                ChartControl.Serializer.Save(stream);
+                stream.Position = 0;
+                source.Serializer.Load(stream);
+            }
+
+            //area
+            int seriesCount = source.Series.Count;
+            for (int i = 0, count = source.ChartAreas.Count; i < count; i++)
+            {
+                ChartArea area = source.ChartAreas[i];
                 copy.ChartControl.ChartAreas.Add(area);
             }
 
             //series
             for (int i = 0; i < seriesCount; i++)
             {
-                Series series = ChartControl.Series[i];
+                Series series = source.Series[i];
                 copy.ChartControl.Series.Add(series);
             }
 
             //legend
-            for (int i = 0, count = ChartControl.Legends.Count; i < count; i++)
+            for (int i = 0, count = source.Legends.Count; i < count; i++)
             {
-                Legend legend = ChartControl.Legends[i];
+                Legend legend = source.Legends[i];
                 copy.ChartControl.Legends.Add(legend);
             }
 
             //titles
-            for (int i = 0, count = ChartControl.Titles.Count; i < count; i++)
+            for (int i = 0, count = source.Titles.Count; i < count; i++)
             {
-                copy.chartTitle = ChartControl.Titles[i].Text;
-                copy.ChartControl.Titles.Add(ChartControl.Titles[i]);
+                copy.chartTitle = source.Titles[i].Text;
+                copy.ChartControl.Titles.Add(source.Titles[i]);
             }
 
             copy.ApplyChartSettings();

@@ -22,6 +22,7 @@ namespace App.CaptureCrypto
 		{
 			if (!hoverEnabled || crossed)
 			{
+				base.OnMouseEnter(p);
 				return;
 			}
 			hovered = true;
@@ -33,6 +34,7 @@ namespace App.CaptureCrypto
 		{
 			if (!hoverEnabled || crossed)
 			{
+				base.OnMouseLeave(p);
 				return;
 			}
 			hovered = false;
@@ -122,7 +124,7 @@ namespace App.CaptureCrypto
 		public void SetHoverEnabled(bool p)
 		{
 			hoverEnabled = p;
-			hovered = true;
+			hovered = false;
 			Invalidate();
 		}
 

@@ -679,7 +679,8 @@ namespace App.CaptureCrypto
                 int remainingWidth = totalWidthAvailable - (padLeft + padRight);
                 int curLeft = child.Left;
                 int totalWidth = child.Width + (2 * curLeft);
-                child.Width = ((remainingWidth - (child.Margin.Left + child.Margin.Right)) * child.Width) / totalWidth;
+                if (totalWidth != 0)
+                    child.Width = ((remainingWidth - (child.Margin.Left + child.Margin.Right)) * child.Width) / totalWidth;
                 child.Left = ((remainingWidth - (child.Width + child.Margin.Left + child.Margin.Right)) / 2);
             }
         }
@@ -702,7 +703,8 @@ namespace App.CaptureCrypto
                     int remainingWidth = totalWidthAvailable - (padLeft + padRight);
                     int curLeft = child.Left;
                     int totalWidth = child.Width + (2 * curLeft);
-                    child.Width = ((remainingWidth - (child.Margin.Left + child.Margin.Right)) * child.Width) / totalWidth;
+                    if (totalWidth != 0)
+                        child.Width = ((remainingWidth - (child.Margin.Left + child.Margin.Right)) * child.Width) / totalWidth;
                     child.Left = ((remainingWidth - (child.Width + child.Margin.Left + child.Margin.Right)) / 2);
                 }
             }
@@ -724,7 +726,7 @@ namespace App.CaptureCrypto
                 int padRight = parent.Padding.Right;
                 // Get remaining space after padding applied.
                 int remainingWidth = totalWidthAvailable - (padLeft + padRight);
-                int decal = remainingWidth - oldRight;
+                int decal = remainingWidth + padLeft - oldRight;
                 child.Left = child.Left + decal;
             }
         }
@@ -741,7 +743,7 @@ namespace App.CaptureCrypto
                 {
                     maxBottom = Math.Max(child.Bottom, maxBottom);
                 }
-                parent.Parent.Height = maxBottom;
+                parent.Height = maxBottom;
             }
         }
 
@@ -756,7 +758,7 @@ namespace App.CaptureCrypto
                 {
                     maxRight = Math.Max(child.Right, maxRight);
                 }
-                parent.Parent.Width = maxRight;
+                parent.Width = maxRight;
             }
         }
 
@@ -895,7 +897,9 @@ namespace App.CaptureCrypto
         {
             Control ctl = (Control)sender;
             int rate = 10;
-            SizeF szText = ctl.CreateGraphics().MeasureString(ctl.Text, ctl.Font);
+            SizeF szText;
+            using (Graphics graphics = ctl.CreateGraphics())
+                szText = graphics.MeasureString(ctl.Text, ctl.Font);
             int width = System.Convert.ToInt32(szText.Width) + rate + 5;
             int height = System.Convert.ToInt32(szText.Height) + rate;
             ctl.Width = width;
