@@ -1350,28 +1350,13 @@ namespace App.CaptureCrypto
                         currentY = endY;
                         break;
                     case "T":
-                        control1X = currentX * 2f - control2X;
-                        control1Y = currentY * 2f - control2Y;
-                        control2X = control1X;
-                        control2Y = control1Y;
-                        endX = value[0];
-                        endY = value[1];
-                        points = new List<PointF>();
-                        points.Add(new PointF(currentX, currentY));
-                        points.Add(new PointF(currentX + (control1X - currentX) * 2f / 3f, currentY + (control1Y - currentY) * 2f / 3f));
-                        points.Add(new PointF(endX + (control2X - endX) * 2f / 3f, endY + (control2Y - endY) * 2f / 3f));
-                        points.Add(new PointF(endX, endY));
-                        graphicsPath.AddBeziers(points.ToArray());
-                        currentX = endX;
-                        currentY = endY;
-                        break;
                     case "t":
                         control1X = currentX * 2f - control2X;
                         control1Y = currentY * 2f - control2Y;
                         control2X = control1X;
                         control2Y = control1Y;
-                        endX = value[0] + currentX;
-                        endY = value[1] + currentY;
+                        endX = value[0] + (keyValuePair.Key == "t" ? currentX : 0f);
+                        endY = value[1] + (keyValuePair.Key == "t" ? currentY : 0f);
                         points = new List<PointF>();
                         points.Add(new PointF(currentX, currentY));
                         points.Add(new PointF(currentX + (control1X - currentX) * 2f / 3f, currentY + (control1Y - currentY) * 2f / 3f));

@@ -320,7 +320,6 @@ namespace App.CaptureCrypto
 
         public static int LeastCommonMultiple(this List<double> numbers)
         {
-            int lcm = GreatestCommonDivisor(numbers);
             int gcd = 1;
             foreach (double number in numbers)
             {
