@@ -178,13 +178,18 @@ namespace TestCentre.Tests
         }
 
         [Fact]
-        public void FadeTransitionFinishesOverAPictureBoxThatHasOnlyABackgroundImage()
+        public void FadeTransitionFinishesOverAPictureBoxWithABackgroundImageThatPaintsAfterwards()
         {
-            var box = new PictureBox { Size = new Size(20, 20), BackgroundImage = new Bitmap(20, 20) };
-            var fade = new FadeTransition(box, new Bitmap(20, 20), new Bitmap(20, 20), new Transition(1), null, true);
-            fade.Finish();
-            Assert.True(fade.IsFinished());
-            Assert.NotNull(box.Image);
+            foreach (Image image in new[] { null, new Bitmap(20, 20) })
+            {
+                var box = new PictureBox { Size = new Size(20, 20), BackgroundImage = new Bitmap(20, 20), Image = image };
+                var fade = new FadeTransition(box, new Bitmap(20, 20), new Bitmap(20, 20), new Transition(1), null, true);
+                fade.Finish();
+                Assert.True(fade.IsFinished());
+                Assert.NotNull(box.Image);
+                using (var bitmap = new Bitmap(20, 20))
+                    box.DrawToBitmap(bitmap, new Rectangle(0, 0, 20, 20));
+            }
         }
 
         [Fact]
@@ -193,13 +198,20 @@ namespace TestCentre.Tests
             var host = new Panel { Size = new Size(400, 500) };
             new CalculatorPanel(host, new Control[0], 300);
             TextBox box = (TextBox)host.Controls[0].Controls[1].Controls[0];
-            box.Text = "2*3";
+            MethodInfo wndProc = typeof(TextBox).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+            Action<string> type = keys =>
+            {
+                foreach (char key in keys)
+                    wndProc.Invoke(box, new object[] { Message.Create(box.Handle, 0x0102, (IntPtr)key, IntPtr.Zero) });   // WM_CHAR
+            };
+            type("2*3");
             Assert.Equal("2\u00D73", box.Text);
             box.Text = "";
-            box.Text = "*3";
-            Assert.Equal("", box.Text);
-            box.Text = "/3";
-            Assert.Equal("", box.Text);
+            type("*3");
+            Assert.Equal("3", box.Text);
+            box.Text = "";
+            type("/3");
+            Assert.Equal("3", box.Text);
         }
 
         [Fact]

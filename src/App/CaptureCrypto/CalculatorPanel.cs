@@ -825,8 +825,7 @@ namespace App.CaptureCrypto
                 Button button = new Button();
                 button.Text = StringTable.GetText29();
                 EqualsOperation(button, null);
-                calculationStatement += e.KeyChar.ToString();
-                textBoxPanel.Text = calculationStatement;
+                textBoxPanel.Text = calculationStatement + e.KeyChar.ToString();
                 textBoxPanel.Focus();
                 textBoxPanel.SelectionStart = textBoxPanel.TextLength;
             }

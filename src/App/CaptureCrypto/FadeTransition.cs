@@ -71,7 +71,10 @@ namespace App.CaptureCrypto
             if (this.disposeOnFinish && this.target.Image != null)
                 this.target.Image.Dispose();
             if (this.disposeOnFinish && this.target.BackgroundImage != null)
+            {
                 this.target.BackgroundImage.Dispose();
+                this.target.BackgroundImage = null;
+            }
             this.fromImage.Dispose();
             this.target.Image = this.toImage;
             this.transition.Reset();
