@@ -120,7 +120,7 @@ namespace TestCentre.Tests
         public void SavedProgressResumesAfterARestartWithoutTheServer()
         {
             const string username = "ada", password = "ada2026";
-            string key = username + "_" + App.CaptureCrypto.CryptoUtilities.Sha1Hex(password).Substring(0, 12);
+            string key = SavedKey(username, password);
             StoreFactory.fbf().eyq(key);
             using (var host = new Form())
             {
@@ -159,7 +159,7 @@ namespace TestCentre.Tests
         [Fact]
         public void CandidateWhosePhotoCannotBeReadSeesNoEarlierPhotoAndStartsTheTestWithoutOne()
         {
-            string key = "ada_" + App.CaptureCrypto.CryptoUtilities.Sha1Hex("ada2026").Substring(0, 12);
+            string key = SavedKey("ada", "ada2026");
             StoreFactory.fbf().eyq(key);
             using (var host = new Form())
             {
@@ -187,7 +187,7 @@ namespace TestCentre.Tests
         [Fact]
         public void StartedTestIsClosedBySubmittingItsSessionOnlyWhileItCanBeSubmitted()
         {
-            string key = "ada_" + App.CaptureCrypto.CryptoUtilities.Sha1Hex("ada2026").Substring(0, 12);
+            string key = SavedKey("ada", "ada2026");
             StoreFactory.fbf().eyq(key);
             using (var host = new Form())
             {
@@ -214,6 +214,12 @@ namespace TestCentre.Tests
                 Thread.Sleep(10);
             }
             Assert.True(condition());
+        }
+
+        // the key under which a login saves its progress, as ExamScreen makes it from the credentials
+        static string SavedKey(string username, string password)
+        {
+            return username + "_" + App.CaptureCrypto.CryptoUtilities.Sha1Hex(password).Substring(0, 12);
         }
 
         // the login's own save of the progress is written and readable
