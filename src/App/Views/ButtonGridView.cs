@@ -67,13 +67,13 @@ namespace App.Views
                     var counter = questionCounter;
                     var index = k;
                     var c = new CountBadge();
-                    c.Value(counter);
+                    c.SetNumber(counter);
                     c.Width = 60;
                     c.Height = 50;
-                    c.SelectedColor(ThemeColors.FocusColor);
-                    c.ActiveColor(DefaultColor);
-                    c.InactiveColor(Color.WhiteSmoke);
-                    c.CornerRadius(6);
+                    c.SetSelectedColor(ThemeColors.FocusColor);
+                    c.SetActiveColor(DefaultColor);
+                    c.SetInactiveColor(Color.WhiteSmoke);
+                    c.SetCornerRadius(6);
                     c.Margin = p;
                     c.Cursor = Cursors.Hand;
                     c.Click += (object sender, EventArgs e) =>
@@ -131,9 +131,9 @@ namespace App.Views
 
             if (_selected != null)
             {
-                _selected.Selected(false);
+                _selected.SetSelected(false);
             }
-            b.Selected(true);
+            b.SetSelected(true);
             _selected = b;
         }
         public override void ResizeLayout(Size size)
@@ -153,11 +153,11 @@ namespace App.Views
         {
             if (_selected != null)
             {
-                _selected.Selected(false);
+                _selected.SetSelected(false);
             }
             SetCurrentKey(part);
             var i = GlobalPageNumber(number);
-            _buttons[i - 1].Selected(true);
+            _buttons[i - 1].SetSelected(true);
             _selected = _buttons[i - 1];
         }
         public override void SelectPage(int number)
@@ -165,16 +165,16 @@ namespace App.Views
             if (String.IsNullOrEmpty(_selectedPart)) { return; }
             if (_selected != null)
             {
-                _selected.Selected(false);
+                _selected.SetSelected(false);
             }
             var i = GlobalPageNumber(number);
-            _buttons[i - 1].Selected(true);
+            _buttons[i - 1].SetSelected(true);
             _selected = _buttons[i - 1];
         }
         public override void SetPageFlag(int number, bool yes)
         {
             var i = GlobalPageNumber(number);
-            _buttons[i - 1].Active(yes);
+            _buttons[i - 1].SetActive(yes);
             Reset();
         }
         public override void ApplyPageStatus(string part, int number, PageStatus level, bool value)
@@ -184,9 +184,9 @@ namespace App.Views
             b.ShowShade(value);
             if (value)
             {
-                b.Progress((float)level.Progress());
+                b.SetProgress((float)level.Progress());
             }
-            b.Active(level.IsPassed());
+            b.SetActive(level.IsPassed());
             Reset();
         }
         public override void UpdateSummary()
@@ -197,7 +197,7 @@ namespace App.Views
             int completed = 0;
             foreach (var q in chapter)
             {
-                completed += q.Active() ? 1 : 0;
+                completed += q.IsActive() ? 1 : 0;
             }
             _titleLabel.Text = string.Format(StringTable.ProgressFormat(), completed, count);
             _titleLabel.Invalidate();
@@ -209,10 +209,10 @@ namespace App.Views
             b.ShowShade(value);
             if (value)
             {
-                b.Progress((float)level.Progress());
-                b.ItemCount(level.Grade());
+                b.SetProgress((float)level.Progress());
+                b.SetGrade(level.Grade());
             }
-            b.Active(level.IsPassed());
+            b.SetActive(level.IsPassed());
             b.Invalidate();
         }
     }

@@ -51,13 +51,13 @@ namespace App.Views
                 {
                     var index = k;
                     var c = new CountBadge();
-                    c.Value(k + 1);
+                    c.SetNumber(k + 1);
                     c.Width = 60;
                     c.Height = 50;
-                    c.SelectedColor(ThemeColors.FocusColor);
-                    c.ActiveColor(DefaultColor);
-                    c.InactiveColor(Color.WhiteSmoke);
-                    c.CornerRadius(6);
+                    c.SetSelectedColor(ThemeColors.FocusColor);
+                    c.SetActiveColor(DefaultColor);
+                    c.SetInactiveColor(Color.WhiteSmoke);
+                    c.SetCornerRadius(6);
                     c.Margin = p;
                     c.Cursor = Cursors.Hand;
                     c.Click += (object sender, EventArgs e) =>
@@ -78,9 +78,9 @@ namespace App.Views
 
             if (_selected != null)
             {
-                _selected.Selected(false);
+                _selected.SetSelected(false);
             }
-            b.Selected(true);
+            b.SetSelected(true);
             _selected = b;
         }
         public override void ResizeLayout(Size size)
@@ -102,10 +102,10 @@ namespace App.Views
         {
             if (_selected != null)
             {
-                _selected.Selected(false);
+                _selected.SetSelected(false);
             }
             SetCurrentKey(part);
-            _buttons[part][number - 1].Selected(true);
+            _buttons[part][number - 1].SetSelected(true);
             _selected = _buttons[part][number - 1];
         }
         public override void SelectPage(int number)
@@ -113,14 +113,14 @@ namespace App.Views
             if (String.IsNullOrEmpty(_selectedPart)) { return; }
             if (_selected != null)
             {
-                _selected.Selected(false);
+                _selected.SetSelected(false);
             }
-            _buttons[_selectedPart][number - 1].Selected(true);
+            _buttons[_selectedPart][number - 1].SetSelected(true);
             _selected = _buttons[_selectedPart][number - 1];
         }
         public override void SetPageFlag(int number, bool yes)
         {
-            _buttons[_selectedPart][number - 1].Active(yes);
+            _buttons[_selectedPart][number - 1].SetActive(yes);
             Reset();
         }
         public override void ApplyPageStatus(string part, int number, PageStatus level, bool value)
@@ -129,9 +129,9 @@ namespace App.Views
             b.ShowShade(value);
             if (value)
             {
-                b.Progress((float)level.Progress());
+                b.SetProgress((float)level.Progress());
             }
-            b.Active(level.IsPassed());
+            b.SetActive(level.IsPassed());
             Reset();
         }
         public override void UpdateSummary()
@@ -142,7 +142,7 @@ namespace App.Views
             int completed = 0;
             foreach (var q in chapter)
             {
-                completed += q.Active() ? 1 : 0;
+                completed += q.IsActive() ? 1 : 0;
             }
             _titleLabel.Text = string.Format(StringTable.ProgressFormat(), completed, count);
             _titleLabel.Invalidate();
@@ -153,10 +153,10 @@ namespace App.Views
             b.ShowShade(value);
             if (value)
             {
-                b.Progress((float)level.Progress());
-                b.ItemCount(level.Grade());
+                b.SetProgress((float)level.Progress());
+                b.SetGrade(level.Grade());
             }
-            b.Active(level.IsPassed());
+            b.SetActive(level.IsPassed());
             b.Invalidate();
         }
     }

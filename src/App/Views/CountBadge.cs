@@ -12,7 +12,7 @@ namespace App.Views
     /// </summary>
     class CountBadge : Control
     {
-        private int value;
+        private int number;
         private Color selectedColor = Color.SteelBlue;
         private Color activeColor = Color.LightSteelBlue;
         private Color inactiveColor = Color.WhiteSmoke;
@@ -21,7 +21,7 @@ namespace App.Views
         private bool active;
         private bool shade;
         private float progress;
-        private int itemCount;
+        private int grade;
 
         public CountBadge()
         {
@@ -29,17 +29,17 @@ namespace App.Views
             Font = AppFonts.BaseFontBold;
         }
 
-        public void Value(int value) { this.value = value; Invalidate(); }
-        public void SelectedColor(Color color) { selectedColor = color; Invalidate(); }
-        public void ActiveColor(Color color) { activeColor = color; Invalidate(); }
-        public void InactiveColor(Color color) { inactiveColor = color; Invalidate(); }
-        public void CornerRadius(int radius) { cornerRadius = radius; Invalidate(); }
-        public void Selected(bool value) { selected = value; Invalidate(); }
-        public void Active(bool value) { active = value; Invalidate(); }
-        public bool Active() => active;
+        public void SetNumber(int number) { this.number = number; Invalidate(); }
+        public void SetSelectedColor(Color color) { selectedColor = color; Invalidate(); }
+        public void SetActiveColor(Color color) { activeColor = color; Invalidate(); }
+        public void SetInactiveColor(Color color) { inactiveColor = color; Invalidate(); }
+        public void SetCornerRadius(int radius) { cornerRadius = radius; Invalidate(); }
+        public void SetSelected(bool value) { selected = value; Invalidate(); }
+        public void SetActive(bool value) { active = value; Invalidate(); }
+        public bool IsActive() => active;
         public void ShowShade(bool value) { shade = value; Invalidate(); }
-        public void Progress(float value) { progress = value; Invalidate(); }
-        public void ItemCount(int value) { itemCount = value; Invalidate(); }
+        public void SetProgress(float value) { progress = value; Invalidate(); }
+        public void SetGrade(int value) { grade = value; Invalidate(); }
 
         protected override void OnPaint(PaintEventArgs e)
         {
@@ -65,10 +65,10 @@ namespace App.Views
                 }
             }
             Color text = (selected || active) ? Color.White : ThemeColors.TextColor;
-            TextRenderer.DrawText(g, value.ToString(), Font, box, text, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+            TextRenderer.DrawText(g, number.ToString(), Font, box, text, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             if (shade)
             {
-                TextRenderer.DrawText(g, itemCount.ToString(), AppFonts.SmallFont, new Rectangle(box.Right - 18, 2, 16, 16), text, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                TextRenderer.DrawText(g, grade.ToString(), AppFonts.SmallFont, new Rectangle(box.Right - 18, 2, 16, 16), text, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
         }
 
