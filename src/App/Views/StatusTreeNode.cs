@@ -13,17 +13,17 @@ namespace App.Views
     {
         private string label;
         private bool current;
-        private bool flagged;
-        private bool checkbox;
+        private bool answered;
+        private bool showResult;
         private float fraction;
-        private int rank;
+        private int grade;
 
-        public void Current(bool value) { current = value; Refresh(); }
-        public void Flagged(bool value) { flagged = value; Refresh(); }
-        public bool Flagged() => flagged;
-        public void HasCheckbox(bool value) { checkbox = value; Refresh(); }
-        public void Fraction(float value) { fraction = value; Refresh(); }
-        public void Rank(int value) { rank = value; Refresh(); }
+        public void SetCurrent(bool value) { current = value; Refresh(); }
+        public void SetAnswered(bool value) { answered = value; Refresh(); }
+        public bool IsAnswered() => answered;
+        public void ShowResult(bool value) { showResult = value; Refresh(); }
+        public void SetFraction(float value) { fraction = value; Refresh(); }
+        public void SetGrade(int value) { grade = value; Refresh(); }
 
         public void Refresh()
         {
@@ -31,10 +31,10 @@ namespace App.Views
             {
                 label = Text;
             }
-            ImageIndex = (flagged ? 0 : 3) + (current ? 1 : 0);
+            ImageIndex = (answered ? 0 : 3) + (current ? 1 : 0);
             SelectedImageIndex = ImageIndex;
-            StateImageIndex = checkbox ? (fraction >= 1f ? 1 : 0) : -1;
-            Text = checkbox ? label + " (" + rank + ")" : label;
+            StateImageIndex = showResult ? (fraction >= 1f ? 1 : 0) : -1;
+            Text = showResult ? label + " (" + grade + ")" : label;
             NodeFont = current ? AppFonts.BaseFontBold : null;
             ForeColor = current ? ThemeColors.FocusColor : Color.Empty;
             if (current && TreeView != null)

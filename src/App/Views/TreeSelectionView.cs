@@ -226,9 +226,9 @@ namespace App.Views
 
             if (_selected != null)
             {
-                _selected.Current(false);
+                _selected.SetCurrent(false);
             }
-            b.Current(true);
+            b.SetCurrent(true);
             _selected = b;
         }
         public override void ResizeLayout(Size size)
@@ -249,11 +249,11 @@ namespace App.Views
         {
             if (_selected != null)
             {
-                _selected.Current(false);
+                _selected.SetCurrent(false);
             }
             SetCurrentKey(part);
             var i = GlobalPageNumber(number);
-            _buttons[i - 1].Current(true);
+            _buttons[i - 1].SetCurrent(true);
             _selected = _buttons[i - 1];
         }
         public override void SelectPage(int number)
@@ -261,28 +261,28 @@ namespace App.Views
             if (String.IsNullOrEmpty(_selectedPart)) { return; }
             if (_selected != null)
             {
-                _selected.Current(false);
+                _selected.SetCurrent(false);
             }
             var i = GlobalPageNumber(number);
-            _buttons[i - 1].Current(true);
+            _buttons[i - 1].SetCurrent(true);
             _selected = _buttons[i - 1];
         }
         public override void SetPageFlag(int number, bool yes)
         {
             var i = GlobalPageNumber(number);
-            _buttons[i - 1].Flagged(yes);
+            _buttons[i - 1].SetAnswered(yes);
             Reset();
         }
         public override void ApplyPageStatus(string part, int number, PageStatus level, bool value)
         {
             var i = GlobalPageNumber(part, number);
             var b = _buttons[i - 1];
-            b.HasCheckbox(value);
+            b.ShowResult(value);
             if (value)
             {
-                b.Fraction((float)level.Progress());
+                b.SetFraction((float)level.Progress());
             }
-            b.Flagged(level.IsPassed());
+            b.SetAnswered(level.IsPassed());
             Reset();
         }
         public override void UpdateSummary()
@@ -293,7 +293,7 @@ namespace App.Views
             int completed = 0;
             foreach (var q in chapter)
             {
-                completed += q.Flagged() ? 1 : 0;
+                completed += q.IsAnswered() ? 1 : 0;
             }
             _titleLabel.Text = string.Format(StringTable.ProgressFormat(), completed, count);
             _titleLabel.Invalidate();
@@ -302,13 +302,13 @@ namespace App.Views
         {
             var i = GlobalPageNumber(part, number);
             var b = _buttons[i - 1];
-            b.HasCheckbox(value);
+            b.ShowResult(value);
             if (value)
             {
-                b.Fraction((float)level.Progress());
-                b.Rank(level.Grade());
+                b.SetFraction((float)level.Progress());
+                b.SetGrade(level.Grade());
             }
-            b.Flagged(level.IsPassed());
+            b.SetAnswered(level.IsPassed());
             b.Refresh();
         }
     }
