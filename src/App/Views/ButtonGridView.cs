@@ -11,7 +11,7 @@ namespace App.Views
     class ButtonGridView : ChartPanelBase
     {
         private Label _titleLabel;
-        private FlowLayoutPanel _levels;
+        private FlowLayoutPanel _buttonPanel;
         private List<CountBadge> _buttons;
         private Dictionary<string, int> _chapters;
         private string _selectedPart;
@@ -26,10 +26,10 @@ namespace App.Views
             _partStartIndex = new Dictionary<string, int>();
             int chapterIndex = 0;
             _questionsCount = 0;
-            foreach (var i in testPartsInfo.Keys)
+            foreach (var part in testPartsInfo.Keys)
             {
-                _partStartIndex[i] = _questionsCount;
-                _questionsCount += testPartsInfo[i];
+                _partStartIndex[part] = _questionsCount;
+                _questionsCount += testPartsInfo[part];
                 chapterIndex++;
             }
             BuildLayout();
@@ -46,20 +46,20 @@ namespace App.Views
             contentPanel.Controls.Add(_titleLabel);
 
 
-            _levels = new FlowLayoutPanel();
-            _levels.FlowDirection = FlowDirection.LeftToRight;
-            _levels.AutoSize = true;
-            _levels.AutoSizeMode = AutoSizeMode.GrowAndShrink;
-            _levels.Top = _titleLabel.Bottom;
-            contentPanel.Controls.Add(_levels);
+            _buttonPanel = new FlowLayoutPanel();
+            _buttonPanel.FlowDirection = FlowDirection.LeftToRight;
+            _buttonPanel.AutoSize = true;
+            _buttonPanel.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+            _buttonPanel.Top = _titleLabel.Bottom;
+            contentPanel.Controls.Add(_buttonPanel);
 
             _buttons = new List<CountBadge>();
-            Padding p = new Padding(4, 4, 0, 0);
+            Padding buttonMargin = new Padding(4, 4, 0, 0);
             int questionCounter = 0;
-            foreach (var i in _chapters.Keys)
+            foreach (var chapter in _chapters.Keys)
             {
-                int chapterLength = _chapters[i];
-                List<CountBadge> tmp = new List<CountBadge>();
+                int chapterLength = _chapters[chapter];
+                List<CountBadge> chapterButtons = new List<CountBadge>();
 
                 for (int k = 0; k < chapterLength; k++)
                 {
@@ -74,17 +74,17 @@ namespace App.Views
                     c.SetActiveColor(DefaultColor);
                     c.SetInactiveColor(Color.WhiteSmoke);
                     c.SetCornerRadius(6);
-                    c.Margin = p;
+                    c.Margin = buttonMargin;
                     c.Cursor = Cursors.Hand;
                     c.Click += (object sender, EventArgs e) =>
                     {
-                        toButtonClick(c, i, index + 1);
+                        OnButtonClick(c, chapter, index + 1);
                     };
-                    tmp.Add(c);
+                    chapterButtons.Add(c);
                 }
-                _buttons.AddRange(tmp);
+                _buttons.AddRange(chapterButtons);
             }
-            _levels.Controls.AddRange(_buttons.ToArray());
+            _buttonPanel.Controls.AddRange(_buttons.ToArray());
         }
         /// <summary>
         /// Конвертация
@@ -106,21 +106,21 @@ namespace App.Views
         /// <param name="number">Индекс в группе кнопок</param>
         public KeyValuePair<string, int> FindKeyForPage(int number)
         {
-            var res = StringTable.GetText0();
+            var foundPart = StringTable.GetText0();
             int skipped = 0;
-            foreach (var i in _partStartIndex.Keys)
+            foreach (var part in _partStartIndex.Keys)
             {
-                var x = _partStartIndex[i];
-                if (x >= number)
+                var partStart = _partStartIndex[part];
+                if (partStart >= number)
                 {
                     break;
                 }
-                res = i;
-                skipped = number - x;
+                foundPart = part;
+                skipped = number - partStart;
             }
-            return new KeyValuePair<string, int>(res, skipped);
+            return new KeyValuePair<string, int>(foundPart, skipped);
         }
-        private void toButtonClick(CountBadge b, string chapter, int number)
+        private void OnButtonClick(CountBadge button, string chapter, int number)
         {
             if (!(RowFilter?.Invoke(chapter, number) ?? false))
             {
@@ -133,17 +133,17 @@ namespace App.Views
             {
                 _selected.SetSelected(false);
             }
-            b.SetSelected(true);
-            _selected = b;
+            button.SetSelected(true);
+            _selected = button;
         }
         public override void ResizeLayout(Size size)
         {
             contentPanel.Width = size.Width;
             contentPanel.Height = size.Height;
-            var plsize = new Size(size.Width - 20, size.Height);
-            _titleLabel.Width = plsize.Width - _titleLabel.Left;
+            var panelSize = new Size(size.Width - 20, size.Height);
+            _titleLabel.Width = panelSize.Width - _titleLabel.Left;
             _titleLabel.Invalidate();
-            _levels.MaximumSize = new Size(plsize.Width, 0);
+            _buttonPanel.MaximumSize = new Size(panelSize.Width, 0);
         }
         protected void SetCurrentKey(string part)
         {

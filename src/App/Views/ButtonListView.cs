@@ -10,7 +10,7 @@ namespace App.Views
     class ButtonListView : ChartPanelBase
     {
         private Label _titleLabel;
-        private FlowLayoutPanel _levels;
+        private FlowLayoutPanel _buttonPanel;
         private Dictionary<string, List<CountBadge>> _buttons;
         private Dictionary<string, int> _chapters;
         private string _selectedPart;
@@ -33,19 +33,19 @@ namespace App.Views
             _titleLabel.Left = 20;
             contentPanel.Controls.Add(_titleLabel);
 
-            _levels = new FlowLayoutPanel();
-            _levels.FlowDirection = FlowDirection.LeftToRight;
-            _levels.AutoSize = true;
-            _levels.AutoSizeMode = AutoSizeMode.GrowAndShrink;
-            _levels.Top = _titleLabel.Bottom;
-            contentPanel.Controls.Add(_levels);
+            _buttonPanel = new FlowLayoutPanel();
+            _buttonPanel.FlowDirection = FlowDirection.LeftToRight;
+            _buttonPanel.AutoSize = true;
+            _buttonPanel.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+            _buttonPanel.Top = _titleLabel.Bottom;
+            contentPanel.Controls.Add(_buttonPanel);
 
             _buttons = new Dictionary<string, List<CountBadge>>();
-            Padding p = new Padding(4, 4, 0, 0);
-            foreach (var i in _chapters.Keys)
+            Padding buttonMargin = new Padding(4, 4, 0, 0);
+            foreach (var chapter in _chapters.Keys)
             {
-                int chapterLength = _chapters[i];
-                List<CountBadge> tmp = new List<CountBadge>();
+                int chapterLength = _chapters[chapter];
+                List<CountBadge> chapterButtons = new List<CountBadge>();
 
                 for (int k = 0; k < chapterLength; k++)
                 {
@@ -58,18 +58,18 @@ namespace App.Views
                     c.SetActiveColor(DefaultColor);
                     c.SetInactiveColor(Color.WhiteSmoke);
                     c.SetCornerRadius(6);
-                    c.Margin = p;
+                    c.Margin = buttonMargin;
                     c.Cursor = Cursors.Hand;
                     c.Click += (object sender, EventArgs e) =>
                     {
-                        toButtonClick(c, i, index + 1);
+                        OnButtonClick(c, chapter, index + 1);
                     };
-                    tmp.Add(c);
+                    chapterButtons.Add(c);
                 }
-                _buttons[i] = tmp;
+                _buttons[chapter] = chapterButtons;
             }
         }
-        private void toButtonClick(CountBadge b, string chapter, int number)
+        private void OnButtonClick(CountBadge button, string chapter, int number)
         {
             if (!(RowFilter?.Invoke(chapter, number) ?? false))
             {
@@ -80,23 +80,23 @@ namespace App.Views
             {
                 _selected.SetSelected(false);
             }
-            b.SetSelected(true);
-            _selected = b;
+            button.SetSelected(true);
+            _selected = button;
         }
         public override void ResizeLayout(Size size)
         {
             contentPanel.Width = size.Width;
             contentPanel.Height = size.Height;
-            var plsize = new Size(size.Width - 20, size.Height);
-            _titleLabel.Width = plsize.Width - _titleLabel.Left;
+            var panelSize = new Size(size.Width - 20, size.Height);
+            _titleLabel.Width = panelSize.Width - _titleLabel.Left;
             _titleLabel.Invalidate();
-            _levels.MaximumSize = new Size(plsize.Width, 0);
+            _buttonPanel.MaximumSize = new Size(panelSize.Width, 0);
         }
         protected void SetCurrentKey(string part)
         {
             _selectedPart = part;
-            _levels.Controls.Clear();
-            _levels.Controls.AddRange(_buttons[part].ToArray());
+            _buttonPanel.Controls.Clear();
+            _buttonPanel.Controls.AddRange(_buttons[part].ToArray());
         }
         public override void SelectPage(string part, int number)
         {
@@ -137,10 +137,10 @@ namespace App.Views
         public override void UpdateSummary()
         {
             if (String.IsNullOrEmpty(_selectedPart)) { return; }
-            var chapter = _buttons[_selectedPart];
-            int count = chapter.Count;
+            var chapterButtons = _buttons[_selectedPart];
+            int count = chapterButtons.Count;
             int completed = 0;
-            foreach (var q in chapter)
+            foreach (var q in chapterButtons)
             {
                 completed += q.IsActive() ? 1 : 0;
             }
