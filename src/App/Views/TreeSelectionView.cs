@@ -13,7 +13,7 @@ namespace App.Views
     {
         private Label _titleLabel;
         private TreeView _tree;
-        private List<StatusTreeNode> _buttons;
+        private List<StatusTreeNode> _questionNodes;
         private Dictionary<string, int> _chapters;
         private string _selectedPart;
         private StatusTreeNode _selected;
@@ -38,11 +38,11 @@ namespace App.Views
             _partStartIndex = new Dictionary<string, int>();
             int chapterIndex = 0;
             _questionsCount = 0;
-            foreach (var i in testPartsInfo.Keys)
+            foreach (var part in testPartsInfo.Keys)
             {
-                _chapters[i] = testPartsInfo[i].EntryCount();
-                _partStartIndex[i] = _questionsCount;
-                _questionsCount += _chapters[i];
+                _chapters[part] = testPartsInfo[part].EntryCount();
+                _partStartIndex[part] = _questionsCount;
+                _questionsCount += _chapters[part];
                 chapterIndex++;
             }
             BuildLayout(testPartsInfo);
@@ -70,13 +70,13 @@ namespace App.Views
             _tree.LabelEdit = false;
             _tree.Cursor = Cursors.Hand;
             var imageList = new ImageList();
-            Size sz = new Size(32, 32);
-            imageList.ImageSize = sz;
-            imageList.Images.Add(ImageExtensions.ResizeImage(_rightImage, sz, true));
-            imageList.Images.Add(ImageExtensions.TintImage(ImageExtensions.ResizeImage(_rightImage, sz, true), ThemeColors.FocusColor));
-            imageList.Images.Add(ImageExtensions.ResizeImage(_selectedRightImage, sz, true));
-            imageList.Images.Add(ImageExtensions.ResizeImage(_notVisitedRightImage, sz, true));
-            imageList.Images.Add(ImageExtensions.TintImage(ImageExtensions.ResizeImage(_notVisitedRightImage, sz, true), ThemeColors.FocusColor));
+            Size iconSize = new Size(32, 32);
+            imageList.ImageSize = iconSize;
+            imageList.Images.Add(ImageExtensions.ResizeImage(_rightImage, iconSize, true));
+            imageList.Images.Add(ImageExtensions.TintImage(ImageExtensions.ResizeImage(_rightImage, iconSize, true), ThemeColors.FocusColor));
+            imageList.Images.Add(ImageExtensions.ResizeImage(_selectedRightImage, iconSize, true));
+            imageList.Images.Add(ImageExtensions.ResizeImage(_notVisitedRightImage, iconSize, true));
+            imageList.Images.Add(ImageExtensions.TintImage(ImageExtensions.ResizeImage(_notVisitedRightImage, iconSize, true), ThemeColors.FocusColor));
             _tree.ImageList = imageList;
             _tree.ImageIndex = 0;
             _tree.NodeMouseClick += (o, e) =>
@@ -84,22 +84,22 @@ namespace App.Views
             _tree.AfterExpand += (o, e) =>
             { _Tree_AfterExpand(o, e); };
             _tree.AfterCollapse += (o, e) =>
-            {  _Tree_NodeMouseClick(o, e); };
+            {  _Tree_AfterCollapse(o, e); };
             var extraImageList = new ImageList();
-            extraImageList.ImageSize = sz;
-            extraImageList.Images.Add(ImageExtensions.ResizeImage(_leftImage, sz, true));
-            extraImageList.Images.Add(ImageExtensions.ResizeImage(_selectedLeftImage, sz, true));
+            extraImageList.ImageSize = iconSize;
+            extraImageList.Images.Add(ImageExtensions.ResizeImage(_leftImage, iconSize, true));
+            extraImageList.Images.Add(ImageExtensions.ResizeImage(_selectedLeftImage, iconSize, true));
             _tree.StateImageList = extraImageList;
             contentPanel.Controls.Add(_tree);
 
 
 
-            _buttons = new List<StatusTreeNode>();
+            _questionNodes = new List<StatusTreeNode>();
             Padding p = new Padding(4, 4, 0, 0);
             int questionCounter = 0;
-            foreach (var i in _chapters.Keys)
+            foreach (var chapter in _chapters.Keys)
             {
-                TreeNode chapterRootNode = new TreeNode(i);
+                TreeNode chapterRootNode = new TreeNode(chapter);
 
                 chapterRootNode.ImageIndex = 0;
                 _tree.Nodes.Add(chapterRootNode);
@@ -107,13 +107,13 @@ namespace App.Views
 
                 Dictionary<string, TreeNode> fileLookup = new Dictionary<string, TreeNode>();
 
-                int chapterLength = _chapters[i];
-                List<StatusTreeNode> tmp = new List<StatusTreeNode>();
+                int chapterLength = _chapters[chapter];
+                List<StatusTreeNode> chapterNodes = new List<StatusTreeNode>();
 
                 for (int k = 0; k < chapterLength; k++)
                 {
                     questionCounter++;                    
-                    var fullName = testPartsInfo[i].Entries()[k].PathSegments(k);
+                    var fullName = testPartsInfo[chapter].Entries()[k].PathSegments(k);
                     var question = fullName[fullName.Length - 1];
                     TreeNode root = null;
                     if (fullName.Length == 1)
@@ -126,11 +126,11 @@ namespace App.Views
                     var childNode = new StatusTreeNode();
                     childNode.Text = question;
                     childNode.ImageIndex = 0;
-                    childNode.Tag = new KeyValuePair<string, int>(i, k + 1);
+                    childNode.Tag = new KeyValuePair<string, int>(chapter, k + 1);
                     root.Nodes.Add(childNode);
-                    tmp.Add(childNode);
+                    chapterNodes.Add(childNode);
                 }                
-                _buttons.AddRange(tmp);
+                _questionNodes.AddRange(chapterNodes);
             }
         }
 
@@ -143,15 +143,15 @@ namespace App.Views
         private TreeNode _CreatePath(TreeNode root, List<string> names, Dictionary<string, TreeNode> lookup)
         {
             if (names.Count == 0) { return root; }
-            string nm = string.Join(StringTable.GetText14(), names);
-            if (lookup.ContainsKey(nm))
+            string pathKey = string.Join(StringTable.GetText14(), names);
+            if (lookup.ContainsKey(pathKey))
             {
-                return lookup[nm];
+                return lookup[pathKey];
             } else
             {
                 var res = new TreeNode(names[names.Count - 1]);
                 res.ImageIndex = 0;
-                lookup[nm] = res;
+                lookup[pathKey] = res;
                 if (names.Count == 1)
                 {
                     root.Nodes.Add(res);
@@ -163,7 +163,7 @@ namespace App.Views
             }
         }
 
-        private void _Tree_NodeMouseClick(object sender, TreeViewEventArgs e)
+        private void _Tree_AfterCollapse(object sender, TreeViewEventArgs e)
         {
             e.Node.SelectedImageIndex = 0;
             e.Node.ImageIndex = 0;
@@ -171,14 +171,14 @@ namespace App.Views
 
         private void _Tree_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
         {
-            var button = e.Node as StatusTreeNode;
-            if (button==null)
+            var questionNode = e.Node as StatusTreeNode;
+            if (questionNode==null)
             {
                 e.Node.Toggle();
                 return;
             }
-            var v = (KeyValuePair < string, int >)button.Tag;
-            toButtonClick(button, v.Key, v.Value);
+            var page = (KeyValuePair < string, int >)questionNode.Tag;
+            OnNodeClick(questionNode, page.Key, page.Value);
         }
 
         /// <summary>
@@ -201,21 +201,21 @@ namespace App.Views
         /// <param name="number">Индекс в группе кнопок</param>
         public KeyValuePair<string, int> FindKeyForPage(int number)
         {
-            var res = StringTable.GetText0();
+            var foundPart = StringTable.GetText0();
             int skipped = 0;
-            foreach (var i in _partStartIndex.Keys)
+            foreach (var part in _partStartIndex.Keys)
             {
-                var x = _partStartIndex[i];
-                if (x >= number)
+                var partStart = _partStartIndex[part];
+                if (partStart >= number)
                 {
                     break;
                 }
-                res = i;
-                skipped = number - x;
+                foundPart = part;
+                skipped = number - partStart;
             }
-            return new KeyValuePair<string, int>(res, skipped);
+            return new KeyValuePair<string, int>(foundPart, skipped);
         }
-        private void toButtonClick(StatusTreeNode b, string chapter, int number)
+        private void OnNodeClick(StatusTreeNode node, string chapter, int number)
         {
             if (!(RowFilter?.Invoke(chapter, number) ?? false))
             {
@@ -228,18 +228,18 @@ namespace App.Views
             {
                 _selected.SetCurrent(false);
             }
-            b.SetCurrent(true);
-            _selected = b;
+            node.SetCurrent(true);
+            _selected = node;
         }
         public override void ResizeLayout(Size size)
         {
             contentPanel.Width = size.Width;
             contentPanel.Height = size.Height;
-            var plsize = new Size(size.Width - 20, size.Height);
-            _titleLabel.Width = plsize.Width - _titleLabel.Left;
+            var panelSize = new Size(size.Width - 20, size.Height);
+            _titleLabel.Width = panelSize.Width - _titleLabel.Left;
             _titleLabel.Invalidate();
-            _tree.Width = plsize.Width;
-            _tree.Height = plsize.Height - _tree.Top - 20;
+            _tree.Width = panelSize.Width;
+            _tree.Height = panelSize.Height - _tree.Top - 20;
         }
         protected void SetCurrentKey(string part)
         {
@@ -253,8 +253,8 @@ namespace App.Views
             }
             SetCurrentKey(part);
             var i = GlobalPageNumber(number);
-            _buttons[i - 1].SetCurrent(true);
-            _selected = _buttons[i - 1];
+            _questionNodes[i - 1].SetCurrent(true);
+            _selected = _questionNodes[i - 1];
         }
         public override void SelectPage(int number)
         {
@@ -264,19 +264,19 @@ namespace App.Views
                 _selected.SetCurrent(false);
             }
             var i = GlobalPageNumber(number);
-            _buttons[i - 1].SetCurrent(true);
-            _selected = _buttons[i - 1];
+            _questionNodes[i - 1].SetCurrent(true);
+            _selected = _questionNodes[i - 1];
         }
         public override void SetPageFlag(int number, bool yes)
         {
             var i = GlobalPageNumber(number);
-            _buttons[i - 1].SetAnswered(yes);
+            _questionNodes[i - 1].SetAnswered(yes);
             Reset();
         }
         public override void ApplyPageStatus(string part, int number, PageStatus level, bool value)
         {
             var i = GlobalPageNumber(part, number);
-            var b = _buttons[i - 1];
+            var b = _questionNodes[i - 1];
             b.ShowResult(value);
             if (value)
             {
@@ -288,7 +288,7 @@ namespace App.Views
         public override void UpdateSummary()
         {
             if (String.IsNullOrEmpty(_selectedPart)) { return; }
-            var chapter = _buttons;
+            var chapter = _questionNodes;
             int count = chapter.Count;
             int completed = 0;
             foreach (var q in chapter)
@@ -301,7 +301,7 @@ namespace App.Views
         public override void RefreshPageStatus(string part, int number, PageStatus level, bool value)
         {
             var i = GlobalPageNumber(part, number);
-            var b = _buttons[i - 1];
+            var b = _questionNodes[i - 1];
             b.ShowResult(value);
             if (value)
             {
