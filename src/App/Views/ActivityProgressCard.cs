@@ -15,7 +15,7 @@ namespace App.Views
         private Color _textColor;
         private Color _hoverTextColor;
         private Color _backgroundColor;
-        private Color _lockedColor;
+        private Color _selectedColor;
         private Color _baseColor;
         private Color _hoverColor;
         private Color _activityProgressColor;
@@ -46,7 +46,7 @@ namespace App.Views
             };
 
             _font = AppFonts.BaseFont;
-            _lockedColor = ThemeColors.ButtonHoverTextColor;
+            _selectedColor = ThemeColors.ButtonHoverTextColor;
             _baseColor = ThemeColors.ButtonForeColor;
             _hoverColor = ThemeColors.ButtonBackColor;
             _backgroundColor = _baseColor;
@@ -90,7 +90,7 @@ namespace App.Views
             return new Rectangle(left, top, actualImageSize, actualImageSize);
         }
 
-        private Rectangle _GetChecmarkImageBoundingArea()
+        private Rectangle _GetCheckmarkImageBoundingArea()
         {
             Rectangle boundingRect = _GetImageBounding();
             int borderWidth = 9;
@@ -127,14 +127,14 @@ namespace App.Views
             panel.Click += _OnClick;
             panel.Paint += _OnPaint;
             panel.MouseEnter += _OnMouseEnter;
-            panel.MouseLeave += _DrawItem;
+            panel.MouseLeave += _OnMouseLeave;
 
             var g = panel.CreateGraphics();
             _DrawItem(g);
             return panel;
         }
 
-        private void _DrawItem(object sender, EventArgs e)
+        private void _OnMouseLeave(object sender, EventArgs e)
         {
             if (isSelected)
             {
@@ -177,9 +177,9 @@ namespace App.Views
 
             if (isSelected)
             {
-                SolidBrush donePart = new SolidBrush(ThemeColors.DisabledTextColor);
-                g.FillRectangle(donePart, new RectangleF(0, 0, ImageBorder, height));
-                donePart.Dispose();
+                SolidBrush selectionBarBrush = new SolidBrush(ThemeColors.DisabledTextColor);
+                g.FillRectangle(selectionBarBrush, new RectangleF(0, 0, ImageBorder, height));
+                selectionBarBrush.Dispose();
             }
 
             g.DrawImage(_image, _GetImageBoundingArea());
@@ -191,7 +191,7 @@ namespace App.Views
 
             if (_activity.IsCompleted())
             {
-                g.DrawImage(FileIcons.GetCompleteIcon(), _GetChecmarkImageBoundingArea());
+                g.DrawImage(FileIcons.GetCompleteIcon(), _GetCheckmarkImageBoundingArea());
             }
 
             SolidBrush progressBarFill = new SolidBrush(_activityProgressColor);
@@ -221,7 +221,7 @@ namespace App.Views
             isSelected = doIt;
             if (doIt)
             {
-                _backgroundColor = _lockedColor;
+                _backgroundColor = _selectedColor;
             } else
             {
                 _backgroundColor = _baseColor;

@@ -22,15 +22,15 @@ namespace App.Views
         private Image _Arrow;
         private int _SmallTextSize;
 
-        public ExpandableTextCard(string question)
+        public ExpandableTextCard(string title)
         {
             _backgroundColor = Color.Green;
             _fontColor = Color.Black;
 
-            string[] parts = question.Split(new string[] { StringTable.GetText293() }, System.StringSplitOptions.RemoveEmptyEntries);
+            string[] parts = title.Split(new string[] { StringTable.GetText293() }, System.StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length <= 1)
             {
-                _Text = question;
+                _Text = title;
             }
             else
             {
@@ -84,14 +84,14 @@ namespace App.Views
             panel.Click += _OnClick;
             panel.Paint += _OnPaint;
             panel.MouseEnter += _OnMouseEnter;
-            panel.MouseLeave += _DrawItem;
+            panel.MouseLeave += _OnMouseLeave;
 
             var g = panel.CreateGraphics();
             _DrawItem(g);
             return panel;
         }
 
-        private void _DrawItem(object sender, EventArgs e)
+        private void _OnMouseLeave(object sender, EventArgs e)
         {
             _backgroundColor = _baseColor;
             _DrawItem(((Control)sender).CreateGraphics());
@@ -134,7 +134,7 @@ namespace App.Views
             g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
 
             Rectangle backgroundArea = new Rectangle(0, 0, width, height);
-            Rectangle questionArea = _GetMainTextBounding();
+            Rectangle textArea = _GetMainTextBounding();
             SolidBrush backgroundBrush = new SolidBrush(_backgroundColor);
             g.FillRectangle(backgroundBrush, backgroundArea);
             if (!string.IsNullOrEmpty(_Group))
@@ -148,7 +148,7 @@ namespace App.Views
             {
                 labelFlags = TextFormatFlags.VerticalCenter | TextFormatFlags.WordBreak;
             }
-            TextRenderer.DrawText(g, _Text, AppFonts.BaseFontBold, questionArea, _fontColor, Color.Transparent, labelFlags);
+            TextRenderer.DrawText(g, _Text, AppFonts.BaseFontBold, textArea, _fontColor, Color.Transparent, labelFlags);
 
             backgroundBrush.Dispose();
             g.DrawImage(_Arrow, new PointF(width - _Arrow.Width - 10, (height - _Arrow.Height) / 2));
