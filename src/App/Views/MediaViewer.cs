@@ -163,7 +163,7 @@ namespace App.Views
         {
             if (File.Exists(item.GetLocalFilePath()))
             {
-                string dec_src = await Task.Run(() => item.GetTempFilePath(true));
+                string decryptedPath = await Task.Run(() => item.GetTempFilePath(true));
 
                 await Task.Run(() => System.Threading.Thread.Sleep(1000));
 
@@ -171,7 +171,7 @@ namespace App.Views
                 {
                     player.settings.autoStart = false;
                     player.settings.enableErrorDialogs = false;
-                    player.URL = dec_src;
+                    player.URL = decryptedPath;
 
                     var progress = context.GetLayout().GetState(null);
                     if ((item.LectureFile.Duration - progress.GetVideoTime()) > 1)
@@ -181,7 +181,7 @@ namespace App.Views
                 }
                 catch
                 {
-                    player.URL = dec_src;
+                    player.URL = decryptedPath;
                 }
             }
         }
