@@ -60,7 +60,6 @@ namespace App.Views
                 progress.SetVideoTime(player.Ctlcontrols.currentPosition);
 
                 progress.SetWatchTime(progress.GetWatchTime() + UpdateInterval / 1000);
-                var videoTime = progress.GetVideoTime();
 
                 var percent = Math.Min(100, (int)((100 * progress.GetWatchTime()) /
                     player.currentMedia.duration));
@@ -104,27 +103,26 @@ namespace App.Views
 
         void OnPositionChange(object sender, AxWMPLib._WMPOCXEvents_PositionChangeEvent e)
         {
-            var position = (e.newPosition);
-            SavePosition(position);
+            SavePosition(e.newPosition);
         }
         void OnPlayStateChange(object sender, AxWMPLib._WMPOCXEvents_PlayStateChangeEvent e)
         {
-            if (e.newState == 3)
+            if (e.newState == (int)WMPLib.WMPPlayState.wmppsPlaying)
             {
                 updateTimer.Enabled = true;
             }
-            else if (e.newState == 8)
+            else if (e.newState == (int)WMPLib.WMPPlayState.wmppsMediaEnded)
             {
                 UpdateProgress();
             }
-            else if (e.newState == 2)
+            else if (e.newState == (int)WMPLib.WMPPlayState.wmppsPaused)
             {
                 SavePosition(player.Ctlcontrols.currentPosition);
                 updateTimer.Enabled = false;
 
                 UpdateProgress();
             }
-            else if (e.newState == 1)
+            else if (e.newState == (int)WMPLib.WMPPlayState.wmppsStopped)
             {
                 updateTimer.Enabled = false;
             }
