@@ -64,10 +64,9 @@ namespace App.Views
                 for (int k = 0; k < chapterLength; k++)
                 {
                     questionCounter++;
-                    var counter = questionCounter;
                     var index = k;
                     var c = new CountBadge();
-                    c.SetNumber(counter);
+                    c.SetNumber(questionCounter);
                     c.Width = 60;
                     c.Height = 50;
                     c.SetSelectedColor(ThemeColors.FocusColor);
@@ -192,10 +191,9 @@ namespace App.Views
         public override void UpdateSummary()
         {
             if (String.IsNullOrEmpty(_selectedPart)) { return; }
-            var chapter = _buttons;
-            int count = chapter.Count;
+            int count = _buttons.Count;
             int completed = 0;
-            foreach (var q in chapter)
+            foreach (var q in _buttons)
             {
                 completed += q.IsActive() ? 1 : 0;
             }

@@ -121,7 +121,7 @@ namespace App.Views
                 return;
             }
 
-            var loaded = await Task.Run(() =>
+            document = await Task.Run(() =>
             {
                 using (var stream = item.OpenStream())
                 {
@@ -129,7 +129,6 @@ namespace App.Views
                     return PdfDocument.Load(stream);
                 }
             });
-            document = loaded;
 
             var progress = context.GetLayout().GetState(null);
             ShowPage(Math.Min(progress.GetPageNumber(), document.PageCount - 1));

@@ -288,10 +288,9 @@ namespace App.Views
         public override void UpdateSummary()
         {
             if (String.IsNullOrEmpty(_selectedPart)) { return; }
-            var chapter = _questionNodes;
-            int count = chapter.Count;
+            int count = _questionNodes.Count;
             int completed = 0;
-            foreach (var q in chapter)
+            foreach (var q in _questionNodes)
             {
                 completed += q.IsAnswered() ? 1 : 0;
             }
