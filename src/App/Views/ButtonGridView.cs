@@ -24,13 +24,11 @@ namespace App.Views
             _selectedPart = StringTable.GetText0();
             _chapters = testPartsInfo;
             _partStartIndex = new Dictionary<string, int>();
-            int chapterIndex = 0;
             _questionsCount = 0;
             foreach (var part in testPartsInfo.Keys)
             {
                 _partStartIndex[part] = _questionsCount;
                 _questionsCount += testPartsInfo[part];
-                chapterIndex++;
             }
             BuildLayout();
         }

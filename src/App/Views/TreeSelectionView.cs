@@ -36,14 +36,12 @@ namespace App.Views
 
             _chapters = new Dictionary<string, int>();
             _partStartIndex = new Dictionary<string, int>();
-            int chapterIndex = 0;
             _questionsCount = 0;
             foreach (var part in testPartsInfo.Keys)
             {
                 _chapters[part] = testPartsInfo[part].EntryCount();
                 _partStartIndex[part] = _questionsCount;
                 _questionsCount += _chapters[part];
-                chapterIndex++;
             }
             BuildLayout(testPartsInfo);
         }
@@ -95,8 +93,6 @@ namespace App.Views
 
 
             _questionNodes = new List<StatusTreeNode>();
-            Padding p = new Padding(4, 4, 0, 0);
-            int questionCounter = 0;
             foreach (var chapter in _chapters.Keys)
             {
                 TreeNode chapterRootNode = new TreeNode(chapter);
@@ -112,7 +108,6 @@ namespace App.Views
 
                 for (int k = 0; k < chapterLength; k++)
                 {
-                    questionCounter++;                    
                     var fullName = testPartsInfo[chapter].Entries()[k].PathSegments(k);
                     var question = fullName[fullName.Length - 1];
                     TreeNode root = null;
