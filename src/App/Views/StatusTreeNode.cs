@@ -5,8 +5,8 @@ using Shared;
 namespace App.Views
 {
     /// <summary>
-    /// A question in TreeSelectionView: Current marks the question shown, Flagged an answered one; after the
-    /// correction HasCheckbox shows its Fraction of the mark and Rank its score. Images of the view: 0 answered,
+    /// A question in TreeSelectionView: SetCurrent marks the question shown, SetAnswered an answered one; after the
+    /// correction ShowResult shows its fraction of the mark (SetFraction) and its grade (SetGrade). Images of the view: 0 answered,
     /// 1 answered and current, 3 not answered, 4 not answered and current; state images 0 wrong, 1 right.
     /// </summary>
     class StatusTreeNode : TreeNode
