@@ -108,28 +108,28 @@ namespace App.CaptureCrypto
             uint originalStringHash = Convert.ToUInt32(WeightedCodeSum(val)); uint reversedStringHash = Convert.ToUInt32(WeightedCodeSum(reversedStr));
             RandomGenerator mixer = new RandomGenerator(originalStringHash, reversedStringHash);
             int length = val.Length;
-            string rev = StringTable.GetText0();
+            string result = StringTable.GetText0();
             for (int i = 0; i < length; i++)
             {
                 int index = mixer.Next(0, 2);
-                var st = val[i].ToString();
+                var character = val[i].ToString();
                 if (index == 0)
                 {
-                    rev += st;
+                    result += character;
                 }
                 else
                 {
-                    if (st == StringTable.GetText1())
+                    if (character == StringTable.GetText1())
                     {
-                        rev += StringTable.GetText2();
+                        result += StringTable.GetText2();
                     }
                     else
                     {
-                        rev += StringTable.GetText1();
+                        result += StringTable.GetText1();
                     }
                 }
             }
-            return rev;
+            return result;
         }
         public static string ReverseString(string val)
         {
@@ -178,9 +178,9 @@ namespace App.CaptureCrypto
 
         private void OnNewFrame(object sender, NewFrameEventArgs eventArgs)
         {
-            Bitmap videoBit = (Bitmap)eventArgs.Frame.Clone();
-            videoBit.RotateFlip(RotateFlipType.RotateNoneFlipX);
-            latestFrame = videoBit;
+            Bitmap frame = (Bitmap)eventArgs.Frame.Clone();
+            frame.RotateFlip(RotateFlipType.RotateNoneFlipX);
+            latestFrame = frame;
             GC.Collect();
             frameCallback?.Invoke(latestFrame);
         }
@@ -232,12 +232,12 @@ namespace App.CaptureCrypto
         public static void RunThenCallback(Action work, Action onCompleted)
         {
             var bg = new BackgroundWorker();
-            bg.DoWork += (x, v) =>
+            bg.DoWork += (sender, e) =>
             {
                 work.Invoke();
             };
 
-            bg.RunWorkerCompleted += (s, d) =>
+            bg.RunWorkerCompleted += (sender, e) =>
             {
                 if (onCompleted != null)
                     onCompleted();
@@ -249,15 +249,15 @@ namespace App.CaptureCrypto
         public static void RunThenCallback<T>(Func<T> work, Action<T> onCompleted)
         {
             var bg = new BackgroundWorker();
-            bg.DoWork += (x, v) =>
+            bg.DoWork += (sender, e) =>
             {
-                v.Result = work.Invoke();
+                e.Result = work.Invoke();
             };
 
-            bg.RunWorkerCompleted += (s, d) =>
+            bg.RunWorkerCompleted += (sender, e) =>
             {
                 if (onCompleted != null)
-                    onCompleted(d.Error == null ? (T)d.Result : default(T));
+                    onCompleted(e.Error == null ? (T)e.Result : default(T));
                 bg.Dispose();
             };
             bg.RunWorkerAsync();
@@ -266,29 +266,29 @@ namespace App.CaptureCrypto
         public static void RunThenCallback<TArg, TResult>(Func<TArg, TResult> work, Action<TResult> onCompleted, TArg arg)
         {
             var bg = new BackgroundWorker();
-            bg.DoWork += (x, v) =>
+            bg.DoWork += (sender, e) =>
             {
-                v.Result = work.Invoke((TArg)v.Argument);
+                e.Result = work.Invoke((TArg)e.Argument);
             };
 
-            bg.RunWorkerCompleted += (s, d) =>
+            bg.RunWorkerCompleted += (sender, e) =>
             {
                 if (onCompleted != null)
-                    onCompleted(d.Error == null ? (TResult)d.Result : default(TResult));
+                    onCompleted(e.Error == null ? (TResult)e.Result : default(TResult));
                 bg.Dispose();
             };
             bg.RunWorkerAsync(arg);
         }
 
-        public static void RunAfterDelay(Action onCompleted, int sleep_mili)
+        public static void RunAfterDelay(Action onCompleted, int delayMilliseconds)
         {
             var bg = new BackgroundWorker();
-            bg.DoWork += (x, v) =>
+            bg.DoWork += (sender, e) =>
             {
-                Thread.Sleep(sleep_mili);
+                Thread.Sleep(delayMilliseconds);
             };
 
-            bg.RunWorkerCompleted += (s, d) =>
+            bg.RunWorkerCompleted += (sender, e) =>
             {
                 if (onCompleted != null)
                     onCompleted();
