@@ -418,13 +418,13 @@ namespace App.CaptureCrypto
         {
             try
             {
-                string n1 = System.IO.Path.GetTempFileName();
-                System.IO.FileInfo sf = new System.IO.FileInfo(sourceFile);
-                sf.CopyTo(n1, true);
+                string tempFile = System.IO.Path.GetTempFileName();
+                System.IO.FileInfo sourceInfo = new System.IO.FileInfo(sourceFile);
+                sourceInfo.CopyTo(tempFile, true);
                 string n2 = sourceFile;
-                bool issucc = DesEncryptFile(n1, n2, key, initVector);
-                System.IO.File.Delete(n1);
-                return issucc;
+                bool succeeded = DesEncryptFile(tempFile, n2, key, initVector);
+                System.IO.File.Delete(tempFile);
+                return succeeded;
             }
             catch (Exception ex)
             {
@@ -439,7 +439,7 @@ namespace App.CaptureCrypto
                 if (string.IsNullOrEmpty(key)) { key = DefaultKey; }
                 if (string.IsNullOrEmpty(initVector)) { initVector = key; }
 
-                DESCryptoServiceProvider itran = new DESCryptoServiceProvider
+                DESCryptoServiceProvider cryptoProvider = new DESCryptoServiceProvider
                 {
                     Mode = CipherMode.ECB,
                     Padding = PaddingMode.PKCS7,
@@ -447,7 +447,7 @@ namespace App.CaptureCrypto
                     IV = System.Text.Encoding.ASCII.GetBytes(initVector)
                 };
                 MemoryStream ms = new MemoryStream(Convert.FromBase64String(val));
-                ICryptoTransform decr = itran.CreateDecryptor();
+                ICryptoTransform decr = cryptoProvider.CreateDecryptor();
                 CryptoStream cs = new CryptoStream(ms, decr, CryptoStreamMode.Read);
                 string valdec = (new StreamReader(cs)).ReadToEnd();
                 cs.Flush(); cs.Close(); ms.Close(); ms.Dispose(); decr.Dispose(); cs.Dispose();
@@ -463,7 +463,7 @@ namespace App.CaptureCrypto
         {
             if (string.IsNullOrEmpty(key)) { key = DefaultKey; }
             if (string.IsNullOrEmpty(initVector)) { initVector = key; }
-            DESCryptoServiceProvider itran = new DESCryptoServiceProvider
+            DESCryptoServiceProvider cryptoProvider = new DESCryptoServiceProvider
             {
                 Mode = CipherMode.ECB,
                 Padding = PaddingMode.PKCS7,
@@ -471,14 +471,14 @@ namespace App.CaptureCrypto
                 IV = System.Text.Encoding.ASCII.GetBytes(initVector)
             };
             FileStream fsin = new FileStream(sourceFile, FileMode.Open, FileAccess.Read);
-            var decr = itran.CreateDecryptor();
+            var decr = cryptoProvider.CreateDecryptor();
             CryptoStream cs = new CryptoStream(fsin, decr, CryptoStreamMode.Read);
             StreamWriter sw = new StreamWriter(destFile);
             sw.Write((new StreamReader(cs)).ReadToEnd());
             fsin.Flush(); fsin.Close(); sw.Flush(); sw.Close(); decr.Dispose(); fsin.Dispose(); cs.Dispose();
         }
 
-        public static string DesDecryptSource(string dataToEncrypt, string key = "", string initVector = null)
+        public static string DesDecryptSource(string source, string key = "", string initVector = null)
         {
             System.IO.Stream fs = null;
             try
@@ -492,7 +492,7 @@ namespace App.CaptureCrypto
                     Key = Encoding.ASCII.GetBytes(key),
                     IV = Encoding.ASCII.GetBytes(initVector)
                 };
-                fs = OpenStream(dataToEncrypt);
+                fs = OpenStream(source);
                 ICryptoTransform itran = crypto.CreateDecryptor();
                 CryptoStream cs = new CryptoStream(fs, itran, CryptoStreamMode.Read);
                 string valdec = (new StreamReader(cs)).ReadToEnd();
@@ -512,11 +512,11 @@ namespace App.CaptureCrypto
 
         public static string Sha1Hex(string val)
         {
-            SHA1 objSha1 = SHA1.Create();
-            byte[] b = Encoding.UTF8.GetBytes(val);
-            byte[] c = objSha1.ComputeHash(b);
+            SHA1 sha1 = SHA1.Create();
+            byte[] bytes = Encoding.UTF8.GetBytes(val);
+            byte[] hash = sha1.ComputeHash(bytes);
             string result = StringTable.GetText0();
-            foreach (byte item in c)
+            foreach (byte item in hash)
             {
                 result += string.Format(StringTable.GetText455(), item);
             }
@@ -527,42 +527,42 @@ namespace App.CaptureCrypto
         public static string HashInterleavedCodes(string val)
         {
             int length = val.Length;
-            String strNew = val;
+            String interleaved = val;
             for (int i = 0; i < length; i++)
             {
-                int CharUtf32 = char.ConvertToUtf32(val, i);
+                int code = char.ConvertToUtf32(val, i);
                 if (i % 2 == 1)
                 {
-                    strNew += CharUtf32;
+                    interleaved += code;
                 }
                 else
                 {
-                    strNew = CharUtf32 + strNew;
+                    interleaved = code + interleaved;
                 }
             }
-            return Sha1Hex(strNew);
+            return Sha1Hex(interleaved);
         }
 
-        public static bool IsUrl(string spath)
+        public static bool IsUrl(string path)
         {
-            Match m = Regex.Match(spath, StringTable.GetText43()); return (m.Success && m.Value == spath);
+            Match m = Regex.Match(path, StringTable.GetText43()); return (m.Success && m.Value == path);
         }
 
-        public static Stream OpenWebStream(string URL)
+        public static Stream OpenWebStream(string url)
         {
-            Stream imagefromurl = WebRequest.Create(URL).GetResponse().GetResponseStream();
+            Stream imagefromurl = WebRequest.Create(url).GetResponse().GetResponseStream();
             return imagefromurl;
         }
 
-        public static Stream OpenStream(string URL)
+        public static Stream OpenStream(string source)
         {
-            if (IsUrl(URL))
+            if (IsUrl(source))
             {
-                return OpenWebStream(URL);
+                return OpenWebStream(source);
             }
             else
             {
-                return new System.IO.FileStream(URL, FileMode.Open, FileAccess.Read);
+                return new System.IO.FileStream(source, FileMode.Open, FileAccess.Read);
             }
         }
 
@@ -571,15 +571,15 @@ namespace App.CaptureCrypto
             try
             {
                 string hashKey = Sha1Hex(key);
-                int blk128 = 16;
-                string hashBlk128 = hashKey.Substring(0, blk128);
+                int ivLength = 16;
+                string ivText = hashKey.Substring(0, ivLength);
                 string val = null;
                 using (System.Security.Cryptography.AesCryptoServiceProvider crypto = new System.Security.Cryptography.AesCryptoServiceProvider())
                 {
                     crypto.Mode = CipherMode.CBC;
                     crypto.Padding = PaddingMode.PKCS7;
                     crypto.Key = Encoding.ASCII.GetBytes(key);
-                    crypto.IV = Encoding.ASCII.GetBytes(hashBlk128);
+                    crypto.IV = Encoding.ASCII.GetBytes(ivText);
                     ICryptoTransform itran = crypto.CreateEncryptor(crypto.Key, crypto.IV);
                     using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
                     {
@@ -604,15 +604,15 @@ namespace App.CaptureCrypto
             try
             {
                 string hashKey = Sha1Hex(key);
-                int blk128 = 16;
-                string hashBlk128 = hashKey.Substring(0, blk128);
+                int ivLength = 16;
+                string ivText = hashKey.Substring(0, ivLength);
                 string val = null;
                 using (System.Security.Cryptography.AesCryptoServiceProvider crypto = new System.Security.Cryptography.AesCryptoServiceProvider())
                 {
                     crypto.Mode = CipherMode.CBC;
                     crypto.Padding = PaddingMode.PKCS7;
                     crypto.Key = Encoding.ASCII.GetBytes(key);
-                    crypto.IV = Encoding.ASCII.GetBytes(hashBlk128);
+                    crypto.IV = Encoding.ASCII.GetBytes(ivText);
                     ICryptoTransform itran = crypto.CreateDecryptor(crypto.Key, crypto.IV);
                     using (var ms = new MemoryStream(Convert.FromBase64String(s)))
                         using (CryptoStream cs = new CryptoStream(ms, itran, CryptoStreamMode.Read))
@@ -630,14 +630,14 @@ namespace App.CaptureCrypto
         public static void AesEncryptFile(string sourceFile, string destFile, string key)
         {
             string hashKey = Sha1Hex(key);
-            int blk128 = 16;
-            string hashBlk128 = hashKey.Substring(0, blk128);
+            int ivLength = 16;
+            string ivText = hashKey.Substring(0, ivLength);
             using (System.Security.Cryptography.AesCryptoServiceProvider crypto = new System.Security.Cryptography.AesCryptoServiceProvider())
             {
                 crypto.Mode = CipherMode.CBC;
                 crypto.Padding = PaddingMode.PKCS7;
                 crypto.Key = Encoding.ASCII.GetBytes(key);
-                crypto.IV = Encoding.ASCII.GetBytes(hashBlk128);
+                crypto.IV = Encoding.ASCII.GetBytes(ivText);
                 ICryptoTransform itran = crypto.CreateEncryptor(crypto.Key, crypto.IV);
                 using (FileStream outStream = new FileStream(destFile, FileMode.Create))
                     using (CryptoStream cs = new CryptoStream(outStream, itran, CryptoStreamMode.Write))
@@ -652,20 +652,20 @@ namespace App.CaptureCrypto
         public static void AesDecryptFile(string sourceFile, string destFile, string key)
         {
             string hashKey = Sha1Hex(key);
-            int blk128 = 16;
-            string hashBlk128 = hashKey.Substring(0, blk128);
+            int ivLength = 16;
+            string ivText = hashKey.Substring(0, ivLength);
             using (System.Security.Cryptography.AesCryptoServiceProvider crypto = new System.Security.Cryptography.AesCryptoServiceProvider())
             {
                 crypto.Mode = CipherMode.CBC;
                 crypto.Padding = PaddingMode.PKCS7;
                 crypto.Key = Encoding.ASCII.GetBytes(key);
-                crypto.IV = Encoding.ASCII.GetBytes(hashBlk128);
+                crypto.IV = Encoding.ASCII.GetBytes(ivText);
                 ICryptoTransform itran = crypto.CreateDecryptor(crypto.Key, crypto.IV);
                 using (FileStream inStream = new FileStream(sourceFile, FileMode.Open, FileAccess.Read))
-                    using (CryptoStream outStream = new CryptoStream(inStream, itran, CryptoStreamMode.Read))
+                    using (CryptoStream decryptStream = new CryptoStream(inStream, itran, CryptoStreamMode.Read))
                         using (FileStream fileOutput = new FileStream(destFile, FileMode.Create))
                         {
-                            outStream.CopyTo(fileOutput);
+                            decryptStream.CopyTo(fileOutput);
                             return;
                         }
             }
@@ -674,20 +674,20 @@ namespace App.CaptureCrypto
         public static Stream AesDecryptFileToStream(string sourceFile, string key)
         {
             string hashKey = Sha1Hex(key);
-            int blk128 = 16;
-            string hashBlk128 = hashKey.Substring(0, blk128);
+            int ivLength = 16;
+            string ivText = hashKey.Substring(0, ivLength);
             using (System.Security.Cryptography.AesCryptoServiceProvider crypto = new System.Security.Cryptography.AesCryptoServiceProvider())
             {
                 crypto.Mode = CipherMode.CBC;
                 crypto.Padding = PaddingMode.PKCS7;
                 crypto.Key = Encoding.ASCII.GetBytes(key);
-                crypto.IV = Encoding.ASCII.GetBytes(hashBlk128);
+                crypto.IV = Encoding.ASCII.GetBytes(ivText);
                 ICryptoTransform itran = crypto.CreateDecryptor(crypto.Key, crypto.IV);
                 using (FileStream inStream = new FileStream(sourceFile, FileMode.Open, FileAccess.Read))
-                    using (CryptoStream outStream = new CryptoStream(inStream, itran, CryptoStreamMode.Read))
+                    using (CryptoStream decryptStream = new CryptoStream(inStream, itran, CryptoStreamMode.Read))
                     {
                         MemoryStream fileOutput = new MemoryStream();
-                        outStream.CopyTo(fileOutput);
+                        decryptStream.CopyTo(fileOutput);
                         fileOutput.Position = 0;
                         return fileOutput;
                     }
@@ -697,21 +697,21 @@ namespace App.CaptureCrypto
         public static string AesDecryptFileToString(string sourceFile, string key)
         {
             string hashKey = Sha1Hex(key);
-            int blk128 = 16;
-            string hashBlk128 = hashKey.Substring(0, blk128);
+            int ivLength = 16;
+            string ivText = hashKey.Substring(0, ivLength);
             using (System.Security.Cryptography.AesCryptoServiceProvider crypto = new System.Security.Cryptography.AesCryptoServiceProvider())
             {
                 crypto.Mode = CipherMode.CBC;
                 crypto.Padding = PaddingMode.PKCS7;
                 crypto.Key = Encoding.ASCII.GetBytes(key);
-                crypto.IV = Encoding.ASCII.GetBytes(hashBlk128);
+                crypto.IV = Encoding.ASCII.GetBytes(ivText);
                 ICryptoTransform itran = crypto.CreateDecryptor(crypto.Key, crypto.IV);
                 using (FileStream inStream = new FileStream(sourceFile, FileMode.Open, FileAccess.Read))
                 {
-                    using (CryptoStream outStream = new CryptoStream(inStream, itran, CryptoStreamMode.Read))
+                    using (CryptoStream decryptStream = new CryptoStream(inStream, itran, CryptoStreamMode.Read))
                     {
-                        using (StreamReader fileOutput = new StreamReader(outStream))
-                            return fileOutput.ReadToEnd();
+                        using (StreamReader reader = new StreamReader(decryptStream))
+                            return reader.ReadToEnd();
                     }
                 }
             }
