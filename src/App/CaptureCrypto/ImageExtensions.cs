@@ -67,8 +67,8 @@ namespace App.CaptureCrypto
             int width = image.Width;
             int height = image.Height;
             float ratio = 0;
-            float ratio1 = 0;
-            float ratio2 = 0;
+            float widthRatio = 0;
+            float heightRatio = 0;
             int x;
             int y;
             if (keepRatio)
@@ -83,15 +83,15 @@ namespace App.CaptureCrypto
                 }
                 else
                 {
-                    ratio1 = ((float)size.Width / width); //设定的宽/原来宽=宽的收缩度
-                    ratio2 = ((float)size.Height / height);
-                    if (ratio2 < ratio1)
+                    widthRatio = ((float)size.Width / width); //设定的宽/原来宽=宽的收缩度
+                    heightRatio = ((float)size.Height / height);
+                    if (heightRatio < widthRatio)
                     {
-                        ratio = ratio2;
+                        ratio = heightRatio;
                     }
                     else
                     {
-                        ratio = ratio1;
+                        ratio = widthRatio;
                     }
                 }
                 x = (int)(width * ratio);
@@ -263,19 +263,19 @@ namespace App.CaptureCrypto
 
         }
 
-        public static Image AdjustBrightness(this Image image, float opacity)
+        public static Image ApplyOpacity(this Image image, float opacity)
         {
             try
             {
                 Bitmap bmp = new Bitmap(image.Width, image.Height);
-                using (Graphics gp = Graphics.FromImage(bmp))
+                using (Graphics graphics = Graphics.FromImage(bmp))
                 {
-                    ColorMatrix cm = new ColorMatrix();
-                    cm.Matrix33 = opacity;
-                    ImageAttributes ia = new ImageAttributes();
-                    ia.SetColorMatrix(cm, ColorMatrixFlag.Default,
+                    ColorMatrix colorMatrix = new ColorMatrix();
+                    colorMatrix.Matrix33 = opacity;
+                    ImageAttributes imageAttributes = new ImageAttributes();
+                    imageAttributes.SetColorMatrix(colorMatrix, ColorMatrixFlag.Default,
                         ColorAdjustType.Bitmap);
-                    gp.DrawImage(
+                    graphics.DrawImage(
                         image,
                         new Rectangle(0, 0, bmp.Width, bmp.Height),
                         0,
@@ -283,7 +283,7 @@ namespace App.CaptureCrypto
                         image.Width,
                         image.Height,
                         GraphicsUnit.Pixel,
-                        ia);
+                        imageAttributes);
                 }
                 return bmp;
             }
@@ -486,16 +486,16 @@ namespace App.CaptureCrypto
             {
                 for (int j = 0; j < bitmap.Height; j++)
                 {
-                    int num = (int)Math.Round(matrix[i, j] * 255.0);
-                    if (num > 255)
+                    int intensity = (int)Math.Round(matrix[i, j] * 255.0);
+                    if (intensity > 255)
                     {
-                        num = 255;
+                        intensity = 255;
                     }
-                    if (num < 0)
+                    if (intensity < 0)
                     {
-                        num = 0;
+                        intensity = 0;
                     }
-                    bitmap.SetPixel(i, j, Color.FromArgb(num, num, num));
+                    bitmap.SetPixel(i, j, Color.FromArgb(intensity, intensity, intensity));
                 }
             }
             return bitmap;
@@ -602,9 +602,9 @@ namespace App.CaptureCrypto
             if (grayscale)
             {
                 double middle = 127;
-                double d = 10;
-                double low = middle - d;
-                double high = middle + d;
+                double margin = 10;
+                double low = middle - margin;
+                double high = middle + margin;
                 if (r > low && r < high && g > low && g < high && b > low && b < high)
                 {
                     gray = 255;
@@ -629,12 +629,12 @@ namespace App.CaptureCrypto
             Graphics graphics = control.CreateGraphics();
             float diameter = Math.Min(control.Width, control.Height) - 2 * thickness;
             Pen pen = new Pen(new SolidBrush(backColor), thickness);
-            Pen pen2 = new Pen(new SolidBrush(progressColor), thickness);
-            pen2.SetLineCap(LineCap.Round, LineCap.Round, DashCap.Round);
+            Pen progressPen = new Pen(new SolidBrush(progressColor), thickness);
+            progressPen.SetLineCap(LineCap.Round, LineCap.Round, DashCap.Round);
             Rectangle rect = new Rectangle(Convert.ToInt32(thickness), Convert.ToInt32(thickness), Convert.ToInt32(diameter), Convert.ToInt32(diameter));
             graphics.SmoothingMode = SmoothingMode.HighQuality;
             graphics.DrawArc(pen, rect, 0, 360);
-            graphics.DrawArc(pen2, rect, -90, 360 * percent / 100);
+            graphics.DrawArc(progressPen, rect, -90, 360 * percent / 100);
         }
 
         /// <summary>
@@ -813,13 +813,13 @@ namespace App.CaptureCrypto
             Image half = flip ? CropImage(texture, new Rectangle((int)imageWidth / 2, 0, (int)imageWidth - (int)imageWidth / 2, (int)imageHeight)) : CropImage(texture, new Rectangle(0, 0, (int)imageWidth / 2, (int)imageHeight));
             Graphics graphics = Graphics.FromImage(result);
             TextureBrush textureBrush = new TextureBrush(texture);
-            TextureBrush textureBrush2 = new TextureBrush(half);
+            TextureBrush halfBrush = new TextureBrush(half);
             graphics.FillPolygon(textureBrush, basePolygon);
             graphics.TranslateTransform(pivot.X, pivot.Y);
             graphics.RotateTransform(direction * (180 - 2 * angle));
-            graphics.FillPolygon(textureBrush2, foldPolygon);
+            graphics.FillPolygon(halfBrush, foldPolygon);
             textureBrush.Dispose();
-            textureBrush2.Dispose();
+            halfBrush.Dispose();
             graphics.Dispose();
             half.Dispose();
             return result;
@@ -1083,19 +1083,19 @@ namespace App.CaptureCrypto
                 {
                     if (regex.IsMatch(item))
                     {
-                        string[] array2 = item.Split(new char[]
+                        string[] parts = item.Split(new char[]
                         {
                         '.'
                         });
-                        for (int j = 1; j < array2.Length; j++)
+                        for (int j = 1; j < parts.Length; j++)
                         {
                             if (j == 1)
                             {
-                                result.Add(array2[0] + StringTable.GetText17() + array2[1]);
+                                result.Add(parts[0] + StringTable.GetText17() + parts[1]);
                             }
                             else
                             {
-                                result.Add(StringTable.GetText17() + array2[j]);
+                                result.Add(StringTable.GetText17() + parts[j]);
                             }
                         }
                     }
@@ -1440,10 +1440,10 @@ namespace App.CaptureCrypto
             MemoryStream memoryStream = new MemoryStream();
             Bitmap bitmap = new Bitmap(image);
             bitmap.Save(memoryStream, ImageFormat.Png);
-            string base2 = Convert.ToBase64String(memoryStream.ToArray());
+            string base64 = Convert.ToBase64String(memoryStream.ToArray());
             bitmap.Dispose();
             memoryStream.Dispose();
-            return (withPrefix ? string.Format(StringTable.GetText64(), base2) : base2);
+            return (withPrefix ? string.Format(StringTable.GetText64(), base64) : base64);
         }
 
         /// <summary>
@@ -1601,7 +1601,7 @@ namespace App.CaptureCrypto
         /// <param name="foreColor">进度条颜色</param>
         /// <param name="startCap">起始点样式</param>
         /// <param name="endCap">终止点样式</param>
-        public static void DrawArrowLine(Graphics graphics, Rectangle bounds, int value, int minimum, int maximum, int padding, int inset, Color backColor, Color foreColor, LineCap startCap, LineCap endCap)
+        public static void DrawProgressBar(Graphics graphics, Rectangle bounds, int value, int minimum, int maximum, int padding, int inset, Color backColor, Color foreColor, LineCap startCap, LineCap endCap)
         {
             int innerWidth = bounds.Width - 2 * padding;
             int innerHeight = bounds.Height - 2 * padding;
@@ -1690,8 +1690,8 @@ namespace App.CaptureCrypto
             }
             Pen pen = new Pen(new SolidBrush(backColor), lineWidth);
             pen.SetLineCap(startCap, endCap, DashCap.Round);
-            Pen pen2 = new Pen(new SolidBrush(foreColor), progressWidth);
-            pen2.SetLineCap(startCap, endCap, DashCap.Round);
+            Pen progressPen = new Pen(new SolidBrush(foreColor), progressWidth);
+            progressPen.SetLineCap(startCap, endCap, DashCap.Round);
             graphics.DrawLine(pen, startX, startY, endX, endY);
             if (progress > 0f)
             {
@@ -1704,15 +1704,15 @@ namespace App.CaptureCrypto
                 }
                 else if (horizontal)
                 {
-                    graphics.DrawLine(pen2, startX, startY, progress, endY);
+                    graphics.DrawLine(progressPen, startX, startY, progress, endY);
                 }
                 else
                 {
-                    graphics.DrawLine(pen2, startX, startY, endX, progress);
+                    graphics.DrawLine(progressPen, startX, startY, endX, progress);
                 }
             }
             pen.Dispose();
-            pen2.Dispose();
+            progressPen.Dispose();
         }
 
         /// <summary>
