@@ -72,13 +72,13 @@ namespace App.CaptureCrypto
         {
             return s.Replace(StringTable.GetText34(), StringTable.GetText0());
         }
-        public static String[] CleanTokens(string[] arr, bool removeSpaces = true)
+        public static String[] CleanTokens(string[] tokens, bool removeSpaces = true)
         {
-            int length = arr.Length;
+            int length = tokens.Length;
             List<String> results = new List<String>();
             for (int i = 0; i < length; i++)
             {
-                String value = arr[i].Trim();
+                String value = tokens[i].Trim();
 
                 if (removeSpaces)
                 {
@@ -106,10 +106,10 @@ namespace App.CaptureCrypto
             return s;
         }
 
-        public static List<String> MatchAll(string s, string re)
+        public static List<String> MatchAll(string s, string pattern)
         {
             List<String> results = new List<String>();
-            Regex regex = new Regex(re);
+            Regex regex = new Regex(pattern);
             for (Match match = regex.Match(s); match.Success; match = match.NextMatch())
             {
                 results.Add(match.Value);
@@ -228,9 +228,9 @@ namespace App.CaptureCrypto
 
         public static String ReplaceFirst(this String x, string find, string replacement)
         {
-            int pos = find.Length;
-            int m = replacement.Length;
-            if (pos == 0) return x;
+            int findLength = find.Length;
+            int replacementLength = replacement.Length;
+            if (findLength == 0) return x;
             int index = x.IndexOf(find);
             if (index < 0) return x;
             String head = StringTable.GetText0();
@@ -239,10 +239,10 @@ namespace App.CaptureCrypto
             {
                 head = x.Substring(0, index);
             }
-            int lastpart = index + pos;
-            if (lastpart < x.Length)
+            int tailStart = index + findLength;
+            if (tailStart < x.Length)
             {
-                tail = x.Substring(lastpart);
+                tail = x.Substring(tailStart);
             }
 
             return head + replacement + tail;
@@ -320,12 +320,12 @@ namespace App.CaptureCrypto
 
         public static int LeastCommonMultiple(this List<double> numbers)
         {
-            int gcd = 1;
+            int lcm = 1;
             foreach (double number in numbers)
             {
-                gcd = (Convert.ToInt32(number) * gcd) / GreatestCommonDivisor(new List<double> { number, gcd });
+                lcm = (Convert.ToInt32(number) * lcm) / GreatestCommonDivisor(new List<double> { number, lcm });
             }
-            return gcd;
+            return lcm;
         }
 
         public static List<int> Divisors(this int number)
@@ -363,48 +363,48 @@ namespace App.CaptureCrypto
             return divisors;
         }
 
-        public static List<int> AppendNegatives(this List<int> multiples, bool mirrowAlso = true)
+        public static List<int> AppendNegatives(this List<int> multiples, bool includeOriginals = true)
         {
             List<int> variants = new List<int>();
-            if (mirrowAlso)
+            if (includeOriginals)
             {
                 variants = multiples;
             }
             int length = multiples.Count;
             for (int index = 0; index < length; ++index)
             {
-                int i = multiples[index] * -1;
-                variants.Add(i);
+                int negative = multiples[index] * -1;
+                variants.Add(negative);
             }
 
             return variants;
         }
 
-        public static bool CompareWithSymbol(double m, double q, String op)
+        public static bool CompareWithSymbol(double left, double right, String op)
         {
             if (op == EqualSymbol)
             {
-                return m == q;
+                return left == right;
             }
 
             if (op == LessSymbol)
             {
-                return m < q;
+                return left < right;
             }
 
             if (op == LessOrEqualSymbol)
             {
-                return m <= q;
+                return left <= right;
             }
 
             if (op == GreaterSymbol)
             {
-                return m > q;
+                return left > right;
             }
 
             if (op == GreaterOrEqualSymbol)
             {
-                return m >= q;
+                return left >= right;
             }
 
             return false;
@@ -439,15 +439,15 @@ namespace App.CaptureCrypto
             }
             intermediatesCount = Convert.ToInt32(Math.Round((stop - start) / distance, MidpointRounding.AwayFromZero) + 1);
             range.Add(start);
-            double tmpStart = start;
+            double current = start;
             if ((distance > 0) && (stop < start))
             {
                 return range;
             }
             for (int i = 0; i < intermediatesCount - 1; ++i)
             {
-                tmpStart += distance;
-                range.Add(RoundToDecimals(tmpStart, DecimalPlaces));
+                current += distance;
+                range.Add(RoundToDecimals(current, DecimalPlaces));
             }
             return range;
         }
@@ -481,12 +481,12 @@ namespace App.CaptureCrypto
             return Math.Round(x, Math.Min(15, Math.Max(precision, precision + decimals)), MidpointRounding.AwayFromZero);
         }
 
-        public static double[] RoundAll(double[] arr, int precision)
+        public static double[] RoundAll(double[] values, int precision)
         {
-            double[] results = new double[arr.Length];
-            for (int i = 0; i < arr.Length; ++i)
+            double[] results = new double[values.Length];
+            for (int i = 0; i < values.Length; ++i)
             {
-                results[i] = RoundToDecimals(arr[i], precision);
+                results[i] = RoundToDecimals(values[i], precision);
             }
             return results;
         }
