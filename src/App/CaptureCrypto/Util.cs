@@ -495,7 +495,7 @@ namespace App.CaptureCrypto
     internal class ThemeSelector
     {
         private SelectorColors colors;
-        private ThemeTarget selectedIndex;
+        private ThemeTarget selected;
         private List<ThemeTarget> list = new List<ThemeTarget>();
         private Dictionary<System.Windows.Forms.Control, ThemeTarget> dict 
                                   = new Dictionary<System.Windows.Forms.Control, ThemeTarget>();
@@ -528,7 +528,7 @@ namespace App.CaptureCrypto
             if (dict.ContainsKey(ctrl))
             {
                 ThemeTarget controller = dict[ctrl];
-                setIndexPosController(controller);
+                selectTarget(controller);
             }
         }
 
@@ -537,22 +537,22 @@ namespace App.CaptureCrypto
             if (list.Count > i)
             {
                 ThemeTarget controller = list[i];
-                setIndexPosController(controller);
+                selectTarget(controller);
             }
         }
 
-        private void setIndexPosController(ThemeTarget controller)
+        private void selectTarget(ThemeTarget controller)
         {
-            if (controller.Equals(selectedIndex))
+            if (controller.Equals(selected))
             {
                 return;
             }
-            if (selectedIndex != null)
+            if (selected != null)
             {
-                selectedIndex.Revert();
+                selected.Revert();
             }
             controller.Apply();
-            this.selectedIndex = controller;
+            this.selected = controller;
         }
     }
 
@@ -563,9 +563,9 @@ namespace App.CaptureCrypto
         private System.Windows.Forms.Label label;
         private EventHandler eventHandler;
 
-        public ThemeTarget(SelectorColors p, EventHandler listen, System.Windows.Forms.Control control = null, System.Windows.Forms.Label label = null)
+        public ThemeTarget(SelectorColors colors, EventHandler listen, System.Windows.Forms.Control control = null, System.Windows.Forms.Label label = null)
         {
-            colorController = p;
+            colorController = colors;
             eventHandler = listen;
             this.control = control;
             this.label = label;
@@ -604,38 +604,38 @@ namespace App.CaptureCrypto
 
     internal class SelectorColors
     {
-        private Color indexForeColor;
-        private Color noIndexForeColor;
-        private Color indexColor;
-        private Color noIndexColor;
+        private Color activeForeColor;
+        private Color inactiveForeColor;
+        private Color activeBackColor;
+        private Color inactiveBackColor;
 
         public System.Drawing.Color ActiveForeColor
         {
-            get { return this.indexForeColor; }
+            get { return this.activeForeColor; }
         }
 
         public System.Drawing.Color InactiveForeColor
         {
-            get { return this.noIndexForeColor; }
+            get { return this.inactiveForeColor; }
         }
 
         public System.Drawing.Color ActiveBackColor
         {
-            get { return this.indexColor; }
+            get { return this.activeBackColor; }
         }
 
         public System.Drawing.Color InactiveBackColor
         {
-            get { return this.noIndexColor; }
+            get { return this.inactiveBackColor; }
         }
 
-        public SelectorColors(System.Drawing.Color indexForeColor, System.Drawing.Color noIndexForeColor, System.Drawing.Color indexColor, System.Drawing.Color noIndexColor)
+        public SelectorColors(System.Drawing.Color activeForeColor, System.Drawing.Color inactiveForeColor, System.Drawing.Color activeBackColor, System.Drawing.Color inactiveBackColor)
         {
 
-            this.indexForeColor = indexForeColor;
-            this.noIndexForeColor = noIndexForeColor;
-            this.indexColor = indexColor;
-            this.noIndexColor = noIndexColor;
+            this.activeForeColor = activeForeColor;
+            this.inactiveForeColor = inactiveForeColor;
+            this.activeBackColor = activeBackColor;
+            this.inactiveBackColor = inactiveBackColor;
         }
     }
 
