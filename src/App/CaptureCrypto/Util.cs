@@ -801,73 +801,73 @@ namespace App.CaptureCrypto
                 anchorWidth = mSideLength / 2 - 2 * mShapeWidth;
             }
 
-            float sl = rec.Width - 2 * mOuterLineWidth - 2 * anchorWidth;
-            float sl2 = rec.Height - 2 * mOuterLineWidth - 2 * anchorWidth;
-            float sl3 = Math.Min(sl, sl2);
-            float sl4 = sl3 - 2 * mShapeWidth;
-            float rs1 = sl3 / 2;
-            float rs2 = sl4 / 2;
-            float rs3 = Math.Min(mSideLength, rs1);
-            float rs4 = rs3 - 2 * mShapeWidth;
-            float ox = rec.Width / 2f;
-            float oy = rec.Height / 2f;
-            float sa = 360f * (mValue - mMinValue) / (mMaxValue - mMinValue);
-            System.Drawing.PointF p1 = new System.Drawing.PointF(ox - rs1 + rs3 / 2, oy - rs1 + rs3 / 2);
-            System.Drawing.PointF p2 = new System.Drawing.PointF(ox - rs2 + rs4 / 2, oy - rs2 + rs4 / 2);
-            System.Drawing.SizeF size1 = new System.Drawing.SizeF(sl3 - rs3, sl3 - rs3);
-            System.Drawing.SizeF size2 = new System.Drawing.SizeF(sl4 - rs4, sl4 - rs4);
+            float availableWidth = rec.Width - 2 * mOuterLineWidth - 2 * anchorWidth;
+            float availableHeight = rec.Height - 2 * mOuterLineWidth - 2 * anchorWidth;
+            float outerDiameter = Math.Min(availableWidth, availableHeight);
+            float innerDiameter = outerDiameter - 2 * mShapeWidth;
+            float outerRadius = outerDiameter / 2;
+            float innerRadius = innerDiameter / 2;
+            float outerPenWidth = Math.Min(mSideLength, outerRadius);
+            float innerPenWidth = outerPenWidth - 2 * mShapeWidth;
+            float centerX = rec.Width / 2f;
+            float centerY = rec.Height / 2f;
+            float sweepAngle = 360f * (mValue - mMinValue) / (mMaxValue - mMinValue);
+            System.Drawing.PointF p1 = new System.Drawing.PointF(centerX - outerRadius + outerPenWidth / 2, centerY - outerRadius + outerPenWidth / 2);
+            System.Drawing.PointF p2 = new System.Drawing.PointF(centerX - innerRadius + innerPenWidth / 2, centerY - innerRadius + innerPenWidth / 2);
+            System.Drawing.SizeF size1 = new System.Drawing.SizeF(outerDiameter - outerPenWidth, outerDiameter - outerPenWidth);
+            System.Drawing.SizeF size2 = new System.Drawing.SizeF(innerDiameter - innerPenWidth, innerDiameter - innerPenWidth);
             System.Drawing.RectangleF rectangle1 = new System.Drawing.RectangleF(p1, size1);
             System.Drawing.RectangleF rectangle2 = new System.Drawing.RectangleF(p2, size2);
-            System.Drawing.Pen pen1 = new System.Drawing.Pen(mEnclosureColor, rs3);
-            pen1.SetLineCap(mLineCap1, mLineCap2, System.Drawing.Drawing2D.DashCap.Round);
-            System.Drawing.Pen pen2 = new System.Drawing.Pen(mProgressColor, rs4);
-            pen2.SetLineCap(mLineCap1, mLineCap2, System.Drawing.Drawing2D.DashCap.Round);
-            g.DrawArc(pen1, rectangle1, 0, 360);
-            g.DrawArc(pen2, rectangle2, -90, sa);
+            System.Drawing.Pen enclosurePen = new System.Drawing.Pen(mEnclosureColor, outerPenWidth);
+            enclosurePen.SetLineCap(mLineCap1, mLineCap2, System.Drawing.Drawing2D.DashCap.Round);
+            System.Drawing.Pen progressPen = new System.Drawing.Pen(mProgressColor, innerPenWidth);
+            progressPen.SetLineCap(mLineCap1, mLineCap2, System.Drawing.Drawing2D.DashCap.Round);
+            g.DrawArc(enclosurePen, rectangle1, 0, 360);
+            g.DrawArc(progressPen, rectangle2, -90, sweepAngle);
 
             if (mTick)
             {
-                float lineX = ox + rs2 * (float)Math.Sin(((sa / 180) * Math.PI));
-                float lineY = oy - rs2 * (float)Math.Cos(((sa / 180) * Math.PI));
+                float lineX = centerX + innerRadius * (float)Math.Sin(((sweepAngle / 180) * Math.PI));
+                float lineY = centerY - innerRadius * (float)Math.Cos(((sweepAngle / 180) * Math.PI));
                 using (System.Drawing.Pen needlePen = new System.Drawing.Pen(mProgressColor, mTickSize))
-                    g.DrawLine(needlePen, ox, oy, lineX, lineY);
+                    g.DrawLine(needlePen, centerX, centerY, lineX, lineY);
             }
-            pen1.Dispose();
-            pen2.Dispose();
+            enclosurePen.Dispose();
+            progressPen.Dispose();
         }
 
         private void drawThermometer(System.Drawing.Graphics g, System.Drawing.Rectangle rec)
         {
-            int thickness = rec.Width - 2 * mOuterLineWidth;
-            int width = rec.Height - 2 * mOuterLineWidth;
-            float curve_radius = 0;
-            float radius = 0;
+            int innerWidth = rec.Width - 2 * mOuterLineWidth;
+            int innerHeight = rec.Height - 2 * mOuterLineWidth;
+            float lineWidth = 0;
+            float progressWidth = 0;
             float x1 = 0;
             float y1 = 0;
             float x2 = 0;
             float y2 = 0;
-            float length_percentage = 0;
-            float lineX = 0;
-            float lineY = 0;
+            float arcEdge = 0;
+            float progress = 0;
+            float roundLimit = 0;
             float sweepAngle = 0;
             float startAngle = 0;
             System.Drawing.RectangleF rectangle;
             if (IsHorizontal)
             {
-                curve_radius = width / 2;
-                radius = curve_radius - 2 * mShapeWidth;
+                lineWidth = innerHeight / 2;
+                progressWidth = lineWidth - 2 * mShapeWidth;
                 if (isLineCap1Anchor())
                 {
-                    x1 = mOuterLineWidth + curve_radius;
+                    x1 = mOuterLineWidth + lineWidth;
                 }
                 else
                 {
-                    x1 = mOuterLineWidth + curve_radius / 2;
+                    x1 = mOuterLineWidth + lineWidth / 2;
                 }
 
                 if (isLineCap2Anchor())
                 {
-                    x2 = rec.Width - mOuterLineWidth - curve_radius;
+                    x2 = rec.Width - mOuterLineWidth - lineWidth;
                 }
                 else if (mLineCap2 == System.Drawing.Drawing2D.LineCap.Flat)
                 {
@@ -875,35 +875,35 @@ namespace App.CaptureCrypto
                 }
                 else
                 {
-                    x2 = rec.Width - mOuterLineWidth - curve_radius / 2;
+                    x2 = rec.Width - mOuterLineWidth - lineWidth / 2;
                 }
 
                 y1 = rec.Height / 2;
                 y2 = y1;
-                lineY = x1 + radius;
-                lineX = x1 + (x2 - x1) * (mValue - mMinValue) / (mMaxValue - mMinValue);
-                length_percentage = mOuterLineWidth + 2 * mShapeWidth + 2 * (lineX - x1);
-                rectangle = new System.Drawing.RectangleF(mOuterLineWidth + 2 * mShapeWidth, mOuterLineWidth + 2 * mShapeWidth, 2 * radius, 2 * radius);
-                float angle = (float)(Math.Acos((x1 - length_percentage) / radius) / Math.PI * 180);
+                roundLimit = x1 + progressWidth;
+                progress = x1 + (x2 - x1) * (mValue - mMinValue) / (mMaxValue - mMinValue);
+                arcEdge = mOuterLineWidth + 2 * mShapeWidth + 2 * (progress - x1);
+                rectangle = new System.Drawing.RectangleF(mOuterLineWidth + 2 * mShapeWidth, mOuterLineWidth + 2 * mShapeWidth, 2 * progressWidth, 2 * progressWidth);
+                float angle = (float)(Math.Acos((x1 - arcEdge) / progressWidth) / Math.PI * 180);
                 startAngle = 180 - angle;
                 sweepAngle = 2 * angle;
             }
             else
             {
-                curve_radius = thickness / 2;
-                radius = curve_radius - 2 * mShapeWidth;
+                lineWidth = innerWidth / 2;
+                progressWidth = lineWidth - 2 * mShapeWidth;
                 if (isLineCap1Anchor())
                 {
-                    y1 = rec.Height - mOuterLineWidth - curve_radius;
+                    y1 = rec.Height - mOuterLineWidth - lineWidth;
                 }
                 else
                 {
-                    y1 = rec.Height - mOuterLineWidth - curve_radius / 2;
+                    y1 = rec.Height - mOuterLineWidth - lineWidth / 2;
                 }
 
                 if (isLineCap2Anchor())
                 {
-                    y2 = mOuterLineWidth + curve_radius;
+                    y2 = mOuterLineWidth + lineWidth;
                 }
                 else if (mLineCap2 == LineCap.Flat)
                 {
@@ -911,33 +911,33 @@ namespace App.CaptureCrypto
                 }
                 else
                 {
-                    y2 = mOuterLineWidth + curve_radius / 2;
+                    y2 = mOuterLineWidth + lineWidth / 2;
                 }
 
 
                 x1 = rec.Width / 2;
                 x2 = x1;
-                lineY = y1 - radius;
-                lineX = y1 + (y2 - y1) * (mValue - mMinValue) / (mMaxValue - mMinValue);
-                length_percentage = y1 + radius + 2 * (lineX - y1);
-                rectangle = new System.Drawing.RectangleF(mOuterLineWidth + 2 * mShapeWidth, y1 - radius, 2 * radius, 2 * radius);
-                float angle = (float)(Math.Acos((length_percentage - y1) / radius) / Math.PI * 180);
+                roundLimit = y1 - progressWidth;
+                progress = y1 + (y2 - y1) * (mValue - mMinValue) / (mMaxValue - mMinValue);
+                arcEdge = y1 + progressWidth + 2 * (progress - y1);
+                rectangle = new System.Drawing.RectangleF(mOuterLineWidth + 2 * mShapeWidth, y1 - progressWidth, 2 * progressWidth, 2 * progressWidth);
+                float angle = (float)(Math.Acos((arcEdge - y1) / progressWidth) / Math.PI * 180);
                 startAngle = 90 - angle;
                 sweepAngle = 2 * angle;
             }
 
 
-            System.Drawing.Pen pen1 = new System.Drawing.Pen(new System.Drawing.SolidBrush(mEnclosureColor), curve_radius);
-            pen1.SetLineCap(mLineCap1, mLineCap2, System.Drawing.Drawing2D.DashCap.Round);
-            System.Drawing.Pen pen2 = new System.Drawing.Pen(new System.Drawing.SolidBrush(mProgressColor), radius);
-            pen2.SetLineCap(mLineCap1, mLineCap2, System.Drawing.Drawing2D.DashCap.Round);
-            g.DrawLine(pen1, x1, y1, x2, y2);
+            System.Drawing.Pen enclosurePen = new System.Drawing.Pen(new System.Drawing.SolidBrush(mEnclosureColor), lineWidth);
+            enclosurePen.SetLineCap(mLineCap1, mLineCap2, System.Drawing.Drawing2D.DashCap.Round);
+            System.Drawing.Pen progressPen = new System.Drawing.Pen(new System.Drawing.SolidBrush(mProgressColor), progressWidth);
+            progressPen.SetLineCap(mLineCap1, mLineCap2, System.Drawing.Drawing2D.DashCap.Round);
+            g.DrawLine(enclosurePen, x1, y1, x2, y2);
 
-            if (lineX > 0)
+            if (progress > 0)
             {
                 if (mLineCap1 == LineCap.RoundAnchor)
                 {
-                    if ((IsHorizontal && lineX < lineY) || (IsVertical && lineX > lineY))
+                    if ((IsHorizontal && progress < roundLimit) || (IsVertical && progress > roundLimit))
                     {
                         System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
                         path.AddArc(rectangle, startAngle, sweepAngle);
@@ -948,11 +948,11 @@ namespace App.CaptureCrypto
                     {
                         if (IsHorizontal)
                         {
-                            g.DrawLine(pen2, x1, y1, lineX, y2);
+                            g.DrawLine(progressPen, x1, y1, progress, y2);
                         }
                         else
                         {
-                            g.DrawLine(pen2, x1, y1, x2, lineX);
+                            g.DrawLine(progressPen, x1, y1, x2, progress);
                         }
                     }
 
@@ -961,17 +961,17 @@ namespace App.CaptureCrypto
                 {
                     if (IsHorizontal)
                     {
-                        g.DrawLine(pen2, x1, y1, lineX, y2);
+                        g.DrawLine(progressPen, x1, y1, progress, y2);
                     }
                     else
                     {
-                        g.DrawLine(pen2, x1, y1, x2, lineX);
+                        g.DrawLine(progressPen, x1, y1, x2, progress);
                     }
 
                 }
             }
-            pen1.Dispose();
-            pen2.Dispose();
+            enclosurePen.Dispose();
+            progressPen.Dispose();
         }
 
         private void drawText(System.Drawing.Graphics g, System.Drawing.Rectangle rec)
@@ -985,7 +985,7 @@ namespace App.CaptureCrypto
             System.Drawing.FontStyle fontStyle = (System.Drawing.FontStyle)Font.Style;
             float fontSize = g.DpiY * Font.Size / 72;
             System.Drawing.StringFormat format = new System.Drawing.StringFormat();
-            int width = mTextMode;
+            int outlineWidth = mTextMode;
             System.Drawing.SizeF size = g.MeasureString(Text, Font);
             int x = (rec.Width - (int)size.Width) / 2;
             int y = (rec.Height - (int)size.Height) / 2;
@@ -997,7 +997,7 @@ namespace App.CaptureCrypto
             {
                 System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
                 path.AddString(Text, fontFamily, (int)fontStyle, fontSize, new System.Drawing.Point(x, y), format);
-                System.Drawing.Pen strokePen = new System.Drawing.Pen(mEnclosureColor, (float)width);
+                System.Drawing.Pen strokePen = new System.Drawing.Pen(mEnclosureColor, (float)outlineWidth);
                 g.DrawPath(strokePen, path);
                 System.Drawing.SolidBrush drawingBrush = new System.Drawing.SolidBrush(ForeColor);
                 g.FillPath(drawingBrush, path);
