@@ -13,14 +13,14 @@ namespace App.CaptureCrypto
         {
         }
 
-        public RandomGenerator(uint z) : this(z, SeedLow)
+        public RandomGenerator(uint highSeed) : this(highSeed, SeedLow)
         {
         }
 
-        public RandomGenerator(uint z, uint w)
+        public RandomGenerator(uint highSeed, uint lowSeed)
         {
-            high = z;
-            low = w;
+            high = highSeed;
+            low = lowSeed;
         }
 
 

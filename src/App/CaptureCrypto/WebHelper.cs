@@ -55,7 +55,7 @@ namespace App.CaptureCrypto
 			BackgroundTaskRunner.RunThenCallback<RestClient, IRestResponse>(new Func<RestClient, IRestResponse>(callback.ExecuteRequest), new Action<IRestResponse>(callback.HandleResponse), client);
 		}
 
-		public static WebClient Send(string url, string filePath, Action<WebClient, DownloadProgressChangedEventArgs> onProgress, Action<AsyncCompletedEventArgs> onCompleted)
+		public static WebClient StartDownload(string url, string filePath, Action<WebClient, DownloadProgressChangedEventArgs> onProgress, Action<AsyncCompletedEventArgs> onCompleted)
 		{
 			WebHelper.DownloadCallback callback = new WebHelper.DownloadCallback();
 			callback.OnProgress = onProgress;
