@@ -35,7 +35,7 @@ namespace App.CaptureCrypto
             try
             {
                 return ((data.ContainsKey(key)) == false) ? default(T) : ((JObject)data[key])
-                .ToObject<T>(); ;
+                .ToObject<T>();
             }
             catch (Exception)
             {
@@ -421,8 +421,7 @@ namespace App.CaptureCrypto
                 string tempFile = System.IO.Path.GetTempFileName();
                 System.IO.FileInfo sourceInfo = new System.IO.FileInfo(sourceFile);
                 sourceInfo.CopyTo(tempFile, true);
-                string n2 = sourceFile;
-                bool succeeded = DesEncryptFile(tempFile, n2, key, initVector);
+                bool succeeded = DesEncryptFile(tempFile, sourceFile, key, initVector);
                 System.IO.File.Delete(tempFile);
                 return succeeded;
             }
@@ -550,8 +549,7 @@ namespace App.CaptureCrypto
 
         public static Stream OpenWebStream(string url)
         {
-            Stream imagefromurl = WebRequest.Create(url).GetResponse().GetResponseStream();
-            return imagefromurl;
+            return WebRequest.Create(url).GetResponse().GetResponseStream();
         }
 
         public static Stream OpenStream(string source)

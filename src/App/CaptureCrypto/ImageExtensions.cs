@@ -297,8 +297,7 @@ namespace App.CaptureCrypto
         {
             Color light = lightColor ?? Color.White;
             Color dark = darkColor ?? Color.Black;
-            Color result = (1 - (0.299 * color.R + 0.587 * color.G + 0.114 * color.B) / 255) < 0.45 ? dark : light;
-            return result;
+            return (1 - (0.299 * color.R + 0.587 * color.G + 0.114 * color.B) / 255) < 0.45 ? dark : light;
         }
 
         public static Image CreateTwoToneControlImage(Control control, Color curveColor, Color backColor)
@@ -680,7 +679,7 @@ namespace App.CaptureCrypto
             PointF[] foldPolygon;
             if (angle > minAngle)
             {
-                topOffset = offset - imageHeight / (float)Math.Tan((double)radians);
+                topOffset = offset - imageHeight / (float)Math.Tan(radians);
                 PointF topRight = new PointF(imageWidth, 0);
                 PointF topLeft = new PointF(imageWidth - topOffset, 0);
                 basePolygon = new PointF[]
@@ -700,7 +699,7 @@ namespace App.CaptureCrypto
             }
             else
             {
-                float rise = offset * (float)Math.Tan((double)radians);
+                float rise = offset * (float)Math.Tan(radians);
                 PointF topRight = new PointF(imageWidth, imageHeight - rise);
                 basePolygon = new PointF[]
                 {
@@ -763,7 +762,7 @@ namespace App.CaptureCrypto
             PointF[] foldPolygon;
             if (angle > minAngle)
             {
-                topOffset = offset - imageHeight / (float)Math.Tan((double)radians);
+                topOffset = offset - imageHeight / (float)Math.Tan(radians);
                 PointF topRight = new PointF(imageWidth, 0);
                 PointF topLeft = new PointF(imageWidth - topOffset, 0);
                 basePolygon = new PointF[]
@@ -783,7 +782,7 @@ namespace App.CaptureCrypto
             }
             else
             {
-                float rise = offset * (float)Math.Tan((double)radians);
+                float rise = offset * (float)Math.Tan(radians);
                 PointF topRight = new PointF(imageWidth, imageHeight - rise);
                 basePolygon = new PointF[]
                 {
@@ -1453,10 +1452,8 @@ namespace App.CaptureCrypto
         /// <returns> 图片</returns>
         public static Image Base64ToImage(string base64)
         {
-            Image image;
             MemoryStream memoryStream = new MemoryStream(Convert.FromBase64String(base64));
-            image = Image.FromStream(memoryStream);
-            return image;
+            return Image.FromStream(memoryStream);
         }
         /// <summary>
         /// 颜色加深指定值
@@ -1470,7 +1467,7 @@ namespace App.CaptureCrypto
             int r = (int)(color.R * factor);
             int g = (int)(color.G * factor);
             int b = (int)(color.B * factor);
-            return Color.FromArgb((int)alpha, Math.Min(r, 255), Math.Min(g, 255), Math.Min(b, 255));
+            return Color.FromArgb(alpha, Math.Min(r, 255), Math.Min(g, 255), Math.Min(b, 255));
         }
         /// <summary>
         /// 颜色减淡指定值
@@ -1484,7 +1481,7 @@ namespace App.CaptureCrypto
             int r = (int)((color.R * (1 - factor)) + (factor * 255));
             int g = (int)((color.G * (1 - factor)) + (factor * 255));
             int b = (int)((color.B * (1 - factor)) + (factor * 255));
-            return Color.FromArgb((int)alpha, Math.Min(r, 255), Math.Min(g, 255), Math.Min(b, 255));
+            return Color.FromArgb(alpha, Math.Min(r, 255), Math.Min(g, 255), Math.Min(b, 255));
         }
 
         /// <summary>
@@ -1722,8 +1719,8 @@ namespace App.CaptureCrypto
         {
             Rectangle rectangle = Screen.PrimaryScreen.Bounds;
             float scale = 2f;
-            int width = (int)((float)rectangle.Width * scale);
-            int height = (int)((float)rectangle.Height * scale);
+            int width = (int)(rectangle.Width * scale);
+            int height = (int)(rectangle.Height * scale);
             Bitmap bitmap = new Bitmap(width, height);
             using (Graphics graphics = Graphics.FromImage(bitmap))
             {

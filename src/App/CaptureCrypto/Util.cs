@@ -982,7 +982,7 @@ namespace App.CaptureCrypto
             }
 
             System.Drawing.FontFamily fontFamily = Font.FontFamily;
-            System.Drawing.FontStyle fontStyle = (System.Drawing.FontStyle)Font.Style;
+            System.Drawing.FontStyle fontStyle = Font.Style;
             float fontSize = g.DpiY * Font.Size / 72;
             System.Drawing.StringFormat format = new System.Drawing.StringFormat();
             int outlineWidth = mTextMode;
@@ -997,7 +997,7 @@ namespace App.CaptureCrypto
             {
                 System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
                 path.AddString(Text, fontFamily, (int)fontStyle, fontSize, new System.Drawing.Point(x, y), format);
-                System.Drawing.Pen strokePen = new System.Drawing.Pen(mEnclosureColor, (float)outlineWidth);
+                System.Drawing.Pen strokePen = new System.Drawing.Pen(mEnclosureColor, outlineWidth);
                 g.DrawPath(strokePen, path);
                 System.Drawing.SolidBrush drawingBrush = new System.Drawing.SolidBrush(ForeColor);
                 g.FillPath(drawingBrush, path);
