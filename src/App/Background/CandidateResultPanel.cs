@@ -348,7 +348,7 @@ namespace App.Background
 
             if (!IsBusy2 && !Session.cdk() && !Session.cdr())
             {
-                DeviceState.ezj().ezg(StringTable.GetCachedString976(), BuildSubmitData);
+                DeviceState.ezj().SetProvider(StringTable.GetCachedString976(), BuildSubmitData);
             }
 
             ReviewSession.dfq();

@@ -50,25 +50,25 @@ namespace App.Background
             timer.Enabled = active && actions.Count > 0;
         }
 
-        public void ezg(string key, Func<Dictionary<string, object>> provider)
+        public void SetProvider(string key, Func<Dictionary<string, object>> provider)
         {
             providers[key] = provider;
         }
 
-        public void ezg(string key, Action action)
+        public void SetAction(string key, Action action)
         {
             actions[key] = action;
             Refresh();
         }
 
-        public void ezg(string key)
+        public void Remove(string key)
         {
             providers.Remove(key);
             actions.Remove(key);
             Refresh();
         }
 
-        public void ezg(bool active)
+        public void SetActive(bool active)
         {
             this.active = active;
             Refresh();
