@@ -240,7 +240,7 @@ namespace App.Background
         //Clear exam progress
         void ClearProgress()
         {
-            StoreFactory.fbf().eyq(password);
+            StoreFactory.fbf().Remove(password);
         }
         void ShowTemplate()
         {

@@ -88,7 +88,7 @@ namespace App.Background
         }
 
         // Removes the record.
-        public void eyq(string key)
+        public void Remove(string key)
         {
             if (Contains(key))
             {
