@@ -231,43 +231,43 @@ namespace Shared
         public static IconLabel CreateImageItem(string text, Image icon, Lib.ItemAlignment alignment, string extra = "", int iconSize = 26)
         {
             IconLabel item = new IconLabel(text, icon, iconSize);
-            item.bsw(ThemeColors.SecondaryGrey);
-            item.bsx(ThemeColors.AccentColor);
-            item.bsv(System.Drawing.Color.WhiteSmoke);
-            item.bsy(System.Drawing.Color.White);
-            item.bsw(AppFonts.BaseFontBold);
-            item.bsw(alignment);
-            item.bsw(extra);
-            item.bsv(36);
-            item.bsw();
+            item.SetNormalBackColor(ThemeColors.SecondaryGrey);
+            item.SetHoverBackColor(ThemeColors.AccentColor);
+            item.SetNormalForeColor(System.Drawing.Color.WhiteSmoke);
+            item.SetHoverForeColor(System.Drawing.Color.White);
+            item.SetItemFont(AppFonts.BaseFontBold);
+            item.SetAlignment(alignment);
+            item.SetToolTip(extra);
+            item.SetCornerRadius(36);
+            item.UpdateView();
             return item;
         }
 
         public static ClickableIconLabel CreateImageTextItem(string text, Image icon, Lib.ItemAlignment alignment, string extra = "", int iconSize = 26)
         {
             ClickableIconLabel item = new ClickableIconLabel(text, icon, iconSize);
-            item.bsw(ThemeColors.AccentColor);
-            item.bsx(ThemeColors.SecondaryGrey);
-            item.bsv(System.Drawing.Color.WhiteSmoke);
-            item.bsy(System.Drawing.Color.White);
-            item.bsw(AppFonts.BaseFontBold);
-            item.bsw(alignment);
-            item.bsw(extra);
-            item.bsw();
+            item.SetNormalBackColor(ThemeColors.AccentColor);
+            item.SetHoverBackColor(ThemeColors.SecondaryGrey);
+            item.SetNormalForeColor(System.Drawing.Color.WhiteSmoke);
+            item.SetHoverForeColor(System.Drawing.Color.White);
+            item.SetItemFont(AppFonts.BaseFontBold);
+            item.SetAlignment(alignment);
+            item.SetToolTip(extra);
+            item.UpdateView();
             return item;
         }
 
         public static ToggleSwitch CreateTextItem(string text, Lib.ItemAlignment alignment, string extra = "", int size = 26)
         {
             ToggleSwitch item = new ToggleSwitch(text, size);
-            item.bsw(ThemeColors.AccentColor);
-            item.bsx(ThemeColors.SecondaryGrey);
-            item.bsv(Color.WhiteSmoke);
-            item.bsy(Color.White);
-            item.bsw(AppFonts.BaseFontBold);
-            item.bsw(alignment);
-            item.bsw(extra);
-            item.bsw();
+            item.SetNormalBackColor(ThemeColors.AccentColor);
+            item.SetHoverBackColor(ThemeColors.SecondaryGrey);
+            item.SetNormalForeColor(Color.WhiteSmoke);
+            item.SetHoverForeColor(Color.White);
+            item.SetItemFont(AppFonts.BaseFontBold);
+            item.SetAlignment(alignment);
+            item.SetToolTip(extra);
+            item.UpdateView();
             return item;
         }
         public static ModalDialog CreateModal(NiceViews.ModalSize modalSize = NiceViews.ModalSize.MEDIUM, NiceViews.ModalSize iconSize = NiceViews.ModalSize.MEDIUM)

@@ -160,38 +160,38 @@ namespace App.Background
         }
 
         // FormFactory
-        public void bsw(Color color)
+        public void SetNormalBackColor(Color color)
         {
             NormalBackColor = color;
         }
 
-        public void bsx(Color color)
+        public void SetHoverBackColor(Color color)
         {
             HoverBackColor = color;
         }
 
-        public void bsv(Color color)
+        public void SetNormalForeColor(Color color)
         {
             NormalForeColor = color;
         }
 
-        public void bsy(Color color)
+        public void SetHoverForeColor(Color color)
         {
             HoverForeColor = color;
         }
 
-        public void bsw(Font font)
+        public void SetItemFont(Font font)
         {
             setTextFont(font);
         }
 
-        public void bsw(Lib.ItemAlignment alignment)
+        public void SetAlignment(Lib.ItemAlignment alignment)
         {
             Alignment = alignment;
         }
 
         // The item's tooltip.
-        public void bsw(string hint)
+        public void SetToolTip(string hint)
         {
             if (!string.IsNullOrEmpty(hint) && HostControl != null)
             {
@@ -199,12 +199,12 @@ namespace App.Background
             }
         }
 
-        public void bsv(int radius)
+        public void SetCornerRadius(int radius)
         {
             CornerRadius = radius;
         }
 
-        public void bsw()
+        public void UpdateView()
         {
             updateItemView();
         }
