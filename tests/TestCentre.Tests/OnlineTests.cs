@@ -59,7 +59,7 @@ namespace TestCentre.Tests
         [Fact]
         public void LoginIsEncryptedBothWaysAndBringsTheCandidatesTest()
         {
-            var reply = Call(done => new ApiClient().Request("ada2026", "ada", false, done));
+            var reply = Call(done => new ApiClient().StartTest("ada2026", "ada", false, done));
 
             Assert.True(reply.IsSuccess(), reply.GetMessage());
             var data = reply.GetValueAs<Dictionary<string, object>>("data");
@@ -74,8 +74,8 @@ namespace TestCentre.Tests
         {
             var client = new ApiClient();
             ApiResponse login = null, preview = null;
-            client.Request("ada2026", "ada", false, response => login = response);
-            client.Request(response => preview = response);
+            client.StartTest("ada2026", "ada", false, response => login = response);
+            client.PreviewTest(response => preview = response);
             WaitFor(() => login != null && preview != null);
 
             Assert.True(login.IsSuccess(), login.GetMessage());
@@ -93,7 +93,7 @@ namespace TestCentre.Tests
         [Fact]
         public void WrongPasswordAnswersWithTheServersMessage()
         {
-            var reply = Call(done => new ApiClient().Request("wrong", "ada", false, done));
+            var reply = Call(done => new ApiClient().StartTest("wrong", "ada", false, done));
 
             Assert.False(reply.IsSuccess());
             Assert.Equal("Invalid username or password.", reply.GetMessage());
@@ -109,7 +109,7 @@ namespace TestCentre.Tests
                 ["test_data"] = new Dictionary<string, object> { ["papers"] = new Dictionary<string, object> { ["English"] = new[] { "B", "C" } } },
             };
 
-            var reply = Call(done => new ApiClient().Request(data, "ada", done));
+            var reply = Call(done => new ApiClient().SubmitTest(data, "ada", done));
 
             Assert.True(reply.IsSuccess(), reply.GetMessage());
             var file = Directory.GetFiles(Path.Combine(dataFolder, "submissions"), "GEN101_TC-0001_*.json").Single();
@@ -148,7 +148,7 @@ namespace TestCentre.Tests
                 panel.BuildSubmitData();
                 WaitFor(() => App.CaptureCrypto.WebcamCapture.GetInstance(true).GetLatestFrame() != null);
 
-                var reply = Call(done => new ApiClient().Request(panel.BuildSubmitData(), "ben", done));
+                var reply = Call(done => new ApiClient().SubmitTest(panel.BuildSubmitData(), "ben", done));
 
                 Assert.True(reply.IsSuccess(), reply.GetMessage());
                 Assert.Single(Directory.GetFiles(Path.Combine(dataFolder, "snapshots"), "GEN102_TC-0002_*.png"));

@@ -28,79 +28,79 @@ namespace App.Background
         public const String LectureUploadProgressPath = "lecture/upload_progress";
         public const String SettingsUpdatePath = "settings/update";
 
-        public void Request(Dictionary<String, Object> data, Action<ApiResponse> completion) { Send(RefreshRequestPath, data, completion); }
-        public void Request(Action<ApiResponse> completion)
+        public void RequestRefresh(Dictionary<String, Object> data, Action<ApiResponse> completion) { Send(RefreshRequestPath, data, completion); }
+        public void PreviewTest(Action<ApiResponse> completion)
         {
             Dictionary<String, Object> data = new Dictionary<String, Object>(); ;
             Send(TestPreviewPath, data, completion);
         }
-        public void Request(String regno, Action<ApiResponse> completion)
+        public void StartTest(String regno, Action<ApiResponse> completion)
         {
             Dictionary<String, Object> data = new Dictionary<String, Object>();
             data[StringTable.GetCachedString934()] = regno;
             Send(TestStartPath, data, completion);
         }
-        public void Submit(Dictionary<String, Object> data, Action<ApiResponse> completion) { Send(TestSubmitPath, data, completion); }
-        public void Submit(String lecture_code, Action<ApiResponse> completion)
+        public void SubmitTest(Dictionary<String, Object> data, Action<ApiResponse> completion) { Send(TestSubmitPath, data, completion); }
+        public void StartLecture(String lecture_code, Action<ApiResponse> completion)
         {
             Dictionary<String, Object> data = new Dictionary<String, Object>();
             data[StringTable.GetCachedString975()] = lecture_code;
             Send(LectureStartPath, data, completion);
         }
-        public void Request(String regno, Dictionary<String, Object> data, Action<ApiResponse> completion)
+        public void UploadLectureProgress(String regno, Dictionary<String, Object> data, Action<ApiResponse> completion)
         {
             Dictionary<String, Object> postMsg = new Dictionary<String, Object>();
             postMsg[StringTable.GetCachedString975()] = regno;
             postMsg["data"] = data;
             Send(StringTable.GetCachedString1009(), postMsg, completion);
         }
-        public void Submit(String test_code, Dictionary<String, Object> data, Action<ApiResponse> completion)
+        public void SendCorrectionData(String test_code, Dictionary<String, Object> data, Action<ApiResponse> completion)
         {
             Dictionary<String, Object> postMsg = new Dictionary<String, Object>();
             postMsg[StringTable.GetCachedString975()] = test_code;
             postMsg["data"] = data;
             Send(CorrectionDataPath, postMsg, completion);
         }
-        public void Request(List<Dictionary<String, Object>> capture, Action<ApiResponse> completion)
+        public void SendSnapshots(List<Dictionary<String, Object>> capture, Action<ApiResponse> completion)
         {
             Dictionary<String, Object> data = new Dictionary<String, Object>();
             data["capture"] = capture;
             Send(TestSnapPath, data, completion);
         }
-        public void Dispatch(Dictionary<String, Object> data, Action<ApiResponse> completion) { Send(StringTable.GetCachedString1013(), data, completion); }
-        public void Send(Dictionary<String, Object> data, Action<ApiResponse> completion) { Send(StringTable.GetCachedString1014(), data, completion); }
-        public void Dispatch(String value, Action<ApiResponse> completion)
+        public void BackHome(Dictionary<String, Object> data, Action<ApiResponse> completion) { Send(StringTable.GetCachedString1013(), data, completion); }
+        public void LogOut(Dictionary<String, Object> data, Action<ApiResponse> completion) { Send(StringTable.GetCachedString1014(), data, completion); }
+        public void GetCorrectionRecords(String value, Action<ApiResponse> completion)
         {
             Dictionary<String, Object> data = new Dictionary<String, Object>();
             data[StringTable.GetCachedString934()] = value;
             Send(StringTable.GetCachedString1015(), data, completion);
         }
-        public void Fetch(Dictionary<String, Object> data, Action<ApiResponse> completion) { Send(StringTable.GetCachedString1016(), data, completion); }
-        public void Send(String value, Action<ApiResponse> completion)
+        public void UpdateSettings(Dictionary<String, Object> data, Action<ApiResponse> completion) { Send(StringTable.GetCachedString1016(), data, completion); }
+        public void GetLectureContent(String value, Action<ApiResponse> completion)
         {
             Dictionary<String, Object> data = new Dictionary<String, Object>();
             data[StringTable.GetCachedString935()] = value;
             Send(StringTable.GetCachedString1017(), data, completion);
         }
-        public void Request(String test_code, String type, bool clearSubmitted, Action<ApiResponse> completion)
+        public void StartTest(String password, String username, bool clearSubmitted, Action<ApiResponse> completion)
         {
             Dictionary<String, Object> getMsg = new Dictionary<String, Object>();
-            getMsg[StringTable.GetCachedString934()] = test_code;
-            getMsg["type"] = type;
+            getMsg[StringTable.GetCachedString934()] = password;
+            getMsg["type"] = username;
             getMsg["clear_submitted"] = clearSubmitted;
             Dispatch(TestStartUrl, getMsg, completion);
         }
-        public void Request(Dictionary<String, Object> data, String type, Action<ApiResponse> completion)
+        public void SubmitTest(Dictionary<String, Object> data, String username, Action<ApiResponse> completion)
         {
-            data["type"] = type;
+            data["type"] = username;
             Dispatch(TestSubmitUrl, data, completion);
         }
-        public void Request(List<Dictionary<String, Object>> capture, bool pull, String type, Action<ApiResponse> completion)
+        public void SendSnapshots(List<Dictionary<String, Object>> capture, bool pull, String username, Action<ApiResponse> completion)
         {
             Dictionary<String, Object> postMsg = new Dictionary<String, Object>();
             postMsg["capture"] = capture;
             postMsg["pull"] = pull;
-            postMsg["type"] = type;
+            postMsg["type"] = username;
             Dispatch(TestCaptureUrl, postMsg, completion);
         }
         public void Dispatch(String endpoint, Dictionary<String, Object> data, Action<ApiResponse> completion)

@@ -128,7 +128,7 @@ namespace App.Background
             var client = new ApiClient();
             //LOADING
             var loadingId = StatusIndicator.GetInstance().AddItem(GetCachedString974(), Img.computer, ItemAlignment.Center, null);
-            client.Request(password, username, WebcamCapture.GetInstance(true).HasDevices(), result =>
+            client.StartTest(password, username, WebcamCapture.GetInstance(true).HasDevices(), result =>
             {
                 StatusIndicator.GetInstance().RemoveItem(loadingId);
                 // ERROR
@@ -300,7 +300,7 @@ namespace App.Background
                     }
                     payload[hti()] = resultPanel.CurrentTest.Code + gsm() + DateTime.Now.ToString(htj()) + GetText69();
                     var client = new ApiClient();
-                    client.Request(new List<Dictionary<string, object>>() { payload }, resultPanel.Evaluator.ddd(), username, response =>
+                    client.SendSnapshots(new List<Dictionary<string, object>>() { payload }, resultPanel.Evaluator.ddd(), username, response =>
                     {
                         if (response.IsSuccess() && response.HasKey(htf()))
                         {
@@ -339,7 +339,7 @@ namespace App.Background
             data[GetCachedString934()] = resultPanel.CurrentTest.Regno;
             data[GetCachedString976()] = result;
             resultPanel.AttachSnapshot(data);
-            client.Request(data, username, result2 =>
+            client.SubmitTest(data, username, result2 =>
             {
                 StatusIndicator.GetInstance().RemoveItem(loadingId);
                 passwordPrompt.Frame.Enabled = true;
