@@ -178,8 +178,8 @@ namespace TestCentre.Tests
                 typeof(CandidateResultPanel).GetMethod("StartTest", Private).Invoke(panel, null);
 
                 Assert.True(panel.HasActiveSession());
-                Assert.False(panel.Evaluator.HasPhoto());
-                panel.ReviewSession.dft();
+                Assert.False(panel.Config.HasPhoto());
+                panel.Runner.dft();
                 StoreFactory.fbf().Remove(key);
             }
         }

@@ -21,8 +21,8 @@ namespace App.Background
 
         public TestInfo CurrentTest;
         public QuestionBank Session;
-        public ExamConfig Evaluator;
-        public ResultView ReviewSession;
+        public ExamConfig Config;
+        public ResultView Runner;
 
         private Form ownerForm;
         private Panel rootPanel;
@@ -34,7 +34,7 @@ namespace App.Background
         private Label nameLabel;
         private ImageButton startButton;
         private Label durationLabel;
-        private Label questionCountLabel;
+        private Label timeLeftLabel;
         private ImageButton instructionsButton;
         private int panelWidth;
         private int panelHeight;
@@ -51,13 +51,13 @@ namespace App.Background
             get { return rootPanel; }
         }
 
-        public bool IsBusy2
+        public bool IsBusy
         {
             get { return isBusy; }
             set { isBusy = value; }
         }
 
-        public bool IsLocked2
+        public bool IsLocked
         {
             get { return isLocked; }
             set { isLocked = value; }
@@ -162,11 +162,11 @@ namespace App.Background
             var width = rightPanel.Width;
 
             durationLabel = CreateInfoRow(40, StringTable.GetCachedString1036());
-            questionCountLabel = CreateInfoRow(durationLabel.Bottom + 4, StringTable.GetCachedString1037());
+            timeLeftLabel = CreateInfoRow(durationLabel.Bottom + 4, StringTable.GetCachedString1037());
 
             instructionsButton = FormFactory.CreateClickableLabel(StringTable.GetCachedString1038(), 160, 40, 0, 0, null, Resources.instruction);
             instructionsButton.Left = (width - instructionsButton.Width) / 2;
-            instructionsButton.Top = 16 + questionCountLabel.Bottom;
+            instructionsButton.Top = 16 + timeLeftLabel.Bottom;
             instructionsButton.bky(ThemeColors.SuccessColor);
             instructionsButton.TextAlign = ContentAlignment.MiddleCenter;
             instructionsButton.bky(false);
@@ -226,12 +226,12 @@ namespace App.Background
         {
             CurrentTest = test;
             Session = session;
-            Evaluator = config;
-            IsLocked2 = false;
+            Config = config;
+            IsLocked = false;
 
             nameLabel.Text = test.CandidateName;
             durationLabel.Text = TimeUtilities.ToClock(test.Duration);
-            questionCountLabel.Text = TimeUtilities.ToClock(session.cdn());
+            timeLeftLabel.Text = TimeUtilities.ToClock(session.cdn());
             ShowSubjects(test.SubjectQuestionMap);
 
             try
@@ -305,7 +305,7 @@ namespace App.Background
 
         private void StartTest()
         {
-            if (Evaluator.ddc())
+            if (Config.ddc())
             {
                 if (!WebcamCapture.GetInstance(true).HasDevices())
                 {
@@ -331,27 +331,27 @@ namespace App.Background
                 }
                 catch
                 {
-                    Evaluator.dcs(false);
+                    Config.dcs(false);
                 }
             }
             else
             {
-                Evaluator.dcs(false);
+                Config.dcs(false);
             }
 
             Session.ccw(CurrentTest.CandidateName);
             Session.ccu(CurrentTest.ExamTitle);
             ownerForm = rootPanel.FindForm();
             ClientSettings.IsAdmin = true;
-            ReviewSession = new ResultView(Session, photo, Evaluator, OnResult, OnClosed);
+            Runner = new ResultView(Session, photo, Config, OnResult, OnClosed);
             Shown();
 
-            if (!IsBusy2 && !Session.cdk() && !Session.cdr())
+            if (!IsBusy && !Session.cdk() && !Session.cdr())
             {
                 DeviceState.ezj().SetProvider(StringTable.GetCachedString976(), BuildSubmitData);
             }
 
-            ReviewSession.dfq();
+            Runner.dfq();
             ownerForm.Visible = false;
         }
 
@@ -366,7 +366,7 @@ namespace App.Background
 
         public bool HasActiveSession()
         {
-            return ReviewSession != null && !ReviewSession.dfv();
+            return Runner != null && !Runner.dfv();
         }
 
         public bool SuspendSession()
@@ -376,7 +376,7 @@ namespace App.Background
                 return false;
             }
 
-            ReviewSession.dfr();
+            Runner.dfr();
             return true;
         }
 
@@ -387,8 +387,8 @@ namespace App.Background
                 return false;
             }
 
-            ReviewSession.dft();
-            if (Evaluator.ddc())
+            Runner.dft();
+            if (Config.ddc())
             {
                 WebcamCapture.ReleaseInstance();
             }
@@ -403,7 +403,7 @@ namespace App.Background
 
         public void AttachSnapshot(Dictionary<string, object> data)
         {
-            if (Evaluator.ddc())
+            if (Config.ddc())
             {
                 var webcam = WebcamCapture.GetInstance(true);
                 if (webcam.HasDevices())
@@ -448,7 +448,7 @@ namespace App.Background
         {
             ResultSubmitted?.Invoke(view, status);
 
-            if (Evaluator.ddc())
+            if (Config.ddc())
             {
                 WebcamCapture.ReleaseInstance();
             }
@@ -456,7 +456,7 @@ namespace App.Background
 
         private void OnClosed()
         {
-            if (Evaluator.ddc())
+            if (Config.ddc())
             {
                 WebcamCapture.ReleaseInstance();
             }

@@ -81,7 +81,7 @@ namespace App.Background
             panel.cyy().Controls.Add(this.padding);
             this.padding.Top = (panel.cyy().Height - this.padding.Height) / 2;
             var layout2 = new CandidateResultPanel(panel.cyy().Width, panel.cyy().Height);
-            layout2.IsBusy2 = true;
+            layout2.IsBusy = true;
             resultPanel = layout2;
             resultPanel.Shown = OnShown;
             resultPanel.Finished = ExecAbord;
@@ -214,7 +214,7 @@ namespace App.Background
             if (resultPanel.CanSubmit())
             {
                 LastData();
-                if (resultPanel.Evaluator.ddd())
+                if (resultPanel.Config.ddd())
                 {
                     ShowPost();
                 }
@@ -224,14 +224,14 @@ namespace App.Background
         //Save exam progress
         void LastData()
         {
-            if (resultPanel.Session.cdr() || resultPanel.IsLocked2)
+            if (resultPanel.Session.cdr() || resultPanel.IsLocked)
             {
                 return;
             }
             var store = StoreFactory.fbf();
             var data = new Dictionary<string, object>();
             data[GetCachedString980()] = resultPanel.CurrentTest;
-            data[GetCachedString981()] = resultPanel.Evaluator.ddh();
+            data[GetCachedString981()] = resultPanel.Config.ddh();
             data[GetCachedString982()] = resultPanel.Session.ccv(true);
             data[gyy()] = TimeUtilities.UnixNow();
             var item = new SaveRequest(password, data, 0);
@@ -287,7 +287,7 @@ namespace App.Background
         // Post exam results
         void ShowPost()
         {
-            if (resultPanel.Evaluator.ddc())
+            if (resultPanel.Config.ddc())
             {
                 var payload = new Dictionary<string, object>();
                 resultPanel.AttachSnapshot(payload);
@@ -300,7 +300,7 @@ namespace App.Background
                     }
                     payload[hti()] = resultPanel.CurrentTest.Code + gsm() + DateTime.Now.ToString(htj()) + GetText69();
                     var client = new ApiClient();
-                    client.SendSnapshots(new List<Dictionary<string, object>>() { payload }, resultPanel.Evaluator.ddd(), username, response =>
+                    client.SendSnapshots(new List<Dictionary<string, object>>() { payload }, resultPanel.Config.ddd(), username, response =>
                     {
                         if (response.IsSuccess() && response.HasKey(htf()))
                         {
@@ -346,7 +346,7 @@ namespace App.Background
                 //SUCCESS
                 if (result2.IsSuccess())
                 {
-                    resultPanel.IsLocked2 = true;
+                    resultPanel.IsLocked = true;
                     ClearProgress();
                     FormFactory.ShowMessageDialog(result2.GetMessage(), htk(), GetText0(), null, null);
                     callback?.Invoke();
