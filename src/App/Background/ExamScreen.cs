@@ -18,10 +18,10 @@ namespace App.Background
     {
         Control host;
         DocumentPanel panel;
-        Transition lineDim;
+        Transition openTransition;
         Transition slide;
         Action onClose;
-        FlowLayoutPanel padding;
+        FlowLayoutPanel loginPanel;
         TextField usernameField;
         PasswordPrompt passwordPrompt;
         CandidateResultPanel resultPanel;
@@ -38,7 +38,7 @@ namespace App.Background
         {
             Host = owner;
             this.onClose = onClose;
-            lineDim = animation;
+            openTransition = animation;
             CreateModal();
             instance = this;
         }
@@ -52,7 +52,7 @@ namespace App.Background
             panel.czb().Text = GetCachedString906();
             panel.cyl = OnClose;
             var padding = panel.cyy().Width / 6;
-            this.padding = new FlowLayoutPanel()
+            this.loginPanel = new FlowLayoutPanel()
             {
                 FlowDirection = FlowDirection.TopDown,
                 AutoSize = true,
@@ -70,27 +70,27 @@ namespace App.Background
             field.Margin = margin;
             field.Visible = true;
             field.TextEditor().Text = username;
-            var scheme = ThemeProvider.ezn();
-            field.Validator = scheme;
-            this.padding.Controls.Add(field);
+            var validator = ThemeProvider.ezn();
+            field.Validator = validator;
+            this.loginPanel.Controls.Add(field);
             var prompt = new PasswordPrompt(width, Exec);
             passwordPrompt = prompt;
             prompt.Frame.Margin = margin;
-            this.padding.Controls.Add(prompt.Frame);
-            this.padding.Left = padding;
-            panel.cyy().Controls.Add(this.padding);
-            this.padding.Top = (panel.cyy().Height - this.padding.Height) / 2;
-            var layout2 = new CandidateResultPanel(panel.cyy().Width, panel.cyy().Height);
-            layout2.IsBusy = true;
-            resultPanel = layout2;
+            this.loginPanel.Controls.Add(prompt.Frame);
+            this.loginPanel.Left = padding;
+            panel.cyy().Controls.Add(this.loginPanel);
+            this.loginPanel.Top = (panel.cyy().Height - this.loginPanel.Height) / 2;
+            var results = new CandidateResultPanel(panel.cyy().Width, panel.cyy().Height);
+            results.IsBusy = true;
+            resultPanel = results;
             resultPanel.Shown = OnShown;
-            resultPanel.Finished = ExecAbord;
+            resultPanel.Finished = OnFinished;
             resultPanel.ResultSubmitted = OnResultSubmitted;
             panel.cyk = OnBack;
             panel.cya.Visible = false;
             field.TextEditor().Text = ClientSettings.DeviceToken;
         }
-        bool Paging()
+        bool ResultPanelShown()
         {
             return resultPanel.Root.Parent != null;
         }
@@ -182,18 +182,18 @@ namespace App.Background
                 testInfo.SetProperty(testInfoData);
                 var candInfo = new ExamConfig(candInfoData);
                 var template = new QuestionBank(templateData);
-                var timer = Convert.ToInt32(storage[gyy()]);
+                var savedAt = Convert.ToInt32(storage[gyy()]);
                 if (template.cdk() == false && template.cdm() > 0)
                 {
-                    var numb = Convert.ToInt32(TimeUtilities.UnixNow() - timer);
-                    if (numb < 0)
+                    var elapsed = Convert.ToInt32(TimeUtilities.UnixNow() - savedAt);
+                    if (elapsed < 0)
                     {
                         template.cel();
                     }
                     else
                     {
-                        numb = Math.Min(numb, template.cdn());
-                        for (int i = 0; i < numb; i++)
+                        elapsed = Math.Min(elapsed, template.cdn());
+                        for (int i = 0; i < elapsed; i++)
                         {
                             template.cek();
                         }
@@ -258,7 +258,7 @@ namespace App.Background
             if (isBackBtn)
             {
                 slide.SetDirection(-1);
-                var animation = new TransitionRunner(panel.cyy(), padding, slide, ResetInput, null);
+                var animation = new TransitionRunner(panel.cyy(), loginPanel, slide, ResetInput, null);
                 animation.Start();
                 return;
             }
@@ -267,16 +267,16 @@ namespace App.Background
             panel.czb().Text = GetCachedString906();
             passwordPrompt.PasswordBox.Clear();
             panel.cyy().Controls.Clear();
-            panel.cyy().Controls.Add(this.padding);
+            panel.cyy().Controls.Add(this.loginPanel);
         }
         void OnShown()
         {
             DeviceState.ezj().SetAction(GetCachedString983(), SyncProgress);
             if (startTime > 0 && resultPanel.Session.cdr() == false && resultPanel.Session.cdm() > 0)
             {
-                int s = (int)TimeUtilities.UnixNow() - startTime;
-                s = Math.Min(s, resultPanel.Session.cdn());
-                for (int i = 0; i < s; i++)
+                int elapsed = (int)TimeUtilities.UnixNow() - startTime;
+                elapsed = Math.Min(elapsed, resultPanel.Session.cdn());
+                for (int i = 0; i < elapsed; i++)
                 {
                     resultPanel.Session.cek();
                 }
@@ -339,24 +339,24 @@ namespace App.Background
             data[GetCachedString934()] = resultPanel.CurrentTest.Regno;
             data[GetCachedString976()] = result;
             resultPanel.AttachSnapshot(data);
-            client.SubmitTest(data, username, result2 =>
+            client.SubmitTest(data, username, reply =>
             {
                 StatusIndicator.GetInstance().RemoveItem(loadingId);
                 passwordPrompt.Frame.Enabled = true;
                 //SUCCESS
-                if (result2.IsSuccess())
+                if (reply.IsSuccess())
                 {
                     resultPanel.IsLocked = true;
                     ClearProgress();
-                    FormFactory.ShowMessageDialog(result2.GetMessage(), htk(), GetText0(), null, null);
+                    FormFactory.ShowMessageDialog(reply.GetMessage(), htk(), GetText0(), null, null);
                     callback?.Invoke();
                     return;
                 }
                 var modal = FormFactory.CreateModal(ModalSize.MEDIUM, ModalSize.MEDIUM);
-                modal.azi(result2.GetMessage(), false, ContentAlignment.MiddleCenter, 1f, 1f, false, GetText0(), default(Color?));
+                modal.azi(reply.GetMessage(), false, ContentAlignment.MiddleCenter, 1f, 1f, false, GetText0(), default(Color?));
                 modal.azi(htk());
                 modal.azm(false);
-                modal.azi(hta(), (Image)null, (sender2, _) =>
+                modal.azi(hta(), (Image)null, (sender, _) =>
                 {
                     modal.bae();
                     Upload(callback);
@@ -364,22 +364,22 @@ namespace App.Background
                 modal.ShowDialog();
             });
         }
-        void ExecAbord()
+        void OnFinished()
         {
             DeviceState.ezj().Remove(GetCachedString983());
             ClientSettings.IsAdmin = false;
             Host.FindForm().Visible = true;
             LastData();
         }
-        public bool CanReview()
+        public bool SuspendSession()
         {
             return resultPanel.SuspendSession();
         }
-        public bool CanNavigateNext()
+        public bool SubmitSession()
         {
             return resultPanel.SubmitSession();
         }
-        public bool IsFinished()
+        public bool HasActiveSession()
         {
             return resultPanel.HasActiveSession();
         }
@@ -390,7 +390,7 @@ namespace App.Background
 
         public void Activate()
         {
-            panel.cyu(lineDim);
+            panel.cyu(openTransition);
             DeviceState.ezj().SetActive(true);
         }
         static ExamScreen instance;
@@ -399,7 +399,7 @@ namespace App.Background
         {
             passwordPrompt.PasswordBox.Text = GetText0();
             usernameField.TextEditor().Clear();
-            if (Paging())
+            if (ResultPanelShown())
             {
                 ShowLogin(false);
             }
