@@ -22,7 +22,7 @@ namespace App.Background
         {
             get
             {
-                return clientInfo;
+                return serverItem;
             }
         }
 
@@ -30,7 +30,7 @@ namespace App.Background
         {
             get
             {
-                return serverInfo;
+                return hostItem;
             }
         }
 
@@ -39,25 +39,25 @@ namespace App.Background
             Color mainColor = ThemeColors.SecondaryGrey;
             strip = new ItemList(mainColor, itemHeight, 8);
 
-            clientInfo = FormFactory.CreateImageTextItem(ClientSettings.ServerEndpoint, AppBranding.AppImage, Lib.ItemAlignment.Left, StringTable.GetText0(), 26);
-            serverInfo = FormFactory.CreateImageItem(StringTable.GetCachedString895(),
+            serverItem = FormFactory.CreateImageTextItem(ClientSettings.ServerEndpoint, AppBranding.AppImage, Lib.ItemAlignment.Left, StringTable.GetText0(), 26);
+            hostItem = FormFactory.CreateImageItem(StringTable.GetCachedString895(),
                 TestCentre.Properties.Resources.computer, Lib.ItemAlignment.Right, StringTable.GetText0(), 26);
-            strip.addItem(clientInfo);
-            strip.addItem(serverInfo);
+            strip.addItem(serverItem);
+            strip.addItem(hostItem);
         }
 
         public void RefreshItems()
         {
-            if (!ClientSettings.ServerEndpoint.Equals(clientInfo.getText()))
+            if (!ClientSettings.ServerEndpoint.Equals(serverItem.getText()))
             {
-                clientInfo.setText(ClientSettings.ServerEndpoint);
-                clientInfo.updateItemView();
+                serverItem.setText(ClientSettings.ServerEndpoint);
+                serverItem.updateItemView();
             }
             string text = ClientSettings.IsOnline ? StringTable.GetCachedString896() : StringTable.GetCachedString895();
-            if (!text.Equals(serverInfo.getText()))
+            if (!text.Equals(hostItem.getText()))
             {
-                serverInfo.setText(text);
-                serverInfo.updateItemView();
+                hostItem.setText(text);
+                hostItem.updateItemView();
             }
         }
 
