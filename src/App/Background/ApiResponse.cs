@@ -19,18 +19,18 @@ namespace App.Background
         private String valMessage = "";
         private Dictionary<String, Object> valData = new Dictionary<String, object>();
 
-        public ApiResponse(bool status, String message, bool actualFromNetowrk = true)
+        public ApiResponse(bool status, String message, bool actualFromNetwork = true)
         {
             valStatus = status;
             valMessage = message;
-            valNonNetworkError = actualFromNetowrk;
+            valNonNetworkError = actualFromNetwork;
             finalizeData();
         }
-        public ApiResponse(Dictionary<String, Object> serverResult, bool actualFromNetowrk = true)
+        public ApiResponse(Dictionary<String, Object> serverResult, bool actualFromNetwork = true)
         {
             try
             {
-                valNonNetworkError = actualFromNetowrk;
+                valNonNetworkError = actualFromNetwork;
                 valStatus = Convert.ToBoolean(serverResult[STATUS_KEY]);
                 valMessage = serverResult[MESSAGE_KEY].ToString();
                 valData = serverResult;
