@@ -8,11 +8,11 @@ namespace App.Background
     {
         public static void ShowNotice(string title, string content, Image image = null)
         {
-            int miliseconds = content.Length / 15;
-            miliseconds = System.Math.Max(6, System.Math.Min(20, miliseconds)) * 1000;
+            int timeout = content.Length / 15;
+            timeout = System.Math.Max(6, System.Math.Min(20, timeout)) * 1000;
             NotificationBuilder data = new NotificationBuilder();
             data.setTitle(title).setContent(content);
-            data.setIcon(image == null ? AppBranding.AppImage : image).setTimeout(miliseconds);
+            data.setIcon(image == null ? AppBranding.AppImage : image).setTimeout(timeout);
             NotificationCenter.addItem(400, Lib.ItemAlignment.Right).addData(data);
         }
     }
