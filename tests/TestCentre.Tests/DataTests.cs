@@ -89,7 +89,7 @@ namespace TestCentre.Tests
             LectureActivityRepository.SaveLectureActivities(new List<LectureActivityTable> { Activity("m1", 10, 1, 40), new LectureActivityTable { LectureCode = "LEC2", MaterialCode = "m1" } });
             LectureTestRepository.SaveLectureTests(new List<LectureTestTable> { new LectureTestTable { LectureCode = "LEC1", MaterialCode = "m1" }, new LectureTestTable { LectureCode = "LEC2", MaterialCode = "m1" } });
 
-            Assert.Equal("m1", Wait<LectureActivityTable>(done => LectureActivityRepository.LoadLectureActivitiesByCode("m1", done))?.MaterialCode);
+            Assert.Equal("m1", Wait<LectureActivityTable>(done => LectureActivityRepository.LoadLectureActivityByMaterial("m1", done))?.MaterialCode);
             Assert.Equal("m1", Wait<LectureTestTable>(done => LectureTestRepository.LoadLectureTestAsync("m1", done))?.MaterialCode);
         }
 

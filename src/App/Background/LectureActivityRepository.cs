@@ -10,209 +10,209 @@ using Shared;
 namespace App.Background {
   class LectureActivityRepository {
 
-    public static List<LectureActivityTable> SearchLectureActivities(string p, List<string> ai) {
-      using (TestCentreContext by = new TestCentreContext()) {
-        return by.LectureActivityTable.Where(or => or.LectureCode.ToLower().Equals(p.ToLower()) && ai.Contains(or.MaterialCode)).ToList();
+    public static List<LectureActivityTable> SearchLectureActivities(string lectureCode, List<string> materialCodes) {
+      using (TestCentreContext context = new TestCentreContext()) {
+        return context.LectureActivityTable.Where(activity => activity.LectureCode.ToLower().Equals(lectureCode.ToLower()) && materialCodes.Contains(activity.MaterialCode)).ToList();
       }
     }
 
-    public static List<LectureActivityTable> SearchByLectureCode(string p) {
-      using (TestCentreContext by = new TestCentreContext()) {
-        return by.LectureActivityTable.Where(or => or.LectureCode.ToLower().Equals(p.ToLower())).ToList();
+    public static List<LectureActivityTable> SearchByLectureCode(string lectureCode) {
+      using (TestCentreContext context = new TestCentreContext()) {
+        return context.LectureActivityTable.Where(activity => activity.LectureCode.ToLower().Equals(lectureCode.ToLower())).ToList();
       }
     }
 
     public static List<LectureActivityTable> GetAllLectureActivities() {
-      using (TestCentreContext by = new TestCentreContext()) {
-        return by.LectureActivityTable.ToList();
+      using (TestCentreContext context = new TestCentreContext()) {
+        return context.LectureActivityTable.ToList();
       }
     }
 
-    public static void LoadLectureActivitiesAsync(string p, List<string> ai, Action<List<LectureActivityTable>> @as) {
-      BackgroundTaskRunner.RunThenCallback(() => SearchLectureActivities(p, ai), @as);
+    public static void LoadLectureActivitiesAsync(string lectureCode, List<string> materialCodes, Action<List<LectureActivityTable>> callback) {
+      BackgroundTaskRunner.RunThenCallback(() => SearchLectureActivities(lectureCode, materialCodes), callback);
     }
 
-    public static void LoadLectureActivitiesByCode(string p, Action<List<LectureActivityTable>> ai) {
-      BackgroundTaskRunner.RunThenCallback(() => SearchByLectureCode(p), ai);
+    public static void LoadLectureActivitiesByCode(string lectureCode, Action<List<LectureActivityTable>> callback) {
+      BackgroundTaskRunner.RunThenCallback(() => SearchByLectureCode(lectureCode), callback);
     }
 
-    public static void LoadLectureActivitiesByCode(string p, Action<LectureActivityTable> ai) {
+    public static void LoadLectureActivityByMaterial(string materialCode, Action<LectureActivityTable> callback) {
       BackgroundTaskRunner.RunThenCallback(() => {
-        using (TestCentreContext by = new TestCentreContext()) {
-          return by.LectureActivityTable.FirstOrDefault(or => or.MaterialCode.Equals(p));
+        using (TestCentreContext context = new TestCentreContext()) {
+          return context.LectureActivityTable.FirstOrDefault(activity => activity.MaterialCode.Equals(materialCode));
         }
-      }, ai);
+      }, callback);
     }
 
-    public static void LoadLectureActivitiesByMaterials(List<string> p, Action<List<LectureActivityTable>> ai) {
+    public static void LoadLectureActivitiesByMaterials(List<string> materialCodes, Action<List<LectureActivityTable>> callback) {
       BackgroundTaskRunner.RunThenCallback(() => {
-        using (TestCentreContext by = new TestCentreContext()) {
-          return by.LectureActivityTable.Where(or => p.Contains(or.MaterialCode)).ToList();
+        using (TestCentreContext context = new TestCentreContext()) {
+          return context.LectureActivityTable.Where(activity => materialCodes.Contains(activity.MaterialCode)).ToList();
         }
-      }, ai);
+      }, callback);
     }
 
-    public static void LoadAllLectureActivities(Action<List<LectureActivityTable>> p) {
-      BackgroundTaskRunner.RunThenCallback(() => GetAllLectureActivities(), p);
+    public static void LoadAllLectureActivities(Action<List<LectureActivityTable>> callback) {
+      BackgroundTaskRunner.RunThenCallback(() => GetAllLectureActivities(), callback);
     }
 
-    public static void SaveLectureActivity(LectureActivityTable p, Action ai) {
-      LectureActivityRepository.LoadLectureActivitiesByMaterials(new List<LectureActivityTable>() { p }, ai);
+    public static void SaveLectureActivity(LectureActivityTable activity, Action callback) {
+      LectureActivityRepository.AddLectureActivities(new List<LectureActivityTable>() { activity }, callback);
     }
 
-    public static void LoadLectureActivitiesByMaterials(List<LectureActivityTable> p, Action ai) {
+    public static void AddLectureActivities(List<LectureActivityTable> activities, Action callback) {
       BackgroundTaskRunner.RunThenCallback(() => {
-        using (TestCentreContext ag = new TestCentreContext()) {
-          foreach (LectureActivityTable br in p) {
-            if (ag.LectureActivityTable.Where(aw => aw.MaterialCode.Equals(br.MaterialCode) && aw.LectureCode.Equals(br.LectureCode)).SingleOrDefault() == null) {
-              ag.LectureActivityTable.Add(br);
+        using (TestCentreContext context = new TestCentreContext()) {
+          foreach (LectureActivityTable activity in activities) {
+            if (context.LectureActivityTable.Where(row => row.MaterialCode.Equals(activity.MaterialCode) && row.LectureCode.Equals(activity.LectureCode)).SingleOrDefault() == null) {
+              context.LectureActivityTable.Add(activity);
             }
           }
 
-          ag.SaveChanges();
+          context.SaveChanges();
         }
-      }, ai);
+      }, callback);
     }
 
-    public static void SaveLectureActivities(List<LectureActivityTable> p) {
-      using (TestCentreContext ag = new TestCentreContext()) {
-        foreach (LectureActivityTable br in p) {
-          LectureActivityTable au;
-          au = ag.LectureActivityTable.Where(aw => aw.MaterialCode.Equals(br.MaterialCode) && aw.LectureCode.Equals(br.LectureCode)).SingleOrDefault();
-          if (au == null) {
-            ag.LectureActivityTable.Add(br);
+    public static void SaveLectureActivities(List<LectureActivityTable> activities) {
+      using (TestCentreContext context = new TestCentreContext()) {
+        foreach (LectureActivityTable activity in activities) {
+          LectureActivityTable stored;
+          stored = context.LectureActivityTable.Where(row => row.MaterialCode.Equals(activity.MaterialCode) && row.LectureCode.Equals(activity.LectureCode)).SingleOrDefault();
+          if (stored == null) {
+            context.LectureActivityTable.Add(activity);
           } else {
-            au.UpdateWith(br);
+            stored.UpdateWith(activity);
           }
         }
 
-        ag.SaveChanges();
+        context.SaveChanges();
       }
     }
 
-    public static void SaveLectureActivitiesInBackground(List<LectureActivityTable> p, Action ai) {
-      BackgroundTaskRunner.RunThenCallback(() => LectureActivityRepository.SaveLectureActivities(p), ai);
+    public static void SaveLectureActivitiesInBackground(List<LectureActivityTable> activities, Action callback) {
+      BackgroundTaskRunner.RunThenCallback(() => LectureActivityRepository.SaveLectureActivities(activities), callback);
     }
 
-    public static void LoadOrCreateLectureActivity(string p, string ai, string @as, QuizItem by, Action<LectureActivityTable> @do) {
+    public static void LoadOrCreateLectureActivity(string lectureCode, string regno, string contentCode, QuizItem item, Action<LectureActivityTable> callback) {
       BackgroundTaskRunner.RunThenCallback(() => {
-        using (TestCentreContext or = new TestCentreContext()) {
-          var @in = by.GetSearchKey();
-          var @if = or.LectureActivityTable.Where(aw => aw.MaterialCode.Equals(@in) && aw.LectureCode.Equals(p)).ToList();
-          if (@if.Count > 0) {
-            return @if[0];
+        using (TestCentreContext context = new TestCentreContext()) {
+          var materialCode = item.GetSearchKey();
+          var matches = context.LectureActivityTable.Where(row => row.MaterialCode.Equals(materialCode) && row.LectureCode.Equals(lectureCode)).ToList();
+          if (matches.Count > 0) {
+            return matches[0];
           }
 
-          var au = new LectureActivityTable() {
-            Subject = by.ParentTopic.Name,
-            MaterialCode = @in,
-            LectureCode = p,
-            Regno = ai,
-            ContentCode = @as,
-            MaterialType = by.Type,
+          var activity = new LectureActivityTable() {
+            Subject = item.ParentTopic.Name,
+            MaterialCode = materialCode,
+            LectureCode = lectureCode,
+            Regno = regno,
+            ContentCode = contentCode,
+            MaterialType = item.Type,
             ViewCount = 0,
             UpdateDate = TimeUtilities.UnixNow(),
             EntryDate = TimeUtilities.UnixNow()
           };
 
-          or.LectureActivityTable.Add(au);
-          or.SaveChanges();
-          return au;
+          context.LectureActivityTable.Add(activity);
+          context.SaveChanges();
+          return activity;
         }
-      }, @do);
+      }, callback);
     }
 
-    public static void LoadOrCreateLectureActivities(string p, string ai, string @as, List<QuizItem> by, Action<Dictionary<QuizItem, LectureActivityTable>> @do) {
+    public static void LoadOrCreateLectureActivities(string lectureCode, string regno, string contentCode, List<QuizItem> items, Action<Dictionary<QuizItem, LectureActivityTable>> callback) {
       BackgroundTaskRunner.RunThenCallback(() => {
-        using (TestCentreContext or = new TestCentreContext()) {
-          Dictionary<QuizItem, LectureActivityTable> @in = new Dictionary<QuizItem, LectureActivityTable>();
-          foreach (var br in by) {
-            var @if = br.GetSearchKey();
-            var au = or.LectureActivityTable.Where(aw => aw.LectureCode.Equals(p) && aw.MaterialCode.Equals(@if)).ToList();
-            if (au.Count > 0) {
-              @in[br] = au[0];
+        using (TestCentreContext context = new TestCentreContext()) {
+          Dictionary<QuizItem, LectureActivityTable> activities = new Dictionary<QuizItem, LectureActivityTable>();
+          foreach (var item in items) {
+            var materialCode = item.GetSearchKey();
+            var matches = context.LectureActivityTable.Where(row => row.LectureCode.Equals(lectureCode) && row.MaterialCode.Equals(materialCode)).ToList();
+            if (matches.Count > 0) {
+              activities[item] = matches[0];
             } else {
-              var aw = new LectureActivityTable() {
-                Subject = br.ParentTopic.Name,
-                MaterialCode = @if,
-                LectureCode = p,
-                Regno = ai,
-                ContentCode = @as,
-                MaterialType = br.Type,
+              var activity = new LectureActivityTable() {
+                Subject = item.ParentTopic.Name,
+                MaterialCode = materialCode,
+                LectureCode = lectureCode,
+                Regno = regno,
+                ContentCode = contentCode,
+                MaterialType = item.Type,
                 ViewCount = 0,
                 UpdateDate = TimeUtilities.UnixNow(),
                 EntryDate = TimeUtilities.UnixNow()
               };
 
-              or.LectureActivityTable.Add(aw);
-              @in[br] = aw;
+              context.LectureActivityTable.Add(activity);
+              activities[item] = activity;
             }
 
           }
-          or.SaveChanges();
-          return @in;
+          context.SaveChanges();
+          return activities;
         }
-      }, @do);
+      }, callback);
     }
 
-    public static void UpdateLectureActivity(LectureActivityTable p, Action ai) {
-      LectureActivityRepository.UpdateLectureActivities(new List<LectureActivityTable>() { p }, ai);
+    public static void UpdateLectureActivity(LectureActivityTable activity, Action callback) {
+      LectureActivityRepository.UpdateLectureActivities(new List<LectureActivityTable>() { activity }, callback);
     }
 
-    public static void UpdateLectureActivities(List<LectureActivityTable> p, Action ai) {
+    public static void UpdateLectureActivities(List<LectureActivityTable> activities, Action callback) {
       BackgroundTaskRunner.RunThenCallback(() => {
-        using (TestCentreContext au = new TestCentreContext()) {
-          foreach (LectureActivityTable ag in p) {
-            LectureActivityTable br = au.LectureActivityTable.Where(aw => aw.Id.Equals(ag.Id)).SingleOrDefault();
-            if (br != null) {
-              br.UpdateWith(ag);
+        using (TestCentreContext context = new TestCentreContext()) {
+          foreach (LectureActivityTable activity in activities) {
+            LectureActivityTable stored = context.LectureActivityTable.Where(row => row.Id.Equals(activity.Id)).SingleOrDefault();
+            if (stored != null) {
+              stored.UpdateWith(activity);
             }
           }
 
-          au.SaveChanges();
+          context.SaveChanges();
         }
-      }, ai);
+      }, callback);
     }
 
-    public static void CalculateMaterialStatistics(string p, Dictionary<string, List<QuizItem>> ai, Action<Dictionary<string, ProgressSummary>> @as) {
+    public static void CalculateMaterialStatistics(string lectureCode, Dictionary<string, List<QuizItem>> groups, Action<Dictionary<string, ProgressSummary>> callback) {
       BackgroundTaskRunner.RunThenCallback(() => {
-        Dictionary<string, ProgressSummary> by = new Dictionary<string, ProgressSummary>();
-        Dictionary<string, string> @do = new Dictionary<string, string>();
+        Dictionary<string, ProgressSummary> summaries = new Dictionary<string, ProgressSummary>();
+        Dictionary<string, string> groupOfMaterial = new Dictionary<string, string>();
 
-        foreach (string or in ai.Keys) {
-          foreach (var @in in ai[or]) {
-            @do[@in.GetSearchKey()] = or;
+        foreach (string group in groups.Keys) {
+          foreach (var item in groups[group]) {
+            groupOfMaterial[item.GetSearchKey()] = group;
           }
 
-          by[or] = new ProgressSummary() { LectureCode = or };
+          summaries[group] = new ProgressSummary() { LectureCode = group };
         }
 
-        using (TestCentreContext @in = new TestCentreContext()) {
+        using (TestCentreContext context = new TestCentreContext()) {
 
-            var readLectureActivityTable = @in.LectureActivityTable.Where(or => or.LectureCode.Equals(p)).ToList();
+            var readLectureActivityTable = context.LectureActivityTable.Where(activity => activity.LectureCode.Equals(lectureCode)).ToList();
 
             foreach (var readtable in readLectureActivityTable) {
-              string au = readtable.MaterialCode;
-              if (@do.ContainsKey(au)) {
-                ProgressSummary ag = by[@do[au]];
-                int br = ag.ItemCount;
-                ag.ItemCount = br + 1;
-                ag.TotalCompletion = ag.TotalCompletion + readtable.CompletionLevel;
-                ag.TotalTimeSpent = ag.TotalTimeSpent + readtable.TimeSpent;
-                ag.TotalActiveTime = ag.TotalActiveTime + readtable.ActiveTimeSpent;
+              string materialCode = readtable.MaterialCode;
+              if (groupOfMaterial.ContainsKey(materialCode)) {
+                ProgressSummary summary = summaries[groupOfMaterial[materialCode]];
+                int br = summary.ItemCount;
+                summary.ItemCount = br + 1;
+                summary.TotalCompletion = summary.TotalCompletion + readtable.CompletionLevel;
+                summary.TotalTimeSpent = summary.TotalTimeSpent + readtable.TimeSpent;
+                summary.TotalActiveTime = summary.TotalActiveTime + readtable.ActiveTimeSpent;
               }
             }
 
-          foreach (var or in by.Values) {
-            if (or.ItemCount != 0) {
-              or.TotalCompletion = or.TotalCompletion / or.ItemCount;
+          foreach (var summary in summaries.Values) {
+            if (summary.ItemCount != 0) {
+              summary.TotalCompletion = summary.TotalCompletion / summary.ItemCount;
             }
           }
 
-          return by;
+          return summaries;
         }
 
-      }, @as);
+      }, callback);
 
     }
 
