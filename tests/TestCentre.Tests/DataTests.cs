@@ -90,7 +90,7 @@ namespace TestCentre.Tests
             LectureTestRepository.SaveLectureTests(new List<LectureTestTable> { new LectureTestTable { LectureCode = "LEC1", MaterialCode = "m1" }, new LectureTestTable { LectureCode = "LEC2", MaterialCode = "m1" } });
 
             Assert.Equal("m1", Wait<LectureActivityTable>(done => LectureActivityRepository.LoadLectureActivityByMaterial("m1", done))?.MaterialCode);
-            Assert.Equal("m1", Wait<LectureTestTable>(done => LectureTestRepository.LoadLectureTestAsync("m1", done))?.MaterialCode);
+            Assert.Equal("m1", Wait<LectureTestTable>(done => LectureTestRepository.LoadLectureTestByMaterialAsync("m1", done))?.MaterialCode);
         }
 
         // the background jobs rebuild the cache on their own threads

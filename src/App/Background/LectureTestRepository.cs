@@ -85,7 +85,7 @@ namespace App.Background
             }, callback);
         }
 
-        public static void LoadLectureTestAsync(string materialCode, Action<LectureTestTable> callback)
+        public static void LoadLectureTestByMaterialAsync(string materialCode, Action<LectureTestTable> callback)
         {
             BackgroundTaskRunner.RunThenCallback<LectureTestTable>(() =>
             {
@@ -124,10 +124,10 @@ namespace App.Background
 
         public static void SaveLectureTestAsync(LectureTestTable test, Action callback)
         {
-            LoadLectureTestsByMaterialsAsync(new List<LectureTestTable>() { test }, callback);
+            AddLectureTestsAsync(new List<LectureTestTable>() { test }, callback);
         }
 
-        public static void LoadLectureTestsByMaterialsAsync(List<LectureTestTable> tests, Action callback)
+        public static void AddLectureTestsAsync(List<LectureTestTable> tests, Action callback)
         {
             BackgroundTaskRunner.RunThenCallback(() =>
             {
@@ -183,8 +183,8 @@ namespace App.Background
             {
                 using (var db = new TestCentreContext())
                 {
-                    var mc = quizItem.GetSearchKey();
-                    var single = db.LectureTestTable.SingleOrDefault(pm => pm.MaterialCode.Equals(mc) && pm.LectureCode.Equals(lectureCode));
+                    var materialCode = quizItem.GetSearchKey();
+                    var single = db.LectureTestTable.SingleOrDefault(pm => pm.MaterialCode.Equals(materialCode) && pm.LectureCode.Equals(lectureCode));
 
                     if (single != null)
                     {
@@ -196,7 +196,7 @@ namespace App.Background
                     {
                         var item = new LectureTestTable()
                         {
-                            MaterialCode = mc,
+                            MaterialCode = materialCode,
                             LectureCode = lectureCode,
                             Regno = regno,
                             ContentCode = contentCode,
