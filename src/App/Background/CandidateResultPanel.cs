@@ -348,7 +348,7 @@ namespace App.Background
 
             if (!IsBusy && !Session.cdk() && !Session.cdr())
             {
-                DeviceState.ezj().SetProvider(StringTable.GetCachedString976(), BuildSubmitData);
+                DeviceState.GetInstance().SetProvider(StringTable.GetCachedString976(), BuildSubmitData);
             }
 
             Runner.dfq();

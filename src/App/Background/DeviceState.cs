@@ -40,11 +40,6 @@ namespace App.Background
             return instance;
         }
 
-        public static DeviceState ezj()
-        {
-            return GetInstance();
-        }
-
         public void Refresh()
         {
             timer.Enabled = active && actions.Count > 0;

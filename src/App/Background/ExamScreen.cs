@@ -250,7 +250,7 @@ namespace App.Background
         }
         void GoBack(bool isBackBtn = true)
         {
-            DeviceState.ezj().Remove(GetCachedString983());
+            DeviceState.GetInstance().Remove(GetCachedString983());
             ShowLogin(isBackBtn);
         }
         void ShowLogin(bool isBackBtn)
@@ -271,7 +271,7 @@ namespace App.Background
         }
         void OnShown()
         {
-            DeviceState.ezj().SetAction(GetCachedString983(), SyncProgress);
+            DeviceState.GetInstance().SetAction(GetCachedString983(), SyncProgress);
             if (startTime > 0 && resultPanel.Session.cdr() == false && resultPanel.Session.cdm() > 0)
             {
                 int elapsed = (int)TimeUtilities.UnixNow() - startTime;
@@ -312,7 +312,7 @@ namespace App.Background
         }
         void OnResultSubmitted(ResultView view, ResultStatus status)
         {
-            DeviceState.ezj().Remove(GetCachedString983());
+            DeviceState.GetInstance().Remove(GetCachedString983());
             ClientSettings.IsAdmin = false;
             LastData();
             Upload(() =>
@@ -366,7 +366,7 @@ namespace App.Background
         }
         void OnFinished()
         {
-            DeviceState.ezj().Remove(GetCachedString983());
+            DeviceState.GetInstance().Remove(GetCachedString983());
             ClientSettings.IsAdmin = false;
             Host.FindForm().Visible = true;
             LastData();
@@ -391,7 +391,7 @@ namespace App.Background
         public void Activate()
         {
             panel.cyu(openTransition);
-            DeviceState.ezj().SetActive(true);
+            DeviceState.GetInstance().SetActive(true);
         }
         static ExamScreen instance;
         public static ExamScreen GetInstance() => instance;
