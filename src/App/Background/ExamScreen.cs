@@ -166,15 +166,15 @@ namespace App.Background
         }
         bool FastLogin()
         {
-            var store = StoreFactory.fbf();
+            var store = StoreFactory.GetStore();
             var key = password;
-            if (!store.eyo(key))
+            if (!store.Contains(key))
             {
                 return false;
             }
             try
             {
-                var storage = JsonHelper.ToObjectOrDefault<Dictionary<string, object>>(store.alq(key).eyf());
+                var storage = JsonHelper.ToObjectOrDefault<Dictionary<string, object>>(store.Get(key).GetValue());
                 var testInfoData = JsonHelper.ToObjectOrDefault<Dictionary<string, object>>(storage[GetCachedString980()]);
                 var candInfoData = JsonHelper.GetValueOrDefault<Dictionary<string, object>>(storage, GetCachedString981());
                 var templateData = JsonHelper.GetValueOrDefault<Dictionary<string, object>>(storage, GetCachedString982());
@@ -228,19 +228,19 @@ namespace App.Background
             {
                 return;
             }
-            var store = StoreFactory.fbf();
+            var store = StoreFactory.GetStore();
             var data = new Dictionary<string, object>();
             data[GetCachedString980()] = resultPanel.CurrentTest;
             data[GetCachedString981()] = resultPanel.Config.ddh();
             data[GetCachedString982()] = resultPanel.Session.ccv(true);
             data[gyy()] = TimeUtilities.UnixNow();
             var item = new SaveRequest(password, data, 0);
-            store.alq(item);
+            store.Save(item);
         }
         //Clear exam progress
         void ClearProgress()
         {
-            StoreFactory.fbf().Remove(password);
+            StoreFactory.GetStore().Remove(password);
         }
         void ShowTemplate()
         {

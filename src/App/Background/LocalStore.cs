@@ -62,11 +62,6 @@ namespace App.Background
             File.WriteAllText(pathOf(request.Key), JsonConvert.SerializeObject(request));
         }
 
-        public void alq(SaveRequest request)
-        {
-            Save(request);
-        }
-
         public bool Contains(string key)
         {
             return File.Exists(pathOf(key));
