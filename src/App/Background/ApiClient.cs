@@ -136,7 +136,7 @@ namespace App.Background
             new Action<OperationResult>(
                   delegate (OperationResult result)
                   {
-                      if (result.IsSuccess())
+                      if (result.isSuccess())
                       {
                           httpCallCompleted((String)result.GetResult(), networkDataDecryptionKey, completion);
                       }

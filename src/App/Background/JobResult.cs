@@ -19,11 +19,6 @@ namespace App.Background
             return success;
         }
 
-        public bool IsSuccess()
-        {
-            return success;
-        }
-
         public object GetResult()
         {
             return result;
