@@ -72,13 +72,13 @@ namespace TestCentre.Tests
         [Fact]
         public void CandidateIsSavedFoundByRegnoAndUpdated()
         {
-            Assert.True(CandidateRepository.SaveCandidate(new CandidateTable { Regno = "REG/001", Photo = "old" }).isSuccess());
-            Assert.False(CandidateRepository.FindByRegno("REG/002").isSuccess());
+            Assert.True(CandidateRepository.SaveCandidate(new CandidateTable { Regno = "REG/001", Photo = "old" }).IsSuccess());
+            Assert.False(CandidateRepository.FindByRegno("REG/002").IsSuccess());
 
             CandidateRepository.SaveCandidate(new CandidateTable { Regno = "REG/001", Photo = "new" });
 
             JobResult found = CandidateRepository.FindByRegno("REG/001");
-            Assert.True(found.isSuccess());
+            Assert.True(found.IsSuccess());
             Assert.Equal("new", ((CandidateTable)found.GetResult()).Photo);
             Assert.Single(CandidateRepository.LoadCandidates());
         }

@@ -136,7 +136,7 @@ namespace App.Background
             new Action<OperationResult>(
                   delegate (OperationResult result)
                   {
-                      if (result.isSuccess())
+                      if (result.IsSuccess())
                       {
                           httpCallCompleted((String)result.GetResult(), networkDataDecryptionKey, completion);
                       }

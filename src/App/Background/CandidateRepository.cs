@@ -94,7 +94,7 @@ namespace App.Background
                 {
                     callback(r);
                 }
-                if (r.isSuccess())
+                if (r.IsSuccess())
                 {
                     callDatabaseChangedHooks();
                 }
@@ -152,7 +152,7 @@ namespace App.Background
                 {
                     callback(r);
                 }
-                if (r.isSuccess())
+                if (r.IsSuccess())
                 {
                     callDatabaseChangedHooks();
                 }
@@ -168,7 +168,7 @@ namespace App.Background
                 {
                     callback(r);
                 }
-                if (r.isSuccess())
+                if (r.IsSuccess())
                 {
                     callDatabaseChangedHooks();
                 }
@@ -197,7 +197,7 @@ namespace App.Background
                 {
                     callback(r);
                 }
-                if (r.isSuccess())
+                if (r.IsSuccess())
                 {
                     callDatabaseChangedHooks();
                 }
@@ -229,7 +229,7 @@ namespace App.Background
                 {
                     callback(r);
                 }
-                if (r.isSuccess())
+                if (r.IsSuccess())
                 {
                     callDatabaseChangedHooks();
                 }

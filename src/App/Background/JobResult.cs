@@ -14,7 +14,7 @@ namespace App.Background
             this.result = result;
         }
 
-        public bool isSuccess()
+        public bool IsSuccess()
         {
             return success;
         }
