@@ -31,15 +31,15 @@ namespace App.Background
             int durationMs)
         {
             base.Initialize(pictureBox, from, to, frames, step, durationMs);
-            this.span = this.solid ? (float) this.toImage.Width : (float) this.toImage.Width / 2f;
-            this.stepWidth = this.span / ((float) this.totalFrames + 1f);
+            this.span = this.solid ? this.toImage.Width : this.toImage.Width / 2f;
+            this.stepWidth = this.span / (this.totalFrames + 1f);
             this.slantAngle = this.ComputeSlantAngle();
         }
 
         public override void Advance()
         {
             base.Advance();
-            float position = (float) this.elapsedFrames * this.stepWidth;
+            float position = this.elapsedFrames * this.stepWidth;
             if (this.target.Image != null)
                 this.target.Image.Dispose();
             if (this.solid)
@@ -51,7 +51,7 @@ namespace App.Background
         private float ComputeSlantAngle()
         {
             float width = this.span;
-            float height = (float) this.toImage.Height;
+            float height = this.toImage.Height;
             double tolerance = 0.0001;
             float baseAngle = 0.7853982f;
             float angle = baseAngle + 0.1f;
@@ -60,8 +60,8 @@ namespace App.Background
             while (iteration < maxIterations)
             {
                 ++iteration;
-                float value = angle - baseAngle - baseAngle * height / (width * (float) Math.Tan((double) angle));
-                float derivative = 1f + baseAngle * height / (width * (float) Math.Pow(Math.Sin((double) angle), 2.0));
+                float value = angle - baseAngle - baseAngle * height / (width * (float) Math.Tan(angle));
+                float derivative = 1f + baseAngle * height / (width * (float) Math.Pow(Math.Sin(angle), 2.0));
                 float next = angle - value / derivative;
                 float delta = angle - next;
                 angle = next;

@@ -19,8 +19,8 @@ namespace App.Background
         {
             base.Initialize(control, from, to, frames, step, durationMs);
             this.totalDistance = Motion.Distance(from, to);
-            this.deceleration = Transition.ComputeDeceleration(this.totalDistance, (double) durationMs);
-            this.finalVelocity = Transition.ComputeFinalVelocity(this.totalDistance, (double) durationMs);
+            this.deceleration = Transition.ComputeDeceleration(this.totalDistance, durationMs);
+            this.finalVelocity = Transition.ComputeFinalVelocity(this.totalDistance, durationMs);
             double x = (double) to.X - (double) from.X;
             double y = (double) to.Y - (double) from.Y;
             this.directionY = y / this.totalDistance;
@@ -30,9 +30,9 @@ namespace App.Background
         public override void Advance()
         {
             base.Advance();
-            double travelled = Transition.ComputeDisplacement(this.finalVelocity, this.deceleration, (double) this.offset);
-            double left = (double) this.startPoint.X + travelled * this.directionX;
-            double top = (double) this.startPoint.Y + travelled * this.directionY;
+            double travelled = Transition.ComputeDisplacement(this.finalVelocity, this.deceleration, this.offset);
+            double left = this.startPoint.X + travelled * this.directionX;
+            double top = this.startPoint.Y + travelled * this.directionY;
             this.target.Left = (int) left;
             this.target.Top = (int) top;
         }

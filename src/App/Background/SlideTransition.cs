@@ -37,24 +37,24 @@ namespace App.Background
             int width = pictureBox.Width;
             int height = pictureBox.Height;
             if (this.path == Transition.SlidePath.Vertical)
-                this.distance = (double) height;
+                this.distance = height;
             else if (this.path == Transition.SlidePath.Horizontal)
-                this.distance = (double) width;
+                this.distance = width;
             else
-                this.distance = Math.Sqrt((double) (width * width + height * height));
-            this.deceleration = Transition.ComputeDeceleration(this.distance, (double) durationMs);
-            this.velocity = Transition.ComputeFinalVelocity(this.distance, (double) durationMs);
+                this.distance = Math.Sqrt(width * width + height * height);
+            this.deceleration = Transition.ComputeDeceleration(this.distance, durationMs);
+            this.velocity = Transition.ComputeFinalVelocity(this.distance, durationMs);
             this.angle = Math.Atan((double) width / (double) height);
             this.sine = Math.Sin(this.angle);
             this.cosine = Math.Cos(this.angle);
         }
 
-        private double CurrentShift() => Transition.ComputeDisplacement(this.velocity, this.deceleration, (double) this.offset);
+        private double CurrentShift() => Transition.ComputeDisplacement(this.velocity, this.deceleration, this.offset);
 
         public override void Advance()
         {
             base.Advance();
-            double shift = (double) this.direction * this.CurrentShift();
+            double shift = this.direction * this.CurrentShift();
             if (this.resultImage != null)
                 this.resultImage.Dispose();
             this.resultImage = new System.Drawing.Bitmap(this.fromImage.Width, this.fromImage.Height);

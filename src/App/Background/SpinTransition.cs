@@ -26,16 +26,16 @@ namespace App.Background
             int durationMs)
         {
             base.Initialize(pictureBox, from, to, frames, step, durationMs);
-            this.deceleration = Transition.ComputeDeceleration(this.totalAngle, (double) durationMs);
-            this.velocity = Transition.ComputeFinalVelocity(this.totalAngle, (double) durationMs);
+            this.deceleration = Transition.ComputeDeceleration(this.totalAngle, durationMs);
+            this.velocity = Transition.ComputeFinalVelocity(this.totalAngle, durationMs);
         }
 
-        private double CurrentAngle() => Transition.ComputeDisplacement(this.velocity, this.deceleration, (double) this.offset);
+        private double CurrentAngle() => Transition.ComputeDisplacement(this.velocity, this.deceleration, this.offset);
 
         public override void Advance()
         {
             base.Advance();
-            double angle = (double) this.direction * this.CurrentAngle();
+            double angle = this.direction * this.CurrentAngle();
             if (this.resultImage != null)
             {
                 this.resultImage.Dispose();
