@@ -56,7 +56,7 @@ namespace App.Background
         public String GetMessage() { return valMessage; }
         public Dictionary<String, Object> GetRawData() { return valData; }
         public Object GetValue(String key, Object defaultVal = null) { if (!valData.ContainsKey(key)) return defaultVal; else return valData[key]; }
-        public T GetValueAs<T>(String key)  { try { var jsonStr = valData.ContainsKey(key) ? ((JObject)valData[key]).ToObject<T>() : default(T); return jsonStr; } catch { return default(T); } }
+        public T GetValueAs<T>(String key)  { try { return valData.ContainsKey(key) ? ((JObject)valData[key]).ToObject<T>() : default(T); } catch { return default(T); } }
         public List<T> GetList<T>(String key)
         { 
             if (!valData.ContainsKey(key)) return null;
@@ -73,8 +73,7 @@ namespace App.Background
             try 
             {
                 Dictionary<string, object> metaData = this.GetValueAs<Dictionary<string, object>>(META_DATA_KEY);
-                var jsonStr = metaData == null ? default(T) : ((JObject)metaData[key]).ToObject<T>();
-                return jsonStr;
+                return metaData == null ? default(T) : ((JObject)metaData[key]).ToObject<T>();
             }  catch { return default(T); } 
         }
         public List<T> GetDataList<T>(String key)

@@ -183,8 +183,7 @@ namespace App.Background
                             context.CandidateTable.AddRange(candidates);
                             context.SaveChanges();
                             cacheData(context.CandidateTable.ToList());
-                            JobResult r = new JobResult(true, StringTable.GetCachedString900(), null);
-                            return r;
+                            return new JobResult(true, StringTable.GetCachedString900(), null);
                         }
                     }, invokeHooks);
         }

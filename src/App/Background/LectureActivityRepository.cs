@@ -195,8 +195,7 @@ namespace App.Background {
               string materialCode = readtable.MaterialCode;
               if (groupOfMaterial.ContainsKey(materialCode)) {
                 ProgressSummary summary = summaries[groupOfMaterial[materialCode]];
-                int br = summary.ItemCount;
-                summary.ItemCount = br + 1;
+                summary.ItemCount = summary.ItemCount + 1;
                 summary.TotalCompletion = summary.TotalCompletion + readtable.CompletionLevel;
                 summary.TotalTimeSpent = summary.TotalTimeSpent + readtable.TimeSpent;
                 summary.TotalActiveTime = summary.TotalActiveTime + readtable.ActiveTimeSpent;
