@@ -412,9 +412,9 @@ namespace App.Background
                     if (webcam.GetLatestFrame() != null)
                     {
                         var frame = webcam.GetLatestFrame();
-                        if (frame.Width > 1020 || frame.Height > 1020)
+                        if (frame.Width > MaxSnapshotSize || frame.Height > MaxSnapshotSize)
                         {
-                            data[StringTable.GetCachedString1011()] = ImageExtensions.ImageToBase64(ImageExtensions.ResizeImage(frame, new Size(1020, 1020), true), false);
+                            data[StringTable.GetCachedString1011()] = ImageExtensions.ImageToBase64(ImageExtensions.ResizeImage(frame, new Size(MaxSnapshotSize, MaxSnapshotSize), true), false);
                         }
                         else
                         {
