@@ -58,7 +58,7 @@ namespace App.Background
             int textWidth = 0;
             if (!string.IsNullOrEmpty(Text))
             {
-                textWidth = Convert.ToInt32(TextRenderer.MeasureText(Text, ItemFont).Width);
+                textWidth = TextRenderer.MeasureText(Text, ItemFont).Width;
                 width += textWidth;
             }
             width += ItemPadding;
@@ -168,7 +168,7 @@ namespace App.Background
             int textWidth = 0;
             if (!string.IsNullOrEmpty(Text))
             {
-                textWidth = Convert.ToInt32(TextRenderer.MeasureText(Text, ItemFont).Width);
+                textWidth = TextRenderer.MeasureText(Text, ItemFont).Width;
                 width += textWidth;
             }
             width += ItemPadding;
@@ -255,7 +255,7 @@ namespace App.Background
             int textWidth = 0;
             if (!string.IsNullOrEmpty(Text))
             {
-                textWidth = Convert.ToInt32(TextRenderer.MeasureText(Text, ItemFont).Width);
+                textWidth = TextRenderer.MeasureText(Text, ItemFont).Width;
                 width += textWidth;
             }
             width += ItemPadding;
