@@ -31,7 +31,7 @@ namespace App.Background
         public void RequestRefresh(Dictionary<String, Object> data, Action<ApiResponse> completion) { Send(RefreshRequestPath, data, completion); }
         public void PreviewTest(Action<ApiResponse> completion)
         {
-            Dictionary<String, Object> data = new Dictionary<String, Object>(); ;
+            Dictionary<String, Object> data = new Dictionary<String, Object>();
             Send(TestPreviewPath, data, completion);
         }
         public void StartTest(String regno, Action<ApiResponse> completion)
