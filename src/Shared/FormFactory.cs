@@ -275,10 +275,10 @@ namespace Shared
             var modal = new ModalDialog{
                 Font = AppFonts.BaseFont
             };
-            modal.azi(modalSize);
-            modal.azj(iconSize);
-            modal.azi(ThemeColors.SelectionColor);
-            modal.azm(ThemeColors.TabBackColor);
+            modal.SetWidth(modalSize);
+            modal.SetIconSize(iconSize);
+            modal.SetHeaderColor(ThemeColors.SelectionColor);
+            modal.SetBodyColor(ThemeColors.TabBackColor);
             modal.Icon = AppBranding.AppIcon;
             return modal;
         }
@@ -337,7 +337,7 @@ namespace Shared
         public static void ShowMessageDialog(string message, string title, string actionText = "", Action callback = null, Form owner = null)
         {
             var modal = CreateModal(NiceViews.ModalSize.SMALL, NiceViews.ModalSize.MEDIUM);
-            modal.azi(
+            modal.AppendDisplayText(
                 message,
                 false,
                 ContentAlignment.MiddleCenter,
@@ -347,12 +347,12 @@ namespace Shared
                 StringTable.GetText0(),
                 null
             );
-            modal.azj(StringTable.GetText25());
-            if (!String.IsNullOrEmpty(actionText)) modal.azi(actionText, null, (sender, args) => { modal.bae(); callback?.Invoke(); }, StringTable.GetText0(), StringTable.GetText0()
+            modal.AppendCloseButton(StringTable.GetText25());
+            if (!String.IsNullOrEmpty(actionText)) modal.AppendDisplayButton(actionText, null, (sender, args) => { modal.Dismiss(); callback?.Invoke(); }, StringTable.GetText0(), StringTable.GetText0()
             );
-            modal.azi(title);
-            modal.azl(true);
-            modal.azm(callback == null);
+            modal.SetTitle(title);
+            modal.SetPopup(true);
+            modal.AllowClosing(callback == null);
             if (owner != null)
             {
                 modal.ShowDialog(owner);

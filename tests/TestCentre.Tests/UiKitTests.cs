@@ -101,7 +101,7 @@ namespace TestCentre.Tests
                 }
                 timer.Stop();
                 seenTitle = open.Text;
-                open.bae();
+                open.Dismiss();
             };
             timer.Start();
             FormFactory.ShowMessageDialog("Saved.", "Result");

@@ -204,7 +204,7 @@ namespace App.Background
         private void ShowInstructions()
         {
             var dialog = FormFactory.CreateModal(ModalSize.MEDIUM, ModalSize.LARGE);
-            dialog.azi(StringTable.GetCachedString1040(), false, ContentAlignment.TopLeft, 0f, 1f, false, StringTable.GetText0(), null);
+            dialog.AppendDisplayText(StringTable.GetCachedString1040(), false, ContentAlignment.TopLeft, 0f, 1f, false, StringTable.GetText0(), null);
 
             var keysPicture = new PictureBox
             {
@@ -213,11 +213,11 @@ namespace App.Background
                 Height = 200
             };
 
-            dialog.azi(keysPicture, 1f, false, StringTable.GetText0());
+            dialog.AppendDisplayControl(keysPicture, 1f, false, StringTable.GetText0());
 
-            dialog.azi(StringTable.GetCachedString1041(), true, ContentAlignment.TopLeft, 0f, 1f, false, StringTable.GetText0(), null);
-            dialog.azi(StringTable.GetCachedString1038());
-            dialog.azj(StringTable.GetText25());
+            dialog.AppendDisplayText(StringTable.GetCachedString1041(), true, ContentAlignment.TopLeft, 0f, 1f, false, StringTable.GetText0(), null);
+            dialog.SetTitle(StringTable.GetCachedString1038());
+            dialog.AppendCloseButton(StringTable.GetText25());
 
             dialog.ShowDialog(rootPanel.FindForm());
         }

@@ -353,12 +353,12 @@ namespace App.Background
                     return;
                 }
                 var modal = FormFactory.CreateModal(ModalSize.MEDIUM, ModalSize.MEDIUM);
-                modal.azi(reply.GetMessage(), false, ContentAlignment.MiddleCenter, 1f, 1f, false, GetText0(), default(Color?));
-                modal.azi(htk());
-                modal.azm(false);
-                modal.azi(hta(), (Image)null, (sender, _) =>
+                modal.AppendDisplayText(reply.GetMessage(), false, ContentAlignment.MiddleCenter, 1f, 1f, false, GetText0(), default(Color?));
+                modal.SetTitle(htk());
+                modal.AllowClosing(false);
+                modal.AppendDisplayButton(hta(), (Image)null, (sender, _) =>
                 {
-                    modal.bae();
+                    modal.Dismiss();
                     Upload(callback);
                 }, GetText0(), GetText0());
                 modal.ShowDialog();

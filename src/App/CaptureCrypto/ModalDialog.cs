@@ -44,7 +44,7 @@ namespace App.CaptureCrypto
             iconBox = new PictureBox { SizeMode = PictureBoxSizeMode.Zoom, Left = 8, Width = 32, Height = 32, Top = (HeaderHeight - 32) / 2 };
             titleLabel = new Label { AutoSize = false, ForeColor = Color.White, TextAlign = ContentAlignment.MiddleLeft, Top = 0, Height = HeaderHeight, Font = AppFonts.BaseFontBold };
             closeBox = new Label { Text = "X", AutoSize = false, Width = HeaderHeight, Height = HeaderHeight, TextAlign = ContentAlignment.MiddleCenter, ForeColor = Color.White, Cursor = Cursors.Hand, Font = AppFonts.BaseFontBold, Anchor = AnchorStyles.Top | AnchorStyles.Right };
-            closeBox.Click += (sender, e) => bae();
+            closeBox.Click += (sender, e) => Dismiss();
             header.Controls.Add(iconBox);
             header.Controls.Add(titleLabel);
             header.Controls.Add(closeBox);
@@ -84,7 +84,7 @@ namespace App.CaptureCrypto
         }
 
         // The dialog's width.
-        public void azi(ModalSize size)
+        public void SetWidth(ModalSize size)
         {
             int width;
             switch (size)
@@ -100,7 +100,7 @@ namespace App.CaptureCrypto
         }
 
         // The size of the icon in the header.
-        public void azj(ModalSize size)
+        public void SetIconSize(ModalSize size)
         {
             int side;
             switch (size)
@@ -118,13 +118,13 @@ namespace App.CaptureCrypto
         }
 
         // The header's colour.
-        public void azi(Color color)
+        public void SetHeaderColor(Color color)
         {
             header.BackColor = color;
         }
 
         // The colour behind the blocks.
-        public void azm(Color color)
+        public void SetBodyColor(Color color)
         {
             body.BackColor = color;
             buttonRow.BackColor = color;
@@ -142,7 +142,7 @@ namespace App.CaptureCrypto
         }
 
         // The title.
-        public void azi(string title)
+        public void SetTitle(string title)
         {
             Text = title;
             titleLabel.Text = title;
@@ -150,11 +150,11 @@ namespace App.CaptureCrypto
 
         public void AppendDisplayView(string title)
         {
-            azi(title);
+            SetTitle(title);
         }
 
         // A block of text; scrollable puts a long text in a box of its own with a scroll bar.
-        public void azi(string text, bool scrollable, ContentAlignment alignment, float spacing, float widthRatio, bool bold, string name, Color? foreColor)
+        public void AppendDisplayText(string text, bool scrollable, ContentAlignment alignment, float spacing, float widthRatio, bool bold, string name, Color? foreColor)
         {
             int width = Convert.ToInt32(ContentWidth * (widthRatio > 0 ? widthRatio : 1f));
             Font font = bold ? AppFonts.BaseFontBold : Font;
@@ -186,7 +186,7 @@ namespace App.CaptureCrypto
         }
 
         // A control of its own; unless keepWidth it takes widthRatio of the dialog's width.
-        public void azi(Control control, float widthRatio, bool keepWidth, string name)
+        public void AppendDisplayControl(Control control, float widthRatio, bool keepWidth, string name)
         {
             if (!keepWidth)
             {
@@ -200,7 +200,7 @@ namespace App.CaptureCrypto
         }
 
         // A button in the button row; its handler decides whether the dialog closes (bae).
-        public void azi(string text, Image image, EventHandler click, string name, string hint)
+        public void AppendDisplayButton(string text, Image image, EventHandler click, string name, string hint)
         {
             ImageButton button = CreateButton(text, image, ThemeColors.FocusColor);
             button.Name = name;
@@ -217,14 +217,14 @@ namespace App.CaptureCrypto
 
         public void AppendDisplayIconButtonLink(string text, Image image, EventHandler click, string name, string hint)
         {
-            azi(text, image, click, name, hint);
+            AppendDisplayButton(text, image, click, name, hint);
         }
 
         // A button that closes the dialog.
-        public void azj(string text)
+        public void AppendCloseButton(string text)
         {
             ImageButton button = CreateButton(text, null, ThemeColors.SecondaryGreyHover);
-            button.Click += (sender, e) => bae();
+            button.Click += (sender, e) => Dismiss();
             buttonRow.Controls.Add(button);
         }
 
@@ -261,18 +261,18 @@ namespace App.CaptureCrypto
         }
 
         // Popup: no window frame, the header is the only chrome.
-        public void azl(bool popup)
+        public void SetPopup(bool popup)
         {
             FormBorderStyle = popup ? FormBorderStyle.None : FormBorderStyle.FixedDialog;
         }
 
         public void MakeaPopup(bool popup)
         {
-            azl(popup);
+            SetPopup(popup);
         }
 
         // Whether the user may close the dialog other than by its buttons (close box, Escape, the window frame).
-        public void azm(bool closeable)
+        public void AllowClosing(bool closeable)
         {
             this.closeable = closeable;
             closeBox.Visible = closeable;
@@ -281,10 +281,10 @@ namespace App.CaptureCrypto
 
         public void SetCloseable(bool closeable)
         {
-            azm(closeable);
+            AllowClosing(closeable);
         }
 
-        public void bae()
+        public void Dismiss()
         {
             closingByCode = true;
             Close();
@@ -292,7 +292,7 @@ namespace App.CaptureCrypto
 
         public void CloseDialog()
         {
-            bae();
+            Dismiss();
         }
 
         void AddBlock(Control block, float spacing)
@@ -348,7 +348,7 @@ namespace App.CaptureCrypto
             base.OnKeyDown(e);
             if (e.KeyCode == Keys.Escape && closeable)
             {
-                bae();
+                Dismiss();
             }
         }
 
