@@ -46,19 +46,19 @@ namespace App.Background
         void CreateModal()
         {
             var dialog = new DocumentPanel(Host, true, true, true, false);
-            dialog.cyu(ThemeColors.WarningColor);
+            dialog.SetHeaderColor(ThemeColors.WarningColor);
             panel = dialog;
             slide = new SlideTransition(1, Transition.SlidePath.Horizontal, false);
-            panel.czb().Text = GetCachedString906();
-            panel.cyl = OnClose;
-            var padding = panel.cyy().Width / 6;
+            panel.TitleLabel().Text = GetCachedString906();
+            panel.CloseHandler = OnClose;
+            var padding = panel.Body().Width / 6;
             this.loginPanel = new FlowLayoutPanel()
             {
                 FlowDirection = FlowDirection.TopDown,
                 AutoSize = true,
                 AutoSizeMode = AutoSizeMode.GrowAndShrink,
             };
-            var width = panel.cyy().Width - 2 * padding;
+            var width = panel.Body().Width - 2 * padding;
             var field = FieldFactory.CreateTextField(GetCachedString885(), width, 100, 4);
             usernameField = field;
             var margin = new Padding(0, 0, 0, 8);
@@ -78,16 +78,16 @@ namespace App.Background
             prompt.Frame.Margin = margin;
             this.loginPanel.Controls.Add(prompt.Frame);
             this.loginPanel.Left = padding;
-            panel.cyy().Controls.Add(this.loginPanel);
-            this.loginPanel.Top = (panel.cyy().Height - this.loginPanel.Height) / 2;
-            var results = new CandidateResultPanel(panel.cyy().Width, panel.cyy().Height);
+            panel.Body().Controls.Add(this.loginPanel);
+            this.loginPanel.Top = (panel.Body().Height - this.loginPanel.Height) / 2;
+            var results = new CandidateResultPanel(panel.Body().Width, panel.Body().Height);
             results.IsBusy = true;
             resultPanel = results;
             resultPanel.Shown = OnShown;
             resultPanel.Finished = OnFinished;
             resultPanel.ResultSubmitted = OnResultSubmitted;
-            panel.cyk = OnBack;
-            panel.cya.Visible = false;
+            panel.BackHandler = OnBack;
+            panel.BackButton.Visible = false;
             field.TextEditor().Text = ClientSettings.DeviceToken;
         }
         bool ResultPanelShown()
@@ -157,7 +157,7 @@ namespace App.Background
                         return;
                     }
                     var template = new QuestionBank(answers.fsh());
-                    panel.czb().Text = testInfo.ExamTitle;
+                    panel.TitleLabel().Text = testInfo.ExamTitle;
                     resultPanel.LoadTest(testInfo, template, candInfo);
                     LastData();
                     ShowTemplate();
@@ -199,7 +199,7 @@ namespace App.Background
                         }
                     }
                 }
-                panel.czb().Text = testInfo.ExamTitle;
+                panel.TitleLabel().Text = testInfo.ExamTitle;
                 resultPanel.LoadTest(testInfo, template, candInfo);
                 return true;
 
@@ -245,7 +245,7 @@ namespace App.Background
         void ShowTemplate()
         {
             slide.SetDirection(1);
-            var animation = new TransitionRunner(panel.cyy(), resultPanel.Root, slide, OnResultsShown, null);
+            var animation = new TransitionRunner(panel.Body(), resultPanel.Root, slide, OnResultsShown, null);
             animation.Start();
         }
         void GoBack(bool isBackBtn = true)
@@ -258,16 +258,16 @@ namespace App.Background
             if (isBackBtn)
             {
                 slide.SetDirection(-1);
-                var animation = new TransitionRunner(panel.cyy(), loginPanel, slide, ResetInput, null);
+                var animation = new TransitionRunner(panel.Body(), loginPanel, slide, ResetInput, null);
                 animation.Start();
                 return;
             }
             passwordPrompt.Frame.Enabled = true;
-            panel.cya.Visible = false;
-            panel.czb().Text = GetCachedString906();
+            panel.BackButton.Visible = false;
+            panel.TitleLabel().Text = GetCachedString906();
             passwordPrompt.PasswordBox.Clear();
-            panel.cyy().Controls.Clear();
-            panel.cyy().Controls.Add(this.loginPanel);
+            panel.Body().Controls.Clear();
+            panel.Body().Controls.Add(this.loginPanel);
         }
         void OnShown()
         {
@@ -390,7 +390,7 @@ namespace App.Background
 
         public void Activate()
         {
-            panel.cyu(openTransition);
+            panel.ShowOverHost(openTransition);
             DeviceState.GetInstance().SetActive(true);
         }
         static ExamScreen instance;
@@ -412,7 +412,7 @@ namespace App.Background
         void OnResultsShown(object sender, EventArgs _)
         {
             ClientSettings.DeviceToken = username;
-            panel.cya.Visible = true;
+            panel.BackButton.Visible = true;
             passwordPrompt.PasswordBox.Clear();
             if (resultPanel.Session.cdm() > 0)
             {
@@ -424,8 +424,8 @@ namespace App.Background
         void ResetInput(object sender, EventArgs _)
         {
             passwordPrompt.Frame.Enabled = true;
-            panel.cya.Visible = false;
-            panel.czb().Text = GetCachedString906();
+            panel.BackButton.Visible = false;
+            panel.TitleLabel().Text = GetCachedString906();
             passwordPrompt.PasswordBox.Clear();
         }
     }

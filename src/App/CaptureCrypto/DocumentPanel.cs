@@ -21,9 +21,9 @@ namespace App.CaptureCrypto
         readonly Panel body;
         readonly Panel page;
 
-        public Label cya;
-        public EventHandler cyl;
-        public EventHandler cyk;
+        public Label BackButton;
+        public EventHandler CloseHandler;
+        public EventHandler BackHandler;
 
         public DocumentPanel(Control host, bool showTitle, bool showClose, bool showBack, bool showNow)
         {
@@ -33,10 +33,10 @@ namespace App.CaptureCrypto
             page = new Panel { Size = Size };
 
             header = new Panel { Left = 0, Top = 0, Width = Width, Height = HeaderHeight, BackColor = ThemeColors.SecondaryGrey, Anchor = AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right };
-            cya = HeaderButton("<", showBack);
-            cya.Left = 0;
-            cya.Anchor = AnchorStyles.Left | AnchorStyles.Top;
-            cya.Click += (sender, e) => cyk?.Invoke(this, e);
+            BackButton = HeaderButton("<", showBack);
+            BackButton.Left = 0;
+            BackButton.Anchor = AnchorStyles.Left | AnchorStyles.Top;
+            BackButton.Click += (sender, e) => BackHandler?.Invoke(this, e);
             closeButton = HeaderButton("X", showClose);
             closeButton.Left = header.Width - closeButton.Width;
             closeButton.Anchor = AnchorStyles.Right | AnchorStyles.Top;
@@ -55,7 +55,7 @@ namespace App.CaptureCrypto
                 Anchor = AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right
             };
             header.Controls.Add(title);
-            header.Controls.Add(cya);
+            header.Controls.Add(BackButton);
             header.Controls.Add(closeButton);
 
             body = new Panel { Left = 0, Top = HeaderHeight, Width = Width, Height = Math.Max(0, Height - HeaderHeight), Anchor = AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right | AnchorStyles.Bottom };
@@ -66,7 +66,7 @@ namespace App.CaptureCrypto
 
             if (showNow)
             {
-                cyu((Transition)null);
+                ShowOverHost((Transition)null);
             }
         }
 
@@ -88,13 +88,13 @@ namespace App.CaptureCrypto
         }
 
         // The header's colour.
-        public void cyu(Color color)
+        public void SetHeaderColor(Color color)
         {
             header.BackColor = color;
         }
 
         // Shows the page over the host.
-        public void cyu(Transition transition)
+        public void ShowOverHost(Transition transition)
         {
             if (Parent != host)
             {
@@ -108,19 +108,19 @@ namespace App.CaptureCrypto
             }
         }
 
-        public Label czb()
+        public Label TitleLabel()
         {
             return title;
         }
 
-        public Panel cyy()
+        public Panel Body()
         {
             return body;
         }
 
         void Close(EventArgs e)
         {
-            cyl?.Invoke(this, e);
+            CloseHandler?.Invoke(this, e);
             if (Parent == host)
             {
                 host.Controls.Remove(this);
