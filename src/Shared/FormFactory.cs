@@ -53,18 +53,18 @@ namespace Shared
                 Top = top,
                 Height = buttonHeight,
             };
-            label.bla(buttonHeight / 2);
+            label.SetCornerRadius(buttonHeight / 2);
             label.Width = buttonWidth;
             label.Text = text;
-            label.bky( color);
+            label.SetFillColor( color);
             label.Font = AppFonts.BaseFont;
             label.ForeColor = ImageExtensions.PickContrastColor(color, null, null);
             label.Cursor = Cursors.Hand;
             label.TextAlign = ContentAlignment.MiddleLeft;
             label.ImageAlign = ContentAlignment.MiddleLeft;
-            label.bky(ButtonPadding + 2);
-            label.bkz(2);
-            label.bky(true);
+            label.SetInnerPadding(ButtonPadding + 2);
+            label.SetImageGap(2);
+            label.SetHoverEffect(true);
 
             if(!(image == null)){
                 label.Image = ImageExtensions.TintImage(image, label.ForeColor);

@@ -149,10 +149,10 @@ namespace App.Background
 
             startButton = FormFactory.CreateClickableLabel(StringTable.GetCachedString1035(), 160, 32, 0, 0, null, Resources.play);
             startButton.TextAlign = ContentAlignment.MiddleCenter;
-            startButton.bky(false);
+            startButton.SetHoverEffect(false);
             startButton.Left = (width - startButton.Width) / 2;
             startButton.Top = nameLabel.Bottom + 8;
-            startButton.bky(ThemeColors.FocusColor);
+            startButton.SetFillColor(ThemeColors.FocusColor);
             startButton.Click += OnStartClick;
             centerPanel.Controls.Add(startButton);
         }
@@ -167,9 +167,9 @@ namespace App.Background
             instructionsButton = FormFactory.CreateClickableLabel(StringTable.GetCachedString1038(), 160, 40, 0, 0, null, Resources.instruction);
             instructionsButton.Left = (width - instructionsButton.Width) / 2;
             instructionsButton.Top = 16 + timeLeftLabel.Bottom;
-            instructionsButton.bky(ThemeColors.SuccessColor);
+            instructionsButton.SetFillColor(ThemeColors.SuccessColor);
             instructionsButton.TextAlign = ContentAlignment.MiddleCenter;
-            instructionsButton.bky(false);
+            instructionsButton.SetHoverEffect(false);
             rightPanel.Controls.Add(instructionsButton);
 
             instructionsButton.Click += OnInstructionsClick;

@@ -40,30 +40,30 @@ namespace App.CaptureCrypto
             Invalidate();
         }
 
-        public void bla(int radius)
+        public void SetCornerRadius(int radius)
         {
             setMask(radius);
         }
 
-        public void bky(Color color)
+        public void SetFillColor(Color color)
         {
             fillColor = color;
             Invalidate();
         }
 
-        public void bky(int padding)
+        public void SetInnerPadding(int padding)
         {
             innerPadding = padding;
             Invalidate();
         }
 
-        public void bky(bool enabled)
+        public void SetHoverEffect(bool enabled)
         {
             hoverEffect = enabled;
             Invalidate();
         }
 
-        public void bkz(int gap)
+        public void SetImageGap(int gap)
         {
             imageGap = gap;
             Invalidate();

@@ -313,8 +313,8 @@ namespace App.CaptureCrypto
                 Cursor = Cursors.Hand,
                 Margin = new Padding(4, 0, 4, 0)
             };
-            button.bky(color);
-            button.bla(6);
+            button.SetFillColor(color);
+            button.SetCornerRadius(6);
             if (image != null)
             {
                 button.Image = ImageExtensions.ResizeImage(ImageExtensions.TintImage(image, button.ForeColor), new Size(20, 20), true);
