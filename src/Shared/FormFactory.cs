@@ -28,7 +28,7 @@ namespace Shared
                 Font = AppFonts.BaseFontBold,
                 ForeColor = ThemeColors.DarkGrayShade
             };
-            divider.aso(ThemeColors.AccentColor);
+            divider.SetLineColor(ThemeColors.AccentColor);
             divider.Text = text;
             divider.Width = width;
             divider.Height = StandardHeight;
@@ -285,14 +285,14 @@ namespace Shared
         public static PercentSplitBox CreateOverlayLabel(Control parent, string text, int width, int offset, int left = NoOffset)
         {
             PercentSplitBox box = new PercentSplitBox(parent);
-            box.ase(offset);
+            box.SetPercent(offset);
             box.Text = text;
             box.Font = AppFonts.BaseFont;
             box.ForeColor = ThemeColors.SecondaryGreyHover;
             box.Width = width;
             box.Height = 36;
-            box.asf(OverlayPadding);
-            box.asd(ThemeColors.SecondaryGrey);
+            box.SetTextPadding(OverlayPadding);
+            box.SetSplitColor(ThemeColors.SecondaryGrey);
             box.Margin = new Padding(ButtonPadding);
             box.Left = left;
             return box;
@@ -444,7 +444,7 @@ namespace Shared
                 Text = text,
                 ForeColor = foreColor
             };
-            badge.bcq(color);
+            badge.SetBadgeColor(color);
             badge.Font = font;
             badge.Width = Convert.ToInt32(textSize.Width + (textSize.Height * 2));
             badge.Height = Convert.ToInt32(textSize.Height) + 8;

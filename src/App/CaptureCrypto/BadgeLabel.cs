@@ -17,7 +17,7 @@ namespace App.CaptureCrypto
             BackColor = Color.Transparent;
         }
 
-        public void bcq(Color color)
+        public void SetBadgeColor(Color color)
         {
             badgeColor = color;
             Invalidate();

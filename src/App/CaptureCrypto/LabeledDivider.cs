@@ -19,7 +19,7 @@ namespace App.CaptureCrypto
             SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw, true);
         }
 
-        public void aso(Color color)
+        public void SetLineColor(Color color)
         {
             LineColor = color;
             Invalidate();

@@ -21,19 +21,19 @@ namespace App.CaptureCrypto
             BringToFront();
         }
 
-        public void ase(int percent)
+        public void SetPercent(int percent)
         {
             this.percent = Math.Max(0, Math.Min(100, percent));
             Invalidate();
         }
 
-        public void asf(int padding)
+        public void SetTextPadding(int padding)
         {
             textPadding = padding;
             Invalidate();
         }
 
-        public void asd(Color color)
+        public void SetSplitColor(Color color)
         {
             splitColor = color;
             Invalidate();
