@@ -18,39 +18,39 @@ namespace App.CaptureCrypto
 		{
 		}
 		
-		protected override void OnMouseEnter(EventArgs p)
+		protected override void OnMouseEnter(EventArgs e)
 		{
 			if (!hoverEnabled || crossed)
 			{
-				base.OnMouseEnter(p);
+				base.OnMouseEnter(e);
 				return;
 			}
 			hovered = true;
 			Invalidate();
-			base.OnMouseEnter(p);
+			base.OnMouseEnter(e);
 		}
 		
-		protected override void OnMouseLeave(EventArgs p)
+		protected override void OnMouseLeave(EventArgs e)
 		{
 			if (!hoverEnabled || crossed)
 			{
-				base.OnMouseLeave(p);
+				base.OnMouseLeave(e);
 				return;
 			}
 			hovered = false;
 			Invalidate();
-			base.OnMouseLeave(p);
+			base.OnMouseLeave(e);
 		}
 		
-		protected override void OnPaint(PaintEventArgs p)
+		protected override void OnPaint(PaintEventArgs e)
 		{
-			base.OnPaint(p);
-			DrawButton(p.Graphics);
+			base.OnPaint(e);
+			DrawButton(e.Graphics);
 		}
 		
-		private void DrawButton(Graphics p)
+		private void DrawButton(Graphics g)
 		{
-			p.SmoothingMode = SmoothingMode.AntiAlias;
+			g.SmoothingMode = SmoothingMode.AntiAlias;
 			Rectangle bounds = new Rectangle(0, 0, Width, Height);
 			int side = Math.Min(Width, Height);
 			Rectangle square = new Rectangle((Width - side) / 2, (Height - side) / 2, side, side);
@@ -58,21 +58,21 @@ namespace App.CaptureCrypto
 			Pen pen = new Pen(borderColor);
 			pen.Width = 2f;
 			pen.Alignment = PenAlignment.Inset;
-			p.FillEllipse(brush, bounds);
-			p.DrawEllipse(pen, bounds);
+			g.FillEllipse(brush, bounds);
+			g.DrawEllipse(pen, bounds);
 			if (image != null)
 			{
 				int inset = Convert.ToInt32((double)side / 2.0 * (1.0 - 1.0 / Math.Sqrt(2.0)));
 				Rectangle imageBounds = new Rectangle(square.X + inset, square.Y + inset, square.Width - 2 * inset, square.Height - 2 * inset);
-				ImageExtensions.DrawImageFit(p, image, imageBounds);
+				ImageExtensions.DrawImageFit(g, image, imageBounds);
 			}
-			DrawCaption(p);
-			DrawCross(p, square);
+			DrawCaption(g);
+			DrawCross(g, square);
 			brush.Dispose();
 			pen.Dispose();
 		}
 		
-		private void DrawCross(Graphics p, Rectangle bounds)
+		private void DrawCross(Graphics g, Rectangle bounds)
 		{
 			if (!crossed)
 			{
@@ -85,19 +85,19 @@ namespace App.CaptureCrypto
 			Point bottomRight = new Point(bounds.X + bounds.Width, bounds.Y + bounds.Height);
 			Point bottomLeft = new Point(bounds.X, bounds.Y + bounds.Height);
 			Point topRight = new Point(bounds.X + bounds.Width, bounds.Y);
-			p.DrawLine(pen, topLeft, bottomRight);
-			p.DrawLine(pen, bottomLeft, topRight);
+			g.DrawLine(pen, topLeft, bottomRight);
+			g.DrawLine(pen, bottomLeft, topRight);
 			pen.Dispose();
 		}
 		
-		private void DrawCaption(Graphics p)
+		private void DrawCaption(Graphics g)
 		{
 			if (Text.Length == 0)
 			{
 				return;
 			}
 			Rectangle bounds = new Rectangle(0, 0, Width, Height);
-			TextRenderer.DrawText(p, Text, Font, bounds, ForeColor, Color.Transparent, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+			TextRenderer.DrawText(g, Text, Font, bounds, ForeColor, Color.Transparent, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
 		}
 
 		public bool GetCrossed()
@@ -105,9 +105,9 @@ namespace App.CaptureCrypto
 			return crossed;
 		}
 
-		public void SetCrossed(bool p)
+		public void SetCrossed(bool value)
 		{
-			crossed = p;
+			crossed = value;
 			if (crossed)
 			{
 				hovered = false;
@@ -121,9 +121,9 @@ namespace App.CaptureCrypto
 			return hoverEnabled;
 		}
 
-		public void SetHoverEnabled(bool p)
+		public void SetHoverEnabled(bool value)
 		{
-			hoverEnabled = p;
+			hoverEnabled = value;
 			hovered = false;
 			Invalidate();
 		}
@@ -133,9 +133,9 @@ namespace App.CaptureCrypto
 			return fillColor;
 		}
 
-		public void SetFillColor(Color p)
+		public void SetFillColor(Color value)
 		{
-			fillColor = p;
+			fillColor = value;
 		}
 
 		public Color GetBorderColor()
@@ -143,9 +143,9 @@ namespace App.CaptureCrypto
 			return borderColor;
 		}
 
-		public void SetBorderColor(Color p)
+		public void SetBorderColor(Color value)
 		{
-			borderColor = p;
+			borderColor = value;
 		}
 
 		public Color GetHoverFillColor()
@@ -153,9 +153,9 @@ namespace App.CaptureCrypto
 			return hoverFillColor;
 		}
 
-		public void SetHoverFillColor(Color p)
+		public void SetHoverFillColor(Color value)
 		{
-			hoverFillColor = p;
+			hoverFillColor = value;
 		}
 
 		public Image GetImage()
@@ -163,9 +163,9 @@ namespace App.CaptureCrypto
 			return image;
 		}
 
-		public void SetImage(Image p)
+		public void SetImage(Image value)
 		{
-			image = p;
+			image = value;
 		}
 	}
 }

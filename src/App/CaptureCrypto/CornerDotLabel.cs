@@ -13,26 +13,26 @@ namespace App.CaptureCrypto
 		{
 		}
 		
-		protected override void OnPaint(PaintEventArgs p)
+		protected override void OnPaint(PaintEventArgs e)
 		{
-			base.OnPaint(p);
-			DrawDots(p.Graphics);
+			base.OnPaint(e);
+			DrawDots(e.Graphics);
 		}
 		
-		private void DrawDots(Graphics p)
+		private void DrawDots(Graphics g)
 		{
-			p.SmoothingMode = SmoothingMode.AntiAlias;
-			p.InterpolationMode = InterpolationMode.HighQualityBicubic;
+			g.SmoothingMode = SmoothingMode.AntiAlias;
+			g.InterpolationMode = InterpolationMode.HighQualityBicubic;
 			int diameter = dotRadius * 2;
 			Rectangle topLeft = new Rectangle(dotMargin, dotMargin, diameter, diameter);
 			Rectangle topRight = new Rectangle(Width - diameter - dotMargin, dotMargin, diameter, diameter);
 			Rectangle bottomRight = new Rectangle(Width - diameter - dotMargin, Height - diameter - dotMargin, diameter, diameter);
 			Rectangle bottomLeft = new Rectangle(dotMargin, Height - diameter - dotMargin, diameter, diameter);
 			SolidBrush brush = new SolidBrush(dotColor);
-			p.FillEllipse(brush, topLeft);
-			p.FillEllipse(brush, topRight);
-			p.FillEllipse(brush, bottomRight);
-			p.FillEllipse(brush, bottomLeft);
+			g.FillEllipse(brush, topLeft);
+			g.FillEllipse(brush, topRight);
+			g.FillEllipse(brush, bottomRight);
+			g.FillEllipse(brush, bottomLeft);
 			brush.Dispose();
 		}
 
@@ -41,9 +41,9 @@ namespace App.CaptureCrypto
 			return dotRadius;
 		}
 
-		public void SetDotRadius(int p)
+		public void SetDotRadius(int value)
 		{
-			dotRadius = p;
+			dotRadius = value;
 			Invalidate();
 		}
 
@@ -52,9 +52,9 @@ namespace App.CaptureCrypto
 			return dotMargin;
 		}
 
-		public void SetMargin(int p)
+		public void SetMargin(int value)
 		{
-			dotMargin = p;
+			dotMargin = value;
 			Invalidate();
 		}
 
@@ -63,9 +63,9 @@ namespace App.CaptureCrypto
 			return dotColor;
 		}
 
-		public void SetDotColor(Color p)
+		public void SetDotColor(Color value)
 		{
-			dotColor = p;
+			dotColor = value;
 			Invalidate();
 		}
 	}

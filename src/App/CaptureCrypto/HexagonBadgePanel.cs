@@ -27,50 +27,50 @@ namespace App.CaptureCrypto
 		{
 		}
 		
-		protected override void OnTextChanged(EventArgs p)
+		protected override void OnTextChanged(EventArgs e)
 		{
 			Invalidate();
-			base.OnTextChanged(p);
+			base.OnTextChanged(e);
 		}
 		
-		protected override void OnMouseEnter(EventArgs p)
+		protected override void OnMouseEnter(EventArgs e)
 		{
 			if (!hoverEnabled)
 			{
-				base.OnMouseEnter(p);
+				base.OnMouseEnter(e);
 				return;
 			}
 			currentColor = hoverColor;
 			Redraw();
-			base.OnMouseEnter(p);
+			base.OnMouseEnter(e);
 		}
 		
-		protected override void OnMouseLeave(EventArgs p)
+		protected override void OnMouseLeave(EventArgs e)
 		{
 			if (!hoverEnabled)
 			{
-				base.OnMouseLeave(p);
+				base.OnMouseLeave(e);
 				return;
 			}
 			currentColor = normalColor;
 			Redraw();
-			base.OnMouseLeave(p);
+			base.OnMouseLeave(e);
 		}
 		
-		protected override void OnPaint(PaintEventArgs p)
+		protected override void OnPaint(PaintEventArgs e)
 		{
-			base.OnPaint(p);
-			DrawBadge(p.Graphics);
+			base.OnPaint(e);
+			DrawBadge(e.Graphics);
 		}
 		
-		private void DrawBadge(Graphics p)
+		private void DrawBadge(Graphics g)
 		{
 			if (hideOutline)
 			{
 				return;
 			}
-			p.SmoothingMode = SmoothingMode.AntiAlias;
-			p.InterpolationMode = InterpolationMode.HighQualityBicubic;
+			g.SmoothingMode = SmoothingMode.AntiAlias;
+			g.InterpolationMode = InterpolationMode.HighQualityBicubic;
 			Pen pen = new Pen(borderColor);
 			pen.Width = (float)borderWidth;
 			pen.Alignment = PenAlignment.Inset;
@@ -78,11 +78,11 @@ namespace App.CaptureCrypto
 			int middle = (Height - 1) / 2;
 			if (leftInset >= 2)
 			{
-				p.DrawLine(pen, new Point(0, middle), new Point(leftInset, middle));
+				g.DrawLine(pen, new Point(0, middle), new Point(leftInset, middle));
 			}
 			if (rightInset >= 2)
 			{
-				p.DrawLine(pen, new Point(Width - rightInset, middle), new Point(Width, middle));
+				g.DrawLine(pen, new Point(Width - rightInset, middle), new Point(Width, middle));
 			}
 			int slant = Convert.ToInt32((double)middle * Math.Tan((double)slantAngle * 3.141592653589793 / 180.0));
 			List<Point> points = new List<Point>();
@@ -101,15 +101,15 @@ namespace App.CaptureCrypto
 			{
 				(SurroundColor.IsEmpty ? ControlPaint.Dark(currentColor, 0.2f) : SurroundColor)
 			};
-			p.FillPolygon(brush, points.ToArray());
-			p.DrawPolygon(pen, points.ToArray());
-			DrawCaption(p, new Rectangle(leftInset + slant, 0, innerWidth - 2 * slant, Height));
+			g.FillPolygon(brush, points.ToArray());
+			g.DrawPolygon(pen, points.ToArray());
+			DrawCaption(g, new Rectangle(leftInset + slant, 0, innerWidth - 2 * slant, Height));
 			path.Dispose();
 			pen.Dispose();
 			brush.Dispose();
 		}
 		
-		private void DrawCaption(Graphics p, Rectangle bounds)
+		private void DrawCaption(Graphics g, Rectangle bounds)
 		{
 			if (Text.Length == 0)
 			{
@@ -117,22 +117,22 @@ namespace App.CaptureCrypto
 			}
 			if (letterIndex < 0)
 			{
-				TextRenderer.DrawText(p, Text, Font, bounds, ForeColor, Color.Transparent, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.WordBreak);
+				TextRenderer.DrawText(g, Text, Font, bounds, ForeColor, Color.Transparent, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.WordBreak);
 				return;
 			}
 			string prefix = char.ConvertFromUtf32(letterIndex + 65) + StringTable.GetText80();
 			int prefixWidth = TextRenderer.MeasureText(prefix, Font).Width;
 			Rectangle prefixBounds = new Rectangle(bounds.X, bounds.Y, prefixWidth, bounds.Height);
 			bounds = new Rectangle(bounds.X + prefixWidth, bounds.Y, bounds.Width - prefixWidth, bounds.Height);
-			TextRenderer.DrawText(p, prefix, Font, prefixBounds, letterColor, Color.Transparent, TextFormatFlags.VerticalCenter);
-			TextRenderer.DrawText(p, Text, Font, bounds, ForeColor, Color.Transparent, TextFormatFlags.VerticalCenter | TextFormatFlags.WordBreak);
+			TextRenderer.DrawText(g, prefix, Font, prefixBounds, letterColor, Color.Transparent, TextFormatFlags.VerticalCenter);
+			TextRenderer.DrawText(g, Text, Font, bounds, ForeColor, Color.Transparent, TextFormatFlags.VerticalCenter | TextFormatFlags.WordBreak);
 		}
 		
 		private void Redraw()
 		{
-			Graphics p = CreateGraphics();
-			DrawBadge(p);
-			p.Dispose();
+			Graphics g = CreateGraphics();
+			DrawBadge(g);
+			g.Dispose();
 		}
 
 		public bool GetHideOutline()
@@ -140,10 +140,10 @@ namespace App.CaptureCrypto
 			return hideOutline;
 		}
 
-		public void SetHideOutline(bool p)
+		public void SetHideOutline(bool value)
 		{
-			hideOutline = p;
-			if (p)
+			hideOutline = value;
+			if (value)
 			{
 				currentColor = normalColor;
 			}
@@ -155,9 +155,9 @@ namespace App.CaptureCrypto
 			return hoverEnabled;
 		}
 
-		public void SetHoverEnabled(bool p)
+		public void SetHoverEnabled(bool value)
 		{
-			hoverEnabled = p;
+			hoverEnabled = value;
 			currentColor = normalColor;
 			Invalidate();
 		}
@@ -167,9 +167,9 @@ namespace App.CaptureCrypto
 			return letterIndex;
 		}
 
-		public void SetLetterIndex(int p)
+		public void SetLetterIndex(int value)
 		{
-			letterIndex = p;
+			letterIndex = value;
 		}
 
 		public int GetSlantAngle()
@@ -177,9 +177,9 @@ namespace App.CaptureCrypto
 			return slantAngle;
 		}
 
-		public void SetSlantAngle(int p)
+		public void SetSlantAngle(int value)
 		{
-			slantAngle = p;
+			slantAngle = value;
 		}
 
 		public int GetBorderWidth()
@@ -187,9 +187,9 @@ namespace App.CaptureCrypto
 			return borderWidth;
 		}
 
-		public void SetBorderWidth(int p)
+		public void SetBorderWidth(int value)
 		{
-			borderWidth = p;
+			borderWidth = value;
 		}
 
 		public int GetLeftInset()
@@ -197,9 +197,9 @@ namespace App.CaptureCrypto
 			return leftInset;
 		}
 
-		public void SetLeftInset(int p)
+		public void SetLeftInset(int value)
 		{
-			leftInset = p;
+			leftInset = value;
 		}
 
 		public int GetRightInset()
@@ -207,9 +207,9 @@ namespace App.CaptureCrypto
 			return rightInset;
 		}
 
-		public void SetRightInset(int p)
+		public void SetRightInset(int value)
 		{
-			rightInset = p;
+			rightInset = value;
 		}
 
 		public Color GetBorderColor()
@@ -217,9 +217,9 @@ namespace App.CaptureCrypto
 			return borderColor;
 		}
 
-		public void SetBorderColor(Color p)
+		public void SetBorderColor(Color value)
 		{
-			borderColor = p;
+			borderColor = value;
 		}
 
 		public Color GetNormalColor()
@@ -227,9 +227,9 @@ namespace App.CaptureCrypto
 			return normalColor;
 		}
 
-		public void SetNormalColor(Color p)
+		public void SetNormalColor(Color value)
 		{
-			normalColor = p;
+			normalColor = value;
 			currentColor = normalColor;
 			Invalidate();
 		}
@@ -239,9 +239,9 @@ namespace App.CaptureCrypto
 			return hoverColor;
 		}
 
-		public void SetHoverColor(Color p)
+		public void SetHoverColor(Color value)
 		{
-			hoverColor = p;
+			hoverColor = value;
 		}
 
 		public Color GetLetterColor()
@@ -249,9 +249,9 @@ namespace App.CaptureCrypto
 			return letterColor;
 		}
 
-		public void SetLetterColor(Color p)
+		public void SetLetterColor(Color value)
 		{
-			letterColor = p;
+			letterColor = value;
 		}
 
 		public int GetInnerWidth()
