@@ -23,22 +23,22 @@ namespace App.CaptureCrypto
 		{
 		}
 		
-		protected override void OnPaint(PaintEventArgs p)
+		protected override void OnPaint(PaintEventArgs e)
 		{
-			base.OnPaint(p);
-			DrawList(p.Graphics);
+			base.OnPaint(e);
+			DrawList(e.Graphics);
 		}
 		
-		private void DrawList(Graphics p)
+		private void DrawList(Graphics g)
 		{
-			p.SmoothingMode = SmoothingMode.AntiAlias;
-			p.InterpolationMode = InterpolationMode.HighQualityBicubic;
+			g.SmoothingMode = SmoothingMode.AntiAlias;
+			g.InterpolationMode = InterpolationMode.HighQualityBicubic;
 			SolidBrush brush = new SolidBrush(backgroundColor);
 			Pen pen = new Pen(borderColor);
 			pen.Width = (float)borderWidth;
 			pen.Alignment = PenAlignment.Inset;
-			p.FillRectangle(brush, new Rectangle(0, 0, Width, Height));
-			p.DrawRectangle(pen, new Rectangle(0, 0, Width, Height));
+			g.FillRectangle(brush, new Rectangle(0, 0, Width, Height));
+			g.DrawRectangle(pen, new Rectangle(0, 0, Width, Height));
 			brush.Dispose();
 			pen.Dispose();
 			int count = items.Count;
@@ -46,16 +46,16 @@ namespace App.CaptureCrypto
 			{
 				if (reversed)
 				{
-					DrawItem(p, count - row - 1, row);
+					DrawItem(g, count - row - 1, row);
 				}
 				else
 				{
-					DrawItem(p, row, row);
+					DrawItem(g, row, row);
 				}
 			}
 		}
 		
-		private void DrawItem(Graphics p, int index, int row)
+		private void DrawItem(Graphics g, int index, int row)
 		{
 			int numberWidth = TextRenderer.MeasureText(items.Count.ToString(), Font).Width;
 			int rowHeight = (Height - 2 * borderWidth) / items.Count;
@@ -75,13 +75,13 @@ namespace App.CaptureCrypto
 			{
 				SolidBrush highlightBrush = new SolidBrush(highlightColor);
 				GraphicsPath highlightPath = ImageExtensions.CreateRoundedRectangleCorners(new Rectangle(borderWidth + 2, top, innerWidth - 4, rowHeight), cornerRadius, true, true, true, true);
-				p.FillPath(highlightBrush, highlightPath);
+				g.FillPath(highlightBrush, highlightPath);
 				highlightBrush.Dispose();
 				highlightPath.Dispose();
 			}
-			TextRenderer.DrawText(p, (index + 1).ToString(), Font, numberBounds, textColor, Color.Transparent, TextFormatFlags.VerticalCenter);
-			p.FillEllipse(dotBrush, dotBounds);
-			TextRenderer.DrawText(p, items[index], Font, textBounds, textColor, Color.Transparent, TextFormatFlags.VerticalCenter);
+			TextRenderer.DrawText(g, (index + 1).ToString(), Font, numberBounds, textColor, Color.Transparent, TextFormatFlags.VerticalCenter);
+			g.FillEllipse(dotBrush, dotBounds);
+			TextRenderer.DrawText(g, items[index], Font, textBounds, textColor, Color.Transparent, TextFormatFlags.VerticalCenter);
 			dotBrush.Dispose();
 		}
 
@@ -90,9 +90,9 @@ namespace App.CaptureCrypto
 			return reversed;
 		}
 
-		public void SetReversed(bool p)
+		public void SetReversed(bool value)
 		{
-			reversed = p;
+			reversed = value;
 		}
 
 		public Color GetSelectedTextColor()
@@ -100,9 +100,9 @@ namespace App.CaptureCrypto
 			return selectedTextColor;
 		}
 
-		public void SetSelectedTextColor(Color p)
+		public void SetSelectedTextColor(Color value)
 		{
-			selectedTextColor = p;
+			selectedTextColor = value;
 		}
 
 		public Color GetHighlightColor()
@@ -110,9 +110,9 @@ namespace App.CaptureCrypto
 			return highlightColor;
 		}
 
-		public void SetHighlightColor(Color p)
+		public void SetHighlightColor(Color value)
 		{
-			highlightColor = p;
+			highlightColor = value;
 		}
 
 		public Color GetBorderColor()
@@ -120,9 +120,9 @@ namespace App.CaptureCrypto
 			return borderColor;
 		}
 
-		public void SetBorderColor(Color p)
+		public void SetBorderColor(Color value)
 		{
-			borderColor = p;
+			borderColor = value;
 		}
 
 		public Color GetBackColor()
@@ -130,9 +130,9 @@ namespace App.CaptureCrypto
 			return backgroundColor;
 		}
 
-		public void SetBackColor(Color p)
+		public void SetBackColor(Color value)
 		{
-			backgroundColor = p;
+			backgroundColor = value;
 		}
 
 		public int GetSelectedIndex()
@@ -140,9 +140,9 @@ namespace App.CaptureCrypto
 			return selectedIndex;
 		}
 
-		public void SetSelectedIndex(int p)
+		public void SetSelectedIndex(int value)
 		{
-			selectedIndex = p;
+			selectedIndex = value;
 			Invalidate();
 		}
 
@@ -151,9 +151,9 @@ namespace App.CaptureCrypto
 			return markedIndices;
 		}
 
-		public void SetItems(List<int> p)
+		public void SetMarkedIndices(List<int> value)
 		{
-			markedIndices = p;
+			markedIndices = value;
 		}
 
 		public List<string> GetItems()
@@ -161,9 +161,9 @@ namespace App.CaptureCrypto
 			return items;
 		}
 
-		public void SetItems(List<string> p)
+		public void SetItems(List<string> value)
 		{
-			items = p;
+			items = value;
 			Invalidate();
 		}
 	}

@@ -16,13 +16,13 @@ namespace App.CaptureCrypto
 		{
 		}
 		
-		protected override void OnPaint(PaintEventArgs p)
+		protected override void OnPaint(PaintEventArgs e)
 		{
-			base.OnPaint(p);
-			DrawTriangle(p.Graphics);
+			base.OnPaint(e);
+			DrawTriangle(e.Graphics);
 		}
 		
-		private void DrawTriangle(Graphics p)
+		private void DrawTriangle(Graphics g)
 		{
 			PointF[] outline = new PointF[]
 			{
@@ -35,9 +35,9 @@ namespace App.CaptureCrypto
 				outline = ImageExtensions.TranslatePoints(ImageExtensions.MirrorPoints(outline, new PointF(0f, 0f), 1), new PointF((float)Width, 0f));
 			}
 			SolidBrush backBrush = new SolidBrush(backgroundColor);
-			p.SmoothingMode = SmoothingMode.AntiAlias;
-			p.InterpolationMode = InterpolationMode.HighQualityBicubic;
-			p.FillPolygon(backBrush, outline);
+			g.SmoothingMode = SmoothingMode.AntiAlias;
+			g.InterpolationMode = InterpolationMode.HighQualityBicubic;
+			g.FillPolygon(backBrush, outline);
 			if (value > minimum)
 			{
 				int barWidth = (value - minimum) * Width / (maximum - minimum);
@@ -53,21 +53,21 @@ namespace App.CaptureCrypto
 					barPoints = ImageExtensions.TranslatePoints(ImageExtensions.MirrorPoints(barPoints, new PointF(0f, 0f), 1), new PointF((float)Width, 0f));
 				}
 				SolidBrush barBrush = new SolidBrush(barColor);
-				p.FillPolygon(barBrush, barPoints);
+				g.FillPolygon(barBrush, barPoints);
 				barBrush.Dispose();
 			}
-			DrawLabel(p);
+			DrawLabel(g);
 			backBrush.Dispose();
 		}
 		
-		private void DrawLabel(Graphics p)
+		private void DrawLabel(Graphics g)
 		{
 			Rectangle bounds = new Rectangle(Width / 6, Height / 6, Width, Height);
 			if (!flat)
 			{
 				bounds = new Rectangle(-Width / 6, Height / 6, Width, Height);
 			}
-			TextRenderer.DrawText(p, Text, Font, bounds, ForeColor, Color.Transparent, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+			TextRenderer.DrawText(g, Text, Font, bounds, ForeColor, Color.Transparent, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
 		}
 
 		public bool GetFlat()
@@ -75,9 +75,9 @@ namespace App.CaptureCrypto
 			return flat;
 		}
 
-		public void SetFlat(bool p)
+		public void SetFlat(bool value)
 		{
-			flat = p;
+			flat = value;
 			Invalidate();
 		}
 
@@ -86,9 +86,9 @@ namespace App.CaptureCrypto
 			return minimum;
 		}
 
-		public void SetMinimum(int p)
+		public void SetMinimum(int value)
 		{
-			minimum = p;
+			minimum = value;
 			Invalidate();
 		}
 
@@ -97,9 +97,9 @@ namespace App.CaptureCrypto
 			return maximum;
 		}
 
-		public void SetMaximum(int p)
+		public void SetMaximum(int value)
 		{
-			maximum = p;
+			maximum = value;
 			Invalidate();
 		}
 
@@ -108,13 +108,13 @@ namespace App.CaptureCrypto
 			return value;
 		}
 
-		public void SetValue(int p)
+		public void SetValue(int newValue)
 		{
-			if (p < minimum || p > maximum)
+			if (newValue < minimum || newValue > maximum)
 			{
 				return;
 			}
-			value = p;
+			value = newValue;
 			Invalidate();
 		}
 
@@ -123,9 +123,9 @@ namespace App.CaptureCrypto
 			return barColor;
 		}
 
-		public void SetBarColor(Color p)
+		public void SetBarColor(Color value)
 		{
-			barColor = p;
+			barColor = value;
 			Invalidate();
 		}
 
@@ -134,9 +134,9 @@ namespace App.CaptureCrypto
 			return backgroundColor;
 		}
 
-		public void SetBackColor(Color p)
+		public void SetBackColor(Color value)
 		{
-			backgroundColor = p;
+			backgroundColor = value;
 			Invalidate();
 		}
 	}
