@@ -135,32 +135,32 @@ namespace App.CaptureCrypto
 			SetStyle(ControlStyles.UserPaint | ControlStyles.ResizeRedraw | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
 		}
 
-		protected override void OnMouseMove(MouseEventArgs p)
+		protected override void OnMouseMove(MouseEventArgs e)
 		{
-			base.OnMouseMove(p);
+			base.OnMouseMove(e);
 			if (dragging)
 			{
-				int num = p.Location.X - dragStart.X;
-				int num2 = p.Location.Y - dragStart.Y;
+				int deltaX = e.Location.X - dragStart.X;
+				int deltaY = e.Location.Y - dragStart.Y;
 				Form form = FindForm();
-				form.Left = form.Left + num;
-				form.Top = form.Top + num2;
+				form.Left = form.Left + deltaX;
+				form.Top = form.Top + deltaY;
 			}
 			else
 			{
-				Rectangle rectangle = GetCloseButtonBounds();
-				bool flag = rectangle.Contains(p.Location);
-				if (flag != closeHovered)
+				Rectangle closeBounds = GetCloseButtonBounds();
+				bool overClose = closeBounds.Contains(e.Location);
+				if (overClose != closeHovered)
 				{
-					closeHovered = flag;
+					closeHovered = overClose;
 					Invalidate();
 				}
 			}
 		}
 
-		protected override void OnMouseLeave(EventArgs p)
+		protected override void OnMouseLeave(EventArgs e)
 		{
-			base.OnMouseLeave(p);
+			base.OnMouseLeave(e);
 			if (!dragging)
 			{
 				closeHovered = false;
@@ -168,23 +168,23 @@ namespace App.CaptureCrypto
 			}
 		}
 
-		protected override void OnMouseDown(MouseEventArgs p)
+		protected override void OnMouseDown(MouseEventArgs e)
 		{
-			base.OnMouseDown(p);
-			dragStart = p.Location;
-			dragging = IsInDragArea(p.Location);
+			base.OnMouseDown(e);
+			dragStart = e.Location;
+			dragging = IsInDragArea(e.Location);
 		}
 
-		protected override void OnMouseUp(MouseEventArgs p)
+		protected override void OnMouseUp(MouseEventArgs e)
 		{
-			base.OnMouseUp(p);
+			base.OnMouseUp(e);
 			dragging = false;
 			Invalidate();
 		}
 
-		protected override void OnClick(EventArgs p)
+		protected override void OnClick(EventArgs e)
 		{
-			base.OnClick(p);
+			base.OnClick(e);
 			Point point = PointToClient(Cursor.Position);
 			if (IsOverCloseButton(point))
 			{
@@ -192,98 +192,98 @@ namespace App.CaptureCrypto
 			}
 		}
 
-		protected override void OnPaint(PaintEventArgs p)
+		protected override void OnPaint(PaintEventArgs e)
 		{
-			base.OnPaint(p);
-			Graphics graphics = p.Graphics;
+			base.OnPaint(e);
+			Graphics graphics = e.Graphics;
 			SetHighQualityRendering(graphics);
 			DrawTitleBar(graphics);
 		}
 
-		private void DrawTitleBar(Graphics p)
+		private void DrawTitleBar(Graphics g)
 		{
-			GraphicsPath graphicsPath = ImageExtensions.CreateRoundedRectanglePath(0f, 0f, ClientSize.Width, ClientSize.Height, cornerRadius, cornerRadius);
-			SolidBrush solidBrush = new SolidBrush(BackgroundColor);
-			p.FillPath(solidBrush, graphicsPath);
+			GraphicsPath outline = ImageExtensions.CreateRoundedRectanglePath(0f, 0f, ClientSize.Width, ClientSize.Height, cornerRadius, cornerRadius);
+			SolidBrush brush = new SolidBrush(BackgroundColor);
+			g.FillPath(brush, outline);
 			if (BorderWidth > 0)
 			{
-				GraphicsPath graphicsPath2 = ImageExtensions.CreateRoundedRectanglePath(BorderWidth / 2, BorderWidth / 2, ClientSize.Width - BorderWidth, ClientSize.Height - BorderWidth, cornerRadius, cornerRadius);
+				GraphicsPath borderPath = ImageExtensions.CreateRoundedRectanglePath(BorderWidth / 2, BorderWidth / 2, ClientSize.Width - BorderWidth, ClientSize.Height - BorderWidth, cornerRadius, cornerRadius);
 				Pen pen = new Pen(BorderColor);
 				pen.Width = BorderWidth;
-				p.DrawPath(pen, graphicsPath2);
+				g.DrawPath(pen, borderPath);
 				pen.Dispose();
-				graphicsPath2.Dispose();
+				borderPath.Dispose();
 			}
-			solidBrush.Dispose();
-			graphicsPath.Dispose();
+			brush.Dispose();
+			outline.Dispose();
 			if (!minimal)
 			{
 				Rectangle bounds = new Rectangle(0, 0, ClientSize.Width, headerHeight);
 				if (!string.IsNullOrEmpty(Text))
 				{
-					TextRenderer.DrawText(p, Text, Font, bounds, ForeColor, Color.Transparent, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPadding);
+					TextRenderer.DrawText(g, Text, Font, bounds, ForeColor, Color.Transparent, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPadding);
 				}
-				DrawCloseButton(p);
+				DrawCloseButton(g);
 			}
 		}
 
-		private void DrawCloseButton(Graphics p)
+		private void DrawCloseButton(Graphics g)
 		{
-			int num2 = 4;
-			Rectangle rectangle = GetCloseButtonBounds();
-			Rectangle rect = new Rectangle(rectangle.X + num2, rectangle.Y + num2, rectangle.Width - 2 * num2, rectangle.Height - 2 * num2);
+			int inset = 4;
+			Rectangle buttonBounds = GetCloseButtonBounds();
+			Rectangle rect = new Rectangle(buttonBounds.X + inset, buttonBounds.Y + inset, buttonBounds.Width - 2 * inset, buttonBounds.Height - 2 * inset);
 			if (closeHovered)
 			{
-				SolidBrush solidBrush = new SolidBrush(hoverColor);
-				p.FillEllipse(solidBrush, rectangle);
-				solidBrush.Dispose();
+				SolidBrush brush = new SolidBrush(hoverColor);
+				g.FillEllipse(brush, buttonBounds);
+				brush.Dispose();
 			}
 			Matrix matrix = new Matrix();
 			matrix.RotateAt(45f, new PointF(rect.X + rect.Width / 2, rect.Y + rect.Height / 2));
-			p.Transform = matrix;
+			g.Transform = matrix;
 			Pen pen = new Pen(Color.White, 3f);
-			PointF pointF = new PointF(rect.X, rect.Y + rect.Height / 2);
-			PointF pointF2 = new PointF(rect.X + rect.Width / 2, rect.Y);
-			PointF pointF3 = new PointF(rect.Right, rect.Y + rect.Height / 2);
-			PointF pointF4 = new PointF(rect.X + rect.Width / 2, rect.Bottom);
-			p.DrawLine(pen, pointF, pointF3);
-			p.DrawLine(pen, pointF2, pointF4);
-			p.Transform = new Matrix();
+			PointF left = new PointF(rect.X, rect.Y + rect.Height / 2);
+			PointF top = new PointF(rect.X + rect.Width / 2, rect.Y);
+			PointF right = new PointF(rect.Right, rect.Y + rect.Height / 2);
+			PointF bottom = new PointF(rect.X + rect.Width / 2, rect.Bottom);
+			g.DrawLine(pen, left, right);
+			g.DrawLine(pen, top, bottom);
+			g.Transform = new Matrix();
 			pen.Dispose();
 			matrix.Dispose();
 		}
 
 		private Rectangle GetCloseButtonBounds()
 		{
-			int num = headerHeight - ButtonPadding;
-			return new Rectangle(Width - ButtonPadding - num, buttonPadding / 2, num, num);
+			int side = headerHeight - ButtonPadding;
+			return new Rectangle(Width - ButtonPadding - side, buttonPadding / 2, side, side);
 		}
 
-		private bool IsOverCloseButton(Point p)
+		private bool IsOverCloseButton(Point point)
 		{
 			if (minimal)
 			{
 				return false;
 			}
-			return GetCloseButtonBounds().Contains(p);
+			return GetCloseButtonBounds().Contains(point);
 		}
 
-		private bool IsInDragArea(Point p)
+		private bool IsInDragArea(Point point)
 		{
 			if (!dragEnabled)
 			{
 				return false;
 			}
-			Rectangle rectangle = new Rectangle(cornerRadius, 0, ClientSize.Width - 2 * cornerRadius, headerHeight);
-			return rectangle.Contains(p);
+			Rectangle dragArea = new Rectangle(cornerRadius, 0, ClientSize.Width - 2 * cornerRadius, headerHeight);
+			return dragArea.Contains(point);
 		}
 
-		protected static void SetHighQualityRendering(Graphics p)
+		protected static void SetHighQualityRendering(Graphics g)
 		{
-			p.SmoothingMode = SmoothingMode.HighQuality;
-			p.InterpolationMode = InterpolationMode.HighQualityBilinear;
-			p.CompositingQuality = CompositingQuality.HighQuality;
-			p.PixelOffsetMode = PixelOffsetMode.HighQuality;
+			g.SmoothingMode = SmoothingMode.HighQuality;
+			g.InterpolationMode = InterpolationMode.HighQualityBilinear;
+			g.CompositingQuality = CompositingQuality.HighQuality;
+			g.PixelOffsetMode = PixelOffsetMode.HighQuality;
 		}
 
 		protected virtual void RaiseCloseClicked()
