@@ -20,7 +20,7 @@ namespace App.CaptureCrypto
             otherControls = controlArray;
 
             AssociateEvents();
-            Test();
+            BuildPanel();
         }
 
         public bool Visible
@@ -61,7 +61,7 @@ namespace App.CaptureCrypto
             else Open();
         }
 
-        private void Test()
+        private void BuildPanel()
         {
             panelMain.Width = controlWidth;
             panelMain.FlowDirection = FlowDirection.TopDown;
@@ -626,18 +626,18 @@ namespace App.CaptureCrypto
             List<string> operatorList = new List<string>();
 
             string tempNumber = StringTable.GetText0();
-            int flag = 0;
+            int position = 0;
             foreach (char c in statement)
             {
-                flag += 1;
-                string cx = c.ToString();
-                if (this.operatorList.Contains(cx) || StringTable.GetText17().Equals(cx) || flag == 1)
+                position += 1;
+                string character = c.ToString();
+                if (this.operatorList.Contains(character) || StringTable.GetText17().Equals(character) || position == 1)
                 {
-                    tempNumber += cx;
+                    tempNumber += character;
                 }
                 else
                 {
-                    operatorList.Add(cx);
+                    operatorList.Add(character);
                     numberList.Add(tempNumber);
                     tempNumber = StringTable.GetText0();
                 }

@@ -78,14 +78,14 @@ namespace App.CaptureCrypto
             return chart;
         }
 
-        public static Chart CreateChart(IEnumerable<string> xAxis, IEnumerable<double> yAxis, string textTitle, SeriesChartType characterChart, string textXAxis = "", string textYAxis = "")
+        public static Chart CreateChart(IEnumerable<string> xAxis, IEnumerable<double> yAxis, string textTitle, SeriesChartType chartType, string textXAxis = "", string textYAxis = "")
         {
             Chart chart = new Chart();
             Series series = new Series();
             ChartArea chartArea = new ChartArea();
             Legend legend = new Legend();
 
-            if(characterChart == SeriesChartType.Line || characterChart == SeriesChartType.Area)
+            if(chartType == SeriesChartType.Line || chartType == SeriesChartType.Area)
             {
                 series.MarkerStyle = MarkerStyle.Circle;
                 series.MarkerColor = Color.Orange;
@@ -94,12 +94,12 @@ namespace App.CaptureCrypto
                 series.MarkerBorderColor = Color.Red;
             }
 
-            series.ChartType = characterChart;
+            series.ChartType = chartType;
             series.Points.DataBindXY(xAxis, yAxis);
             series.ShadowOffset = 1;
             series.ShadowColor = Color.Gray;
 
-            if (characterChart == SeriesChartType.Line)
+            if (chartType == SeriesChartType.Line)
             {
                 series.Color = Color.Blue;
             }
@@ -132,7 +132,7 @@ namespace App.CaptureCrypto
             chart.Titles.Add(textTitle);
             chart.Titles[0].Font = HeadingFont;
 
-            if (characterChart.Equals(SeriesChartType.Pie) || characterChart.Equals(SeriesChartType.Doughnut) || characterChart.Equals(SeriesChartType.Funnel))
+            if (chartType.Equals(SeriesChartType.Pie) || chartType.Equals(SeriesChartType.Doughnut) || chartType.Equals(SeriesChartType.Funnel))
             {
                 chart.Legends.Add(legend);
                 series.IsValueShownAsLabel = true;
@@ -145,7 +145,7 @@ namespace App.CaptureCrypto
 
             chart.GetToolTipText += new EventHandler<ToolTipEventArgs>(HandlerGetToolTipText);
 
-            var cm = new ContextMenu();
+            var menu = new ContextMenu();
             var item1 = new MenuItem { Text = StringTable.GetText36() };
             var item2 = new MenuItem { Text = StringTable.GetText12() };
             var item3 = new MenuItem { Text = StringTable.GetText37() };
@@ -157,11 +157,11 @@ namespace App.CaptureCrypto
             item1.Click += new EventHandler(HandlerSaveReport);
             item3.Click += new EventHandler(HandlerToClipboard);
 
-            cm.MenuItems.Add(item1);
-            cm.MenuItems.Add(item2);
-            cm.MenuItems.Add(item3);
+            menu.MenuItems.Add(item1);
+            menu.MenuItems.Add(item2);
+            menu.MenuItems.Add(item3);
 
-            chart.ContextMenu = cm;
+            chart.ContextMenu = menu;
 
             return chart;
         }

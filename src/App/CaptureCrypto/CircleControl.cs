@@ -10,9 +10,9 @@ namespace App.CaptureCrypto
         private Image displayImage;
         private int borderWidth = 2;
 
-        public CircleControl(Color? pBackColor = null)
+        public CircleControl(Color? fillColor = null)
         {
-            Color tBackColor = pBackColor ?? backColor;
+            Color tBackColor = fillColor ?? backColor;
 
             SetFillColor(tBackColor);
         }
@@ -67,18 +67,18 @@ namespace App.CaptureCrypto
 
         private void DrawRoundControl(Graphics g)
         {
-            var sb = new SolidBrush(backColor);
+            var brush = new SolidBrush(backColor);
             var rectangle = new Rectangle(new Point(0, 0), new Size(Width - 1, Height - 1));
 
-            g.FillEllipse(sb, rectangle);
-            sb.Dispose();
+            g.FillEllipse(brush, rectangle);
+            brush.Dispose();
 
             if (borderColor != Color.Empty)
             {
-                var p = new Pen(borderColor, borderWidth) { Alignment = System.Drawing.Drawing2D.PenAlignment.Inset };
+                var pen = new Pen(borderColor, borderWidth) { Alignment = System.Drawing.Drawing2D.PenAlignment.Inset };
 
-                g.DrawEllipse(p, rectangle);
-                p.Dispose();
+                g.DrawEllipse(pen, rectangle);
+                pen.Dispose();
             }
 
             if (displayImage != null)

@@ -769,14 +769,14 @@ namespace App.CaptureCrypto
             {
                 return;
             }
-            int toproperty = child.Bottom;
+            int newHeight = child.Bottom;
             if (child.Parent.GetType() == typeof(System.Windows.Forms.FlowLayoutPanel))
             {
                 // Retrieve the bottom border of the bottom-most component of the flow layout.
                 Control bottomMostComponent;
-                toproperty = bottomBorder(child.Parent, out bottomMostComponent) + child.ClientSize.Height;
+                newHeight = bottomBorder(child.Parent, out bottomMostComponent) + child.ClientSize.Height;
             }
-            child.Parent.Height = toproperty;
+            child.Parent.Height = newHeight;
         }
 
         public static void FitParentWidth(object sender, EventArgs e)
@@ -786,14 +786,14 @@ namespace App.CaptureCrypto
             {
                 return;
             }
-            int toproperty = child.Right;
+            int newWidth = child.Right;
             if (child.Parent.GetType() == typeof(System.Windows.Forms.FlowLayoutPanel))
             {
                 // Retrieve the right border of the right-most component of the flow layout.
                 Control rightMostComponent;
-                toproperty = rightBorder(child.Parent, out rightMostComponent) + child.ClientSize.Width;
+                newWidth = rightBorder(child.Parent, out rightMostComponent) + child.ClientSize.Width;
             }
-            child.Parent.Width = toproperty;
+            child.Parent.Width = newWidth;
         }
 
         public static void MatchParentWidth(object sender, EventArgs e)

@@ -25,9 +25,9 @@ namespace App.CaptureCrypto
 			}
 			set
 			{
-				string text = this.subText;
+				string oldSubText = this.subText;
 				this.subText = value;
-				if (text != value)
+				if (oldSubText != value)
 				{
 					base.Invalidate();
 				}
@@ -90,9 +90,9 @@ namespace App.CaptureCrypto
 			}
 			set
 			{
-				bool flag = this.hasError;
+				bool hadError = this.hasError;
 				this.hasError = value;
-				if (flag != value)
+				if (hadError != value)
 				{
 					base.Invalidate();
 				}

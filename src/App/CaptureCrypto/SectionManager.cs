@@ -101,11 +101,11 @@ namespace App.CaptureCrypto
 		public void RefreshPanel()
 		{
 			this.panel.Controls.Clear();
-			int num = 0;
+			int index = 0;
 			foreach (Section section in this.sections)
 			{
-				this.panel.Controls.Add(section.Render(num != 0));
-				num++;
+				this.panel.Controls.Add(section.Render(index != 0));
+				index++;
 			}
 		}
 
