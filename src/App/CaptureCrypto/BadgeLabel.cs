@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace App.CaptureCrypto
 {
     /// <summary>
-    /// A label drawn as a pill of the colour given to bcq, its text centred.
+    /// A label drawn as a pill of the colour given to SetBadgeColor, its text centred.
     /// </summary>
     class BadgeLabel : Label
     {

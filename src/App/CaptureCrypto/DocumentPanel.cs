@@ -6,9 +6,9 @@ using Shared;
 namespace App.CaptureCrypto
 {
     /// <summary>
-    /// A page laid over a host control: a header (back button cya, title czb(), close button) and a body cyy().
-    /// cyu(Transition) lays it over the host's other controls (revealed by the transition), the close button takes it
-    /// off again. cyl is called on close, cyk on back. The flags: title shown, close button, back button, shown at once.
+    /// A page laid over a host control: a header (BackButton, TitleLabel(), close button) and a Body().
+    /// ShowOverHost lays it over the host's other controls (revealed by the transition), the close button takes it
+    /// off again. CloseHandler is called on close, BackHandler on back. The flags: title shown, close button, back button, shown at once.
     /// </summary>
     class DocumentPanel : Panel
     {

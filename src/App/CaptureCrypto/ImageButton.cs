@@ -8,7 +8,7 @@ namespace App.CaptureCrypto
     /// <summary>
     /// A label drawn as a rounded button: a fill colour, its image on the left or right of the text, lighter while the
     /// pointer is over it, and optionally a bar along its bottom (a button that opens something below it).
-    /// setMask and bla set the corner radius; bky(Color) the fill, bky(int) the inner padding, bky(bool) the hover effect, bkz(int) the image-text gap.
+    /// setMask and SetCornerRadius set the corner radius; SetFillColor the fill, SetInnerPadding the inner padding, SetHoverEffect the hover effect, SetImageGap the image-text gap.
     /// </summary>
     class ImageButton : Label
     {

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace App.CaptureCrypto
 {
     /// <summary>
-    /// A heading with a line: its text on the left, then a line of LineColor (also set by aso) and LineThickness across the rest,
+    /// A heading with a line: its text on the left, then a line of LineColor (also set by SetLineColor) and LineThickness across the rest,
     /// TextGap pixels after the text. With no text and the line as thick as the control it is a plain bar.
     /// </summary>
     class LabeledDivider : Control

@@ -10,8 +10,9 @@ namespace App.CaptureCrypto
 {
     /// <summary>
     /// A dialog built block by block: a header (icon, title, close box), a column of blocks (texts, controls, input
-    /// fields, split lines) and a row of buttons. The short names are FormFactory's, ExamScreen's and
-    /// CandidateResultPanel's; the readable ones ArchiveImporter's: each pair is one implementation.
+    /// fields, split lines) and a row of buttons. FormFactory, ExamScreen and CandidateResultPanel call SetTitle,
+    /// AppendDisplayButton, SetPopup, AllowClosing and Dismiss; ArchiveImporter calls AppendDisplayView,
+    /// AppendDisplayIconButtonLink, MakeaPopup, SetCloseable and CloseDialog: each pair is one implementation.
     /// </summary>
     class ModalDialog : Form
     {
@@ -199,7 +200,7 @@ namespace App.CaptureCrypto
             AddBlock(control, 0f);
         }
 
-        // A button in the button row; its handler decides whether the dialog closes (bae).
+        // A button in the button row; its handler decides whether the dialog closes (Dismiss).
         public void AppendDisplayButton(string text, Image image, EventHandler click, string name, string hint)
         {
             ImageButton button = CreateButton(text, image, ThemeColors.FocusColor);

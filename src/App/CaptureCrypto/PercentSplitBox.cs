@@ -6,7 +6,7 @@ namespace App.CaptureCrypto
 {
     /// <summary>
     /// A box laid over its parent (it adds itself to it) showing a text over a bar split at a percentage:
-    /// ase(percent) where the split falls, asd(colour) the filled part, asf(padding) the text's inset.
+    /// SetPercent where the split falls, SetSplitColor the filled part, SetTextPadding the text's inset.
     /// </summary>
     class PercentSplitBox : Control
     {
