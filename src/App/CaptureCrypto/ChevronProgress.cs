@@ -155,8 +155,8 @@ namespace App.CaptureCrypto
 				return;
 			}
 			int margin = 2;
-			float tipLength = 0.5f * (float)(base.Height - 2 * margin) / (float)Math.Tan((double)this.ArrowAngle / 2.0 * 3.1415926535897931 / 180.0);
-			float segmentWidth = ((float)base.Width - 2f * (float)margin - tipLength) / (float)segmentCount;
+			float tipLength = 0.5f * (base.Height - 2 * margin) / (float)Math.Tan(this.ArrowAngle / 2.0 * Math.PI / 180.0);
+			float segmentWidth = (base.Width - 2f * margin - tipLength) / segmentCount;
 			if (segmentWidth < 2f)
 			{
 				return;
@@ -169,12 +169,12 @@ namespace App.CaptureCrypto
 				GraphicsPath path = new GraphicsPath();
 				List<PointF> points = new List<PointF>
 				{
-					new PointF((float)margin + (float)i * segmentWidth, (float)margin),
-					new PointF((float)margin + ((float)i + 1f) * segmentWidth, (float)margin),
-					new PointF((float)margin + ((float)i + 1f) * segmentWidth + tipLength, (float)base.Height / 2f),
-					new PointF((float)margin + ((float)i + 1f) * segmentWidth, (float)(base.Height - margin)),
-					new PointF((float)margin + (float)i * segmentWidth, (float)(base.Height - margin)),
-					new PointF((float)margin + (float)i * segmentWidth + tipLength, (float)base.Height / 2f)
+					new PointF(margin + i * segmentWidth, margin),
+					new PointF(margin + (i + 1f) * segmentWidth, margin),
+					new PointF(margin + (i + 1f) * segmentWidth + tipLength, base.Height / 2f),
+					new PointF(margin + (i + 1f) * segmentWidth, base.Height - margin),
+					new PointF(margin + i * segmentWidth, base.Height - margin),
+					new PointF(margin + i * segmentWidth + tipLength, base.Height / 2f)
 				};
 				if (i == this.SelectedIndex)
 				{

@@ -62,7 +62,7 @@ namespace App.CaptureCrypto
 			g.DrawEllipse(pen, bounds);
 			if (image != null)
 			{
-				int inset = Convert.ToInt32((double)side / 2.0 * (1.0 - 1.0 / Math.Sqrt(2.0)));
+				int inset = Convert.ToInt32(side / 2.0 * (1.0 - 1.0 / Math.Sqrt(2.0)));
 				Rectangle imageBounds = new Rectangle(square.X + inset, square.Y + inset, square.Width - 2 * inset, square.Height - 2 * inset);
 				ImageExtensions.DrawImageFit(g, image, imageBounds);
 			}

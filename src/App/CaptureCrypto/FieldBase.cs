@@ -206,12 +206,12 @@ namespace App.CaptureCrypto
 			float unit = height / (this.showSubText ? 8f : 6f);
 			Color color = this.hasError ? this.errorColor : (this.editor.Focused ? this.focusedColor : this.unfocusedColor);
 			Pen pen = new Pen(color, 1f);
-			RectangleF frameRect = new RectangleF(1f, unit, (float)(width - 2), 5f * unit - 1f);
-			Rectangle labelRect = new Rectangle(Convert.ToInt32(unit), 0, Convert.ToInt32((float)width - unit), Convert.ToInt32(2f * unit));
-			Rectangle subTextRect = new Rectangle(0, Convert.ToInt32((float)height - 2f * unit), width, Convert.ToInt32(2f * unit));
+			RectangleF frameRect = new RectangleF(1f, unit, width - 2, 5f * unit - 1f);
+			Rectangle labelRect = new Rectangle(Convert.ToInt32(unit), 0, Convert.ToInt32(width - unit), Convert.ToInt32(2f * unit));
+			Rectangle subTextRect = new Rectangle(0, Convert.ToInt32(height - 2f * unit), width, Convert.ToInt32(2f * unit));
 			int x = Convert.ToInt32(unit);
-			int y = Convert.ToInt32(2f * unit + (3f * unit - (float)this.editor.ClientSize.Height) / 2f);
-			int editorWidth = Convert.ToInt32((float)width - 2f * unit);
+			int y = Convert.ToInt32(2f * unit + (3f * unit - this.editor.ClientSize.Height) / 2f);
+			int editorWidth = Convert.ToInt32(width - 2f * unit);
 			if (this.showLabel)
 			{
 				float labelWidth = ImageExtensions.MeasureStringSize(base.Text, this.Font, 0, 0).Width;
@@ -247,22 +247,22 @@ namespace App.CaptureCrypto
 
 		protected void DrawLabelFrame(Graphics g, Pen pen, RectangleF bounds, float labelStart, float labelWidth)
 		{
-			float diameter = (float)(this.cornerRadius * 2);
+			float diameter = this.cornerRadius * 2;
 			float x = bounds.X;
 			float y = bounds.Y;
 			float height = bounds.Height;
 			float width = bounds.Width;
-			g.DrawLine(pen, x, y + height - (float)this.cornerRadius, x, y + (float)this.cornerRadius);
+			g.DrawLine(pen, x, y + height - this.cornerRadius, x, y + this.cornerRadius);
 			RectangleF arcRect = new RectangleF(x, y, diameter, diameter);
 			g.DrawArc(pen, arcRect, 180f, 90f);
-			g.DrawLine(pen, x + (float)this.cornerRadius, y, Math.Max(x + 1f, x + labelStart - 4f), y);
-			g.DrawLine(pen, Math.Min(x + width - (float)this.cornerRadius - 1f, x + labelStart + labelWidth + 4f), y, x + width - (float)this.cornerRadius, y);
+			g.DrawLine(pen, x + this.cornerRadius, y, Math.Max(x + 1f, x + labelStart - 4f), y);
+			g.DrawLine(pen, Math.Min(x + width - this.cornerRadius - 1f, x + labelStart + labelWidth + 4f), y, x + width - this.cornerRadius, y);
 			arcRect.X = x + width - diameter;
 			g.DrawArc(pen, arcRect, 270f, 90f);
-			g.DrawLine(pen, x + width, y + (float)this.cornerRadius, x + width, y + height - (float)this.cornerRadius);
+			g.DrawLine(pen, x + width, y + this.cornerRadius, x + width, y + height - this.cornerRadius);
 			arcRect.Y = y + height - diameter;
 			g.DrawArc(pen, arcRect, 0f, 90f);
-			g.DrawLine(pen, x + width - (float)this.cornerRadius, y + height, x + (float)this.cornerRadius, y + height);
+			g.DrawLine(pen, x + width - this.cornerRadius, y + height, x + this.cornerRadius, y + height);
 			arcRect.X = x;
 			g.DrawArc(pen, arcRect, 90f, 90f);
 		}
@@ -270,22 +270,22 @@ namespace App.CaptureCrypto
 		protected GraphicsPath CreateLabelPath(RectangleF bounds, float labelStart, float labelWidth)
 		{
 			GraphicsPath path = new GraphicsPath();
-			float diameter = (float)(this.cornerRadius * 2);
+			float diameter = this.cornerRadius * 2;
 			float x = bounds.X;
 			float y = bounds.Y;
 			float height = bounds.Height;
 			float width = bounds.Width;
-			path.AddLine(x, y + height - (float)this.cornerRadius, x, y + (float)this.cornerRadius);
+			path.AddLine(x, y + height - this.cornerRadius, x, y + this.cornerRadius);
 			RectangleF arcRect = new RectangleF(x, y, diameter, diameter);
 			path.AddArc(arcRect, 180f, 90f);
-			path.AddLine(x + (float)this.cornerRadius, y, Math.Max(x + 1f, x + labelStart - 2f), y);
-			path.AddLine(Math.Min(x + width - (float)this.cornerRadius - 1f, x + labelStart + labelWidth + 2f), y, x + width - (float)this.cornerRadius, y);
+			path.AddLine(x + this.cornerRadius, y, Math.Max(x + 1f, x + labelStart - 2f), y);
+			path.AddLine(Math.Min(x + width - this.cornerRadius - 1f, x + labelStart + labelWidth + 2f), y, x + width - this.cornerRadius, y);
 			arcRect.X = x + width - diameter;
 			path.AddArc(arcRect, 270f, 90f);
-			path.AddLine(x + width, y + (float)this.cornerRadius, x + width, y + height - (float)this.cornerRadius);
+			path.AddLine(x + width, y + this.cornerRadius, x + width, y + height - this.cornerRadius);
 			arcRect.Y = y + height - diameter;
 			path.AddArc(arcRect, 0f, 90f);
-			path.AddLine(x + width - (float)this.cornerRadius, y + height, x + (float)this.cornerRadius, y + height);
+			path.AddLine(x + width - this.cornerRadius, y + height, x + this.cornerRadius, y + height);
 			arcRect.X = x;
 			path.AddArc(arcRect, 90f, 90f);
 			return path;

@@ -72,7 +72,7 @@ namespace App.CaptureCrypto
 			g.SmoothingMode = SmoothingMode.AntiAlias;
 			g.InterpolationMode = InterpolationMode.HighQualityBicubic;
 			Pen pen = new Pen(borderColor);
-			pen.Width = (float)borderWidth;
+			pen.Width = borderWidth;
 			pen.Alignment = PenAlignment.Inset;
 			int innerWidth = GetInnerWidth() - 1;
 			int middle = (Height - 1) / 2;
@@ -84,7 +84,7 @@ namespace App.CaptureCrypto
 			{
 				g.DrawLine(pen, new Point(Width - rightInset, middle), new Point(Width, middle));
 			}
-			int slant = Convert.ToInt32((double)middle * Math.Tan((double)slantAngle * 3.141592653589793 / 180.0));
+			int slant = Convert.ToInt32(middle * Math.Tan(slantAngle * Math.PI / 180.0));
 			List<Point> points = new List<Point>();
 			points.Add(new Point(leftInset, middle));
 			points.Add(new Point(leftInset + slant, 0));
@@ -96,7 +96,7 @@ namespace App.CaptureCrypto
 			path.AddPolygon(points.ToArray());
 			PathGradientBrush brush = new PathGradientBrush(path);
 			brush.CenterColor = (CenterColor.IsEmpty ? ControlPaint.Light(currentColor, 0.1f) : CenterColor);
-			brush.CenterPoint = new PointF((float)(leftInset + innerWidth / 2), (float)middle);
+			brush.CenterPoint = new PointF(leftInset + innerWidth / 2, middle);
 			brush.SurroundColors = new Color[]
 			{
 				(SurroundColor.IsEmpty ? ControlPaint.Dark(currentColor, 0.2f) : SurroundColor)

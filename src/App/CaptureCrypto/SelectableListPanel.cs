@@ -35,7 +35,7 @@ namespace App.CaptureCrypto
 			g.InterpolationMode = InterpolationMode.HighQualityBicubic;
 			SolidBrush brush = new SolidBrush(backgroundColor);
 			Pen pen = new Pen(borderColor);
-			pen.Width = (float)borderWidth;
+			pen.Width = borderWidth;
 			pen.Alignment = PenAlignment.Inset;
 			g.FillRectangle(brush, new Rectangle(0, 0, Width, Height));
 			g.DrawRectangle(pen, new Rectangle(0, 0, Width, Height));

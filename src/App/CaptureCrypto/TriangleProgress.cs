@@ -32,7 +32,7 @@ namespace App.CaptureCrypto
 			};
 			if (!flat)
 			{
-				outline = ImageExtensions.TranslatePoints(ImageExtensions.MirrorPoints(outline, new PointF(0f, 0f), 1), new PointF((float)Width, 0f));
+				outline = ImageExtensions.TranslatePoints(ImageExtensions.MirrorPoints(outline, new PointF(0f, 0f), 1), new PointF(Width, 0f));
 			}
 			SolidBrush backBrush = new SolidBrush(backgroundColor);
 			g.SmoothingMode = SmoothingMode.AntiAlias;
@@ -50,7 +50,7 @@ namespace App.CaptureCrypto
 				};
 				if (!flat)
 				{
-					barPoints = ImageExtensions.TranslatePoints(ImageExtensions.MirrorPoints(barPoints, new PointF(0f, 0f), 1), new PointF((float)Width, 0f));
+					barPoints = ImageExtensions.TranslatePoints(ImageExtensions.MirrorPoints(barPoints, new PointF(0f, 0f), 1), new PointF(Width, 0f));
 				}
 				SolidBrush barBrush = new SolidBrush(barColor);
 				g.FillPolygon(barBrush, barPoints);
