@@ -203,7 +203,7 @@ namespace App.CaptureCrypto
 		{
 			int width = base.ClientRectangle.Width;
 			int height = base.ClientRectangle.Height;
-			float unit = height / (this.showSubText ? 8f : 6f);
+			float unit = (float)height / (this.showSubText ? RowsWithSubText : RowsWithoutSubText);
 			Color color = this.hasError ? this.errorColor : (this.editor.Focused ? this.focusedColor : this.unfocusedColor);
 			Pen pen = new Pen(color, 1f);
 			RectangleF frameRect = new RectangleF(1f, unit, width - 2, 5f * unit - 1f);

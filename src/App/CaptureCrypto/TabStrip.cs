@@ -55,7 +55,7 @@ namespace App.CaptureCrypto
 			};
 			this.label.Height = this.height;
 			Size textSize = ImageExtensions.MeasureControlText(this.label);
-			int requiredWidth = textSize.Width + 20 * 2;
+			int requiredWidth = textSize.Width + TextPadding * 2;
 			this.width = Math.Max(this.width, requiredWidth);
 			this.Container.Width = this.width;
 			this.label.Width = this.width;
@@ -65,10 +65,10 @@ namespace App.CaptureCrypto
 				this.Underline = new Label
 				{
 					Width = this.width,
-					Height = 3,
+					Height = UnderlineHeight,
 					Left = 0
 				};
-				this.label.Height = this.height - 3;
+				this.label.Height = this.height - UnderlineHeight;
 				this.Container.Controls.Add(this.Underline);
 				this.Underline.Top = this.label.Bottom;
 			}
@@ -195,7 +195,7 @@ namespace App.CaptureCrypto
 			}
 		}
 
-		public TabStrip(int width, int height, Color activeBackColor, Color activeForeColor, Font font, int lineHeight = 1, TabStrip.TabStyle? style = null, Color? inactiveBackColor = null, Color? inactiveForeColor = null)
+		public TabStrip(int width, int height, Color activeBackColor, Color activeForeColor, Font font, int lineHeight = DefaultLineHeight, TabStrip.TabStyle? style = null, Color? inactiveBackColor = null, Color? inactiveForeColor = null)
 		{
 			this.activeBackColor = activeBackColor;
 			this.inactiveBackColor = inactiveBackColor ?? Color.Transparent;
