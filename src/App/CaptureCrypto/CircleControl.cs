@@ -12,9 +12,7 @@ namespace App.CaptureCrypto
 
         public CircleControl(Color? fillColor = null)
         {
-            Color tBackColor = fillColor ?? backColor;
-
-            SetFillColor(tBackColor);
+            SetFillColor(fillColor ?? backColor);
         }
 
         public Color GetFillColor()

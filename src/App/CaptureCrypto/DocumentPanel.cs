@@ -66,7 +66,7 @@ namespace App.CaptureCrypto
 
             if (showNow)
             {
-                ShowOverHost((Transition)null);
+                ShowOverHost(null);
             }
         }
 

@@ -135,8 +135,7 @@ namespace App.CaptureCrypto
 			{
 				return -1;
 			}
-			Section item = this.selectedItem.Section;
-			return this.sections.IndexOf(item);
+			return this.sections.IndexOf(this.selectedItem.Section);
 		}
 
 		public int IndexOfSection(Section section)
