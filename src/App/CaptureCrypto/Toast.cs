@@ -15,7 +15,7 @@ namespace App.CaptureCrypto
         public const int MediumDuration = 6000;
         public const int ShortDuration = 3000;
 
-        public static void Show(Control parent, string text, int interval = 6000)
+        public static void Show(Control parent, string text, int interval = MediumDuration)
         {
             if (panel != null)
                 panel.Dispose();
