@@ -643,20 +643,20 @@ namespace Shared
         public void CheckEntry(int index = -1)
         {
             index = ((index >= 0) ? index : currentIndex);
-            entries[index].cge();
+            entries[index].SetChecked();
         }
 
         public void FinishEntry(int index = -1)
         {
             index = ((index >= 0) ? index : currentIndex);
-            entries[index].cgj();
+            entries[index].Finish();
             finished = true;
         }
 
         public void SetEntryValue(int index = -1, int value = 0)
         {
             index = ((index >= 0) ? index : currentIndex);
-            entries[index].cgc(Convert.ToString(value));
+            entries[index].SetGivenAnswer(Convert.ToString(value));
         }
 
         public void RecalculateTotals()
@@ -670,18 +670,18 @@ namespace Shared
             unansweredCount = 0;
             foreach (ProductInfo item in entries)
             {
-                answeredCount += (item.cgu() ? 1 : 0);
-                unansweredCount += ((!item.cgu()) ? 1 : 0);
-                double num3 = item.cgs();
+                answeredCount += (item.IsAnswered() ? 1 : 0);
+                unansweredCount += ((!item.IsAnswered()) ? 1 : 0);
+                double num3 = item.Score();
                 num += num3;
-                num2 += item.cfx;
+                num2 += item.Mark;
                 if (num3 > 0.0)
                 {
                     positiveCount++;
                 }
 
-                subTotal += item.cgf();
-                correctCount += ((item.cgh() > 0) ? 1 : 0);
+                subTotal += item.Seconds();
+                correctCount += ((item.CorrectCount() > 0) ? 1 : 0);
             }
 
             totalScore = num;
@@ -698,7 +698,7 @@ namespace Shared
             Dictionary<string, double[]> dictionary = new Dictionary<string, double[]>();
             foreach (ProductInfo item in entries)
             {
-                string name = item.cfq;
+                string name = item.Topic;
                 if (name.Length == 0)
                 {
                     continue;
@@ -706,16 +706,16 @@ namespace Shared
 
                 if (dictionary.ContainsKey(name))
                 {
-                    dictionary[name][0] += item.cgs();
-                    dictionary[name][1] += item.cfx;
+                    dictionary[name][0] += item.Score();
+                    dictionary[name][1] += item.Mark;
                     dictionary[name][2] += 1.0;
                 }
                 else
                 {
                     dictionary[name] = new double[3]
                     {
-                    item.cgs(),
-                    item.cfx,
+                    item.Score(),
+                    item.Mark,
                     1.0
                     };
                 }
@@ -738,7 +738,7 @@ namespace Shared
             List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
             foreach (ProductInfo item in entries)
             {
-                list.Add(item.cgd(full));
+                list.Add(item.ToStorage(full));
             }
 
             dictionary[StringTable.han()] = list;
@@ -756,7 +756,7 @@ namespace Shared
             List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
             foreach (ProductInfo item in entries)
             {
-                list.Add(item.chb());
+                list.Add(item.ToPersistable());
             }
 
             dictionary[StringTable.han()] = list;
@@ -777,7 +777,7 @@ namespace Shared
             int num = 0;
             foreach (Dictionary<string, object> item in list)
             {
-                entries[num].cgc(item);
+                entries[num].RestoreFrom(item);
                 num++;
             }
         }
@@ -794,7 +794,7 @@ namespace Shared
             int num = 0;
             foreach (Dictionary<string, object> item in list)
             {
-                if (!entries[num].cgd(item))
+                if (!entries[num].TryRestore(item))
                 {
                     return false;
                 }
@@ -811,7 +811,7 @@ namespace Shared
             List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
             foreach (ProductInfo item in entries)
             {
-                list.Add(item.cge(full));
+                list.Add(item.ToResultEntry(full));
             }
 
             dictionary[StringTable.han()] = list;
@@ -828,7 +828,7 @@ namespace Shared
             List<KeyValuePair<ProductInfo, double>> list = new List<KeyValuePair<ProductInfo, double>>();
             foreach (ProductInfo item in entries)
             {
-                double num = item.cgc(text, true);
+                double num = item.MatchScore(text, true);
                 if (num >= minimum)
                 {
                     list.Add(new KeyValuePair<ProductInfo, double>(item, num));
@@ -843,7 +843,7 @@ namespace Shared
         {
             foreach (ProductInfo item in entries)
             {
-                if (id.Equals(item.cfg, StringComparison.OrdinalIgnoreCase))
+                if (id.Equals(item.Id, StringComparison.OrdinalIgnoreCase))
                 {
                     return item;
                 }

@@ -59,29 +59,29 @@ namespace Shared{
         public static string BuildRow(PageStatus entry, int number, int total)
         {
             string row = string.Format(StringTable.GetCachedString714(), number, total);
-            row = row + entry.cfp;
-            if (entry.cfs > 1) {
+            row = row + entry.QuestionHtml;
+            if (entry.OptionCount > 1) {
                 string options = StringTable.GetText0();
-                for (int i = 0; i < entry.cfs; i++) {
-                    options = options + StringTable.GetCachedString715() + entry.cfr[i] + StringTable.GetCachedString716();
+                for (int i = 0; i < entry.OptionCount; i++) {
+                    options = options + StringTable.GetCachedString715() + entry.Options[i] + StringTable.GetCachedString716();
                 }
 
                 row = row + StringTable.GetCachedString717() + options + StringTable.GetCachedString718();
-                string expected = char.ConvertFromUtf32(64 + entry.chc());
+                string expected = char.ConvertFromUtf32(64 + entry.CorrectOption());
                 string given = StringTable.GetCachedString719();
-                if (entry.chd() > 0) {
-                    given = char.ConvertFromUtf32(64 + entry.chd());
+                if (entry.GivenOption() > 0) {
+                    given = char.ConvertFromUtf32(64 + entry.GivenOption());
                 }
 
                 row = row + StringTable.GetCachedString720() + expected + StringTable.GetCachedString721() + given + StringTable.GetCachedString722();
-            } else if (entry.cfs == 1) {
-                row = row + StringTable.GetCachedString723() + entry.cfr[0] + StringTable.GetCachedString724() + entry.cgc() + StringTable.GetCachedString722();
+            } else if (entry.OptionCount == 1) {
+                row = row + StringTable.GetCachedString723() + entry.Options[0] + StringTable.GetCachedString724() + entry.GivenAnswer() + StringTable.GetCachedString722();
             } else {
-                row = row + StringTable.GetCachedString725() + entry.cft + StringTable.GetCachedString726() + entry.cgc() + StringTable.GetCachedString727();
+                row = row + StringTable.GetCachedString725() + entry.CorrectAnswer + StringTable.GetCachedString726() + entry.GivenAnswer() + StringTable.GetCachedString727();
             }
 
-            if (entry.cgz()) {
-                row = row + StringTable.GetCachedString728() + entry.cfu + StringTable.GetCachedString727();
+            if (entry.HasSolution()) {
+                row = row + StringTable.GetCachedString728() + entry.Solution + StringTable.GetCachedString727();
             }
 
             return row;

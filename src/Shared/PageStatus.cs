@@ -25,14 +25,14 @@ namespace Shared
         private const string FinishedKey = "finished";
         private const string ScoreKey = "score";
 
-        public string cfg = "";
-        public string cfq = "";
-        public double cfx = 1.0;
-        public string cfp = "";
-        public string[] cfr = new string[0];
-        public int cfs;
-        public string cft = "";
-        public string cfu = "";
+        public string Id = "";
+        public string Topic = "";
+        public double Mark = 1.0;
+        public string QuestionHtml = "";
+        public string[] Options = new string[0];
+        public int OptionCount;
+        public string CorrectAnswer = "";
+        public string Solution = "";
 
         private string path = "";
         private string given = "";
@@ -44,35 +44,35 @@ namespace Shared
         {
             path = prefix;
             XAttribute id = node.Attribute(DrillerConstants.IdKey);
-            cfg = (id != null) ? id.Value : prefix;
-            cfq = ValueOf(node, StringTable.gwv());
+            Id = (id != null) ? id.Value : prefix;
+            Topic = ValueOf(node, StringTable.gwv());
             string mark = ValueOf(node, DrillerConstants.MarkKey);
-            cfx = (mark.Length > 0) ? Convert.ToDouble(mark) : 1.0;
-            cfp = ValueOf(node, DrillerConstants.NodeTextKey);
-            cfr = node.Elements(OptionKey).Select((XElement option) => option.Value).ToArray();
-            cfs = cfr.Length;
-            cft = ValueOf(node, DrillerConstants.AnswerKey);
-            cfu = ValueOf(node, DrillerConstants.SolutionKey);
-            if (shuffleOptions && cfs > 1)
+            Mark = (mark.Length > 0) ? Convert.ToDouble(mark) : 1.0;
+            QuestionHtml = ValueOf(node, DrillerConstants.NodeTextKey);
+            Options = node.Elements(OptionKey).Select((XElement option) => option.Value).ToArray();
+            OptionCount = Options.Length;
+            CorrectAnswer = ValueOf(node, DrillerConstants.AnswerKey);
+            Solution = ValueOf(node, DrillerConstants.SolutionKey);
+            if (shuffleOptions && OptionCount > 1)
             {
-                int[] order = GeneralExtensions.Shuffle<int>(GeneralExtensions.ToRange(cfs - 1, 0), 0).ToArray();
-                cfr = order.Select((int position) => cfr[position]).ToArray();
-                cft = (Array.IndexOf(order, Convert.ToInt32(cft) - 1) + 1).ToString();
+                int[] order = GeneralExtensions.Shuffle<int>(GeneralExtensions.ToRange(OptionCount - 1, 0), 0).ToArray();
+                Options = order.Select((int position) => Options[position]).ToArray();
+                CorrectAnswer = (Array.IndexOf(order, Convert.ToInt32(CorrectAnswer) - 1) + 1).ToString();
             }
         }
 
         public PageStatus(Dictionary<string, object> values, bool flat)
         {
-            cfg = values[DrillerConstants.IdKey].ToString();
-            cfq = values[StringTable.gwv()].ToString();
-            cfx = Convert.ToDouble(values[DrillerConstants.MarkKey]);
-            cfp = values[DrillerConstants.NodeTextKey].ToString();
-            cfr = ToStrings(values[OptionKey]);
-            cfs = cfr.Length;
-            cft = values[DrillerConstants.AnswerKey].ToString();
-            cfu = values[DrillerConstants.SolutionKey].ToString();
+            Id = values[DrillerConstants.IdKey].ToString();
+            Topic = values[StringTable.gwv()].ToString();
+            Mark = Convert.ToDouble(values[DrillerConstants.MarkKey]);
+            QuestionHtml = values[DrillerConstants.NodeTextKey].ToString();
+            Options = ToStrings(values[OptionKey]);
+            OptionCount = Options.Length;
+            CorrectAnswer = values[DrillerConstants.AnswerKey].ToString();
+            Solution = values[DrillerConstants.SolutionKey].ToString();
             path = values[PathKey].ToString();
-            cgc(values);
+            RestoreFrom(values);
         }
 
         private static string ValueOf(XElement node, string key)
@@ -91,21 +91,21 @@ namespace Shared
         }
 
         // the given answer: the option number when there are options to pick, else the text written
-        public string cgc()
+        public string GivenAnswer()
         {
             return given;
         }
 
-        public void cgc(string value)
+        public void SetGivenAnswer(string value)
         {
             if (finished)
             {
                 return;
             }
-            given = (cfs > 1 && value == "0") ? "" : value;
+            given = (OptionCount > 1 && value == "0") ? "" : value;
         }
 
-        public void cgc(Dictionary<string, object> values)
+        public void RestoreFrom(Dictionary<string, object> values)
         {
             given = values[GivenKey].ToString();
             seconds = Convert.ToInt32(values[TimeKey]);
@@ -114,7 +114,7 @@ namespace Shared
         }
 
         // how well the question matches a search text: the share of its words found in the question
-        public double cgc(string text, bool ignoreCase)
+        public double MatchScore(string text, bool ignoreCase)
         {
             string[] words = text.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0)
@@ -122,43 +122,43 @@ namespace Shared
                 return 0.0;
             }
             StringComparison comparison = ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
-            return (double)words.Count((string word) => cfp.IndexOf(word, comparison) >= 0) / words.Length;
+            return (double)words.Count((string word) => QuestionHtml.IndexOf(word, comparison) >= 0) / words.Length;
         }
 
-        public int chc()
+        public int CorrectOption()
         {
-            return (cfs > 1) ? Convert.ToInt32(cft) : 0;
+            return (OptionCount > 1) ? Convert.ToInt32(CorrectAnswer) : 0;
         }
 
-        public int chd()
+        public int GivenOption()
         {
-            return (cfs > 1 && given.Length > 0) ? Convert.ToInt32(given) : 0;
+            return (OptionCount > 1 && given.Length > 0) ? Convert.ToInt32(given) : 0;
         }
 
-        public bool cgu()
+        public bool IsAnswered()
         {
             return given.Trim().Length > 0;
         }
 
-        public int cgh()
+        public int CorrectCount()
         {
-            if (cfs > 1)
+            if (OptionCount > 1)
             {
-                return (chd() == chc()) ? 1 : 0;
+                return (GivenOption() == CorrectOption()) ? 1 : 0;
             }
-            if (cfs == 1)
+            if (OptionCount == 1)
             {
-                return given.Trim().Equals(cfr[0].Trim(), StringComparison.OrdinalIgnoreCase) ? 1 : 0;
+                return given.Trim().Equals(Options[0].Trim(), StringComparison.OrdinalIgnoreCase) ? 1 : 0;
             }
             return 0;
         }
 
-        public double cgs()
+        public double Score()
         {
-            return cgh() * cfx;
+            return CorrectCount() * Mark;
         }
 
-        public int cgf()
+        public int Seconds()
         {
             return seconds;
         }
@@ -168,9 +168,9 @@ namespace Shared
             seconds++;
         }
 
-        public bool cgz()
+        public bool HasSolution()
         {
-            return cfu.Length > 0;
+            return Solution.Length > 0;
         }
 
         public bool IsChecked()
@@ -178,12 +178,12 @@ namespace Shared
             return isChecked;
         }
 
-        public void cge()
+        public void SetChecked()
         {
             isChecked = true;
         }
 
-        public void cgj()
+        public void Finish()
         {
             isChecked = true;
             finished = true;
@@ -191,17 +191,17 @@ namespace Shared
 
         public double Progress()
         {
-            return (cfx > 0.0) ? cgs() / cfx : 0.0;
+            return (Mark > 0.0) ? Score() / Mark : 0.0;
         }
 
         public bool IsPassed()
         {
-            return cgu();
+            return IsAnswered();
         }
 
         public int Grade()
         {
-            return (int)Math.Round(cgs(), MidpointRounding.AwayFromZero);
+            return (int)Math.Round(Score(), MidpointRounding.AwayFromZero);
         }
 
         public string[] PathSegments(int index)
@@ -213,10 +213,10 @@ namespace Shared
             return path.Split(new string[] { StringTable.GetText14() }, StringSplitOptions.None);
         }
 
-        public Dictionary<string, object> chb()
+        public Dictionary<string, object> ToPersistable()
         {
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
-            dictionary[DrillerConstants.IdKey] = cfg;
+            dictionary[DrillerConstants.IdKey] = Id;
             dictionary[GivenKey] = given;
             dictionary[TimeKey] = seconds;
             dictionary[CheckedKey] = isChecked;
@@ -224,36 +224,36 @@ namespace Shared
             return dictionary;
         }
 
-        public Dictionary<string, object> cgd(bool full)
+        public Dictionary<string, object> ToStorage(bool full)
         {
-            Dictionary<string, object> dictionary = chb();
+            Dictionary<string, object> dictionary = ToPersistable();
             if (full)
             {
-                dictionary[StringTable.gwv()] = cfq;
-                dictionary[DrillerConstants.MarkKey] = cfx;
-                dictionary[DrillerConstants.NodeTextKey] = cfp;
-                dictionary[OptionKey] = cfr;
-                dictionary[DrillerConstants.AnswerKey] = cft;
-                dictionary[DrillerConstants.SolutionKey] = cfu;
+                dictionary[StringTable.gwv()] = Topic;
+                dictionary[DrillerConstants.MarkKey] = Mark;
+                dictionary[DrillerConstants.NodeTextKey] = QuestionHtml;
+                dictionary[OptionKey] = Options;
+                dictionary[DrillerConstants.AnswerKey] = CorrectAnswer;
+                dictionary[DrillerConstants.SolutionKey] = Solution;
                 dictionary[PathKey] = path;
             }
             return dictionary;
         }
 
-        public bool cgd(Dictionary<string, object> values)
+        public bool TryRestore(Dictionary<string, object> values)
         {
-            if (!cfg.Equals(values[DrillerConstants.IdKey].ToString()))
+            if (!Id.Equals(values[DrillerConstants.IdKey].ToString()))
             {
                 return false;
             }
-            cgc(values);
+            RestoreFrom(values);
             return true;
         }
 
-        public Dictionary<string, object> cge(bool full)
+        public Dictionary<string, object> ToResultEntry(bool full)
         {
-            Dictionary<string, object> dictionary = full ? cgd(true) : chb();
-            dictionary[ScoreKey] = cgs();
+            Dictionary<string, object> dictionary = full ? ToStorage(true) : ToPersistable();
+            dictionary[ScoreKey] = Score();
             return dictionary;
         }
     }

@@ -339,15 +339,15 @@ namespace Shared
             paper.SetCurrentIndex(page.Value);
             PageStatus entry = Entry(page);
             headingLabel.Text = page.Key + "  " + (page.Value + 1) + " / " + paper.EntryCount();
-            questionBrowser.DocumentText = entry.cfp;
+            questionBrowser.DocumentText = entry.QuestionHtml;
             optionsFlow.Controls.Clear();
             tiles.Clear();
-            if (entry.cfs > 1)
+            if (entry.OptionCount > 1)
             {
-                for (int i = 0; i < entry.cfs; i++)
+                for (int i = 0; i < entry.OptionCount; i++)
                 {
                     ScoreTile tile = new ScoreTile(i + 1, OnTileClick);
-                    tile.ShowHtml(entry.cfr[i]);
+                    tile.ShowHtml(entry.Options[i]);
                     tile.Panel.Margin = new Padding(0, 0, 0, 6);
                     tiles.Add(tile);
                     optionsFlow.Controls.Add(tile.Panel);
@@ -356,7 +356,7 @@ namespace Shared
             else
             {
                 answerBox.TextChanged -= OnAnswerTyped;
-                answerBox.Text = entry.cgc();
+                answerBox.Text = entry.GivenAnswer();
                 answerBox.TextChanged += OnAnswerTyped;
                 answerBox.ReadOnly = bank.cdk();
                 optionsFlow.Controls.Add(answerBox);
@@ -376,22 +376,22 @@ namespace Shared
             PageStatus entry = CurrentEntry();
             for (int i = 0; i < tiles.Count; i++)
             {
-                tiles[i].SetTileSelected(entry.chd() == i + 1);
-                bool right = entry.chc() == i + 1;
-                tiles[i].SetTileFlags(entry.IsChecked() && (right || entry.chd() == i + 1), right);
+                tiles[i].SetTileSelected(entry.GivenOption() == i + 1);
+                bool right = entry.CorrectOption() == i + 1;
+                tiles[i].SetTileFlags(entry.IsChecked() && (right || entry.GivenOption() == i + 1), right);
             }
             correctionLabel.Visible = entry.IsChecked();
-            if (entry.cfs > 1)
+            if (entry.OptionCount > 1)
             {
-                correctionLabel.Text = entry.cfu;
+                correctionLabel.Text = entry.Solution;
             }
-            else if (entry.cfs == 1)
+            else if (entry.OptionCount == 1)
             {
-                correctionLabel.Text = entry.cfr[0] + Environment.NewLine + entry.cfu;
+                correctionLabel.Text = entry.Options[0] + Environment.NewLine + entry.Solution;
             }
             else
             {
-                correctionLabel.Text = UiText.UngradableQuestionMessage + Environment.NewLine + entry.cft + Environment.NewLine + entry.cfu;
+                correctionLabel.Text = UiText.UngradableQuestionMessage + Environment.NewLine + entry.CorrectAnswer + Environment.NewLine + entry.Solution;
             }
         }
 
@@ -404,12 +404,12 @@ namespace Shared
         public void Pick(int option)
         {
             PageStatus entry = CurrentEntry();
-            if (bank.cdk() || option < 1 || option > entry.cfs)
+            if (bank.cdk() || option < 1 || option > entry.OptionCount)
             {
                 return;
             }
             KeyValuePair<string, int> page = pages[current];
-            Paper(page).SetEntryValue(page.Value, (entry.chd() == option) ? 0 : option);
+            Paper(page).SetEntryValue(page.Value, (entry.GivenOption() == option) ? 0 : option);
             ShowMarks();
             AnswerChanged(entry);
         }
@@ -421,13 +421,13 @@ namespace Shared
                 return;
             }
             PageStatus entry = CurrentEntry();
-            entry.cgc(answerBox.Text);
+            entry.SetGivenAnswer(answerBox.Text);
             AnswerChanged(entry);
         }
 
         private void AnswerChanged(PageStatus entry)
         {
-            navigator.SetPageFlag(pages[current].Value + 1, entry.cgu());
+            navigator.SetPageFlag(pages[current].Value + 1, entry.IsAnswered());
             pageStatusHandler?.Invoke(entry);
         }
 

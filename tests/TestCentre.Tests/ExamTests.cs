@@ -103,15 +103,15 @@ namespace TestCentre.Tests
         {
             QuestionBank bank = Bank();
             PageStatus written = bank.cdc()["Mathematics"].Entries()[2];
-            written.cgc(" 9 ");
+            written.SetGivenAnswer(" 9 ");
             PageStatus picked = bank.cdc()["English"].Entries()[0];
-            picked.cgc("1");
+            picked.SetGivenAnswer("1");
             bank.Submit();
-            picked.cgc("3");
+            picked.SetGivenAnswer("3");
 
-            Assert.Equal(1.0, written.cgs());
-            Assert.Equal(1, picked.chd());
-            Assert.Equal(0.0, picked.cgs());
+            Assert.Equal(1.0, written.Score());
+            Assert.Equal(1, picked.GivenOption());
+            Assert.Equal(0.0, picked.Score());
             Assert.Equal(20.0, bank.Percentage(), 3);
         }
 
@@ -170,7 +170,7 @@ namespace TestCentre.Tests
         {
             QuestionBank bank = Bank(300);
             bank.cdc()["Mathematics"].SetEntryValue(1, 2);
-            bank.cdc()["Mathematics"].Entries()[2].cgc("9");
+            bank.cdc()["Mathematics"].Entries()[2].SetGivenAnswer("9");
             bank.cek();
 
             QuestionBank restored = new QuestionBank(ThroughJson(bank.ToDictionary(true)));
@@ -178,10 +178,10 @@ namespace TestCentre.Tests
             SeasonPaper maths = restored.cdc()["Mathematics"];
             Assert.Equal(new[] { "Mathematics", "English" }, restored.cdc().Keys.ToArray());
             Assert.Equal(3, maths.EntryCount());
-            Assert.Equal(0, maths.Entries()[0].chd());
-            Assert.Equal(2, maths.Entries()[1].chd());
-            Assert.Equal("9", maths.Entries()[2].cgc());
-            Assert.Equal(new[] { "9", "6", "12" }, maths.Entries()[1].cfr);
+            Assert.Equal(0, maths.Entries()[0].GivenOption());
+            Assert.Equal(2, maths.Entries()[1].GivenOption());
+            Assert.Equal("9", maths.Entries()[2].GivenAnswer());
+            Assert.Equal(new[] { "9", "6", "12" }, maths.Entries()[1].Options);
             Assert.Equal(299, restored.cdn());
             Assert.Equal("Ada", restored.CandidateName());
             restored.Submit();
