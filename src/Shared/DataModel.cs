@@ -76,7 +76,7 @@ namespace Shared
         public string FullPath = StringTable.GetText0();
         public string Key = StringTable.GetText0();
 
-        public int Grade()
+        public int QuestionCount()
         {
             return questionCount;
         }
@@ -110,9 +110,9 @@ namespace Shared
                 Elements[index] = new Subject(node, this);
                 if (folderName.Equals(StringTable.hah()))
                 {
-                    Elements[index].bzn = true;
+                    Elements[index].IsTheory = true;
                 }
-                Names[index] = Elements[index].bzo;
+                Names[index] = Elements[index].Name;
                 index++;
             }
         }
@@ -127,7 +127,7 @@ namespace Shared
             List<Subject> list = new List<Subject>();
             foreach (Subject subject in Elements)
             {
-                if (subject.cba())
+                if (subject.IsSelected())
                 {
                     list.Add(subject);
                 }
@@ -169,7 +169,7 @@ namespace Shared
             Dictionary<string, XElement> dictionary = new Dictionary<string, XElement>();
             foreach (Subject subject in Elements)
             {
-                dictionary[subject.bzo] = subject.cbq();
+                dictionary[subject.Name] = subject.Node();
             }
 
             return dictionary;
@@ -177,12 +177,12 @@ namespace Shared
 
         public XElement GetXml(string name)
         {
-            return Elements[GeneralExtensions.IndexOfItem<string>(Names, name)].cbq();
+            return Elements[GeneralExtensions.IndexOfItem<string>(Names, name)].Node();
         }
 
         public XElement ElementFor(string name, string key)
         {
-            return Elements[GeneralExtensions.IndexOfItem<string>(Names, name)].cbd(key);
+            return Elements[GeneralExtensions.IndexOfItem<string>(Names, name)].PaperFor(key);
         }
 
         public bool HasMarked()
@@ -190,7 +190,7 @@ namespace Shared
             bool result = false;
             foreach (Subject subject in Elements)
             {
-                if (subject.cad)
+                if (subject.IsMarked)
                 {
                     result = true;
                     break;
@@ -205,9 +205,9 @@ namespace Shared
             List<bool> list = new List<bool>();
             foreach (Subject subject in Elements)
             {
-                if (subject.cad)
+                if (subject.IsMarked)
                 {
-                    list.Add(subject.cbd());
+                    list.Add(subject.IsShuffled());
                 }
             }
 
@@ -219,9 +219,9 @@ namespace Shared
             List<XElement> list = new List<XElement>();
             foreach (Subject subject in Elements)
             {
-                if (subject.cad)
+                if (subject.IsMarked)
                 {
-                    list.Add(subject.cbr());
+                    list.Add(subject.CurrentPaper());
                 }
             }
 
@@ -233,9 +233,9 @@ namespace Shared
             List<string> list = new List<string>();
             foreach (Subject subject in Elements)
             {
-                if (subject.cad)
+                if (subject.IsMarked)
                 {
-                    list.Add(subject.cbt());
+                    list.Add(subject.SourcePath());
                 }
             }
 
@@ -247,7 +247,7 @@ namespace Shared
             List<string> list = new List<string>();
             foreach (string name in names)
             {
-                list.Add(Elements[IndexOf(name)].cbt());
+                list.Add(Elements[IndexOf(name)].SourcePath());
             }
             return list.ToArray();
         }
@@ -257,9 +257,9 @@ namespace Shared
             List<int> list = new List<int>();
             foreach (Subject subject in Elements)
             {
-                if (subject.cad)
+                if (subject.IsMarked)
                 {
-                    list.Add(Convert.ToInt32(subject.cbj()));
+                    list.Add(Convert.ToInt32(subject.QuestionCount()));
                 }
             }
 
@@ -271,9 +271,9 @@ namespace Shared
             List<string[]> list = new List<string[]>();
             foreach (Subject subject in Elements)
             {
-                if (subject.cad)
+                if (subject.IsMarked)
                 {
-                    list.Add(subject.cbs());
+                    list.Add(subject.SummaryRow());
                 }
             }
             return list;
@@ -284,7 +284,7 @@ namespace Shared
             List<Subject> list = new List<Subject>();
             foreach (Subject subject in Elements)
             {
-                if (subject.cad)
+                if (subject.IsMarked)
                 {
                     list.Add(subject);
                 }
@@ -322,9 +322,9 @@ namespace Shared
             List<string> list = new List<string>();
             foreach (Subject subject in Elements)
             {
-                if (subject.bzt)
+                if (subject.IsTimed)
                 {
-                    list.Add(subject.bzo);
+                    list.Add(subject.Name);
                 }
             }
             return list;
@@ -335,7 +335,7 @@ namespace Shared
             List<string> list = new List<string>();
             for (int i = 0; i < ElementCount; i++)
             {
-                if (Elements[i].cba())
+                if (Elements[i].IsSelected())
                 {
                     list.Add(Names[i]);
                 }
@@ -481,10 +481,10 @@ namespace Shared
         {
             Season = StringTable.GetText0();
             flat = true;
-            XElement root = subject.cbr();
+            XElement root = subject.CurrentPaper();
             Subject = root.Element(XName.Get(StringTable.hag())).Value;
             Season = root.Element(XName.Get(StringTable.gvp())).Value;
-            flat = subject.cbb();
+            flat = subject.IsFlat();
             entries = new List<ProductInfo>();
             Path = AppUtilities.JoinPaths(new string[] { Subject, Season });
             if (!flat)
@@ -495,14 +495,14 @@ namespace Shared
 
             int groupCount = Convert.ToInt32(root.Element(XName.Get(StringTable.hai())).Value);
             IEnumerable<XElement> nodes = root.Elements(XName.Get(StringTable.haj()));
-            List<string> filter = subject.cbf();
+            List<string> filter = subject.Topics();
             if (filter != null && filter.Count > 0)
             {
                 XName nameKey = XName.Get(StringTable.gwv());
                 nodes = nodes.Where((XElement node) => filter.Contains(node.Element(nameKey).Value));
             }
 
-            int limit = (takeAll ? nodes.Count() : Math.Min(subject.cbj(), nodes.Count()));
+            int limit = (takeAll ? nodes.Count() : Math.Min(subject.QuestionCount(), nodes.Count()));
             if (limit == 0)
             {
                 HasNoEntries = true;
@@ -510,8 +510,8 @@ namespace Shared
             }
 
             entries = new List<ProductInfo>();
-            string sourcePath = subject.cbt();
-            if (!keepOrder && !subject.cbd())
+            string sourcePath = subject.SourcePath();
+            if (!keepOrder && !subject.IsShuffled())
             {
                 int added = 0;
                 foreach (XElement node in nodes)
@@ -527,7 +527,7 @@ namespace Shared
                 return;
             }
 
-            if (subject.cbd())
+            if (subject.IsShuffled())
             {
                 int[] order = GeneralExtensions.Shuffle<int>(GeneralExtensions.ToRange(nodes.Count() - 1, 0), 0).ToArray();
                 int added = 0;
@@ -570,9 +570,9 @@ namespace Shared
 
         private void LoadGroups(Subject subject, bool takeAll = true, bool limitGroups = false)
         {
-            XElement xEle = subject.cbr();
-            List<string> list = subject.cbf();
-            string sourcePath = subject.cbt();
+            XElement xEle = subject.CurrentPaper();
+            List<string> list = subject.Topics();
+            string sourcePath = subject.SourcePath();
             int limit = Convert.ToInt32(xEle.Element(StringTable.hak()).Value);
             IEnumerable<XElement> enumerable = from node in xEle.Elements()
                                                where node.Name.ToString().Equals(StringTable.hal())

@@ -18,10 +18,10 @@ namespace Shared
         private const string ShuffleAttribute = "shuffle";
         private const string PaperKey = "paper";
 
-        public bool bzn;
-        public string bzo;
-        public bool bzt;
-        public bool cad;
+        public bool IsTheory;
+        public string Name;
+        public bool IsTimed;
+        public bool IsMarked;
         public List<string> Seasons = new List<string>();
 
         private XElement node;
@@ -34,12 +34,12 @@ namespace Shared
         {
             this.node = node;
             this.tab = tab;
-            bzo = node.Attribute(NameAttribute).Value;
+            Name = node.Attribute(NameAttribute).Value;
             foreach (XElement paper in node.Elements(PaperKey))
             {
                 Seasons.Add(paper.Element(StringTable.gvp()).Value);
             }
-            count = tab.Grade();
+            count = tab.QuestionCount();
         }
 
         public void Choose(string season)
@@ -52,59 +52,59 @@ namespace Shared
             this.count = count;
         }
 
-        public bool cba()
+        public bool IsSelected()
         {
             return season != null;
         }
 
-        public bool cbb()
+        public bool IsFlat()
         {
-            return cbr().Element(StringTable.hal()) == null;
+            return CurrentPaper().Element(StringTable.hal()) == null;
         }
 
-        public bool cbd()
+        public bool IsShuffled()
         {
             XAttribute shuffle = node.Attribute(ShuffleAttribute);
             return shuffle != null && Convert.ToBoolean(shuffle.Value);
         }
 
-        public XElement cbd(string key)
+        public XElement PaperFor(string key)
         {
             return node.Elements(PaperKey).FirstOrDefault((XElement paper) => paper.Element(StringTable.gvp()).Value.Equals(key));
         }
 
-        public List<string> cbf()
+        public List<string> Topics()
         {
             return topics;
         }
 
-        public int cbj()
+        public int QuestionCount()
         {
             if (count > 0)
             {
                 return count;
             }
-            return cbr().Elements(StringTable.haj()).Count();
+            return CurrentPaper().Elements(StringTable.haj()).Count();
         }
 
-        public XElement cbq()
+        public XElement Node()
         {
             return node;
         }
 
-        public XElement cbr()
+        public XElement CurrentPaper()
         {
-            return cbd(season ?? Seasons[0]);
+            return PaperFor(season ?? Seasons[0]);
         }
 
-        public string[] cbs()
+        public string[] SummaryRow()
         {
-            return new string[] { bzo, season ?? Seasons[0], cbj().ToString() };
+            return new string[] { Name, season ?? Seasons[0], QuestionCount().ToString() };
         }
 
-        public string cbt()
+        public string SourcePath()
         {
-            return AppUtilities.JoinPaths(new string[] { tab.FullPath, bzo, season ?? Seasons[0] });
+            return AppUtilities.JoinPaths(new string[] { tab.FullPath, Name, season ?? Seasons[0] });
         }
     }
 }
