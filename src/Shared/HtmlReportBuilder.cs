@@ -20,19 +20,19 @@ namespace Shared{
 
         public static string BuildReport(QuestionBank bank)
         {
-            var body = StringTable.GetCachedString704() + bank.cdf() + StringTable.GetCachedString705();
-            foreach (string key in bank.cdc().Keys)
+            var body = StringTable.GetCachedString704() + bank.Title() + StringTable.GetCachedString705();
+            foreach (string key in bank.Papers().Keys)
             {
                 body += BuildTable(bank, key, StringTable.GetText0(), false);
             }
 
-            var html = StringTable.GetCachedString706() + bank.cdf() + StringTable.gxw() + body + StringTable.GetCachedString707();
+            var html = StringTable.GetCachedString706() + bank.Title() + StringTable.gxw() + body + StringTable.GetCachedString707();
             return html;
         }
 
         public static string BuildTable(QuestionBank bank, string key, string suffix = "", bool wrap = false)
         {
-            SeasonPaper paper = bank.cdc()[key];
+            SeasonPaper paper = bank.Papers()[key];
             paper.RecalculateTotals();
             var table = StringTable.gxv() + paper.Subject + suffix + StringTable.gxw();
             int count = paper.EntryCount();
@@ -50,7 +50,7 @@ namespace Shared{
             table = table + StringTable.GetCachedString711() + totals;
             var result = string.Format(StringTable.GetCachedString712(), Spacing, Title, table);
             if (wrap) {
-                result = string.Format(StringTable.GetCachedString713(), Spacing, Title, bank.cdf(), result);
+                result = string.Format(StringTable.GetCachedString713(), Spacing, Title, bank.Title(), result);
             }
 
             return result;

@@ -91,7 +91,7 @@ namespace Shared
             return dictionary;
         }
 
-        public Dictionary<string, object> ccv(bool full) => ToDictionary(full);
+        public Dictionary<string, object> ToStorage(bool full) => ToDictionary(full);
 
         public void SetPassMark(int passMark)
         {
@@ -103,31 +103,31 @@ namespace Shared
             candidate = name;
         }
 
-        public void ccw(string name) => SetCandidateName(name);
+        public void SetCandidate(string name) => SetCandidateName(name);
 
         public string CandidateName() => candidate;
 
         // the title of the sitting
-        public void ccu(string title)
+        public void SetTitle(string title)
         {
             this.title = title;
         }
 
-        public string cdf() => title;
+        public string Title() => title;
 
-        public Dictionary<string, SeasonPaper> cdc() => papers;
+        public Dictionary<string, SeasonPaper> Papers() => papers;
 
         // after submission the exam runner closes instead of showing the correction
-        public bool cds() => mode != ZenteVia.LectureTestAttribute.StudyMode;
+        public bool IsExamMode() => mode != ZenteVia.LectureTestAttribute.StudyMode;
 
-        public int cdm() => duration;
+        public int Duration() => duration;
 
-        public int cdn() => remaining;
+        public int Remaining() => remaining;
 
         public int Elapsed() => elapsed;
 
         // one second of the sitting passes
-        public void cek()
+        public void AddSecond()
         {
             elapsed++;
             if (remaining > 0)
@@ -137,14 +137,14 @@ namespace Shared
         }
 
         // the clock went back: the time is over
-        public void cel()
+        public void SetTimeUp()
         {
             remaining = 0;
         }
 
-        public bool cdr() => duration > 0 && remaining <= 0;
+        public bool IsTimeUp() => duration > 0 && remaining <= 0;
 
-        public bool cdk() => submitted;
+        public bool IsSubmitted() => submitted;
 
         public void Submit()
         {
@@ -184,7 +184,7 @@ namespace Shared
         public bool IsPassed() => Percentage() >= passMark;
 
         // what is sent when the test is submitted: the answers and the summary of each paper
-        public Dictionary<string, object> cdv()
+        public Dictionary<string, object> ToSubmission()
         {
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
             Dictionary<string, object> answers = new Dictionary<string, object>();

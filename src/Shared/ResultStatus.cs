@@ -25,12 +25,12 @@ namespace Shared
         public ResultStatus(QuestionBank bank, int mark, double penalty)
         {
             name = bank.CandidateName();
-            subtitle = bank.cdf();
+            subtitle = bank.Title();
             timeSpent = bank.Elapsed();
             double total = 0.0;
-            foreach (string key in bank.cdc().Keys)
+            foreach (string key in bank.Papers().Keys)
             {
-                SeasonPaper paper = bank.cdc()[key];
+                SeasonPaper paper = bank.Papers()[key];
                 paper.RecalculateTotals();
                 summaries[key] = paper.ToSummary();
                 total += paper.TotalWeight();

@@ -64,9 +64,9 @@ namespace Shared
             this.config = config;
             this.onSubmit = onSubmit;
             this.onClose = onClose;
-            foreach (string part in bank.cdc().Keys)
+            foreach (string part in bank.Papers().Keys)
             {
-                for (int i = 0; i < bank.cdc()[part].EntryCount(); i++)
+                for (int i = 0; i < bank.Papers()[part].EntryCount(); i++)
                 {
                     pages.Add(new KeyValuePair<string, int>(part, i));
                 }
@@ -85,7 +85,7 @@ namespace Shared
         {
             form = new Form()
             {
-                Text = bank.cdf(),
+                Text = bank.Title(),
                 Width = 1200,
                 Height = 780,
                 BackColor = Color.White,
@@ -122,7 +122,7 @@ namespace Shared
                 Font = AppFonts.LargeFontBold,
                 ForeColor = Color.White,
                 TextAlign = ContentAlignment.MiddleLeft,
-                Text = bank.CandidateName() + "   " + bank.cdf()
+                Text = bank.CandidateName() + "   " + bank.Title()
             };
             header.Controls.Add(nameLabel);
             submitButton = FormFactory.CreateClickableLabel(UiText.SubmitButton, 120, 40, 0, 12, ThemeColors.FocusColor, null);
@@ -247,11 +247,11 @@ namespace Shared
 
         private ChartPanelBase CreateNavigator()
         {
-            if (bank.cdc().Values.Any((SeasonPaper paper) => paper.IsGrouped()))
+            if (bank.Papers().Values.Any((SeasonPaper paper) => paper.IsGrouped()))
             {
-                return new TreeSelectionView(bank.cdc(), Img.arrow_right1, Img.arrow_down1, Img.arrow_right1, Img.previous_arrow, Img.next_arrow);
+                return new TreeSelectionView(bank.Papers(), Img.arrow_right1, Img.arrow_down1, Img.arrow_right1, Img.previous_arrow, Img.next_arrow);
             }
-            Dictionary<string, int> parts = bank.cdc().ToDictionary((KeyValuePair<string, SeasonPaper> pair) => pair.Key, (KeyValuePair<string, SeasonPaper> pair) => pair.Value.EntryCount());
+            Dictionary<string, int> parts = bank.Papers().ToDictionary((KeyValuePair<string, SeasonPaper> pair) => pair.Key, (KeyValuePair<string, SeasonPaper> pair) => pair.Value.EntryCount());
             if (parts.Count > 1)
             {
                 return new ButtonGridView(parts);
@@ -301,10 +301,10 @@ namespace Shared
             {
                 navigator.ApplyPageStatus(page.Key, page.Value + 1, Entry(page), false);
             }
-            ShowPage(bank.cdc()[pages[0].Key].CurrentIndex());
+            ShowPage(bank.Papers()[pages[0].Key].CurrentIndex());
             navigator.UpdateSummary();
             UpdateClock();
-            if (bank.cdk())
+            if (bank.IsSubmitted())
             {
                 ShowOutcome();
                 return;
@@ -314,7 +314,7 @@ namespace Shared
 
         public void Start() => dfq();
 
-        private SeasonPaper Paper(KeyValuePair<string, int> page) => bank.cdc()[page.Key];
+        private SeasonPaper Paper(KeyValuePair<string, int> page) => bank.Papers()[page.Key];
 
         private PageStatus Entry(KeyValuePair<string, int> page) => Paper(page).Entries()[page.Value];
 
@@ -358,7 +358,7 @@ namespace Shared
                 answerBox.TextChanged -= OnAnswerTyped;
                 answerBox.Text = entry.GivenAnswer();
                 answerBox.TextChanged += OnAnswerTyped;
-                answerBox.ReadOnly = bank.cdk();
+                answerBox.ReadOnly = bank.IsSubmitted();
                 optionsFlow.Controls.Add(answerBox);
             }
             optionsFlow.Controls.Add(correctionLabel);
@@ -404,7 +404,7 @@ namespace Shared
         public void Pick(int option)
         {
             PageStatus entry = CurrentEntry();
-            if (bank.cdk() || option < 1 || option > entry.OptionCount)
+            if (bank.IsSubmitted() || option < 1 || option > entry.OptionCount)
             {
                 return;
             }
@@ -416,7 +416,7 @@ namespace Shared
 
         private void OnAnswerTyped(object sender, EventArgs e)
         {
-            if (bank.cdk())
+            if (bank.IsSubmitted())
             {
                 return;
             }
@@ -461,15 +461,15 @@ namespace Shared
 
         private void Tick()
         {
-            if (bank.cdk())
+            if (bank.IsSubmitted())
             {
                 timer.Stop();
                 return;
             }
-            bank.cek();
+            bank.AddSecond();
             CurrentEntry().AddSecond();
             UpdateClock();
-            if (config.IsTimed() && bank.cdr())
+            if (config.IsTimed() && bank.IsTimeUp())
             {
                 Finish();
             }
@@ -477,12 +477,12 @@ namespace Shared
 
         private void UpdateClock()
         {
-            clockLabel.Text = TimeUtilities.ToClock((bank.cdm() > 0) ? bank.cdn() : bank.Elapsed());
+            clockLabel.Text = TimeUtilities.ToClock((bank.Duration() > 0) ? bank.Remaining() : bank.Elapsed());
         }
 
         private void OnSubmitClick()
         {
-            if (bank.cdk())
+            if (bank.IsSubmitted())
             {
                 dfb(true);
                 return;
@@ -493,7 +493,7 @@ namespace Shared
         // score the papers, hand the result to the submit action and show it
         public void Finish()
         {
-            if (bank.cdk())
+            if (bank.IsSubmitted())
             {
                 return;
             }
@@ -559,10 +559,10 @@ namespace Shared
             correctionButton.Top = resultGrid.Bottom + 12;
             closeButton.Top = correctionButton.Top;
             reportBrowser.Top = correctionButton.Bottom + 12;
-            string report = new ReportBuilder(status, data).BuildReport(bank.cdf());
+            string report = new ReportBuilder(status, data).BuildReport(bank.Title());
             if (!reviewSuspended)
             {
-                report += string.Concat(bank.cdc().Keys.Select((string key) => HtmlReportBuilder.BuildTable(bank, key)));
+                report += string.Concat(bank.Papers().Keys.Select((string key) => HtmlReportBuilder.BuildTable(bank, key)));
             }
             reportBrowser.DocumentText = report;
         }
@@ -585,7 +585,7 @@ namespace Shared
 
         private void OnFormClosing(object sender, FormClosingEventArgs e)
         {
-            if (!closing && config.IsLocked() && !bank.cdk())
+            if (!closing && config.IsLocked() && !bank.IsSubmitted())
             {
                 e.Cancel = true;
             }
@@ -595,7 +595,7 @@ namespace Shared
         {
             timer.Stop();
             closed = true;
-            if (!bank.cdk())
+            if (!bank.IsSubmitted())
             {
                 bank.Cancel();
             }

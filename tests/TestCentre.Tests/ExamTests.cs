@@ -95,16 +95,16 @@ namespace TestCentre.Tests
             Assert.Equal(2, maths.Answered());
             Assert.Equal(1, maths.Positive());
             Assert.Equal(2.0, maths.AdjustedScore());
-            Assert.True(view.GetQuestionBank().cdk());
+            Assert.True(view.GetQuestionBank().IsSubmitted());
         }
 
         [Fact]
         public void WrittenAnswerScoresWhenItMatchesAndAnswersAreLockedAfterSubmission()
         {
             QuestionBank bank = Bank();
-            PageStatus written = bank.cdc()["Mathematics"].Entries()[2];
+            PageStatus written = bank.Papers()["Mathematics"].Entries()[2];
             written.SetGivenAnswer(" 9 ");
-            PageStatus picked = bank.cdc()["English"].Entries()[0];
+            PageStatus picked = bank.Papers()["English"].Entries()[0];
             picked.SetGivenAnswer("1");
             bank.Submit();
             picked.SetGivenAnswer("3");
@@ -131,7 +131,7 @@ namespace TestCentre.Tests
             view.dft();
 
             Assert.NotNull(submitted);
-            Assert.True(view.GetQuestionBank().cdr());
+            Assert.True(view.GetQuestionBank().IsTimeUp());
             Assert.Equal(2, submitted.GetScore());
         }
 
@@ -146,8 +146,8 @@ namespace TestCentre.Tests
             QuestionBank bank = new QuestionBank(answers.fsh());
 
             Assert.True(called && answers.fsj());
-            Assert.Equal(new[] { 3, 1 }, bank.cdc().Values.Select((SeasonPaper paper) => paper.EntryCount()).ToArray());
-            Assert.Equal(900, bank.cdn());
+            Assert.Equal(new[] { 3, 1 }, bank.Papers().Values.Select((SeasonPaper paper) => paper.EntryCount()).ToArray());
+            Assert.Equal(900, bank.Remaining());
             AnswerSheet broken = new AnswerSheet("X", new Dictionary<string, object>());
             broken.fsh(null);
             Assert.False(broken.fsj());
@@ -158,31 +158,31 @@ namespace TestCentre.Tests
         public void ClockSetBackEndsTheTime()
         {
             QuestionBank bank = Bank(60);
-            bank.cek();
-            Assert.Equal(59, bank.cdn());
-            Assert.False(bank.cdr());
-            bank.cel();
-            Assert.True(bank.cdr());
+            bank.AddSecond();
+            Assert.Equal(59, bank.Remaining());
+            Assert.False(bank.IsTimeUp());
+            bank.SetTimeUp();
+            Assert.True(bank.IsTimeUp());
         }
 
         [Fact]
         public void PaperSavedWithToDictionaryIsRestoredWithItsAnswers()
         {
             QuestionBank bank = Bank(300);
-            bank.cdc()["Mathematics"].SetEntryValue(1, 2);
-            bank.cdc()["Mathematics"].Entries()[2].SetGivenAnswer("9");
-            bank.cek();
+            bank.Papers()["Mathematics"].SetEntryValue(1, 2);
+            bank.Papers()["Mathematics"].Entries()[2].SetGivenAnswer("9");
+            bank.AddSecond();
 
             QuestionBank restored = new QuestionBank(ThroughJson(bank.ToDictionary(true)));
 
-            SeasonPaper maths = restored.cdc()["Mathematics"];
-            Assert.Equal(new[] { "Mathematics", "English" }, restored.cdc().Keys.ToArray());
+            SeasonPaper maths = restored.Papers()["Mathematics"];
+            Assert.Equal(new[] { "Mathematics", "English" }, restored.Papers().Keys.ToArray());
             Assert.Equal(3, maths.EntryCount());
             Assert.Equal(0, maths.Entries()[0].GivenOption());
             Assert.Equal(2, maths.Entries()[1].GivenOption());
             Assert.Equal("9", maths.Entries()[2].GivenAnswer());
             Assert.Equal(new[] { "9", "6", "12" }, maths.Entries()[1].Options);
-            Assert.Equal(299, restored.cdn());
+            Assert.Equal(299, restored.Remaining());
             Assert.Equal("Ada", restored.CandidateName());
             restored.Submit();
             Assert.Equal(1.0, maths.TotalScore());
@@ -192,10 +192,10 @@ namespace TestCentre.Tests
         public void ReportShowsEachSubjectsScoreAndTime()
         {
             QuestionBank bank = Bank();
-            bank.cdc()["Mathematics"].SetEntryValue(0, 2);
+            bank.Papers()["Mathematics"].SetEntryValue(0, 2);
             for (int i = 0; i < 75; i++)
             {
-                bank.cdc()["Mathematics"].Entries()[0].AddSecond();
+                bank.Papers()["Mathematics"].Entries()[0].AddSecond();
             }
             bank.Submit();
             ResultStatus status = new ResultStatus(bank, 0, 0.0);
@@ -213,7 +213,7 @@ namespace TestCentre.Tests
         public void CorrectionNamesTheRightOptionAndTheCandidatesOption()
         {
             QuestionBank bank = Bank();
-            bank.cdc()["Mathematics"].SetEntryValue(1, 2);
+            bank.Papers()["Mathematics"].SetEntryValue(1, 2);
             bank.Submit();
 
             string correction = HtmlReportBuilder.BuildTable(bank, "Mathematics");
@@ -226,9 +226,9 @@ namespace TestCentre.Tests
         public void ScoreIsScaledToTheObtainableMarkLessNegativeMarks()
         {
             QuestionBank bank = Bank();
-            bank.cdc()["Mathematics"].SetEntryValue(0, 2);
-            bank.cdc()["Mathematics"].SetEntryValue(1, 3);
-            bank.cdc()["English"].SetEntryValue(0, 1);
+            bank.Papers()["Mathematics"].SetEntryValue(0, 2);
+            bank.Papers()["Mathematics"].SetEntryValue(1, 3);
+            bank.Papers()["English"].SetEntryValue(0, 1);
             bank.Submit();
 
             ResultStatus status = new ResultStatus(bank, 60, ExamConfig.NegativeMark);

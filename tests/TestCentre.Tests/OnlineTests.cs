@@ -126,14 +126,14 @@ namespace TestCentre.Tests
             {
                 var first = LogIn(new ExamScreen(host, new BlindsTransition(1), null), username, password);
                 WaitFor(() => Saved(key));
-                first.Session.cdc()["English"].Entries()[0].SetGivenAnswer("3");
+                first.Session.Papers()["English"].Entries()[0].SetGivenAnswer("3");
                 typeof(ExamScreen).GetMethod("LastData", Private).Invoke(ExamScreen.GetInstance(), null);
 
                 ClientSettings.ApplySettings(new Dictionary<string, object> { ["server_endpoint"] = "http://127.0.0.1:9/" });
                 var resumed = LogIn(new ExamScreen(host, new BlindsTransition(1), null), username, password);
 
                 Assert.Equal("TC-0001", resumed.CurrentTest.Regno);
-                Assert.Equal("3", resumed.Session.cdc()["English"].Entries()[0].GivenAnswer());
+                Assert.Equal("3", resumed.Session.Papers()["English"].Entries()[0].GivenAnswer());
                 StoreFactory.fbf().Remove(key);
             }
         }

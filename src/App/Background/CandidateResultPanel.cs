@@ -231,7 +231,7 @@ namespace App.Background
 
             nameLabel.Text = test.CandidateName;
             durationLabel.Text = TimeUtilities.ToClock(test.Duration);
-            timeLeftLabel.Text = TimeUtilities.ToClock(session.cdn());
+            timeLeftLabel.Text = TimeUtilities.ToClock(session.Remaining());
             ShowSubjects(test.SubjectQuestionMap);
 
             try
@@ -339,14 +339,14 @@ namespace App.Background
                 Config.dcs(false);
             }
 
-            Session.ccw(CurrentTest.CandidateName);
-            Session.ccu(CurrentTest.ExamTitle);
+            Session.SetCandidate(CurrentTest.CandidateName);
+            Session.SetTitle(CurrentTest.ExamTitle);
             ownerForm = rootPanel.FindForm();
             ClientSettings.IsAdmin = true;
             Runner = new ResultView(Session, photo, Config, OnResult, OnClosed);
             Shown();
 
-            if (!IsBusy && !Session.cdk() && !Session.cdr())
+            if (!IsBusy && !Session.IsSubmitted() && !Session.IsTimeUp())
             {
                 DeviceState.GetInstance().SetProvider(StringTable.GetCachedString976(), BuildSubmitData);
             }
@@ -357,7 +357,7 @@ namespace App.Background
 
         public Dictionary<string, object> BuildSubmitData()
         {
-            var data = Session.cdv();
+            var data = Session.ToSubmission();
             data[StringTable.GetCachedString975()] = CurrentTest.Code;
             data[StringTable.GetCachedString934()] = CurrentTest.Regno;
             AttachSnapshot(data);
@@ -382,7 +382,7 @@ namespace App.Background
 
         public bool SubmitSession()
         {
-            if (!HasActiveSession() || Session.cdk())
+            if (!HasActiveSession() || Session.IsSubmitted())
             {
                 return false;
             }
@@ -398,7 +398,7 @@ namespace App.Background
 
         public bool CanSubmit()
         {
-            return HasActiveSession() && !Session.cdk();
+            return HasActiveSession() && !Session.IsSubmitted();
         }
 
         public void AttachSnapshot(Dictionary<string, object> data)

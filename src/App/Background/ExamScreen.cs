@@ -116,7 +116,7 @@ namespace App.Background
             if (FastLogin())
             {
                 LastData();
-                if (resultPanel.Session.cdk())
+                if (resultPanel.Session.IsSubmitted())
                 {
                     Upload();
                     return;
@@ -183,19 +183,19 @@ namespace App.Background
                 var candInfo = new ExamConfig(candInfoData);
                 var template = new QuestionBank(templateData);
                 var savedAt = Convert.ToInt32(storage[gyy()]);
-                if (template.cdk() == false && template.cdm() > 0)
+                if (template.IsSubmitted() == false && template.Duration() > 0)
                 {
                     var elapsed = Convert.ToInt32(TimeUtilities.UnixNow() - savedAt);
                     if (elapsed < 0)
                     {
-                        template.cel();
+                        template.SetTimeUp();
                     }
                     else
                     {
-                        elapsed = Math.Min(elapsed, template.cdn());
+                        elapsed = Math.Min(elapsed, template.Remaining());
                         for (int i = 0; i < elapsed; i++)
                         {
-                            template.cek();
+                            template.AddSecond();
                         }
                     }
                 }
@@ -224,7 +224,7 @@ namespace App.Background
         //Save exam progress
         void LastData()
         {
-            if (resultPanel.Session.cdr() || resultPanel.IsLocked)
+            if (resultPanel.Session.IsTimeUp() || resultPanel.IsLocked)
             {
                 return;
             }
@@ -232,7 +232,7 @@ namespace App.Background
             var data = new Dictionary<string, object>();
             data[GetCachedString980()] = resultPanel.CurrentTest;
             data[GetCachedString981()] = resultPanel.Config.ddh();
-            data[GetCachedString982()] = resultPanel.Session.ccv(true);
+            data[GetCachedString982()] = resultPanel.Session.ToStorage(true);
             data[gyy()] = TimeUtilities.UnixNow();
             var item = new SaveRequest(password, data, 0);
             store.Save(item);
@@ -272,13 +272,13 @@ namespace App.Background
         void OnShown()
         {
             DeviceState.GetInstance().SetAction(GetCachedString983(), SyncProgress);
-            if (startTime > 0 && resultPanel.Session.cdr() == false && resultPanel.Session.cdm() > 0)
+            if (startTime > 0 && resultPanel.Session.IsTimeUp() == false && resultPanel.Session.Duration() > 0)
             {
                 int elapsed = (int)TimeUtilities.UnixNow() - startTime;
-                elapsed = Math.Min(elapsed, resultPanel.Session.cdn());
+                elapsed = Math.Min(elapsed, resultPanel.Session.Remaining());
                 for (int i = 0; i < elapsed; i++)
                 {
-                    resultPanel.Session.cek();
+                    resultPanel.Session.AddSecond();
                 }
             }
             ShowPost();
@@ -318,7 +318,7 @@ namespace App.Background
             Upload(() =>
             {
                 view.dfb(true);
-                if (resultPanel.Session.cds())
+                if (resultPanel.Session.IsExamMode())
                 {
                     resultPanel.SuspendSession();
                 }
@@ -332,7 +332,7 @@ namespace App.Background
             passwordPrompt.Frame.Enabled = false;
             var client = new ApiClient();
             //POST
-            var result = resultPanel.Session.cdv();
+            var result = resultPanel.Session.ToSubmission();
             result[GetCachedString975()] = resultPanel.CurrentTest.Code;
             var data = new Dictionary<string, object>();
             data[GetCachedString975()] = resultPanel.CurrentTest.Code;
@@ -414,7 +414,7 @@ namespace App.Background
             ClientSettings.DeviceToken = username;
             panel.BackButton.Visible = true;
             passwordPrompt.PasswordBox.Clear();
-            if (resultPanel.Session.cdm() > 0)
+            if (resultPanel.Session.Duration() > 0)
             {
                 startTime = (int)TimeUtilities.UnixNow();
                 return;
