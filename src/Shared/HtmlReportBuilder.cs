@@ -107,7 +107,7 @@ namespace Shared{
 
         public SummaryData(ResultStatus status)
         {
-            string[] labels = status.cip().ToArray();
+            string[] labels = status.SectionNames().ToArray();
             foreach ( string name in RowNames )
             {
                 Rows.Add(labels);
@@ -117,8 +117,8 @@ namespace Shared{
 
             Headers = new string[RowNames.Length];
             int column = 0;
-            foreach (string key in status.ciu().Keys) {
-                PaperSummary summary = status.ciu()[key];
+            foreach (string key in status.PaperSummaries().Keys) {
+                PaperSummary summary = status.PaperSummaries()[key];
                 Values[0][column] = summary.AdjustedScore();
                 Values[1][column] = summary.Positive();
                 Values[2][column] = summary.SubTotal();
@@ -126,10 +126,10 @@ namespace Shared{
                 column++;
             }
 
-            Headers[0] = string.Format(StringTable.GetCachedString731(), status.cim(), status.cio());
-            Headers[1] = string.Format(StringTable.GetCachedString731(), status.cis(), status.cit());
-            Headers[2] = StringTable.GetCachedString732() + TimeUtilities.FormatShortSeconds(status.cil() + StringTable.GetText0());
-            Headers[3] = string.Format(StringTable.GetCachedString733(), status.ciq());
+            Headers[0] = string.Format(StringTable.GetCachedString731(), status.Score(), status.OutOf());
+            Headers[1] = string.Format(StringTable.GetCachedString731(), status.CorrectCount(), status.QuestionCount());
+            Headers[2] = StringTable.GetCachedString732() + TimeUtilities.FormatShortSeconds(status.TimeSpent() + StringTable.GetText0());
+            Headers[3] = string.Format(StringTable.GetCachedString733(), status.AnswersPerMinute());
         }
 
         public double[] FirstValues() => Values[0];

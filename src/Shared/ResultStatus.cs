@@ -51,13 +51,13 @@ namespace Shared
             dictionary[NameKey] = name;
             dictionary[TitleKey] = subtitle;
             dictionary[ScoreKey] = GetScore();
-            dictionary[OutOfKey] = cio();
+            dictionary[OutOfKey] = OutOf();
             dictionary[TimeKey] = timeSpent;
             dictionary[PapersKey] = summaries.ToDictionary((KeyValuePair<string, PaperSummary> pair) => pair.Key, (KeyValuePair<string, PaperSummary> pair) => pair.Value.ToStorage(adjusted));
             return dictionary;
         }
 
-        public int GetScore() => (int)Math.Round(cim(), MidpointRounding.AwayFromZero);
+        public int GetScore() => (int)Math.Round(Score(), MidpointRounding.AwayFromZero);
 
         public int GetTimeSpent() => timeSpent;
 
@@ -65,31 +65,31 @@ namespace Shared
 
         public string GetSubtitle() => subtitle;
 
-        public string GetSummaryText() => string.Format("Score: {0} / {1}", GetScore(), cio());
+        public string GetSummaryText() => string.Format("Score: {0} / {1}", GetScore(), OutOf());
 
         public List<string> GetSectionNames() => summaries.Keys.ToList();
 
-        public List<string> cip() => GetSectionNames();
+        public List<string> SectionNames() => GetSectionNames();
 
         public Dictionary<string, PaperSummary> GetPaperSummaries() => summaries;
 
-        public Dictionary<string, PaperSummary> ciu() => GetPaperSummaries();
+        public Dictionary<string, PaperSummary> PaperSummaries() => GetPaperSummaries();
 
         // score and the mark it is out of
-        public double cim() => summaries.Values.Sum((PaperSummary summary) => summary.AdjustedScore());
+        public double Score() => summaries.Values.Sum((PaperSummary summary) => summary.AdjustedScore());
 
-        public double cio() => summaries.Values.Sum((PaperSummary summary) => summary.AdjustedWeight());
+        public double OutOf() => summaries.Values.Sum((PaperSummary summary) => summary.AdjustedWeight());
 
         // right answers and questions
-        public int cis() => summaries.Values.Sum((PaperSummary summary) => summary.CorrectCount());
+        public int CorrectCount() => summaries.Values.Sum((PaperSummary summary) => summary.CorrectCount());
 
-        public int cit() => summaries.Values.Sum((PaperSummary summary) => summary.EntryCount());
+        public int QuestionCount() => summaries.Values.Sum((PaperSummary summary) => summary.EntryCount());
 
         // time spent, in seconds
-        public int cil() => timeSpent;
+        public int TimeSpent() => timeSpent;
 
         // answers per minute
-        public double ciq()
+        public double AnswersPerMinute()
         {
             int answered = summaries.Values.Sum((PaperSummary summary) => summary.Answered());
             return (timeSpent == 0) ? 0.0 : Math.Round(60.0 * answered / timeSpent, 1, MidpointRounding.AwayFromZero);

@@ -89,8 +89,8 @@ namespace TestCentre.Tests
 
             Assert.NotNull(submitted);
             Assert.Equal(3, submitted.GetScore());
-            Assert.Equal(5.0, submitted.cio());
-            Assert.Equal(2, submitted.cis());
+            Assert.Equal(5.0, submitted.OutOf());
+            Assert.Equal(2, submitted.CorrectCount());
             PaperSummary maths = submitted.GetPaperSummaries()["Mathematics"];
             Assert.Equal(2, maths.Answered());
             Assert.Equal(1, maths.Positive());
@@ -233,7 +233,7 @@ namespace TestCentre.Tests
 
             ResultStatus status = new ResultStatus(bank, 60, ExamConfig.NegativeMark);
 
-            Assert.Equal(60.0, status.cio());
+            Assert.Equal(60.0, status.OutOf());
             Assert.Equal(21, status.GetScore());    // Mathematics (2 - 0.25) * 60 / 5; English 0, no less than nothing
         }
     }
