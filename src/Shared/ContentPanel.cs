@@ -252,8 +252,8 @@ namespace Shared
             config.SetMode(info.Mode);
             config.SetMarking(info.ObtainableMark);
             config.SetTimed(true);
-            config.SetMode(false);
-            config.SetMarking(false);
+            config.SetLocked(false);
+            config.SetNegativeMarking(false);
 
             testView = new ResultView(bank, ClientSettings.LoadLogo(host.GetSessionManager().CandidateTable.Photo), config,
                 OnTestSubmitted, OnTestClosed);

@@ -51,9 +51,9 @@ namespace Shared
         }
 
         public void SetMode(int mode) { this.mode = mode; }
-        public void SetMode(bool locked) { this.locked = locked; }
+        public void SetLocked(bool locked) { this.locked = locked; }
         public void SetMarking(int mark) { this.mark = mark; }
-        public void SetMarking(bool negative) { this.negative = negative; }
+        public void SetNegativeMarking(bool negative) { this.negative = negative; }
         public void SetTimed(bool timed) { this.timed = timed; }
 
         public bool IsLocked() => locked;
@@ -62,16 +62,16 @@ namespace Shared
         public bool IsTimed() => timed;
 
         // webcam required
-        public bool ddc() => webcam;
+        public bool NeedsWebcam() => webcam;
 
         // progress and snapshots sent while the test runs
-        public bool ddd() => live;
+        public bool IsLive() => live;
 
-        public void dcs(bool photo) { this.photo = photo; }
+        public void SetPhoto(bool photo) { this.photo = photo; }
 
         public bool HasPhoto() => photo;
 
-        public Dictionary<string, object> ddh()
+        public Dictionary<string, object> ToDictionary()
         {
             return new Dictionary<string, object>
             {

@@ -305,7 +305,7 @@ namespace App.Background
 
         private void StartTest()
         {
-            if (Config.ddc())
+            if (Config.NeedsWebcam())
             {
                 if (!WebcamCapture.GetInstance(true).HasDevices())
                 {
@@ -331,12 +331,12 @@ namespace App.Background
                 }
                 catch
                 {
-                    Config.dcs(false);
+                    Config.SetPhoto(false);
                 }
             }
             else
             {
-                Config.dcs(false);
+                Config.SetPhoto(false);
             }
 
             Session.SetCandidate(CurrentTest.CandidateName);
@@ -388,7 +388,7 @@ namespace App.Background
             }
 
             Runner.dft();
-            if (Config.ddc())
+            if (Config.NeedsWebcam())
             {
                 WebcamCapture.ReleaseInstance();
             }
@@ -403,7 +403,7 @@ namespace App.Background
 
         public void AttachSnapshot(Dictionary<string, object> data)
         {
-            if (Config.ddc())
+            if (Config.NeedsWebcam())
             {
                 var webcam = WebcamCapture.GetInstance(true);
                 if (webcam.HasDevices())
@@ -448,7 +448,7 @@ namespace App.Background
         {
             ResultSubmitted?.Invoke(view, status);
 
-            if (Config.ddc())
+            if (Config.NeedsWebcam())
             {
                 WebcamCapture.ReleaseInstance();
             }
@@ -456,7 +456,7 @@ namespace App.Background
 
         private void OnClosed()
         {
-            if (Config.ddc())
+            if (Config.NeedsWebcam())
             {
                 WebcamCapture.ReleaseInstance();
             }

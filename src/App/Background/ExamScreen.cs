@@ -214,7 +214,7 @@ namespace App.Background
             if (resultPanel.CanSubmit())
             {
                 LastData();
-                if (resultPanel.Config.ddd())
+                if (resultPanel.Config.IsLive())
                 {
                     ShowPost();
                 }
@@ -231,7 +231,7 @@ namespace App.Background
             var store = StoreFactory.GetStore();
             var data = new Dictionary<string, object>();
             data[GetCachedString980()] = resultPanel.CurrentTest;
-            data[GetCachedString981()] = resultPanel.Config.ddh();
+            data[GetCachedString981()] = resultPanel.Config.ToDictionary();
             data[GetCachedString982()] = resultPanel.Session.ToStorage(true);
             data[gyy()] = TimeUtilities.UnixNow();
             var item = new SaveRequest(password, data, 0);
@@ -287,7 +287,7 @@ namespace App.Background
         // Post exam results
         void ShowPost()
         {
-            if (resultPanel.Config.ddc())
+            if (resultPanel.Config.NeedsWebcam())
             {
                 var payload = new Dictionary<string, object>();
                 resultPanel.AttachSnapshot(payload);
@@ -300,7 +300,7 @@ namespace App.Background
                     }
                     payload[hti()] = resultPanel.CurrentTest.Code + gsm() + DateTime.Now.ToString(htj()) + GetText69();
                     var client = new ApiClient();
-                    client.SendSnapshots(new List<Dictionary<string, object>>() { payload }, resultPanel.Config.ddd(), username, response =>
+                    client.SendSnapshots(new List<Dictionary<string, object>>() { payload }, resultPanel.Config.IsLive(), username, response =>
                     {
                         if (response.IsSuccess() && response.HasKey(htf()))
                         {
