@@ -224,11 +224,11 @@ namespace Shared
             resultPanel.Controls.Add(resultGrid);
             correctionButton = FormFactory.CreateClickableLabel(UiText.CorrectionLabel, 120, 40, SidePadding, resultGrid.Bottom + 12, ThemeColors.FocusColor, null);
             correctionButton.TextAlign = ContentAlignment.MiddleCenter;
-            correctionButton.Click += (sender, e) => dfb(false);
+            correctionButton.Click += (sender, e) => ShowResult(false);
             resultPanel.Controls.Add(correctionButton);
             closeButton = FormFactory.CreateClickableLabel(UiText.CloseButton, 120, 40, correctionButton.Right + SidePadding, correctionButton.Top, ThemeColors.SecondaryGrey, null);
             closeButton.TextAlign = ContentAlignment.MiddleCenter;
-            closeButton.Click += (sender, e) => dft();
+            closeButton.Click += (sender, e) => Close();
             resultPanel.Controls.Add(closeButton);
             reportBrowser = FormFactory.CreateWebBrowser(SidePadding, 0, 800, 300);
             reportBrowser.Top = correctionButton.Bottom + 12;
@@ -293,7 +293,7 @@ namespace Shared
         }
 
         // Start
-        public void dfq()
+        public void Open()
         {
             form.Show();
             ResizeLayout();
@@ -312,7 +312,7 @@ namespace Shared
             timer.Start();
         }
 
-        public void Start() => dfq();
+        public void Start() => Open();
 
         private SeasonPaper Paper(KeyValuePair<string, int> page) => bank.Papers()[page.Key];
 
@@ -484,7 +484,7 @@ namespace Shared
         {
             if (bank.IsSubmitted())
             {
-                dfb(true);
+                ShowResult(true);
                 return;
             }
             FormFactory.ShowMessageDialog(UiText.SubmitConfirmMessage, UiText.SubmitButton, UiText.SubmitButton, Finish, form);
@@ -514,11 +514,11 @@ namespace Shared
             submitButton.Text = UiText.ResultLabel;
             answerBox.ReadOnly = true;
             ShowMarks();
-            dfb(true);
+            ShowResult(true);
         }
 
         // show the result (true) or the questions with their correction (false)
-        public void dfb(bool show)
+        public void ShowResult(bool show)
         {
             if (status == null)
             {
@@ -568,20 +568,20 @@ namespace Shared
         }
 
         // no more review of the questions: the result stays
-        public void dfr()
+        public void SuspendReview()
         {
             reviewSuspended = true;
-            dfb(true);
+            ShowResult(true);
         }
 
         // close the runner
-        public void dft()
+        public void Close()
         {
             closing = true;
             form.Close();
         }
 
-        public bool dfv() => closed;
+        public bool IsClosed() => closed;
 
         private void OnFormClosing(object sender, FormClosingEventArgs e)
         {

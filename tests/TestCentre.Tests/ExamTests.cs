@@ -85,7 +85,7 @@ namespace TestCentre.Tests
             view.ShowNext();
             view.Pick(3);           // mice is right (1 mark)
             view.Finish();
-            view.dft();
+            view.Close();
 
             Assert.NotNull(submitted);
             Assert.Equal(3, submitted.GetScore());
@@ -128,7 +128,7 @@ namespace TestCentre.Tests
                 Application.DoEvents();
                 System.Threading.Thread.Sleep(20);
             }
-            view.dft();
+            view.Close();
 
             Assert.NotNull(submitted);
             Assert.True(view.GetQuestionBank().IsTimeUp());

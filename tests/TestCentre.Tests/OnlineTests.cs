@@ -179,7 +179,7 @@ namespace TestCentre.Tests
 
                 Assert.True(panel.HasActiveSession());
                 Assert.False(panel.Config.HasPhoto());
-                panel.Runner.dft();
+                panel.Runner.Close();
                 StoreFactory.fbf().Remove(key);
             }
         }

@@ -351,7 +351,7 @@ namespace App.Background
                 DeviceState.GetInstance().SetProvider(StringTable.GetCachedString976(), BuildSubmitData);
             }
 
-            Runner.dfq();
+            Runner.Open();
             ownerForm.Visible = false;
         }
 
@@ -366,7 +366,7 @@ namespace App.Background
 
         public bool HasActiveSession()
         {
-            return Runner != null && !Runner.dfv();
+            return Runner != null && !Runner.IsClosed();
         }
 
         public bool SuspendSession()
@@ -376,7 +376,7 @@ namespace App.Background
                 return false;
             }
 
-            Runner.dfr();
+            Runner.SuspendReview();
             return true;
         }
 
@@ -387,7 +387,7 @@ namespace App.Background
                 return false;
             }
 
-            Runner.dft();
+            Runner.Close();
             if (Config.NeedsWebcam())
             {
                 WebcamCapture.ReleaseInstance();

@@ -317,7 +317,7 @@ namespace App.Background
             LastData();
             Upload(() =>
             {
-                view.dfb(true);
+                view.ShowResult(true);
                 if (resultPanel.Session.IsExamMode())
                 {
                     resultPanel.SuspendSession();
