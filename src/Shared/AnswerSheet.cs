@@ -28,7 +28,7 @@ namespace Shared
             this.sheet = sheet;
         }
 
-        public void fsh(Action done)
+        public void Build(Action done)
         {
             try
             {
@@ -49,17 +49,17 @@ namespace Shared
             done?.Invoke();
         }
 
-        public Dictionary<string, object> fsh()
+        public Dictionary<string, object> BankData()
         {
             return paper;
         }
 
-        public string fsi()
+        public string ErrorMessage()
         {
             return message;
         }
 
-        public bool fsj()
+        public bool Succeeded()
         {
             return success;
         }

@@ -142,16 +142,16 @@ namespace TestCentre.Tests
             AnswerSheet answers = new AnswerSheet("GEN101", sheet);
             bool called = false;
 
-            answers.fsh(() => called = true);
-            QuestionBank bank = new QuestionBank(answers.fsh());
+            answers.Build(() => called = true);
+            QuestionBank bank = new QuestionBank(answers.BankData());
 
-            Assert.True(called && answers.fsj());
+            Assert.True(called && answers.Succeeded());
             Assert.Equal(new[] { 3, 1 }, bank.Papers().Values.Select((SeasonPaper paper) => paper.EntryCount()).ToArray());
             Assert.Equal(900, bank.Remaining());
             AnswerSheet broken = new AnswerSheet("X", new Dictionary<string, object>());
-            broken.fsh(null);
-            Assert.False(broken.fsj());
-            Assert.NotEmpty(broken.fsi());
+            broken.Build(null);
+            Assert.False(broken.Succeeded());
+            Assert.NotEmpty(broken.ErrorMessage());
         }
 
         [Fact]

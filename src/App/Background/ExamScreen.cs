@@ -147,16 +147,16 @@ namespace App.Background
                 var candInfo = new ExamConfig(candInfoData);
                 var answers = new AnswerSheet(testInfo.Code, ((JObject)data[GetCachedString982()]).ToObject<Dictionary<string, object>>());
                 var transferId = StatusIndicator.GetInstance().AddItem(hth(), Img.data_transfer, ItemAlignment.Center, null);
-                answers.fsh(() =>
+                answers.Build(() =>
                 {
                     prompt.Frame.Enabled = true;
                     StatusIndicator.GetInstance().RemoveItem(transferId);
-                    if (!answers.fsj())
+                    if (!answers.Succeeded())
                     {
-                        FormFactory.ShowMessageDialog(answers.fsi(), htb(), GetText0(), null, null);
+                        FormFactory.ShowMessageDialog(answers.ErrorMessage(), htb(), GetText0(), null, null);
                         return;
                     }
-                    var template = new QuestionBank(answers.fsh());
+                    var template = new QuestionBank(answers.BankData());
                     panel.TitleLabel().Text = testInfo.ExamTitle;
                     resultPanel.LoadTest(testInfo, template, candInfo);
                     LastData();
