@@ -21,7 +21,7 @@ namespace Shared
 
         public abstract bool Validate(string input);
 
-        public bool buz(string input)
+        public bool Accepts(string input)
         {
             return Validate(input);
         }
@@ -31,7 +31,7 @@ namespace Shared
             return Validate(input);
         }
 
-        public string bva()
+        public string ErrorMessage()
         {
             return Message;
         }
@@ -41,14 +41,14 @@ namespace Shared
             return Message;
         }
 
-        public string bvb(string input)
+        public string Normalize(string input)
         {
             return TrimInput ? input.Trim() : input;
         }
 
         public string filter(string input)
         {
-            return bvb(input);
+            return Normalize(input);
         }
 
         /// <summary>

@@ -6,12 +6,12 @@ namespace Shared
     /// </summary>
     static class ThemeProvider
     {
-        public static ColorScheme ezn()
+        public static ColorScheme UsernameValidator()
         {
             return ColorScheme.createDefaultValidator(App.Strings.StringTable.GetCachedString885().ToLower(), false);
         }
 
-        public static ColorScheme GetAccentColor()
+        public static ColorScheme CentreIdValidator()
         {
             return ColorScheme.createDefaultValidator(UiText.CentreIdLabel.ToLower(), false);
         }

@@ -51,7 +51,7 @@ namespace TestCentre.Tests
         [Fact]
         public void RequiredFieldsFilterTheirTextAndNameThemselvesInTheirErrors()
         {
-            var field = new TextField { Validator = ThemeProvider.ezn() };
+            var field = new TextField { Validator = ThemeProvider.UsernameValidator() };
             field.TextEditor().Text = "   ";
             Assert.True(field.HasError);
             Assert.Equal("Invalid username format", field.SubText);
@@ -60,9 +60,9 @@ namespace TestCentre.Tests
             Assert.False(field.HasError);
             Assert.Equal("", field.SubText);
             Assert.Equal("ada", field.DisplayText());
-            ColorScheme centreId = ThemeProvider.GetAccentColor();
-            Assert.False(centreId.buz(""));
-            Assert.Equal("Invalid centre id format", centreId.bva());
+            ColorScheme centreId = ThemeProvider.CentreIdValidator();
+            Assert.False(centreId.Accepts(""));
+            Assert.Equal("Invalid centre id format", centreId.ErrorMessage());
         }
 
         [Fact]

@@ -37,7 +37,7 @@ namespace App.Background
 
                 progressForm.AppendDisplayView(title);
 
-                TextField nameInput = progressForm.AppendDisplayInput(Resource.import_result_title, 1, Resource.empty, false, Resource.empty, ThemeProvider.GetAccentColor());
+                TextField nameInput = progressForm.AppendDisplayInput(Resource.import_result_title, 1, Resource.empty, false, Resource.empty, ThemeProvider.CentreIdValidator());
                 TextField descriptionInput = progressForm.AppendDisplayInput(Resource.next_or_yes_text, 1, Resource.empty, false, Resource.empty, ColorScheme.FromName(Resource.secondary_input_color, false));
 
                 progressForm.AppendDisplaySplitLine(Resource.second_splitline_color);

@@ -70,7 +70,7 @@ namespace App.Background
             field.Margin = margin;
             field.Visible = true;
             field.TextEditor().Text = username;
-            var validator = ThemeProvider.ezn();
+            var validator = ThemeProvider.UsernameValidator();
             field.Validator = validator;
             this.loginPanel.Controls.Add(field);
             var prompt = new PasswordPrompt(width, Exec);
@@ -106,11 +106,11 @@ namespace App.Background
             }
             var username = field.DisplayText();
             var password = prompt.PasswordBox.Text;
-            if (!prompt.Policy.buz(password))
+            if (!prompt.Policy.Accepts(password))
             {
                 return;
             }
-            password = prompt.Policy.bvb(password);
+            password = prompt.Policy.Normalize(password);
             this.username = username;
             this.password = username + gsm() + CryptoUtilities.Sha1Hex(password).Substring(0, 12);
             if (FastLogin())

@@ -310,7 +310,7 @@ namespace App.CaptureCrypto
 			{
 				return this.EditorText();
 			}
-			return this.Validator.bvb(this.EditorText());
+			return this.Validator.Normalize(this.EditorText());
 		}
 
 		public bool CheckValidity()
@@ -319,8 +319,8 @@ namespace App.CaptureCrypto
 			{
 				return true;
 			}
-			this.hasError = !this.Validator.buz(this.EditorText());
-			this.subText = this.Validator.bva();
+			this.hasError = !this.Validator.Accepts(this.EditorText());
+			this.subText = this.Validator.ErrorMessage();
 			base.Invalidate();
 			return !this.hasError;
 		}
