@@ -156,12 +156,12 @@ namespace Shared
 
         public Subject GetElement(string name)
         {
-            int num = IndexOf(name);
-            if (num < 0)
+            int index = IndexOf(name);
+            if (index < 0)
             {
                 return null;
             }
-            return Elements[num];
+            return Elements[index];
         }
 
         public Dictionary<string, XElement> XmlByName()
@@ -295,26 +295,26 @@ namespace Shared
 
         private int RenumberGroups(XElement[] nodes)
         {
-            int num = 0;
-            int num2 = 1;
-            int num3 = 0;
-            string text = StringTable.GetText0();
-            foreach (XElement xElement in nodes)
+            int visited = 0;
+            int group = 1;
+            int previousGroup = 0;
+            string previousFolder = StringTable.GetText0();
+            foreach (XElement node in nodes)
             {
-                int value = Convert.ToInt32(xElement.Attribute(StringTable.gxa()).Value.Trim());
-                string value2 = xElement.Attribute(StringTable.gvi()).Value.Split('\\')[1];
-                if (num != 0 && (value != num3 || !value2.Equals(text)))
+                int nodeGroup = Convert.ToInt32(node.Attribute(StringTable.gxa()).Value.Trim());
+                string folder = node.Attribute(StringTable.gvi()).Value.Split('\\')[1];
+                if (visited != 0 && (nodeGroup != previousGroup || !folder.Equals(previousFolder)))
                 {
-                    num2++;
+                    group++;
                 }
 
-                xElement.SetAttributeValue(StringTable.gxa(), num2);
-                num3 = value;
-                text = value2;
-                num++;
+                node.SetAttributeValue(StringTable.gxa(), group);
+                previousGroup = nodeGroup;
+                previousFolder = folder;
+                visited++;
             }
 
-            return num2;
+            return group;
         }
 
         public List<string> TimedNames()
@@ -570,19 +570,19 @@ namespace Shared
 
         private void LoadGroups(Subject subject, bool takeAll = true, bool limitGroups = false)
         {
-            XElement xEle = subject.CurrentPaper();
+            XElement paper = subject.CurrentPaper();
             List<string> list = subject.Topics();
             string sourcePath = subject.SourcePath();
-            int limit = Convert.ToInt32(xEle.Element(StringTable.hak()).Value);
-            IEnumerable<XElement> enumerable = from node in xEle.Elements()
+            int limit = Convert.ToInt32(paper.Element(StringTable.hak()).Value);
+            IEnumerable<XElement> groupNodes = from node in paper.Elements()
                                                where node.Name.ToString().Equals(StringTable.hal())
                                                select node;
-            foreach (XElement item in enumerable)
+            foreach (XElement item in groupNodes)
             {
                 IEnumerable<XElement> children = item.Elements();
-                foreach (XElement item2 in children)
+                foreach (XElement child in children)
                 {
-                    CollectEntries(item2, list, StringTable.GetText0(), sourcePath, limit, takeAll, limitGroups);
+                    CollectEntries(child, list, StringTable.GetText0(), sourcePath, limit, takeAll, limitGroups);
                 }
             }
 
@@ -610,11 +610,11 @@ namespace Shared
                 return;
             }
 
-            foreach (XElement item2 in node.Elements())
+            foreach (XElement child in node.Elements())
             {
-                if (item2 != null && !item2.IsEmpty)
+                if (child != null && !child.IsEmpty)
                 {
-                    CollectEntries(item2, filter, text, sourcePath, limit, takeAll, limitGroups);
+                    CollectEntries(child, filter, text, sourcePath, limit, takeAll, limitGroups);
                 }
             }
         }
@@ -633,8 +633,8 @@ namespace Shared
             List<ProductInfo> restored = new List<ProductInfo>();
             foreach (Dictionary<string, object> item in stored)
             {
-                ProductInfo item2 = new ProductInfo(item, flat);
-                restored.Add(item2);
+                ProductInfo entry = new ProductInfo(item, flat);
+                restored.Add(entry);
             }
 
             entries = restored;
@@ -661,8 +661,8 @@ namespace Shared
 
         public void RecalculateTotals()
         {
-            double num = 0.0;
-            double num2 = 0.0;
+            double score = 0.0;
+            double weight = 0.0;
             correctCount = 0;
             subTotal = 0;
             positiveCount = 0;
@@ -672,10 +672,10 @@ namespace Shared
             {
                 answeredCount += (item.IsAnswered() ? 1 : 0);
                 unansweredCount += ((!item.IsAnswered()) ? 1 : 0);
-                double num3 = item.Score();
-                num += num3;
-                num2 += item.Mark;
-                if (num3 > 0.0)
+                double entryScore = item.Score();
+                score += entryScore;
+                weight += item.Mark;
+                if (entryScore > 0.0)
                 {
                     positiveCount++;
                 }
@@ -684,8 +684,8 @@ namespace Shared
                 correctCount += ((item.CorrectCount() > 0) ? 1 : 0);
             }
 
-            totalScore = num;
-            totalWeight = num2;
+            totalScore = score;
+            totalWeight = weight;
         }
 
         public void Refresh()
@@ -774,11 +774,11 @@ namespace Shared
             Season = values[StringTable.gvp()].ToString();
             currentIndex = Convert.ToInt32(values[StringTable.ham()]);
             List<Dictionary<string, object>> list = JsonHelper.GetList<Dictionary<string, object>>(values, StringTable.han());
-            int num = 0;
+            int index = 0;
             foreach (Dictionary<string, object> item in list)
             {
-                entries[num].RestoreFrom(item);
-                num++;
+                entries[index].RestoreFrom(item);
+                index++;
             }
         }
 
@@ -791,15 +791,15 @@ namespace Shared
 
             currentIndex = Convert.ToInt32(values[StringTable.ham()]);
             List<Dictionary<string, object>> list = JsonHelper.GetList<Dictionary<string, object>>(values, StringTable.han());
-            int num = 0;
+            int index = 0;
             foreach (Dictionary<string, object> item in list)
             {
-                if (!entries[num].TryRestore(item))
+                if (!entries[index].TryRestore(item))
                 {
                     return false;
                 }
 
-                num++;
+                index++;
             }
 
             return true;
@@ -828,10 +828,10 @@ namespace Shared
             List<KeyValuePair<ProductInfo, double>> list = new List<KeyValuePair<ProductInfo, double>>();
             foreach (ProductInfo item in entries)
             {
-                double num = item.MatchScore(text, true);
-                if (num >= minimum)
+                double match = item.MatchScore(text, true);
+                if (match >= minimum)
                 {
-                    list.Add(new KeyValuePair<ProductInfo, double>(item, num));
+                    list.Add(new KeyValuePair<ProductInfo, double>(item, match));
                 }
             }
 
@@ -1003,13 +1003,13 @@ namespace Shared
             dictionary[StringTable.gza()] = ((!adjusted) ? score : adjustedScore);
             dictionary[StringTable.gzc()] = ((!adjusted) ? weight : adjustedWeight);
             dictionary[StringTable.hao()] = correctCount;
-            Dictionary<string, double[]> dictionary2 = new Dictionary<string, double[]>();
+            Dictionary<string, double[]> scoreValues = new Dictionary<string, double[]>();
             foreach (string item in scores.Keys)
             {
-                dictionary2[item] = scores[item].ToValues();
+                scoreValues[item] = scores[item].ToValues();
             }
 
-            dictionary[StringTable.gvj()] = dictionary2;
+            dictionary[StringTable.gvj()] = scoreValues;
             return dictionary;
         }
 
@@ -1030,15 +1030,15 @@ namespace Shared
 
         public void ScaleWithPenalty(int target, double total, double penalty)
         {
-            double num = Math.Max(0.0, score - PenaltyFor(penalty));
-            adjustedScore = (int)Math.Round(num * (double)target / total);
+            double netScore = Math.Max(0.0, score - PenaltyFor(penalty));
+            adjustedScore = (int)Math.Round(netScore * (double)target / total);
             adjustedWeight = (int)Math.Round(weight * (double)target / total);
         }
 
         public void ScaleOnly(int target, double penalty)
         {
-            double num = Math.Max(0.0, score - PenaltyFor(penalty));
-            adjustedScore = (weight > 0.0) ? (int)Math.Round(num * (double)target / weight) : 0;
+            double netScore = Math.Max(0.0, score - PenaltyFor(penalty));
+            adjustedScore = (weight > 0.0) ? (int)Math.Round(netScore * (double)target / weight) : 0;
             adjustedWeight = target;
         }
     }
