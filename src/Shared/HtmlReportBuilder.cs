@@ -6,14 +6,14 @@ using App.Strings;
 namespace Shared{
    class HtmlReportBuilder
     {
-        public static string Title { get => title; set => title = value; }
+        public static string FontFamily { get => fontFamily; set => fontFamily = value; }
 
         public static int Columns { get => columns; set => columns = value; }
         public static int Rows { get => rows; set => rows = value; }
 
         public static int Spacing { get => spacing; set => spacing = value; }
 
-        private static string title = StringTable.GetText66();
+        private static string fontFamily = StringTable.GetText66();
         private static int columns = 12;
         private static int rows = 10;
         private static int spacing = 16;
@@ -48,9 +48,9 @@ namespace Shared{
 
             var totals = string.Format(StringTable.GetCachedString710(), cellOpen, cellSeparator, cellSeparator, paper.AnsweredCount(), cellSeparator, cellSeparator, paper.PositiveCount(), cellSeparator, cellSeparator, subTotal);
             table = table + StringTable.GetCachedString711() + totals;
-            var result = string.Format(StringTable.GetCachedString712(), Spacing, Title, table);
+            var result = string.Format(StringTable.GetCachedString712(), Spacing, FontFamily, table);
             if (wrap) {
-                result = string.Format(StringTable.GetCachedString713(), Spacing, Title, bank.Title(), result);
+                result = string.Format(StringTable.GetCachedString713(), Spacing, FontFamily, bank.Title(), result);
             }
 
             return result;
@@ -90,7 +90,7 @@ namespace Shared{
     
     class SummaryData
     {
-        private string[] headers = new string[] { };
+        private string[] totals = new string[] { };
         private string[] rowNames = {
             StringTable.gzy(),
             StringTable.GetCachedString729(),
@@ -100,7 +100,7 @@ namespace Shared{
         private List<string[]> rows = new List<string[]>();
         private List<double[]> values = new List<double[]>();
 
-        public string[] Headers { get => headers; set => headers = value; }
+        public string[] Totals { get => totals; set => totals = value; }
         public string[] RowNames { get => rowNames; set => rowNames = value; }
         public List<string[]> Rows { get => rows; set => rows = value; }
         public List<double[]> Values { get => values; set => values = value; }
@@ -115,7 +115,7 @@ namespace Shared{
                 Values.Add(row);
             }
 
-            Headers = new string[RowNames.Length];
+            Totals = new string[RowNames.Length];
             int column = 0;
             foreach (string key in status.PaperSummaries().Keys) {
                 PaperSummary summary = status.PaperSummaries()[key];
@@ -126,22 +126,22 @@ namespace Shared{
                 column++;
             }
 
-            Headers[0] = string.Format(StringTable.GetCachedString731(), status.Score(), status.OutOf());
-            Headers[1] = string.Format(StringTable.GetCachedString731(), status.CorrectCount(), status.QuestionCount());
-            Headers[2] = StringTable.GetCachedString732() + TimeUtilities.FormatShortSeconds(status.TimeSpent() + StringTable.GetText0());
-            Headers[3] = string.Format(StringTable.GetCachedString733(), status.AnswersPerMinute());
+            Totals[0] = string.Format(StringTable.GetCachedString731(), status.Score(), status.OutOf());
+            Totals[1] = string.Format(StringTable.GetCachedString731(), status.CorrectCount(), status.QuestionCount());
+            Totals[2] = StringTable.GetCachedString732() + TimeUtilities.FormatShortSeconds(status.TimeSpent() + StringTable.GetText0());
+            Totals[3] = string.Format(StringTable.GetCachedString733(), status.AnswersPerMinute());
         }
 
-        public double[] FirstValues() => Values[0];
+        public double[] Scores() => Values[0];
 
-        public double[] SecondValues() => Values[1];
+        public double[] CorrectCounts() => Values[1];
 
-        public double[] ThirdValues() => Values[2];
+        public double[] Times() => Values[2];
 
-        public double[] FourthValues() => Values[3];
-        public string FirstRowName() => Headers[0];
-        public string SecondRowName() => Headers[1];
-        public string ThirdRowName() => Headers[2];
-        public string FourthRowName() => Headers[3];
+        public double[] Speeds() => Values[3];
+        public string ScoreTotal() => Totals[0];
+        public string CorrectTotal() => Totals[1];
+        public string TimeTotal() => Totals[2];
+        public string SpeedTotal() => Totals[3];
     }
 }

@@ -11,118 +11,118 @@ namespace Shared
     class ReportBuilder
     {
         public const string PrimaryColor = "#1976D2";
-        private ResultStatus test;
-        private SummaryData generator;
-        public string Title { get; set; } = StringTable.GetText66();
+        private ResultStatus status;
+        private SummaryData data;
+        public string FontFamily { get; set; } = StringTable.GetText66();
         public int MediumFontSize { get; set; } = 12;
         public int SmallFontSize { get; set; } = 10;
         public int LargeFontSize { get; set; } = 16;
-        public ReportBuilder(ResultStatus test, SummaryData generator = null)
+        public ReportBuilder(ResultStatus status, SummaryData data = null)
         {
-            this.test = test;
-            if (generator == null)
+            this.status = status;
+            if (data == null)
             {
-                generator = new SummaryData(test);
+                data = new SummaryData(status);
             }
-            this.generator = generator;
+            this.data = data;
         }
 
         public string BuildReport(string heading)
         {
-            _ = generator.Values;
-            _ = generator.RowNames;
-            _ = generator.Headers;
-            string cellPadding = Title;
-            string divStyle = StringTable.GetCachedString765();
-            divStyle = string.Format(divStyle, heading, test.GetName(), DateTime.Now.ToString(StringTable.GetDateTimeFormat()));
-            string tableStyle = StringTable.GetCachedString766();
-            List<string> headerRows = test.GetSectionNames();
-            tableStyle = string.Format(tableStyle, test.GetSubtitle(), string.Join(StringTable.GetListSeparator(), headerRows), test.GetSummaryText());
-            string trStyle = StringTable.GetCachedString767();
-            string trContent = StringTable.GetText0();
-            double[] secondCloseRate = generator.ThirdValues();
-            double[] firstCloseRate = generator.FirstValues();
-            for (int i = 0; i < headerRows.Count; i++)
+            _ = data.Values;
+            _ = data.RowNames;
+            _ = data.Totals;
+            string font = FontFamily;
+            string header = StringTable.GetCachedString765();
+            header = string.Format(header, heading, status.GetName(), DateTime.Now.ToString(StringTable.GetDateTimeFormat()));
+            string summary = StringTable.GetCachedString766();
+            List<string> sections = status.GetSectionNames();
+            summary = string.Format(summary, status.GetSubtitle(), string.Join(StringTable.GetListSeparator(), sections), status.GetSummaryText());
+            string table = StringTable.GetCachedString767();
+            string rows = StringTable.GetText0();
+            double[] times = data.Times();
+            double[] scores = data.Scores();
+            for (int i = 0; i < sections.Count; i++)
             {
-                string th = headerRows[i];
-                double b1 = firstCloseRate[i];
-                double b2 = secondCloseRate[i];
-                trContent += string.Format(StringTable.GetCachedString768(), th, b1, TimeUtilities.FormatShortSeconds(b2.ToString()));
+                string section = sections[i];
+                double score = scores[i];
+                double time = times[i];
+                rows += string.Format(StringTable.GetCachedString768(), section, score, TimeUtilities.FormatShortSeconds(time.ToString()));
             }
-            trStyle = string.Format(trStyle, trContent, generator.FirstRowName(), generator.ThirdRowName());
-            string html = divStyle + tableStyle + trStyle;
-            return html.Replace(StringTable.GetCachedString769(), cellPadding).Replace(StringTable.GetCachedString770(), StringTable.GetCachedString771());
+            table = string.Format(table, rows, data.ScoreTotal(), data.TimeTotal());
+            string html = header + summary + table;
+            return html.Replace(StringTable.GetCachedString769(), font).Replace(StringTable.GetCachedString770(), StringTable.GetCachedString771());
         }
 
-        public string BuildLectureSummary(string version)
+        public string BuildLectureSummary(string section)
         {
             string div = StringTable.GetText0();
-            string valueStart = string.Format(StringTable.GetCachedString772(), MediumFontSize, Title);
-            string valueFinish = string.Format(StringTable.GetCachedString773(), MediumFontSize, Title);
-            PaperSummary dataVersion = test.GetPaperSummaries()[version];
-            string tableBuilder = StringTable.GetCachedString774() + valueFinish + StringTable.GetCachedString775() + 
-                valueFinish + StringTable.GetCachedString776() + valueFinish + StringTable.GetCachedString777() + 
-                valueFinish + StringTable.GetCachedString778();
-            int key = 0;
-            foreach (string lectureCode in dataVersion.ScoreByName().Keys)
+            string cellOpen = string.Format(StringTable.GetCachedString772(), MediumFontSize, FontFamily);
+            string headerOpen = string.Format(StringTable.GetCachedString773(), MediumFontSize, FontFamily);
+            PaperSummary summary = status.GetPaperSummaries()[section];
+            string tableBuilder = StringTable.GetCachedString774() + headerOpen + StringTable.GetCachedString775() + 
+                headerOpen + StringTable.GetCachedString776() + headerOpen + StringTable.GetCachedString777() + 
+                headerOpen + StringTable.GetCachedString778();
+            int number = 0;
+            foreach (string topic in summary.ScoreByName().Keys)
             {
-                key++;
-                ScoreRecord score = dataVersion.ScoreByName()[lectureCode];
-                double firstScore = Math.Round(score.Score(), 0, MidpointRounding.AwayFromZero);
-                double bestScore = Math.Round(score.Weight(), 0, MidpointRounding.AwayFromZero);
-                int bestNumber = score.Count();
-                tableBuilder += string.Format(StringTable.GetCachedString779(), valueStart, key, valueStart, lectureCode, valueStart, firstScore, bestScore, valueStart, bestNumber);
+                number++;
+                ScoreRecord record = summary.ScoreByName()[topic];
+                double score = Math.Round(record.Score(), 0, MidpointRounding.AwayFromZero);
+                double weight = Math.Round(record.Weight(), 0, MidpointRounding.AwayFromZero);
+                int count = record.Count();
+                tableBuilder += string.Format(StringTable.GetCachedString779(), cellOpen, number, cellOpen, topic, cellOpen, score, weight, cellOpen, count);
             }
             tableBuilder = StringTable.GetCachedString780() + tableBuilder + StringTable.GetCachedString781();
             div += tableBuilder + StringTable.GetText77();
-            div = StringTable.GetCachedString782() + Title + StringTable.GetCachedString783() + div + StringTable.GetCachedString784();
+            div = StringTable.GetCachedString782() + FontFamily + StringTable.GetCachedString783() + div + StringTable.GetCachedString784();
             return div;
         }
 
         public string BuildMatrixTable()
         {
-            List<string> headerRows = test.GetSectionNames();
-            string valueStart = string.Format(StringTable.GetCachedString785(), LargeFontSize, Title);
-            string valueFinish = string.Format(StringTable.GetCachedString786(), LargeFontSize, Title);
-            List<double[]> tableValues = generator.Values;
-            string[] headerColumns = generator.RowNames;
-            string[] columnWidthIds = generator.Headers;
+            List<string> sections = status.GetSectionNames();
+            string cellOpen = string.Format(StringTable.GetCachedString785(), LargeFontSize, FontFamily);
+            string headerOpen = string.Format(StringTable.GetCachedString786(), LargeFontSize, FontFamily);
+            List<double[]> values = data.Values;
+            string[] columns = data.RowNames;
+            string[] totals = data.Totals;
             string tableBuilder = StringTable.GetText0();
-            string tr = string.Format(StringTable.GetCachedString787(), valueFinish);
-            foreach (string cv in headerColumns)
+            string row = string.Format(StringTable.GetCachedString787(), headerOpen);
+            foreach (string column in columns)
             {
-                tr += string.Format(StringTable.GetCachedString788(), cv, valueFinish);
+                row += string.Format(StringTable.GetCachedString788(), column, headerOpen);
             }
-            tr = string.Format(StringTable.GetText82(), tr);
-            tableBuilder = tr;
-            int key = 0;
-            foreach (string hr in headerRows)
+            row = string.Format(StringTable.GetText82(), row);
+            tableBuilder = row;
+            int sectionIndex = 0;
+            foreach (string section in sections)
             {
-                string td = string.Format(StringTable.GetCachedString789(), hr, valueStart);
-                int ck = 0;
-                foreach (string cv in headerColumns)
+                string cells = string.Format(StringTable.GetCachedString789(), section, cellOpen);
+                int valueIndex = 0;
+                foreach (string column in columns)
                 {
-                    double tv = tableValues[ck][key];
-                    string content = tv.ToString();
-                    if (cv.ToLower().Contains(StringTable.GetCachedString790()))
+                    double value = values[valueIndex][sectionIndex];
+                    string content = value.ToString();
+                    if (column.ToLower().Contains(StringTable.GetCachedString790()))
                     {
                         content = TimeUtilities.FormatShortSeconds(content);
                     }
-                    td += string.Format(StringTable.GetCachedString789(), content, valueStart);
-                    ck++;
+                    cells += string.Format(StringTable.GetCachedString789(), content, cellOpen);
+                    valueIndex++;
                 }
-                tableBuilder += string.Format(StringTable.GetText82(), td);
-                key++;
+                tableBuilder += string.Format(StringTable.GetText82(), cells);
+                sectionIndex++;
             }
-            tr = StringTable.GetCachedString791();
-            int cw = 0;
-            foreach (string cv in headerColumns)
+            row = StringTable.GetCachedString791();
+            int totalIndex = 0;
+            foreach (string column in columns)
             {
-                tr += string.Format(StringTable.GetCachedString788(), columnWidthIds[cw], valueStart);
-                cw++;
+                row += string.Format(StringTable.GetCachedString788(), totals[totalIndex], cellOpen);
+                totalIndex++;
             }
-            tr = string.Format(StringTable.GetText82(), tr);
-            tableBuilder += tr;
+            row = string.Format(StringTable.GetText82(), row);
+            tableBuilder += row;
             tableBuilder = string.Format(StringTable.GetCachedString792(), tableBuilder);
             return tableBuilder;
         }

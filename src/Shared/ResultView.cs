@@ -551,10 +551,10 @@ namespace Shared
             List<string> sections = status.GetSectionNames();
             for (int column = 0; column < sections.Count; column++)
             {
-                resultGrid.Rows.Add(sections[column], data.FirstValues()[column], data.SecondValues()[column],
-                    TimeUtilities.FormatShortSeconds(data.ThirdValues()[column].ToString()), data.FourthValues()[column]);
+                resultGrid.Rows.Add(sections[column], data.Scores()[column], data.CorrectCounts()[column],
+                    TimeUtilities.FormatShortSeconds(data.Times()[column].ToString()), data.Speeds()[column]);
             }
-            resultGrid.Rows.Add("", data.FirstRowName(), data.SecondRowName(), data.ThirdRowName(), data.FourthRowName());
+            resultGrid.Rows.Add("", data.ScoreTotal(), data.CorrectTotal(), data.TimeTotal(), data.SpeedTotal());
             resultGrid.Height = resultGrid.ColumnHeadersHeight + resultGrid.Rows.Cast<DataGridViewRow>().Sum((DataGridViewRow row) => row.Height) + 2;
             correctionButton.Top = resultGrid.Bottom + 12;
             closeButton.Top = correctionButton.Top;

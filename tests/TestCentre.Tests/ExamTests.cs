@@ -203,8 +203,8 @@ namespace TestCentre.Tests
 
             string html = new ReportBuilder(status, data).BuildReport("Exam");
 
-            Assert.Equal(new[] { 2.0, 0.0 }, data.FirstValues());
-            Assert.Equal(new[] { 75.0, 0.0 }, data.ThirdValues());
+            Assert.Equal(new[] { 2.0, 0.0 }, data.Scores());
+            Assert.Equal(new[] { 75.0, 0.0 }, data.Times());
             string row = string.Format(T.GetCachedString768(), "Mathematics", 2.0, TimeUtilities.FormatShortSeconds("75"));
             Assert.Contains(row, html);
         }
