@@ -277,10 +277,10 @@ namespace Shared
             host.GetSessionManager().SubmitAttempt(
                 status,
                 null,
-                (done, succeeded) =>
+                (firstAttempt, newBest) =>
                 {
                     var result = view.GetQuestionBank();
-                    if (((result.HasPassMark() && result.IsPassed()) || !result.HasPassMark()) & succeeded)
+                    if (((result.HasPassMark() && result.IsPassed()) || !result.HasPassMark()) & newBest)
                     {
                         host.SetProgress(100);
                     }
@@ -290,7 +290,7 @@ namespace Shared
                         host.SetProgress(100);
                     }
 
-                    if (succeeded)
+                    if (newBest)
                     {
                         host.GetSessionManager().SaveState(view.GetQuestionBank(), host.GetCurrentItem());
                     }

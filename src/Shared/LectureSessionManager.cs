@@ -29,19 +29,19 @@ namespace Shared
         /// </summary>
         public List<QuizItem> Activities { get; set; } = new List<QuizItem>();
 
-        CatalogItem view;
+        CatalogItem topic;
 
-        public LectureSessionManager (TestCentre.CandidateTable table, string regno, string userName)
+        public LectureSessionManager (TestCentre.CandidateTable table, string lectureCode, string courseCode)
         {
             this.table = table;
-            this.LectureCode = regno;
-            this.CourseCode = userName;
+            this.LectureCode = lectureCode;
+            this.CourseCode = courseCode;
         }
 
-        public void LoadRecords (CatalogItem view, Action<Dictionary<QuizItem, TestCentre.LectureActivityTable>> complete)
+        public void LoadRecords (CatalogItem topic, Action<Dictionary<QuizItem, TestCentre.LectureActivityTable>> complete)
         {
-            this.view = view;
-            LectureActivityRepository.LoadOrCreateLectureActivities(CourseCode, table.Regno, LectureCode, view.Items, delegate (Dictionary<QuizItem, TestCentre.LectureActivityTable> result) {
+            this.topic = topic;
+            LectureActivityRepository.LoadOrCreateLectureActivities(CourseCode, table.Regno, LectureCode, topic.Items, delegate (Dictionary<QuizItem, TestCentre.LectureActivityTable> result) {
                 activityRecords = result;
                 complete(result);
             });
@@ -49,77 +49,77 @@ namespace Shared
 
         public bool IsFirstActivity()
         {
-            return Activities.IndexOf(view.GetCurrentItem()) == 0;
+            return Activities.IndexOf(topic.GetCurrentItem()) == 0;
         }
 
         public bool IsLastActivity ()
         {
-            return Activities.IndexOf(view.GetCurrentItem()) == Activities.Count - 1;
+            return Activities.IndexOf(topic.GetCurrentItem()) == Activities.Count - 1;
         }
 
-        public void SubmitAttempt (ResultStatus test, QuizItem pageModel = null, Action<bool, bool> finish = null)
+        public void SubmitAttempt (ResultStatus status, QuizItem item = null, Action<bool, bool> finish = null)
         {
-            if (pageModel == null)
+            if (item == null)
             {
-                pageModel = view.GetCurrentItem();
+                item = topic.GetCurrentItem();
             }
-            bool isUpdate = false;
-            bool inAttempt = false;
-            LectureTestRepository.GetOrCreateLectureTestAsync(CourseCode, table.Regno, LectureCode, pageModel, delegate (TestCentre.LectureTestTable lectureTest) {
-                string json = JsonConvert.SerializeObject(test.ToResultData(false));
-                inAttempt = lectureTest.AttemptCount == 0;
+            bool newBest = false;
+            bool firstAttempt = false;
+            LectureTestRepository.GetOrCreateLectureTestAsync(CourseCode, table.Regno, LectureCode, item, delegate (TestCentre.LectureTestTable lectureTest) {
+                string json = JsonConvert.SerializeObject(status.ToResultData(false));
+                firstAttempt = lectureTest.AttemptCount == 0;
                 lectureTest.AttemptCount++;
-                if (inAttempt)
+                if (firstAttempt)
                 {
                     lectureTest.FirstResult = json;
                     lectureTest.FirstDate = TimeUtilities.UnixNow();
-                    lectureTest.FirstScore = test.GetScore();
-                    lectureTest.FirstTimeSpent = test.GetTimeSpent();
+                    lectureTest.FirstScore = status.GetScore();
+                    lectureTest.FirstTimeSpent = status.GetTimeSpent();
                 }
-                if (lectureTest.IsBestResult(test.GetScore(), test.GetTimeSpent()))
+                if (lectureTest.IsBestResult(status.GetScore(), status.GetTimeSpent()))
                 {
                     lectureTest.BestResult = json;
                     lectureTest.BestDate = TimeUtilities.UnixNow();
-                    lectureTest.BestScore = test.GetScore();
-                    lectureTest.BestTimeSpent = test.GetTimeSpent();
+                    lectureTest.BestScore = status.GetScore();
+                    lectureTest.BestTimeSpent = status.GetTimeSpent();
                     lectureTest.BestAttemptNumber = lectureTest.AttemptCount;
-                    isUpdate = true;
+                    newBest = true;
                 }
                 lectureTest.LastDate = TimeUtilities.UnixNow();
             }, delegate (TestCentre.LectureTestTable lectureTest) {
-                finish?.Invoke(inAttempt, isUpdate);
+                finish?.Invoke(firstAttempt, newBest);
             });
         }
 
-        public void SaveState (QuestionBank execute, QuizItem pageModel)
+        public void SaveState (QuestionBank bank, QuizItem item)
         {
-            if (pageModel == null)
+            if (item == null)
             {
-                pageModel = view.GetCurrentItem();
+                item = topic.GetCurrentItem();
             }
             Task.Run(delegate () {
-                var cacheRecord = StoreFactory.GetStore();
-                Dictionary<string, object> body = execute.ToDictionary(true);
-                string cacheTable = BuildStateKey(CourseCode, pageModel.GetSearchKey());
-                cacheRecord.Save(new SaveRequest(cacheTable, body, 0));
+                var store = StoreFactory.GetStore();
+                Dictionary<string, object> body = bank.ToDictionary(true);
+                string key = BuildStateKey(CourseCode, item.GetSearchKey());
+                store.Save(new SaveRequest(key, body, 0));
             });
         }
 
-        public async Task LoadStateAsync (QuizItem pageModel, Action<QuestionBank> finish)
+        public async Task LoadStateAsync (QuizItem item, Action<QuestionBank> finish)
         {
-            if (pageModel == null)
+            if (item == null)
             {
-                pageModel = view.GetCurrentItem();
+                item = topic.GetCurrentItem();
             }
             QuestionBank result = await Task.Run(delegate () {
-                var cacheRecord = StoreFactory.GetStore();
-                string cacheTable = BuildStateKey(CourseCode, pageModel.GetSearchKey());
-                if (!cacheRecord.Contains(cacheTable))
+                var store = StoreFactory.GetStore();
+                string key = BuildStateKey(CourseCode, item.GetSearchKey());
+                if (!store.Contains(key))
                 {
                     return null;
                 }
-                var cacheJson = cacheRecord.Get(cacheTable);
-                Dictionary<string, object> body = JsonHelper.ToObjectOrDefault<Dictionary<string, object>>(cacheJson.GetValue());
+                var saved = store.Get(key);
+                Dictionary<string, object> body = JsonHelper.ToObjectOrDefault<Dictionary<string, object>>(saved.GetValue());
                 if (body == null)
                 {
                     return null;
@@ -129,63 +129,63 @@ namespace Shared
             finish?.Invoke(result);
         }
 
-        public void StepMainZone (QuizItem pageModel, Action finish = null)
+        public void RecordItemChange (QuizItem previous, Action finish = null)
         {
             TimeUtilities.UnixNow();
-            QuizItem lastPage = view.GetCurrentItem();
-            var eventDataModel = activityRecords[lastPage];
-            timerUpdate(pageModel);
+            QuizItem current = topic.GetCurrentItem();
+            var record = activityRecords[current];
+            UpdateTimeSpent(previous);
             if (isFocus)
             {
-                createViewTime(pageModel);
+                UpdateActiveTime(previous);
             }
-            eventDataModel.ViewCount++;
-            var eventDataModels = new List<TestCentre.LectureActivityTable>() { eventDataModel };
-            if (pageModel != null && pageModel != lastPage)
+            record.ViewCount++;
+            var records = new List<TestCentre.LectureActivityTable>() { record };
+            if (previous != null && previous != current)
             {
-                eventDataModels.Add(activityRecords[pageModel]);
+                records.Add(activityRecords[previous]);
             }
-            LectureActivityRepository.UpdateLectureActivities(eventDataModels, finish);
+            LectureActivityRepository.UpdateLectureActivities(records, finish);
         }
         /// <summary>
         /// 更新檢查點發生時長
         /// </summary>
-        private void timerUpdate (QuizItem pageModel)
+        private void UpdateTimeSpent (QuizItem item)
         {
-            if (timerEventStart == 0 || pageModel == null)
+            if (timerEventStart == 0 || item == null)
             {
                 timerEventStart = (int)TimeUtilities.UnixNow();
                 return;
             }
-            var eventDataModel = activityRecords[pageModel];
-            int dateTime = (int)TimeUtilities.UnixNow();
-            int value = dateTime - timerEventStart;
-            eventDataModel.TimeSpent += value;
-            timerEventStart = dateTime;
+            var record = activityRecords[item];
+            int now = (int)TimeUtilities.UnixNow();
+            int elapsed = now - timerEventStart;
+            record.TimeSpent += elapsed;
+            timerEventStart = now;
         }
 
-        private void createViewTime (QuizItem pageModel)
+        private void UpdateActiveTime (QuizItem item)
         {
-            if (timerActiveStart == 0 || pageModel == null)
+            if (timerActiveStart == 0 || item == null)
             {
                 timerActiveStart = (int)TimeUtilities.UnixNow();
                 return;
             }
-            var eventDataModel = activityRecords[pageModel];
-            int dateTime = (int)TimeUtilities.UnixNow();
-            int value = dateTime - timerActiveStart;
-            eventDataModel.ActiveTimeSpent += value;
-            timerActiveStart = dateTime;
+            var record = activityRecords[item];
+            int now = (int)TimeUtilities.UnixNow();
+            int elapsed = now - timerActiveStart;
+            record.ActiveTimeSpent += elapsed;
+            timerActiveStart = now;
         }
 
         public void ResumeTracking ()
         {
             isFocus = true;
-            int dateTime = (int)TimeUtilities.UnixNow();
-            timerActiveStart = dateTime;
+            int now = (int)TimeUtilities.UnixNow();
+            timerActiveStart = now;
             if (timerEventStart == 0)
             {
-                timerEventStart = dateTime;
+                timerEventStart = now;
             }
         }
 
@@ -193,143 +193,143 @@ namespace Shared
         {
             isFocus = false;
             TimeUtilities.UnixNow();
-            QuizItem lastPage = view.GetCurrentItem();
-            timerUpdate(lastPage);
-            createViewTime(lastPage);
-            LectureActivityRepository.UpdateLectureActivity(activityRecords[lastPage], null);
+            QuizItem current = topic.GetCurrentItem();
+            UpdateTimeSpent(current);
+            UpdateActiveTime(current);
+            LectureActivityRepository.UpdateLectureActivity(activityRecords[current], null);
         }
 
-        public bool SetCompletionLevel (int value, QuizItem pageModel = null)
+        public bool SetCompletionLevel (int value, QuizItem item = null)
         {
-            if (pageModel == null)
+            if (item == null)
             {
-                pageModel = view.GetCurrentItem();
+                item = topic.GetCurrentItem();
             }
             value = Math.Min(100, value);
-            var pageBean = activityRecords[pageModel];
-            if (pageBean.CompletionLevel >= value)
+            var record = activityRecords[item];
+            if (record.CompletionLevel >= value)
             {
                 return false;
             }
-            pageBean.CompletionLevel = value;
+            record.CompletionLevel = value;
             return true;
         }
 
         public void SaveProgress ()
         {
-            QuizItem pageModel = view.GetCurrentItem();
-            timerUpdate(pageModel);
+            QuizItem item = topic.GetCurrentItem();
+            UpdateTimeSpent(item);
             if (isFocus)
             {
-                createViewTime(pageModel);
+                UpdateActiveTime(item);
             }
-            LectureActivityRepository.UpdateLectureActivity(activityRecords[pageModel], null);
+            LectureActivityRepository.UpdateLectureActivity(activityRecords[item], null);
         }
 
-        public void SaveActivity (QuizItem pageModel = null, Action finish = null)
+        public void SaveActivity (QuizItem item = null, Action finish = null)
         {
-            if (pageModel == null)
+            if (item == null)
             {
-                pageModel = view.GetCurrentItem();
+                item = topic.GetCurrentItem();
             }
-            LectureActivityRepository.UpdateLectureActivity(activityRecords[pageModel], finish);
+            LectureActivityRepository.UpdateLectureActivity(activityRecords[item], finish);
         }
 
-        public ViewProgress GetState (QuizItem pageModel = null)
+        public ViewProgress GetState (QuizItem item = null)
         {
-            if (pageModel == null)
+            if (item == null)
             {
-                pageModel = view.GetCurrentItem();
+                item = topic.GetCurrentItem();
             }
-            return new ViewProgress(activityRecords[pageModel].StateData);
+            return new ViewProgress(activityRecords[item].StateData);
         }
 
-        public void SetState (ViewProgress flow, QuizItem pageModel = null)
+        public void SetState (ViewProgress progress, QuizItem item = null)
         {
-            if (pageModel == null)
+            if (item == null)
             {
-                pageModel = view.GetCurrentItem();
+                item = topic.GetCurrentItem();
             }
-            var studyPage = activityRecords[pageModel];
-            studyPage.StateData = flow.ToJson();
+            var record = activityRecords[item];
+            record.StateData = progress.ToJson();
         }
 
-        public static string BuildStateKey (string regno, string page)
+        public static string BuildStateKey (string courseCode, string itemKey)
         {
-            return CryptoUtilities.Sha1Hex(regno + page).Substring(0, 15);
+            return CryptoUtilities.Sha1Hex(courseCode + itemKey).Substring(0, 15);
         }
 
-        public static void BuildProgressSummary (string userName, List<QuizItem> Pages, string regno, Dictionary<QuizItem, TestCentre.LectureActivityTable> pageModelMap, Action<ProgressSummary> finish)
+        public static void BuildProgressSummary (string courseCode, List<QuizItem> items, string lectureCode, Dictionary<QuizItem, TestCentre.LectureActivityTable> records, Action<ProgressSummary> finish)
         {
-            List<string> codeDatas = new List<string>();
-            foreach (var page in Pages)
+            List<string> keys = new List<string>();
+            foreach (var item in items)
             {
-                codeDatas.Add(page.GetSearchKey());
+                keys.Add(item.GetSearchKey());
             }
             BackgroundTaskRunner.RunThenCallback<ProgressSummary>(delegate ()
             {
-                using (var studyContext = new TestCentreContext())
+                using (var context = new TestCentreContext())
                 {
-                    var lectureTests = studyContext.LectureTestTable.Where(p => codeDatas.Contains(p.MaterialCode) && p.LectureCode.Equals(userName)).ToList();
+                    var lectureTests = context.LectureTestTable.Where(p => keys.Contains(p.MaterialCode) && p.LectureCode.Equals(courseCode)).ToList();
                     Dictionary<string, TestCentre.LectureTestTable> scoreMap = new Dictionary<string, TestCentre.LectureTestTable>();
                     foreach (var lectureTest in lectureTests)
                     {
                         scoreMap[lectureTest.MaterialCode] = lectureTest;
                     }
-                    ProgressSummary model = new ProgressSummary();
-                    model.LectureCode = regno;
-                    model.ItemCount = Pages.Count;
-                    foreach (QuizItem page in Pages)
+                    ProgressSummary summary = new ProgressSummary();
+                    summary.LectureCode = lectureCode;
+                    summary.ItemCount = items.Count;
+                    foreach (QuizItem item in items)
                     {
-                        string key = page.GetSearchKey();
-                        if (pageModelMap.ContainsKey(page))
+                        string key = item.GetSearchKey();
+                        if (records.ContainsKey(item))
                         {
-                            var pageBean = pageModelMap[page];
-                            model.TotalCompletion += pageBean.CompletionLevel;
-                            model.TotalActiveTime += pageBean.ActiveTimeSpent;
-                            model.TotalTimeSpent += pageBean.TimeSpent;
-                            if (page.IsFileItem())
+                            var record = records[item];
+                            summary.TotalCompletion += record.CompletionLevel;
+                            summary.TotalActiveTime += record.ActiveTimeSpent;
+                            summary.TotalTimeSpent += record.TimeSpent;
+                            if (item.IsFileItem())
                             {
-                                model.PageCount++;
-                                model.StateMetricB += page.LectureFile.PageCount;
-                                model.TotalDuration += page.LectureFile.Duration;
+                                summary.PageCount++;
+                                summary.StateMetricB += item.LectureFile.PageCount;
+                                summary.TotalDuration += item.LectureFile.Duration;
                             }
                             else
                             {
-                                model.ExerciseCount++;
-                                model.ObtainableMarkTotal += page.TestInfo.ObtainableMark;
+                                summary.ExerciseCount++;
+                                summary.ObtainableMarkTotal += item.TestInfo.ObtainableMark;
                             }
-                            if (pageBean.CompletionLevel >= 100)
+                            if (record.CompletionLevel >= 100)
                             {
-                                if (page.IsFileItem())
+                                if (item.IsFileItem())
                                 {
-                                    model.CompletedPageCount++;
+                                    summary.CompletedPageCount++;
                                 }
                                 else
                                 {
-                                    model.CompletedExerciseCount++;
+                                    summary.CompletedExerciseCount++;
                                 }
                             }
-                            var result = new ViewProgress(pageBean.StateData);
-                            model.StateMetricA += result.GetPageViewCount();
-                            model.ItemTally += result.GetWatchTime();
+                            var progress = new ViewProgress(record.StateData);
+                            summary.StateMetricA += progress.GetPageViewCount();
+                            summary.ItemTally += progress.GetWatchTime();
                             if (scoreMap.ContainsKey(key))
                             {
                                 var lectureTest = scoreMap[key];
-                                model.FirstScoreTotal += lectureTest.FirstScore;
-                                model.BestScoreTotal += lectureTest.BestScore;
+                                summary.FirstScoreTotal += lectureTest.FirstScore;
+                                summary.BestScoreTotal += lectureTest.BestScore;
                             }
                         }
                     }
-                    if (model.ItemCount > 0)
+                    if (summary.ItemCount > 0)
                     {
-                        model.TotalCompletion /= model.ItemCount;
+                        summary.TotalCompletion /= summary.ItemCount;
                     }
-                    return model;
+                    return summary;
                 }
-            }, delegate (ProgressSummary studyValue)
+            }, delegate (ProgressSummary summary)
             {
-                finish?.Invoke(studyValue);
+                finish?.Invoke(summary);
             });
         }
     }

@@ -134,7 +134,7 @@ namespace Shared
             var previous = currentItem;
             currentItem = item;
             topic.CurrentItem = item;
-            session.StepMainZone(previous, RefreshSummary);
+            session.RecordItemChange(previous, RefreshSummary);
             contentPanel.ShowItem(item);
             contentPanel.UpdateNavigation();
             mainView.LectureTree.Select(item);

@@ -148,10 +148,10 @@ namespace TestCentre.Tests
             Assert.Equal(3, records.Count);
             session.Activities = topic.Items;
 
-            DataTests.Wait<bool>(done => session.StepMainZone(null, () => done(true)));
+            DataTests.Wait<bool>(done => session.RecordItemChange(null, () => done(true)));
             Thread.Sleep(1100);
             topic.CurrentItem = topic.Items[1];
-            DataTests.Wait<bool>(done => session.StepMainZone(topic.Items[0], () => done(true)));
+            DataTests.Wait<bool>(done => session.RecordItemChange(topic.Items[0], () => done(true)));
             Assert.True(session.SetCompletionLevel(100));
             Assert.False(session.SetCompletionLevel(60));
             DataTests.Wait<bool>(done => session.SaveActivity(null, () => done(true)));
