@@ -45,8 +45,8 @@ namespace Shared
         {
             panel = new Panel() { Width = 100, Height = areaHeight };
 
-            int w = 8;
-            int t = 0;
+            int margin = 8;
+            int top = 0;
             int titleHeight = 32;
 
             menuButton = FormFactory.CreateClickableLabel(StringTable.GetText0(), 40, titleHeight, 0, 0, ThemeColors.SuccessColor,
@@ -55,8 +55,8 @@ namespace Shared
             menuButton.ImageAlign = ContentAlignment.MiddleCenter;
             menuButton.Text = StringTable.GetText0();
             menuButton.showItemBelow(true);
-            menuButton.Top = t;
-            menuButton.Left = w;
+            menuButton.Top = top;
+            menuButton.Left = margin;
             panel.Controls.Add(menuButton);
 
             title = new Label()
@@ -64,7 +64,7 @@ namespace Shared
                 Font = AppFonts.BaseFont,
                 TextAlign = ContentAlignment.MiddleLeft,
                 Height = menuButton.Height,
-                Left = menuButton.Right + w,
+                Left = menuButton.Right + margin,
                 Top = menuButton.Top,
                 Width = 100,
                 ForeColor = ThemeColors.TextColor,
@@ -73,7 +73,7 @@ namespace Shared
             panel.Controls.Add(title);
             menu = new DropDownPopup();
 
-            panel.Height = menuButton.Bottom + w;
+            panel.Height = menuButton.Bottom + margin;
 
             menuButton.Click += List_Click;
         }

@@ -102,7 +102,7 @@ namespace Shared
         }
 
         // A photo is kept as a file path or as base64 text.
-        public static Image LoadLogo(string photo)
+        public static Image LoadPhoto(string photo)
         {
             if (string.IsNullOrEmpty(photo))
             {

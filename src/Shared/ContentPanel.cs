@@ -255,7 +255,7 @@ namespace Shared
             config.SetLocked(false);
             config.SetNegativeMarking(false);
 
-            testView = new ResultView(bank, ClientSettings.LoadLogo(host.GetSessionManager().CandidateTable.Photo), config,
+            testView = new ResultView(bank, ClientSettings.LoadPhoto(host.GetSessionManager().CandidateTable.Photo), config,
                 OnTestSubmitted, OnTestClosed);
 
             testView.SetPageStatusHandler(OnPageStatusChanged);

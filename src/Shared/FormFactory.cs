@@ -21,7 +21,7 @@ namespace Shared
         private const int GroupPadding = 7;
         private const int OverlayPadding = 10;
         private const int NoOffset = 0;
-        public static LabeledDivider CreateTextBox(string text, int width, int top = NoOffset, int left = NoOffset)
+        public static LabeledDivider CreateDivider(string text, int width, int top = NoOffset, int left = NoOffset)
         {
             LabeledDivider divider = new LabeledDivider()
             {

@@ -5,7 +5,7 @@ namespace Shared
         string GetTitle();
         string GetSubtitle();
         string GetCaption();
-        LectureSessionManager GetLayout();
+        LectureSessionManager GetSession();
         void ReportProgress(int value);
     }
 }

@@ -291,7 +291,7 @@ namespace Shared
                             if (item.IsFileItem())
                             {
                                 summary.PageCount++;
-                                summary.StateMetricB += item.LectureFile.PageCount;
+                                summary.FilePageTotal += item.LectureFile.PageCount;
                                 summary.TotalDuration += item.LectureFile.Duration;
                             }
                             else
@@ -311,8 +311,8 @@ namespace Shared
                                 }
                             }
                             var progress = new ViewProgress(record.StateData);
-                            summary.StateMetricA += progress.GetPageViewCount();
-                            summary.ItemTally += progress.GetWatchTime();
+                            summary.PageViewCount += progress.GetPageViewCount();
+                            summary.WatchTime += progress.GetWatchTime();
                             if (scoreMap.ContainsKey(key))
                             {
                                 var lectureTest = scoreMap[key];

@@ -14,9 +14,9 @@ namespace Shared
         public int FirstScoreTotal { get; set; }
         public int BestScoreTotal { get; set; }
         public int ObtainableMarkTotal { get; set; }
-        public int StateMetricA { get; set; }
-        public int StateMetricB { get; set; }
-        public int ItemTally { get; set; }
+        public int PageViewCount { get; set; }
+        public int FilePageTotal { get; set; }
+        public int WatchTime { get; set; }
         public double TotalDuration { get; set; }
     }
 }

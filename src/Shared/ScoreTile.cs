@@ -15,7 +15,7 @@ namespace Shared
         private FlowLayoutPanel flowComponent;
         private LetterButton checkBox;
         private WebBrowser webBrowser;
-        private int textColor;
+        private int index;
         private Action<LetterButton> checkedChanged;
 
         public FlowLayoutPanel Panel
@@ -27,9 +27,9 @@ namespace Shared
             get { return checkBox; }
         }
 
-        public ScoreTile (int textColor, Action<LetterButton> checkedChanged)
+        public ScoreTile (int index, Action<LetterButton> checkedChanged)
         {
-            this.textColor = textColor;
+            this.index = index;
             this.checkedChanged = checkedChanged;
             _createBrowserContainer();
         }
@@ -52,7 +52,7 @@ namespace Shared
                 BackgroundColor = Color.White,
                 CheckedColor = ThemeColors.FocusColor,
                 UncheckedColor = ThemeColors.HighlightPanelColor,
-                Index = textColor,
+                Index = index,
                 Margin = new Padding(0),
                 Font = AppFonts.BaseFontBold,
                 Cursor = Cursors.Hand
@@ -78,25 +78,25 @@ namespace Shared
             webBrowser.Width = size.Width - webBrowserTitleWidth - webBrowser.Margin.Left - webBrowser.Margin.Right - checkBox.Margin.Left - checkBox.Margin.Right;
             ControlLayout.FitWebBrowserHeight(webBrowser, null);
         }
-        public void ShowHtml (string load)
+        public void ShowHtml (string html)
         {
-            webBrowser.DocumentText = load;
+            webBrowser.DocumentText = html;
         }
 
-        public void SetTileSelected (bool value)
+        public void SetTileSelected (bool selected)
         {
-            checkBox.Checked = value;
+            checkBox.Checked = selected;
             checkBox.Invalidate();
         }
 
-        public void SetTileFlags (bool value, bool focus)
+        public void SetTileFlags (bool showMark, bool right)
         {
-            checkBox.ShowMark = value;
-            checkBox.TickStyle = focus;
+            checkBox.ShowMark = showMark;
+            checkBox.TickStyle = right;
             checkBox.Invalidate();
         }
 
-        public bool IsTileEnabled ()
+        public bool IsTileSelected ()
         {
             return checkBox.Checked;
         }

@@ -214,8 +214,8 @@ namespace Shared
                 + UiText.CompletedTestsLabel + ": " + summary.CompletedExerciseCount + " / " + summary.ExerciseCount + "\n"
                 + UiText.FirstAttemptScoreLabel + ": " + summary.FirstScoreTotal + " / " + summary.ObtainableMarkTotal + "\n"
                 + UiText.BestAttemptScoreLabel + ": " + summary.BestScoreTotal + " / " + summary.ObtainableMarkTotal + "\n"
-                + UiText.PageViewCountLabel + ": " + summary.StateMetricA + "\n"
-                + UiText.WatchTimeLabel + ": " + Clock(summary.ItemTally);
+                + UiText.PageViewCountLabel + ": " + summary.PageViewCount + "\n"
+                + UiText.WatchTimeLabel + ": " + Clock(summary.WatchTime);
         }
 
         static string Clock(int seconds)
@@ -237,7 +237,7 @@ namespace Shared
             return session;
         }
 
-        public LectureSessionManager GetLayout()
+        public LectureSessionManager GetSession()
         {
             return session;
         }

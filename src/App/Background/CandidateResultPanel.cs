@@ -179,7 +179,7 @@ namespace App.Background
         {
             var width = rightPanel.Width;
 
-            var divider = FormFactory.CreateTextBox(title, width - 16, top, 8);
+            var divider = FormFactory.CreateDivider(title, width - 16, top, 8);
             divider.LineColor = ThemeColors.SecondaryGreyHover;
             divider.ForeColor = ThemeColors.SecondaryGreyHover;
             rightPanel.Controls.Add(divider);

@@ -56,7 +56,7 @@ namespace App.Views
                     return;
                 }
 
-                var progress = context.GetLayout().GetState(null);
+                var progress = context.GetSession().GetState(null);
                 progress.SetVideoTime(player.Ctlcontrols.currentPosition);
 
                 progress.SetWatchTime(progress.GetWatchTime() + UpdateInterval / 1000);
@@ -64,7 +64,7 @@ namespace App.Views
                 var percent = Math.Min(100, (int)((100 * progress.GetWatchTime()) /
                     player.currentMedia.duration));
 
-                context.GetLayout().SetState(progress, null);
+                context.GetSession().SetState(progress, null);
                 if (progress.GetWatchTime().ToString().EndsWith(
                     App.Strings.StringTable.GetText1()))
                 {
@@ -72,7 +72,7 @@ namespace App.Views
                 }
                 else
                 {
-                    context.GetLayout().SetCompletionLevel(percent, null);
+                    context.GetSession().SetCompletionLevel(percent, null);
                 }
             }
             catch
@@ -90,10 +90,10 @@ namespace App.Views
                     return;
                 }
 
-                var progress = context.GetLayout().GetState(null);
+                var progress = context.GetSession().GetState(null);
                 progress.SetVideoTime(position);
 
-                context.GetLayout().SetState(progress, null);
+                context.GetSession().SetState(progress, null);
             }
             catch
             {
@@ -171,7 +171,7 @@ namespace App.Views
                     player.settings.enableErrorDialogs = false;
                     player.URL = decryptedPath;
 
-                    var progress = context.GetLayout().GetState(null);
+                    var progress = context.GetSession().GetState(null);
                     if ((item.LectureFile.Duration - progress.GetVideoTime()) > 1)
                     {
                         player.Ctlcontrols.currentPosition = progress.GetVideoTime();

@@ -130,7 +130,7 @@ namespace App.Views
                 }
             });
 
-            var progress = context.GetLayout().GetState(null);
+            var progress = context.GetSession().GetState(null);
             ShowPage(Math.Min(progress.GetPageNumber(), document.PageCount - 1));
         }
 
@@ -156,10 +156,10 @@ namespace App.Views
 
             if (turned)
             {
-                var progress = context.GetLayout().GetState(null);
+                var progress = context.GetSession().GetState(null);
                 progress.SetPageNumber(index);
                 progress.SetPageViewCount(progress.GetPageViewCount() + 1);
-                context.GetLayout().SetState(progress, null);
+                context.GetSession().SetState(progress, null);
                 context.ReportProgress((index + 1) * 100 / document.PageCount);
             }
         }
