@@ -5,9 +5,9 @@ namespace Shared
 {
     /// <summary>
     /// The paper of an online test as the exam server sends it: { "xml": the question-bank XML (the SubjectTab form),
-    /// "duration": seconds, "mode": 0 exam / 1 study, "path": where it comes from }. fsh(Action) builds the question bank
-    /// from it (every subject, its first season, all its questions) and calls back; fsj() tells whether that worked,
-    /// fsi() why not, and fsh() hands the bank over in the form QuestionBank(Dictionary) reads.
+    /// "duration": seconds, "mode": 0 exam / 1 study, "path": where it comes from }. Build(Action) builds the question bank
+    /// from it (every subject, its first season, all its questions) and calls back; Succeeded() tells whether that worked,
+    /// ErrorMessage() why not, and BankData() hands the bank over in the form QuestionBank(Dictionary) reads.
     /// </summary>
     class AnswerSheet
     {

@@ -4,8 +4,8 @@ namespace Shared
 {
     /// <summary>
     /// The validator of a field (FieldBase.Validator): whether an input passes, the message of the last check,
-    /// and the input as it is kept. buz and isValid check an input, bva and errorText give the message,
-    /// bvb and filter give the input as it is kept.
+    /// and the input as it is kept. Accepts and isValid check an input, ErrorMessage and errorText give the message,
+    /// Normalize and filter give the input as it is kept.
     /// </summary>
     abstract class ColorScheme
     {

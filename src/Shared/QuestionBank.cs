@@ -7,7 +7,7 @@ namespace Shared
 {
     /// <summary>
     /// The papers of one sitting (one SeasonPaper per subject), the clock, the candidate and the outcome.
-    /// ToDictionary(true) and ccv(true) save it with the questions and the answers; QuestionBank(Dictionary) restores that.
+    /// ToDictionary(true) and ToStorage(true) save it with the questions and the answers; QuestionBank(Dictionary) restores that.
     /// </summary>
     class QuestionBank
     {

@@ -2,7 +2,7 @@ namespace Shared
 {
     /// <summary>
     /// Hands out the validator of a plain required field (ExamScreen's username, ArchiveImporter's centre id).
-    /// ezn() is the username's, GetAccentColor() the centre id's; each message names its field.
+    /// UsernameValidator() is the username's, CentreIdValidator() the centre id's; each message names its field.
     /// </summary>
     static class ThemeProvider
     {
