@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using ProductInfo = Shared.PageStatus;
 
 namespace Shared
 {
@@ -365,7 +364,7 @@ namespace Shared
         public string Subject;
         public string Note;
 
-        private List<ProductInfo> entries;
+        private List<PageStatus> entries;
 
         private bool flat = true;
 
@@ -386,7 +385,7 @@ namespace Shared
         public bool HasNoEntries;
 
 
-        public List<ProductInfo> Entries()
+        public List<PageStatus> Entries()
         {
             return entries;
         }
@@ -416,7 +415,7 @@ namespace Shared
             currentIndex = index;
         }
 
-        public ProductInfo CurrentEntry()
+        public PageStatus CurrentEntry()
         {
             return entries[currentIndex];
         }
@@ -485,7 +484,7 @@ namespace Shared
             Subject = root.Element(XName.Get(StringTable.hag())).Value;
             Season = root.Element(XName.Get(StringTable.gvp())).Value;
             flat = subject.IsFlat();
-            entries = new List<ProductInfo>();
+            entries = new List<PageStatus>();
             Path = AppUtilities.JoinPaths(new string[] { Subject, Season });
             if (!flat)
             {
@@ -509,14 +508,14 @@ namespace Shared
                 return;
             }
 
-            entries = new List<ProductInfo>();
+            entries = new List<PageStatus>();
             string sourcePath = subject.SourcePath();
             if (!keepOrder && !subject.IsShuffled())
             {
                 int added = 0;
                 foreach (XElement node in nodes)
                 {
-                    entries.Add(new ProductInfo(node, flat, shuffleOptions, sourcePath, StringTable.GetText0()));
+                    entries.Add(new PageStatus(node, flat, shuffleOptions, sourcePath, StringTable.GetText0()));
                     added++;
                     if (added == limit)
                     {
@@ -534,7 +533,7 @@ namespace Shared
                 foreach (int position in order)
                 {
                     XElement xElement = nodes.ElementAt(position);
-                    entries.Add(new ProductInfo(xElement, flat, shuffleOptions, sourcePath, StringTable.GetText0()));
+                    entries.Add(new PageStatus(xElement, flat, shuffleOptions, sourcePath, StringTable.GetText0()));
                     added++;
                     if (added == limit)
                     {
@@ -553,7 +552,7 @@ namespace Shared
                 string text = group.ToString();
                 foreach (XElement item in nodes.Where((XElement node) => node.Attribute(attName).Value.Trim().Equals(text)))
                 {
-                    entries.Add(new ProductInfo(item, flat, shuffleOptions, sourcePath, StringTable.GetText0()));
+                    entries.Add(new PageStatus(item, flat, shuffleOptions, sourcePath, StringTable.GetText0()));
                     count++;
                     if (count == limit)
                     {
@@ -600,7 +599,7 @@ namespace Shared
             {
                 if (filter == null || filter.Count == 0 || filter.Contains(xElement.Element(StringTable.gwv()).Value))
                 {
-                    ProductInfo item = new ProductInfo(xElement, flat, false, sourcePath, text);
+                    PageStatus item = new PageStatus(xElement, flat, false, sourcePath, text);
                     if (takeAll || entries.Count < limit)
                     {
                         entries.Add(item);
@@ -630,10 +629,10 @@ namespace Shared
             currentIndex = Convert.ToInt32(values[StringTable.ham()]);
             flat = (bool)values[StringTable.gxf()];
             List<Dictionary<string, object>> stored = JsonHelper.GetList<Dictionary<string, object>>(values, StringTable.han());
-            List<ProductInfo> restored = new List<ProductInfo>();
+            List<PageStatus> restored = new List<PageStatus>();
             foreach (Dictionary<string, object> item in stored)
             {
-                ProductInfo entry = new ProductInfo(item, flat);
+                PageStatus entry = new PageStatus(item, flat);
                 restored.Add(entry);
             }
 
@@ -668,7 +667,7 @@ namespace Shared
             positiveCount = 0;
             answeredCount = 0;
             unansweredCount = 0;
-            foreach (ProductInfo item in entries)
+            foreach (PageStatus item in entries)
             {
                 answeredCount += (item.IsAnswered() ? 1 : 0);
                 unansweredCount += ((!item.IsAnswered()) ? 1 : 0);
@@ -696,7 +695,7 @@ namespace Shared
         public Dictionary<string, double[]> SumByName()
         {
             Dictionary<string, double[]> dictionary = new Dictionary<string, double[]>();
-            foreach (ProductInfo item in entries)
+            foreach (PageStatus item in entries)
             {
                 string name = item.Topic;
                 if (name.Length == 0)
@@ -736,7 +735,7 @@ namespace Shared
         {
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
             List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
-            foreach (ProductInfo item in entries)
+            foreach (PageStatus item in entries)
             {
                 list.Add(item.ToStorage(full));
             }
@@ -754,7 +753,7 @@ namespace Shared
         {
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
             List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
-            foreach (ProductInfo item in entries)
+            foreach (PageStatus item in entries)
             {
                 list.Add(item.ToPersistable());
             }
@@ -809,7 +808,7 @@ namespace Shared
         {
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
             List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
-            foreach (ProductInfo item in entries)
+            foreach (PageStatus item in entries)
             {
                 list.Add(item.ToResultEntry(full));
             }
@@ -823,25 +822,25 @@ namespace Shared
             return new PaperSummary(this);
         }
 
-        public List<KeyValuePair<ProductInfo, double>> RankEntries(string text, double minimum = 0.0)
+        public List<KeyValuePair<PageStatus, double>> RankEntries(string text, double minimum = 0.0)
         {
-            List<KeyValuePair<ProductInfo, double>> list = new List<KeyValuePair<ProductInfo, double>>();
-            foreach (ProductInfo item in entries)
+            List<KeyValuePair<PageStatus, double>> list = new List<KeyValuePair<PageStatus, double>>();
+            foreach (PageStatus item in entries)
             {
                 double match = item.MatchScore(text, true);
                 if (match >= minimum)
                 {
-                    list.Add(new KeyValuePair<ProductInfo, double>(item, match));
+                    list.Add(new KeyValuePair<PageStatus, double>(item, match));
                 }
             }
 
-            list.Sort((KeyValuePair<ProductInfo, double> first, KeyValuePair<ProductInfo, double> second) => (-1) * first.Value.CompareTo(second.Value));
+            list.Sort((KeyValuePair<PageStatus, double> first, KeyValuePair<PageStatus, double> second) => (-1) * first.Value.CompareTo(second.Value));
             return list;
         }
 
-        public ProductInfo FindEntry(string id)
+        public PageStatus FindEntry(string id)
         {
-            foreach (ProductInfo item in entries)
+            foreach (PageStatus item in entries)
             {
                 if (id.Equals(item.Id, StringComparison.OrdinalIgnoreCase))
                 {
