@@ -258,7 +258,7 @@ namespace Shared
             {
                 if (subject.IsMarked)
                 {
-                    list.Add(Convert.ToInt32(subject.QuestionCount()));
+                    list.Add(subject.QuestionCount());
                 }
             }
 
@@ -1019,25 +1019,25 @@ namespace Shared
                 return 0.0;
             }
 
-            return Math.Round(60.0 * (double)answered / (double)subTotal, 1, MidpointRounding.AwayFromZero);
+            return Math.Round(60.0 * answered / subTotal, 1, MidpointRounding.AwayFromZero);
         }
 
         public double PenaltyFor(double penalty)
         {
-            return (double)(answered - positive) * penalty;
+            return (answered - positive) * penalty;
         }
 
         public void ScaleWithPenalty(int target, double total, double penalty)
         {
             double netScore = Math.Max(0.0, score - PenaltyFor(penalty));
-            adjustedScore = (int)Math.Round(netScore * (double)target / total);
-            adjustedWeight = (int)Math.Round(weight * (double)target / total);
+            adjustedScore = (int)Math.Round(netScore * target / total);
+            adjustedWeight = (int)Math.Round(weight * target / total);
         }
 
         public void ScaleOnly(int target, double penalty)
         {
             double netScore = Math.Max(0.0, score - PenaltyFor(penalty));
-            adjustedScore = (weight > 0.0) ? (int)Math.Round(netScore * (double)target / weight) : 0;
+            adjustedScore = (weight > 0.0) ? (int)Math.Round(netScore * target / weight) : 0;
             adjustedWeight = target;
         }
     }
