@@ -593,13 +593,12 @@ namespace Shared
 
         private void CollectEntries(XElement node, List<string> filter, string prefix, string sourcePath, int limit, bool takeAll = true, bool limitGroups = false)
         {
-            XElement xElement = node;
-            string text = prefix + ((prefix.Length > 0) ? StringTable.GetText14() : StringTable.GetText0()) + xElement.Attribute(StringTable.gwz()).Value;
-            if (xElement.Name.ToString().Equals(StringTable.haj()))
+            string text = prefix + ((prefix.Length > 0) ? StringTable.GetText14() : StringTable.GetText0()) + node.Attribute(StringTable.gwz()).Value;
+            if (node.Name.ToString().Equals(StringTable.haj()))
             {
-                if (filter == null || filter.Count == 0 || filter.Contains(xElement.Element(StringTable.gwv()).Value))
+                if (filter == null || filter.Count == 0 || filter.Contains(node.Element(StringTable.gwv()).Value))
                 {
-                    PageStatus item = new PageStatus(xElement, flat, false, sourcePath, text);
+                    PageStatus item = new PageStatus(node, flat, false, sourcePath, text);
                     if (takeAll || entries.Count < limit)
                     {
                         entries.Add(item);
@@ -632,8 +631,7 @@ namespace Shared
             List<PageStatus> restored = new List<PageStatus>();
             foreach (Dictionary<string, object> item in stored)
             {
-                PageStatus entry = new PageStatus(item, flat);
-                restored.Add(entry);
+                restored.Add(new PageStatus(item, flat));
             }
 
             entries = restored;

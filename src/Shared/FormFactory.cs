@@ -203,11 +203,10 @@ namespace Shared
         /// <returns></returns>
         public static Label CreateSeparatorLine(int lineWidth, int top = NoOffset, int left = NoOffset, Color? color = null)
         {
-            var _color = color ?? SeparatorColor;
             return new Label()
             {
                 Height = MinimumGap,
-                BackColor = _color,
+                BackColor = color ?? SeparatorColor,
                 Width = lineWidth,
                 Left = left,
                 Top = top,

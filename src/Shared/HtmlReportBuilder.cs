@@ -26,8 +26,7 @@ namespace Shared{
                 body += BuildTable(bank, key, StringTable.GetText0(), false);
             }
 
-            var html = StringTable.GetCachedString706() + bank.Title() + StringTable.gxw() + body + StringTable.GetCachedString707();
-            return html;
+            return StringTable.GetCachedString706() + bank.Title() + StringTable.gxw() + body + StringTable.GetCachedString707();
         }
 
         public static string BuildTable(QuestionBank bank, string key, string suffix = "", bool wrap = false)

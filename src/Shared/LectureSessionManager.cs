@@ -131,7 +131,6 @@ namespace Shared
 
         public void RecordItemChange (QuizItem previous, Action finish = null)
         {
-            TimeUtilities.UnixNow();
             QuizItem current = topic.GetCurrentItem();
             var record = activityRecords[current];
             UpdateTimeSpent(previous);
@@ -192,7 +191,6 @@ namespace Shared
         public void PauseTracking ()
         {
             isFocus = false;
-            TimeUtilities.UnixNow();
             QuizItem current = topic.GetCurrentItem();
             UpdateTimeSpent(current);
             UpdateActiveTime(current);

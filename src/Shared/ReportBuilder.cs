@@ -29,10 +29,6 @@ namespace Shared
 
         public string BuildReport(string heading)
         {
-            _ = data.Values;
-            _ = data.RowNames;
-            _ = data.Totals;
-            string font = FontFamily;
             string header = StringTable.GetCachedString765();
             header = string.Format(header, heading, status.GetName(), DateTime.Now.ToString(StringTable.GetDateTimeFormat()));
             string summary = StringTable.GetCachedString766();
@@ -51,7 +47,7 @@ namespace Shared
             }
             table = string.Format(table, rows, data.ScoreTotal(), data.TimeTotal());
             string html = header + summary + table;
-            return html.Replace(StringTable.GetCachedString769(), font).Replace(StringTable.GetCachedString770(), StringTable.GetCachedString771());
+            return html.Replace(StringTable.GetCachedString769(), FontFamily).Replace(StringTable.GetCachedString770(), StringTable.GetCachedString771());
         }
 
         public string BuildLectureSummary(string section)
