@@ -66,7 +66,7 @@ namespace Shared
             label.SetImageGap(2);
             label.SetHoverEffect(true);
 
-            if(!(image == null)){
+            if(image != null){
                 label.Image = ImageExtensions.TintImage(image, label.ForeColor);
             }
             return label;
@@ -409,7 +409,7 @@ namespace Shared
         public static void ApplyMenuIconScaling(ContextMenuStrip menu)
         {
             foreach (ToolStripItem item in menu.Items) {
-                if (!(item.Image == null)) {
+                if (item.Image != null) {
                     item.Image = ImageExtensions.ResizeImage(ImageExtensions.TintImage(item.Image, ThemeColors.AccentColor), new Size(28, 28), true);
                 }
 

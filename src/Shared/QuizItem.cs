@@ -332,7 +332,7 @@ namespace Shared
             return l_hierarchy[l_hierarchy.Length - 1];
         }
 
-        public string GetBreadcrumb(string separator = " > ")
+        public string GetBreadcrumb(string separator = DrillerConstants.BreadcrumbSeparator)
         {
             var l_hierarchy = GetPathParts();
 
