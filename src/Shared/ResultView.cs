@@ -292,7 +292,7 @@ namespace Shared
             flow.Height = flow.Controls.Cast<Control>().Where((Control control) => control.Visible).Select((Control control) => control.Bottom + control.Margin.Bottom).DefaultIfEmpty(0).Max();
         }
 
-        // Start
+        // show the runner and start its clock
         public void Open()
         {
             form.Show();
