@@ -18,7 +18,7 @@ namespace Shared
 
         private string code;
         private Dictionary<string, object> sheet;
-        private Dictionary<string, object> paper;
+        private Dictionary<string, object> bankData;
         private bool success;
         private string message = "";
 
@@ -38,7 +38,7 @@ namespace Shared
                 {
                     papers.Add(new SeasonPaper(subject, false, false, true, false));
                 }
-                paper = new QuestionBank(papers, Convert.ToInt32(sheet[DurationKey]), Convert.ToInt32(sheet[ModeKey]), sheet[PathKey].ToString()).ToDictionary(true);
+                bankData = new QuestionBank(papers, Convert.ToInt32(sheet[DurationKey]), Convert.ToInt32(sheet[ModeKey]), sheet[PathKey].ToString()).ToDictionary(true);
                 success = true;
             }
             catch (Exception exception)
@@ -51,7 +51,7 @@ namespace Shared
 
         public Dictionary<string, object> BankData()
         {
-            return paper;
+            return bankData;
         }
 
         public string ErrorMessage()
