@@ -121,7 +121,7 @@ namespace TestCentre.Tests
         {
             const string username = "ada", password = "ada2026";
             string key = SavedKey(username, password);
-            StoreFactory.fbf().Remove(key);
+            StoreFactory.GetStore().Remove(key);
             using (var host = new Form())
             {
                 var first = LogIn(new ExamScreen(host, new BlindsTransition(1), null), username, password);
@@ -134,7 +134,7 @@ namespace TestCentre.Tests
 
                 Assert.Equal("TC-0001", resumed.CurrentTest.Regno);
                 Assert.Equal("3", resumed.Session.Papers()["English"].Entries()[0].GivenAnswer());
-                StoreFactory.fbf().Remove(key);
+                StoreFactory.GetStore().Remove(key);
             }
         }
 
@@ -160,7 +160,7 @@ namespace TestCentre.Tests
         public void CandidateWhosePhotoCannotBeReadSeesNoEarlierPhotoAndStartsTheTestWithoutOne()
         {
             string key = SavedKey("ada", "ada2026");
-            StoreFactory.fbf().Remove(key);
+            StoreFactory.GetStore().Remove(key);
             using (var host = new Form())
             {
                 var screen = new ExamScreen(host, new BlindsTransition(1), null);
@@ -169,7 +169,7 @@ namespace TestCentre.Tests
                 WaitFor(() => Saved(key));
                 var photoBox = (PictureBox)typeof(CandidateResultPanel).GetField("photoBox", Private).GetValue(panel);
                 var earlierPhoto = photoBox.Image;
-                StoreFactory.fbf().Remove(key);
+                StoreFactory.GetStore().Remove(key);
                 File.WriteAllText(Path.Combine(dataFolder, "photos", "ada.png"), "not a picture");
 
                 LogIn(screen, "ada", "ada2026");
@@ -180,7 +180,7 @@ namespace TestCentre.Tests
                 Assert.True(panel.HasActiveSession());
                 Assert.False(panel.Config.HasPhoto());
                 panel.Runner.Close();
-                StoreFactory.fbf().Remove(key);
+                StoreFactory.GetStore().Remove(key);
             }
         }
 
@@ -188,7 +188,7 @@ namespace TestCentre.Tests
         public void StartedTestIsClosedBySubmittingItsSessionOnlyWhileItCanBeSubmitted()
         {
             string key = SavedKey("ada", "ada2026");
-            StoreFactory.fbf().Remove(key);
+            StoreFactory.GetStore().Remove(key);
             using (var host = new Form())
             {
                 var screen = new ExamScreen(host, new BlindsTransition(1), null);
@@ -201,7 +201,7 @@ namespace TestCentre.Tests
                 Assert.True(panel.SubmitSession());
                 Assert.False(panel.HasActiveSession());
                 Assert.False(panel.SubmitSession());
-                StoreFactory.fbf().Remove(key);
+                StoreFactory.GetStore().Remove(key);
             }
         }
 
@@ -227,7 +227,7 @@ namespace TestCentre.Tests
         {
             try
             {
-                return StoreFactory.fbf().eyo(key) && StoreFactory.fbf().alq(key).eyf() != null;
+                return StoreFactory.GetStore().Contains(key) && StoreFactory.GetStore().Get(key).GetValue() != null;
             }
             catch (Exception)
             {

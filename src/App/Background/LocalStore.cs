@@ -32,11 +32,6 @@ namespace App.Background
         {
             return Value;
         }
-
-        public object eyf()
-        {
-            return GetValue();
-        }
     }
 
     /// <summary>
@@ -67,19 +62,9 @@ namespace App.Background
             return File.Exists(pathOf(key));
         }
 
-        public bool eyo(string key)
-        {
-            return Contains(key);
-        }
-
         public SaveRequest Get(string key)
         {
             return JsonConvert.DeserializeObject<SaveRequest>(File.ReadAllText(pathOf(key)));
-        }
-
-        public SaveRequest alq(string key)
-        {
-            return Get(key);
         }
 
         // Removes the record.
@@ -100,11 +85,6 @@ namespace App.Background
         public static LocalStore GetStore()
         {
             return new LocalStore(Path.Combine(ClientSettings.DataFolder, "store"));
-        }
-
-        public static LocalStore fbf()
-        {
-            return GetStore();
         }
     }
 }
